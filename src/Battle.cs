@@ -86,10 +86,10 @@ public class Battle : MonoBehaviour {
 	}
 
 	public struct intoCard {
-		public ATTRIB attrib;
+		public ATTRIBUTE attrib;
 		public int number;
 
-		public intoCard(ATTRIB a, int n) {
+		public intoCard(ATTRIBUTE a, int n) {
 			attrib = a;
 			number = n;
 		}
@@ -606,7 +606,7 @@ public class Battle : MonoBehaviour {
 						panCard.usCardAllIntoFlg = false;
 						break;
 					case SKILL.TYPE.CARD_ATTRIB:
-						panCard.usCardAttrib = ATTRIB.NONE;
+						panCard.usCardAttrib = ATTRIBUTE.NONE;
 						panCard.usCardRate = 0;
 						break;
 					case SKILL.TYPE.CARD_PLUS:
@@ -814,45 +814,45 @@ public class Battle : MonoBehaviour {
 	}
 
 	public void makeIntoCardList() {
-		ATTRIB sealedAttrib = panCard.msSealedAttrib;
+		ATTRIBUTE sealedAttrib = panCard.msSealedAttrib;
 		intoCardCount = new int[7];
 		intoCardList = new List<intoCard>[7];
-		for(ATTRIB i = ATTRIB.FIRE; i <= ATTRIB.HEAL; i++) {
+		for(ATTRIBUTE i = ATTRIBUTE.FIRE; i <= ATTRIBUTE.HEAL; i++) {
 			intoCardList[(int)i] = new List<intoCard>();
 		}
 		foreach(CardInfo info in panCard.playCardList) {
 			for(int j = 0; j < info.combo; j++) {
-				if(info.attrib != ATTRIB.ALL) {
+				if(info.attrib != ATTRIBUTE.ALL) {
 					intoCardList[(int)info.attrib].Add(new intoCard(info.attrib, info.number));
 				}
 				else {
-					if(sealedAttrib != ATTRIB.FIRE) {
-						intoCardList[(int)ATTRIB.FIRE].Add(new intoCard(info.attrib, info.number));
+					if(sealedAttrib != ATTRIBUTE.FIRE) {
+						intoCardList[(int)ATTRIBUTE.FIRE].Add(new intoCard(info.attrib, info.number));
 					}
-					if(sealedAttrib != ATTRIB.ICE) {
-						intoCardList[(int)ATTRIB.ICE].Add(new intoCard(info.attrib, info.number));
+					if(sealedAttrib != ATTRIBUTE.ICE) {
+						intoCardList[(int)ATTRIBUTE.ICE].Add(new intoCard(info.attrib, info.number));
 					}
-					if(sealedAttrib != ATTRIB.EARTH) {
-						intoCardList[(int)ATTRIB.EARTH].Add(new intoCard(info.attrib, info.number));
+					if(sealedAttrib != ATTRIBUTE.EARTH) {
+						intoCardList[(int)ATTRIBUTE.EARTH].Add(new intoCard(info.attrib, info.number));
 					}
-					if(sealedAttrib != ATTRIB.WIND) {
-						intoCardList[(int)ATTRIB.WIND].Add(new intoCard(info.attrib, info.number));
+					if(sealedAttrib != ATTRIBUTE.WIND) {
+						intoCardList[(int)ATTRIBUTE.WIND].Add(new intoCard(info.attrib, info.number));
 					}
 				}
 			}
 		}
-		Debug.Log(string.Format("[BATTLE] FIRE:{0}, WATER:{1}, EARTH:{2}, WIND:{3}, HEAL:{4}", intoCardList[(int)ATTRIB.FIRE].Count, intoCardList[(int)ATTRIB.ICE].Count, intoCardList[(int)ATTRIB.EARTH].Count, intoCardList[(int)ATTRIB.WIND].Count, intoCardList[(int)ATTRIB.HEAL].Count));
+		Debug.Log(string.Format("[BATTLE] FIRE:{0}, WATER:{1}, EARTH:{2}, WIND:{3}, HEAL:{4}", intoCardList[(int)ATTRIBUTE.FIRE].Count, intoCardList[(int)ATTRIBUTE.ICE].Count, intoCardList[(int)ATTRIBUTE.EARTH].Count, intoCardList[(int)ATTRIBUTE.WIND].Count, intoCardList[(int)ATTRIBUTE.HEAL].Count));
 		int bonus = Mathf.FloorToInt(panCard.comboMaxNum / 3);
-		for(ATTRIB i = ATTRIB.FIRE; i <= ATTRIB.HEAL; i++) {
+		for(ATTRIBUTE i = ATTRIBUTE.FIRE; i <= ATTRIBUTE.HEAL; i++) {
 			int num = intoCardList[(int)i].Count;
-			if(num != 0 && i != ATTRIB.HEAL && i != sealedAttrib) {
+			if(num != 0 && i != ATTRIBUTE.HEAL && i != sealedAttrib) {
 				num += bonus;
 			}
 			intoCardCount[(int)i] = num;
 		}
-		Debug.Log(string.Format("[BATTLE] FIRE:{0}, WATER:{1}, EARTH:{2}, WIND:{3}, HEAL:{4}, MAXCOMBO:{5}=>{6}", intoCardCount[(int)ATTRIB.FIRE], intoCardCount[(int)ATTRIB.ICE], intoCardCount[(int)ATTRIB.EARTH], intoCardCount[(int)ATTRIB.WIND], intoCardCount[(int)ATTRIB.HEAL], panCard.comboMaxNum, bonus));
+		Debug.Log(string.Format("[BATTLE] FIRE:{0}, WATER:{1}, EARTH:{2}, WIND:{3}, HEAL:{4}, MAXCOMBO:{5}=>{6}", intoCardCount[(int)ATTRIBUTE.FIRE], intoCardCount[(int)ATTRIBUTE.ICE], intoCardCount[(int)ATTRIBUTE.EARTH], intoCardCount[(int)ATTRIBUTE.WIND], intoCardCount[(int)ATTRIBUTE.HEAL], panCard.comboMaxNum, bonus));
 		if(isLastStage && isLastTurn) {
-			for(ATTRIB i = ATTRIB.NONE; i <= ATTRIB.WIND; i++) {
+			for(ATTRIBUTE i = ATTRIBUTE.NONE; i <= ATTRIBUTE.WIND; i++) {
 				int combo = (i == 0) ? panCard.comboMaxNum : intoCardCount[(int)i];
 				if(tmResume.bossCombo[(int)i] < combo) {
 					tmResume.bossCombo[(int)i] = combo;
@@ -1172,7 +1172,7 @@ public class Battle : MonoBehaviour {
 		return result;
 	}
 
-	Enemy getEnemyByUnitAttribute(ATTRIB attrib) {
+	Enemy getEnemyByUnitAttribute(ATTRIBUTE attrib) {
 		List<Enemy> aliveEnemyList = getEnemyAliveList();
 		if(aliveEnemyList.Count == 0) {
 			return null;
@@ -1984,7 +1984,7 @@ public class Battle : MonoBehaviour {
 				if(isRaidDungeon) {
 					unit.attackKillerFlg = false;
 					if(unit.skillRequestSkillsId != 999) {
-						int[] boss_range = unit.mRequestSkill.getBossRange();
+						int[] boss_range = unit.mRequestSkill.getBossRange().ToArray();
 						for(int k = 0; k < boss_range.Length; k++) {
 							if(enemyToLockOn.enemyId == boss_range[k]) {
 								Debug.Log(string.Format("[damage before]  : {0}",damage));
@@ -2041,7 +2041,7 @@ public class Battle : MonoBehaviour {
 	}
 	void healBefore() {
 		healValue = 0;
-		int intoPlayCount = intoCardCount[(int)ATTRIB.HEAL];
+		int intoPlayCount = intoCardCount[(int)ATTRIBUTE.HEAL];
 		if(intoPlayCount != 0) {
 			healValue = Mathf.Floor((hpAtTeamMaxStatus / 2) * (intoPlayCount / 10f) * 0.6f);
 			setHpByHeal(healValue);
@@ -2081,28 +2081,28 @@ public class Battle : MonoBehaviour {
 		setHeal(hpAtTeamMaxStatus);
 	}
 
-	public void playAttackSE(ATTRIB unitAttrib, ATTRIB enemyAttrib, bool strong, bool killerFlg = false) {
+	public void playAttackSE(ATTRIBUTE unitAttrib, ATTRIBUTE enemyAttrib, bool strong, bool killerFlg = false) {
 		if(killerFlg) {
 			SoundManager.Instance.PlaySE(SE_NUM.SE_COMBO_VIEW);
 			SoundManager.Instance.PlaySE(SE_NUM.SE_SKILL_FIRE_2);
 		} else {
-			if(!strong && (int)unitAttrib <= (int)ATTRIB.WIND) {
+			if(!strong && (int)unitAttrib <= (int)ATTRIBUTE.WIND) {
 				if(CardInfo.isAttributeStrongThanWithAttribute(unitAttrib, enemyAttrib)) {
 					strong = true;
 				}
 			}
 			SE_NUM se;
 			switch(unitAttrib) {
-			case ATTRIB.FIRE:
+			case ATTRIBUTE.FIRE:
 				se = strong ? SE_NUM.SE_COMBO_SSE07 : SE_NUM.SE_COMBO_SSE02;
 				break;
-			case ATTRIB.ICE:
+			case ATTRIBUTE.ICE:
 				se = strong ? SE_NUM.SE_COMBO_SSE08 : SE_NUM.SE_COMBO_SSE03;
 				break;
-			case ATTRIB.EARTH:
+			case ATTRIBUTE.EARTH:
 				se = strong ? SE_NUM.SE_COMBO_SSE09 : SE_NUM.SE_COMBO_SSE04;
 				break;
-			case ATTRIB.WIND:
+			case ATTRIBUTE.WIND:
 				se = strong ? SE_NUM.SE_COMBO_SSE10 : SE_NUM.SE_COMBO_SSE05;
 				break;
 			default:
@@ -2245,7 +2245,7 @@ public class Battle : MonoBehaviour {
 	void startLeaderSkillDamageCut() {
 		int flags = 0;
 		float[] values = new float[2];
-		ATTRIB[] attribs = new ATTRIB[2];
+		ATTRIBUTE[] attribs = new ATTRIBUTE[2];
 		if(leaderSkill.DamageCutParameter > 0) {
 			flags |= 0x01;
 			values[0] = leaderSkill.DamageCutParameter * 100;
@@ -2412,7 +2412,7 @@ public class Battle : MonoBehaviour {
 				if(isRaidDungeon) {
 					unit.attackKillerFlg = false;
 					if(unit.skillRequestSkillsId != 999) {
-						int[] boss_range = unit.mRequestSkill.getBossRange();
+						int[] boss_range = unit.mRequestSkill.getBossRange().ToArray();
 						for(int k = 0; k < boss_range.Length; k++) {
 							if(enemy.enemyId == boss_range[k]) {
 								Debug.Log(string.Format("[damage skill before]  : {0}",damage));
@@ -2668,7 +2668,7 @@ public class Battle : MonoBehaviour {
 	}
 	List<Unit> getUnitListWithSortAttribute() {
 		List<Unit> result = new List<Unit>();
-		for(ATTRIB attrib = ATTRIB.FIRE; attrib <= ATTRIB.WIND; attrib++) {
+		for(ATTRIBUTE attrib = ATTRIBUTE.FIRE; attrib <= ATTRIBUTE.WIND; attrib++) {
 			foreach(Unit unit in units) {
 				if(attrib == unit.attrib) {
 					result.Add(unit);
@@ -2850,7 +2850,7 @@ public class Battle : MonoBehaviour {
 			skillIcon.moveUpDown(SKILL.ICON.DOWN, true);
 		}
 	}
-	public void setArrowSkillWindow(bool locked, ATTRIB enemyAttrib) {
+	public void setArrowSkillWindow(bool locked, ATTRIBUTE enemyAttrib) {
 		foreach(SkillIcon skillIcon in skillIcons) {
 			if(locked && CardInfo.isAttributeWeakThanWithAttribute(skillIcon.attrib, enemyAttrib)) {
 				skillIcon.arrowUpDown(SKILL.ICON.DOWN);
@@ -2971,7 +2971,7 @@ public class Battle : MonoBehaviour {
 		int damage = party_attacks[partyIndex].damage;
 		if(questEnemy != null && damage > 0) {
 			questEnemy.setDamage(damage);
-			questEnemy.damage(damage, ATTRIB.NONE, false);
+			questEnemy.damage(damage, ATTRIBUTE.NONE, false);
 		}
 		Destroy(Utility.Find(transform, "SkillCutin/CutinMain"));
 		createPartyAttack(4, "End");

@@ -263,7 +263,7 @@ public class BattleEffect : MonoBehaviour
 	/// <returns>
 	/// 作成した防御演出
 	/// </returns>
-	public GameObject setDamageCutEffect(int type, float[] rate, ATTRIB[] attrib) {
+	public GameObject setDamageCutEffect(int type, float[] rate, ATTRIBUTE[] attrib) {
 		
 		SoundManager.Instance.PlaySE (SE_NUM.SE_DUNGEON_SKILL_DAMAGE_CUT, 0, false);
 		
@@ -295,22 +295,22 @@ public class BattleEffect : MonoBehaviour
         shield.localPosition = new Vector3(0, 170);
         shield.localRotation= new Quaternion(0, 180, 0,0);
         // A rate of 0 leaves the label empty, and HEAL gives a white shield.
-        setEffectData(shield, "Effect_Cutskill_01_sheld01", 0, ATTRIB.HEAL);
+        setEffectData(shield, "Effect_Cutskill_01_sheld01", 0, ATTRIBUTE.HEAL);
         return shield.gameObject;
     }
 	/// <summary>
 	/// 防御力アップエフェクトの値をセット
 	/// </summary>
-	private void setEffectData(Transform trns, string name, float rate, ATTRIB attrib) {
+	private void setEffectData(Transform trns, string name, float rate, ATTRIBUTE attrib) {
 		// The prefab must contain children named name+"_pt01" and name+"_n", otherwise Find
 		// returns null and this throws.
 		ParticleSystem ps = trns.Find(name + "_pt01").GetComponent<ParticleSystem>();
 		switch (attrib) {
-		case ATTRIB.FIRE:	ps.startColor = new Color32( 255,   0,   0, 255);	break;
-		case ATTRIB.ICE:	ps.startColor = new Color32(   0, 154, 214, 255);	break;
-		case ATTRIB.WIND:	ps.startColor = new Color32(   0, 255, 128, 255);	break;
-		case ATTRIB.EARTH:	ps.startColor = new Color32( 188, 118,  69, 255);	break;
-		case ATTRIB.HEAL:	ps.startColor = new Color32( 255, 255, 255, 255);	break;
+		case ATTRIBUTE.FIRE:	ps.startColor = new Color32( 255,   0,   0, 255);	break;
+		case ATTRIBUTE.ICE:	ps.startColor = new Color32(   0, 154, 214, 255);	break;
+		case ATTRIBUTE.WIND:	ps.startColor = new Color32(   0, 255, 128, 255);	break;
+		case ATTRIBUTE.EARTH:	ps.startColor = new Color32( 188, 118,  69, 255);	break;
+		case ATTRIBUTE.HEAL:	ps.startColor = new Color32( 255, 255, 255, 255);	break;
 		}
 		
 		UILabel lbl = trns.Find(name + "_n").GetComponent<UILabel>();

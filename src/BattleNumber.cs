@@ -101,7 +101,7 @@ public class BattleNumber : MonoBehaviour
 	/// A killer hit takes priority over the attribute checks. The number is placed 130 units right
 	/// of the enemy, at half its sprite height.
 	/// </summary>
-	public void setEnemyNumber(ATTRIB unitAttrib, Enemy enemy, int damage, bool killerFlg)
+	public void setEnemyNumber(ATTRIBUTE unitAttrib, Enemy enemy, int damage, bool killerFlg)
 	{
 		if(0 < damage) {
 			//属性判定
@@ -128,13 +128,13 @@ public class BattleNumber : MonoBehaviour
 				col = new Color32(255, 255, 0, 255);
 			} else if(attrNo != eNUMBER.NORMAL) {
 				//属性色
-				if(unitAttrib == ATTRIB.FIRE) {
+				if(unitAttrib == ATTRIBUTE.FIRE) {
 					col = new Color32(255,0,0,255);
-				} else if(unitAttrib == ATTRIB.ICE) {
+				} else if(unitAttrib == ATTRIBUTE.ICE) {
 					col = new Color32(0, 154, 214, 255);
-				} else if(unitAttrib == ATTRIB.WIND) {
+				} else if(unitAttrib == ATTRIBUTE.WIND) {
 					col = new Color32(0, 255, 128, 255);
-				} else if(unitAttrib == ATTRIB.EARTH) {
+				} else if(unitAttrib == ATTRIBUTE.EARTH) {
 					col = new Color32(188, 118, 60, 255);
 				} else {
 					col = new Color32(255, 0, 128, 255);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RestKit;
 
 /// <summary>
 /// Saves an interrupted battle in local tables t_member_resume, t_member_resume_card and
@@ -370,7 +369,7 @@ public class BattleResume : BaseModel {
 					qr.Execute("SELECT * FROM t_member_resume_card", true);
 					while(qr.Step()) {
 						// The id column indexes rsCards directly.
-						rsCards[qr.GetInteger("id")] = new ResumeCard((ATTRIB)qr.GetInteger("attrib"),
+						rsCards[qr.GetInteger("id")] = new ResumeCard((ATTRIBUTE)qr.GetInteger("attrib"),
 																	qr.GetInteger("number"),
 																	qr.GetInteger("overlap"),
 																	qr.GetInteger("ngcard")

@@ -92,7 +92,7 @@ public class CardGuide : MonoBehaviour {
 
 	bool checkOne(CardInfo bc, CardInfo mc) {
 		/* 同属性 */
-		if(bc.attrib == ATTRIB.ALL || mc.attrib == ATTRIB.ALL) return true;
+		if(bc.attrib == ATTRIBUTE.ALL || mc.attrib == ATTRIBUTE.ALL) return true;
 
 		/* 同マーク */
 		int n = Mathf.Abs(bc.number - mc.number);

@@ -10,7 +10,7 @@ public class CardInfo {
 	//カードID
 	public int id;
 	//マーク
-	public ATTRIB attrib;
+	public ATTRIBUTE attrib;
 	//ランク
 	public int number;
     //合成数
@@ -23,7 +23,7 @@ public class CardInfo {
 
     public CardInfo( int id ) {
         this.id       = id;
-        this.attrib   = ATTRIB.NONE;
+        this.attrib   = ATTRIBUTE.NONE;
         this.number   = 0;
         this.overlap  = 1;
         this.combo    = 1;
@@ -51,11 +51,11 @@ public class CardInfo {
 	/// <summary>
 	/// Draws a random attribute other than the sealed one, plus a random number.
 	/// </summary>
-	public void setCard(ATTRIB sealedAttr) {
+	public void setCard(ATTRIBUTE sealedAttr) {
 		setCard(Attribute(sealedAttr), Number);
 	}
 
-	public void setCard(ATTRIB attrib, int number) {
+	public void setCard(ATTRIBUTE attrib, int number) {
 		this.attrib = attrib;
 		this.number = number;
 	}
@@ -85,7 +85,7 @@ public class CardInfo {
 	/// <param name="sealedAttr">封印属性</param>
 	/// <param name="plusAttr">スキル発動属性</param>
 	/// <returns></returns>
-	public static ATTRIB Attribute(ATTRIB sealedAttr = ATTRIB.NONE, ATTRIB plusAttr = ATTRIB.NONE, int plusRate = 0) {
+	public static ATTRIBUTE Attribute(ATTRIBUTE sealedAttr = ATTRIBUTE.NONE, ATTRIBUTE plusAttr = ATTRIBUTE.NONE, int plusRate = 0) {
 
 		/* 2.9カード出現率変更（最終返信案）シートF33のカード出現率 */
 		int[] rares = new int[6] { 2000, 2000, 2000, 2000, 2000, 0 };
@@ -105,7 +105,7 @@ public class CardInfo {
 		}
 
 		/* 封印カードの確率を0にして他の属性に上乗せする */
-		if(sealedAttr != ATTRIB.NONE) {
+		if(sealedAttr != ATTRIBUTE.NONE) {
 			int st = (int)sealedAttr - 1;
 			// The sealed weight is split evenly over the other four, so the total stays the same.
 			int add = rares[st] / 4;
@@ -122,7 +122,7 @@ public class CardInfo {
 
 		/* ここから抽選 */
 		int y = UnityEngine.Random.Range(0, max);
-		// Cumulative walk over the weights. bt ends as 1..5, the ATTRIB value returned.
+		// Cumulative walk over the weights. bt ends as 1..5, the ATTRIBUTE value returned.
 		max = rares[0];
 		bt = 1;
 		do {
@@ -150,16 +150,16 @@ public class CardInfo {
 			}
 		}
 
-		return (ATTRIB)bt;
+		return (ATTRIBUTE)bt;
 	}
 
 	public string getCardImage() {
 		return getCardImage(attrib, number);
 	}
 
-	public static string getCardImage(ATTRIB attrib, int number) {
+	public static string getCardImage(ATTRIBUTE attrib, int number) {
 		string img;
-		if(attrib != ATTRIB.ALL) {
+		if(attrib != ATTRIBUTE.ALL) {
 			// The letter comes from the attribute value (1 gives 'a'), and the number is shown
 			// 1-based in two digits; number 0 gives "a_01-hd".
 			img = string.Format("{0}_{1:D2}-hd",	//hd
@@ -175,47 +175,47 @@ public class CardInfo {
 	/*
 	 * 属性弱点
 	 */
-	public static bool isAttributeWeakThanWithAttribute(ATTRIB attack, ATTRIB target)
+	public static bool isAttributeWeakThanWithAttribute(ATTRIBUTE attack, ATTRIBUTE target)
     {
 		return weakAttribute(attack) == target;
 	}
 
 	//FIRE -> ICE -> EARTH -> WIND -> FIRE
     //相性強点は弱点のリバース
-	public static bool isAttributeStrongThanWithAttribute(ATTRIB attack, ATTRIB target)
+	public static bool isAttributeStrongThanWithAttribute(ATTRIBUTE attack, ATTRIBUTE target)
     {
 		return strongAttribute(attack) == target;
 	}
 
-	static ATTRIB weakAttribute(ATTRIB attrib)
+	static ATTRIBUTE weakAttribute(ATTRIBUTE attrib)
     {
 		switch(attrib) {
-			case ATTRIB.FIRE:
-				return ATTRIB.ICE;
-			case ATTRIB.ICE:
-				return ATTRIB.EARTH;
-			case ATTRIB.WIND:
-				return ATTRIB.FIRE;
-			case ATTRIB.EARTH:
-				return ATTRIB.WIND;
+			case ATTRIBUTE.FIRE:
+				return ATTRIBUTE.ICE;
+			case ATTRIBUTE.ICE:
+				return ATTRIBUTE.EARTH;
+			case ATTRIBUTE.WIND:
+				return ATTRIBUTE.FIRE;
+			case ATTRIBUTE.EARTH:
+				return ATTRIBUTE.WIND;
 		}
-		return ATTRIB.ALL;
+		return ATTRIBUTE.ALL;
 	}
 
 	//FIRE -> ICE -> EARTH -> WIND -> FIRE
 	//強点
-    static ATTRIB strongAttribute(ATTRIB attrib)
+    static ATTRIBUTE strongAttribute(ATTRIBUTE attrib)
     {
 		switch(attrib) {
-			case ATTRIB.FIRE:
-				return ATTRIB.WIND;
-			case ATTRIB.ICE:
-				return ATTRIB.FIRE;
-			case ATTRIB.WIND:
-				return ATTRIB.EARTH;
-			case ATTRIB.EARTH:
-				return ATTRIB.ICE;
+			case ATTRIBUTE.FIRE:
+				return ATTRIBUTE.WIND;
+			case ATTRIBUTE.ICE:
+				return ATTRIBUTE.FIRE;
+			case ATTRIBUTE.WIND:
+				return ATTRIBUTE.EARTH;
+			case ATTRIBUTE.EARTH:
+				return ATTRIBUTE.ICE;
 		}
-		return ATTRIB.ALL;
+		return ATTRIBUTE.ALL;
 	}
 }

@@ -31,7 +31,7 @@ public class CardResult : MonoBehaviour
     Battle		battle;
     PanelCard	panCard;
 
-    ATTRIB			cattrib;
+    ATTRIBUTE			cattrib;
     int				cindex;
     RESULT_STEP		resultStep;
     float			resultWait;
@@ -69,7 +69,7 @@ public class CardResult : MonoBehaviour
         // One row per element from FIRE to HEAL, 100 units apart: FIRE at y=0, the next at -100,
         // and so on.
         Vector3 pos = new Vector3(-360, 0);
-        for (ATTRIB at = ATTRIB.FIRE; at <= ATTRIB.HEAL; at++)
+        for (ATTRIBUTE at = ATTRIBUTE.FIRE; at <= ATTRIBUTE.HEAL; at++)
         {
             GameObject prefab = Utility.CreatePrefab(at.ToString(), prefabResult, gameObject, 13);
             prefab.transform.localPosition = pos;
@@ -84,7 +84,7 @@ public class CardResult : MonoBehaviour
 
 		SoundManager.Instance.PlaySE(SE_NUM.SE_SLIDE);
 
-        cattrib = ATTRIB.FIRE;
+        cattrib = ATTRIBUTE.FIRE;
         nextStep(RESULT_STEP.VIEW_ICON);
     }
 
@@ -162,13 +162,13 @@ public class CardResult : MonoBehaviour
                 {
                     // Advancing past HEAL wraps back to FIRE so the collect pass starts from the
                     // first element.
-                    if (++cattrib <= ATTRIB.HEAL)
+                    if (++cattrib <= ATTRIBUTE.HEAL)
                     {
                         nextStep(RESULT_STEP.VIEW_ICON, 0.1f);
                     }
                     else
                     {
-                        cattrib = ATTRIB.FIRE;
+                        cattrib = ATTRIBUTE.FIRE;
                         nextStep(RESULT_STEP.COLLECT_CARD, 0.5f);
                     }
                 }
@@ -179,7 +179,7 @@ public class CardResult : MonoBehaviour
                 // the max-combo display starts here instead of via VIEW_NUM.
                 if (battle.intoCardCount[(int)cattrib] == 0)
                 {
-                    if (++cattrib > ATTRIB.HEAL)
+                    if (++cattrib > ATTRIBUTE.HEAL)
                     {
                         viewMaxCombo();
                         nextStep(RESULT_STEP.MAX_COMBO, 0.1f);
@@ -207,11 +207,11 @@ public class CardResult : MonoBehaviour
 					SE_NUM effect = SE_NUM.SE_SKILL_HEAL; 
 					switch( cattrib )
 					{
-						case ATTRIB.FIRE:  effect = SE_NUM.SE_SKILL_FIRE;  break;
-						case ATTRIB.ICE:   effect = SE_NUM.SE_SKILL_ICE;   break;
-						case ATTRIB.EARTH: effect = SE_NUM.SE_SKILL_EARTH; break;
-						case ATTRIB.WIND:  effect = SE_NUM.SE_SKILL_WIND;  break;
-						case ATTRIB.HEAL:  effect = SE_NUM.SE_SKILL_HEAL;  break;
+						case ATTRIBUTE.FIRE:  effect = SE_NUM.SE_SKILL_FIRE;  break;
+						case ATTRIBUTE.ICE:   effect = SE_NUM.SE_SKILL_ICE;   break;
+						case ATTRIBUTE.EARTH: effect = SE_NUM.SE_SKILL_EARTH; break;
+						case ATTRIBUTE.WIND:  effect = SE_NUM.SE_SKILL_WIND;  break;
+						case ATTRIBUTE.HEAL:  effect = SE_NUM.SE_SKILL_HEAL;  break;
 					}
 					SoundManager.Instance.PlaySE( effect );
 
@@ -227,7 +227,7 @@ public class CardResult : MonoBehaviour
                     setCardNummber(cattrib, battle.intoCardList[(int)cattrib].Count);
                 }
 
-                if (++cattrib <= ATTRIB.HEAL)
+                if (++cattrib <= ATTRIBUTE.HEAL)
                 {
                     nextStep(RESULT_STEP.COLLECT_CARD);
                 }
@@ -288,7 +288,7 @@ public class CardResult : MonoBehaviour
             // dungeon.
             case RESULT_STEP.END:
                 resetMaxCombo();
-                for (ATTRIB at = ATTRIB.FIRE; at <= ATTRIB.HEAL; at++)
+                for (ATTRIBUTE at = ATTRIBUTE.FIRE; at <= ATTRIBUTE.HEAL; at++)
                 {
                     Destroy(Utility.Find(gameObject, at.ToString()));
                 }
@@ -302,7 +302,7 @@ public class CardResult : MonoBehaviour
     IEnumerator addMaxCombo()
     {
         // Stops before HEAL, so the heal count is never moved or replaced with intoCardCount.
-        for (ATTRIB at = ATTRIB.FIRE; at < ATTRIB.HEAL; at++)
+        for (ATTRIBUTE at = ATTRIBUTE.FIRE; at < ATTRIBUTE.HEAL; at++)
         {
             if (battle.intoCardCount[(int)at] != 0)
             {
@@ -312,7 +312,7 @@ public class CardResult : MonoBehaviour
 
         yield return new WaitForSeconds(0.1f);
 
-        for (ATTRIB at = ATTRIB.FIRE; at < ATTRIB.HEAL; at++)
+        for (ATTRIBUTE at = ATTRIBUTE.FIRE; at < ATTRIBUTE.HEAL; at++)
         {
             if (battle.intoCardCount[(int)at] != 0)
             {
@@ -348,7 +348,7 @@ public class CardResult : MonoBehaviour
     bool isEffectFinished(string name)
     {
         bool finish = true;
-        for (ATTRIB at = ATTRIB.FIRE; at <= ATTRIB.HEAL; at++)
+        for (ATTRIBUTE at = ATTRIBUTE.FIRE; at <= ATTRIBUTE.HEAL; at++)
         {
             if(transform.Find(string.Format("{0}/Effect/{1}", at, name)) != null)
             {
@@ -362,7 +362,7 @@ public class CardResult : MonoBehaviour
     {
         // HEAL is excluded, so no To effect is made for it; FROM_ICON then only waits on the other
         // elements.
-        for (ATTRIB at = ATTRIB.FIRE; at < ATTRIB.HEAL; at++)
+        for (ATTRIBUTE at = ATTRIBUTE.FIRE; at < ATTRIBUTE.HEAL; at++)
         {
             if (battle.intoCardCount[(int)at] != 0)
             {
@@ -380,7 +380,7 @@ public class CardResult : MonoBehaviour
 
     void setEffectFrom()
     {
-        for (ATTRIB at = ATTRIB.FIRE; at <= ATTRIB.HEAL; at++)
+        for (ATTRIBUTE at = ATTRIBUTE.FIRE; at <= ATTRIBUTE.HEAL; at++)
         {
             if (battle.intoCardCount[(int)at] != 0)
             {
@@ -429,7 +429,7 @@ public class CardResult : MonoBehaviour
 
     void fadeCardNummber()
     {
-        for (ATTRIB at = ATTRIB.FIRE; at <= ATTRIB.HEAL; at++)
+        for (ATTRIBUTE at = ATTRIBUTE.FIRE; at <= ATTRIBUTE.HEAL; at++)
         {
             string at_name = string.Format("{0}/ccCount/Sprite", at);
             // Count digits use children Sprite1 to Sprite3 and all three are faded whether or not
@@ -441,7 +441,7 @@ public class CardResult : MonoBehaviour
         }
     }
 
-    void setCardNummber(ATTRIB at, int count)
+    void setCardNummber(ATTRIBUTE at, int count)
     {
         Transform trAt = transform.Find(string.Format("{0}/ccCount", at));
         if (trAt != null)

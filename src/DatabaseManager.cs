@@ -1,5 +1,4 @@
 using System.IO;
-using P31RestKit;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +7,7 @@ using UnityEngine;
 public class DatabaseManager : SingletonMonoBehaviour<DatabaseManager>
 {
 	public const string hoakiWord = "YOUR_DATABASE_KEY";
-	public const string DB_FILE = "suj";
+	public const string DB_FILE = "belsarex";
 
 	public SQLiteQuery qr;
 	/// <summary>

@@ -44,7 +44,7 @@ public class DownloadManager : MonoBehaviour {
 	private GameObject mPopup;
 	
 	[SerializeField] private GameObject mBELSAREXAtlasCacheManager;
-	private BELSAREXAtlasCacheManager atlasCache;
+	private SUJAtlasCacheManager atlasCache;
 	
 	private IEnumerator DownloadAssetBundle() {
         int finishTutorial = 0;
@@ -335,7 +335,7 @@ public class DownloadManager : MonoBehaviour {
 		// スリープをOFFにする
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
-		atlasCache = mBELSAREXAtlasCacheManager.GetComponent<BELSAREXAtlasCacheManager>();
+		atlasCache = mBELSAREXAtlasCacheManager.GetComponent<SUJAtlasCacheManager>();
 		StartCoroutine(DownloadAssetBundle());
 	}
 	

@@ -789,4 +789,34 @@ public class Dungeon : MonoBehaviour
 	{
 		DEKIRUMON = 2
 	}
+
+	// Values stored in "Dungeon.Type" for quest battles; Battle reads the key as MAP_TYPE, and
+	// only RAID loads the quest and party ids they write with it.
+	public enum Mode
+	{
+		TOBATUSENN = (int)MAP_TYPE.RAID
+	}
+
+	public enum TYPE
+	{
+		COOP = (int)MAP_TYPE.RAID
+	}
+
+	public enum Type
+	{
+		RAID = (int)MAP_TYPE.RAID
+	}
+
+	public enum PARTY_MODE
+	{
+		MODE_REQUEST_BATTLE = (int)MAP_TYPE.RAID
+	}
+
+	// Mission categories as DataManager keeps them (MenusMissionManager: DAILY 1, EXPERT 2, BOSS 3).
+	public enum MISSION_TYPE
+	{
+		Beginner = 1,
+		EXPERT,
+		Boss
+	}
 }

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using BELSAREX.Database.Main;
 
 public class DungeonSelect : MonoBehaviour
 {
@@ -471,7 +470,7 @@ public class DungeonSelect : MonoBehaviour
 
         if (tutorialFlg == false)
         {
-            if (Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EVENT_DUNGEON, (int)id))
+            if (Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EVENT_DUNGEON, (int)id))
             {
                 m_events mevents = new MEvent().getData(id);
                 if (mevents != null)
@@ -840,10 +839,10 @@ public class DungeonSelect : MonoBehaviour
     private void setDungeonBg(int bgId)
     {
         loadFinished = false;
-        GameObject AtlasManager = GameObject.Find("BELSAREXAtlasCacheManager");
+        GameObject AtlasManager = GameObject.Find("SUJAtlasCacheManager");
         if (AtlasManager != null)
         {
-            bgAtlas = AtlasManager.GetComponent<BELSAREXAtlasCacheManager>().GetDungeonBgAtlas(bgId);
+            bgAtlas = AtlasManager.GetComponent<SUJAtlasCacheManager>().GetDungeonBgAtlas(bgId);
             // Crops the first sprite to a 640 by 240 strip starting 40 pixels down.
             bgAtlas.spriteList[0].SetRect(0, 40, 640, 240);
             setBgSprite("Contents/PanelStage/BgDungeon", bgId);
@@ -1156,7 +1155,7 @@ public class DungeonSelect : MonoBehaviour
     private void CheckCampaign()
     {
         int campaignValue;
-        if (Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EXP_UP_DUNGEON, out campaignValue))
+        if (Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EXP_UP_DUNGEON, out campaignValue))
         {
             campaign.SetActive(true);
             UILabel labelCam = campaign.transform.FindChild("SpriteCpnBg/GameObject/Label").GetComponent<UILabel>();
@@ -1193,7 +1192,7 @@ public class DungeonSelect : MonoBehaviour
             // from the logo scene.
             if (firstTutorial.tutorialStep < 4)
             {
-                new BELSAREX.Database.Tutorial.TTutorial().insert(1, 3);
+                new TTutorial().insert(1, 3);
                 SceneLoader.instance.SendMessage("SwitchScene", "Logo");
             }
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GameDataEnum;
 
 /// <summary>
 /// 敵
@@ -81,7 +80,7 @@ public class Enemy : MonoBehaviour
     // アクション
     //---------------------------------
     private int damageNumber;           // ダメージ表示:総ダメージ量
-    private ATTRIB damageAttrib;        // ダメージ表示:属性タイプ
+    private ATTRIBUTE damageAttrib;        // ダメージ表示:属性タイプ
     private bool damageKillerFlg;       // ダメージ表示:敵殺しフラグ
 
     private bool actionFlag;            // アクションフラグ
@@ -102,7 +101,7 @@ public class Enemy : MonoBehaviour
     public int attackCount = 0;         // 攻撃回数
     public float unitSkillDamage = 0f;  // ユニットスキルダメージ
     public eSKILL unitSkillType = eSKILL.NONE; // ユニットスキルタイプ
-    public ATTRIB unitSkillAttrib;      // ユニットスキル属性タイプ
+    public ATTRIBUTE unitSkillAttrib;      // ユニットスキル属性タイプ
 
     //---------------------------------
     // 敵スキル
@@ -151,11 +150,11 @@ public class Enemy : MonoBehaviour
     /// <summary>
     /// 敵属性値
     /// </summary>
-    public ATTRIB attrib
+    public ATTRIBUTE attrib
     {
         get
         {
-            return (ATTRIB)this.monster.nature_type;
+            return (ATTRIBUTE)this.monster.nature_type;
         }
     }
 
@@ -798,7 +797,7 @@ public class Enemy : MonoBehaviour
     /// <param name="damage">ダメージ数</param>
     /// <param name="unitAttrib">属性：eSKILL.NONEでスキル</param>
     /// <param name="killerFlg">モンスター倒すフラグ</param>
-    public void damage(float damage, ATTRIB unitAttrib, bool killerFlg)
+    public void damage(float damage, ATTRIBUTE unitAttrib, bool killerFlg)
     {
         // Hits landing after the displayed HP reaches zero are ignored, and any pending knockback
         // is cancelled.
@@ -888,7 +887,7 @@ public class Enemy : MonoBehaviour
         if (this.lockFlg)
         {
             this.lockFlg = false;
-            this.battle.setArrowSkillWindow(false, ATTRIB.NONE);
+            this.battle.setArrowSkillWindow(false, ATTRIBUTE.NONE);
         }
         // Turns off the collider so a defeated enemy can no longer be locked on.
         this.transform.GetComponent<BoxCollider>().enabled = false;
@@ -1350,10 +1349,10 @@ public class Enemy : MonoBehaviour
 
             switch (this.attrib)
             {
-                case ATTRIB.FIRE: col = new Color32(255, 0, 0, 255); break;
-                case ATTRIB.ICE: col = new Color32(0, 154, 214, 255); break;
-                case ATTRIB.WIND: col = new Color32(0, 255, 128, 255); break;
-                case ATTRIB.EARTH: col = new Color32(188, 118, 69, 255); break;
+                case ATTRIBUTE.FIRE: col = new Color32(255, 0, 0, 255); break;
+                case ATTRIBUTE.ICE: col = new Color32(0, 154, 214, 255); break;
+                case ATTRIBUTE.WIND: col = new Color32(0, 255, 128, 255); break;
+                case ATTRIBUTE.EARTH: col = new Color32(188, 118, 69, 255); break;
             }
             
             UISprite[] sp = gobj.GetComponentsInChildren<UISprite>();
@@ -1464,10 +1463,10 @@ public class Enemy : MonoBehaviour
         UISprite us = Utility.GetObject<UISprite>(this.gageObject, "Gage/ccHp");
         switch (this.attrib)
         {
-            case ATTRIB.FIRE: us.color = new Color32(255, 0, 0, 255); break;
-            case ATTRIB.ICE: us.color = new Color32(0, 154, 214, 255); break;
-            case ATTRIB.WIND: us.color = new Color32(0, 255, 128, 255); break;
-            case ATTRIB.EARTH: us.color = new Color32(188, 118, 69, 255); break;
+            case ATTRIBUTE.FIRE: us.color = new Color32(255, 0, 0, 255); break;
+            case ATTRIBUTE.ICE: us.color = new Color32(0, 154, 214, 255); break;
+            case ATTRIBUTE.WIND: us.color = new Color32(0, 255, 128, 255); break;
+            case ATTRIBUTE.EARTH: us.color = new Color32(188, 118, 69, 255); break;
         }
 
         // 属性アイコン設定

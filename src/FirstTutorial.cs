@@ -953,7 +953,7 @@ public class FirstTutorial : MonoBehaviour
 	/// チュートリアルの初期設定.
 	/// </summary>
 	/// <param name="type">Type.</param>
-	public void init(int type)
+	public void init(int type = 0)
 	{
 		// The record holds the number of the first tutorial not yet finished.
 		t_tutorials tutorials = new TTutorial().getDataByType(TTutorial.TYPE.PointB);

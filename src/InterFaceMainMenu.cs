@@ -206,7 +206,7 @@ public class InterFaceMainMenu : MonoBehaviour {
 
 		UISprite leaderIcon = mUserInfoPopUP.transform.FindChild("LeaderIcon").GetComponent<UISprite>();
 
-		var belsarexAtlasCacheManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		var belsarexAtlasCacheManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		var deck = new TMemberDecks();
 		// The leader icon comes from the deck in main_t_member_deck_second_id.
 		var mainSecondDeckId = memberList.main_t_member_deck_second_id;
@@ -214,7 +214,7 @@ public class InterFaceMainMenu : MonoBehaviour {
 		t_member_units_with_master memberUnit = new TMemberUnit().getForId(leaderUnitId);
 
 		leaderIcon.atlas = belsarexAtlasCacheManager.GetUnitFaceAtlas(memberUnit.m_unit_id);
-		leaderIcon.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName(memberUnit.m_unit_id);
+		leaderIcon.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName(memberUnit.m_unit_id);
 	}
 
 	private void onPressButtonToOption()
@@ -803,7 +803,7 @@ public class InterFaceMainMenu : MonoBehaviour {
 	/// Shows the unit badge exactly while the mix-up campaign is open.
 	/// </summary>
 	public void isOpenCampaignUnit(){
-		if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MIX_UP)){
+		if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MIX_UP)){
 			spriteUnitCampaign.SetActive(true);
 		}else{
 			spriteUnitCampaign.SetActive(false);
@@ -813,7 +813,7 @@ public class InterFaceMainMenu : MonoBehaviour {
 	/// Shows the shop badge exactly while the shop money-up campaign is open.
 	/// </summary>
 	public void isOpenCampaignShop(){
-		if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP)){
+		if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP)){
 			spriteShopCampaign.SetActive(true);
 		}else{
 			spriteShopCampaign.SetActive(false);

@@ -29,7 +29,7 @@ public class InterFaceQuest : MonoBehaviour {
 	private int tmpEventId;
 	private string questOldType = "normal";
 	//イベント画像
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 	//タイトル名
 	private System.Collections.ArrayList arrayCampaineName = new System.Collections.ArrayList();
 	//開催日を記録
@@ -282,9 +282,9 @@ public class InterFaceQuest : MonoBehaviour {
 	}
 
 	void Start () {
-		// This requires an object named BELSAREXAtlasCacheManager to be in the scene, because the
+		// This requires an object named SUJAtlasCacheManager to be in the scene, because the
 		// banner images load through it.
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>() ;
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>() ;
 		eventId = 0;
 	}
 

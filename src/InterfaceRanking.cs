@@ -302,7 +302,7 @@ public class InterfaceRanking : MonoBehaviour
                 }
                 UISprite userTexture = m_ScrollView.transform.FindChild(tmp.ToString() + "/Face").transform.GetComponent<UISprite>();
                 userTexture.atlas = atlasManager.GetUnitFaceAtlas(data[tmp - 1].leader_id);
-                userTexture.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName(data[tmp - 1].leader_id);
+                userTexture.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName(data[tmp - 1].leader_id);
                 // The player id is stored as the name of the face's first child.
                 // getUnitInformation parses it back from there when the face is tapped.
                 m_ScrollView.transform.FindChild(tmp.ToString() + "/Face").transform.GetChild(0).transform.name = data[tmp - 1].id.ToString();
@@ -312,7 +312,7 @@ public class InterfaceRanking : MonoBehaviour
                 if (data[tmp - 1].equip_id != 0)
                 {
                     Equip.atlas = atlasManager.GetEquipListAtlas(data[tmp - 1].equip_id);
-                    Equip.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(data[tmp - 1].equip_id);
+                    Equip.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(data[tmp - 1].equip_id);
                     // Only set when there is an equip. The overall callback also writes "0"
                     // otherwise, so that getEquipInformation ignores the tap.
                     m_ScrollView.transform.FindChild(tmp.ToString() + "/Equip").transform.GetChild(0).transform.name = data[tmp - 1].id.ToString();
@@ -1123,7 +1123,7 @@ public class InterfaceRanking : MonoBehaviour
     void Start()
     {
 
-        atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+        atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
         memberList = DataManager.Instance.GetTMember();
         TMemberDecks member = new TMemberDecks();
         // The leader unit and leader equip shown in the user's own panel come from the member's
@@ -1139,13 +1139,13 @@ public class InterfaceRanking : MonoBehaviour
         // request sends that statistic.
         SetRankingType(ranking);
         m_SpriteFace.atlas = atlasManager.GetUnitFaceAtlas(DataManager.Instance.GetTMemberUnitList()[tMemberUnitID].m_unit_id);
-        m_SpriteFace.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName(DataManager.Instance.GetTMemberUnitList()[tMemberUnitID].m_unit_id);
+        m_SpriteFace.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName(DataManager.Instance.GetTMemberUnitList()[tMemberUnitID].m_unit_id);
         m_SpriteFace.name = DataManager.Instance.GetTMemberUnitList()[tMemberUnitID].id.ToString();
         // An equip id of 0 means no leader equip, so the equip sprite keeps its default.
         if (tMemberEquipID != 0)
         {
             m_SpriteEquip.atlas = atlasManager.GetEquipListAtlas(DataManager.Instance.GetTMemberEquipList()[tMemberEquipID].m_equip_id);
-            m_SpriteEquip.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(DataManager.Instance.GetTMemberEquipList()[tMemberEquipID].m_equip_id);
+            m_SpriteEquip.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(DataManager.Instance.GetTMemberEquipList()[tMemberEquipID].m_equip_id);
             m_SpriteEquip.name = DataManager.Instance.GetTMemberEquipList()[tMemberEquipID].id.ToString();
         }
 
@@ -1208,71 +1208,71 @@ public class InterfaceRanking : MonoBehaviour
 	}
 
 
-    [System.SerializeField]
+    [SerializeField]
     UILabel m_labelName;
 	
-    [System.SerializeField]
+    [SerializeField]
     UISprite m_SpriteFace;    
-    [System.SerializeField]
+    [SerializeField]
     UISprite m_SpriteEquip;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject m_ScrollView;
-    [System.SerializeField]
+    [SerializeField]
     GameObject m_RankObject;
-    [System.SerializeField]
+    [SerializeField]
     GameObject m_MyInformation;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject m_SortButton;
 
-    [System.SerializeField]
+    [SerializeField]
     UISprite m_RankingType;
 
-    [System.SerializeField]
+    [SerializeField]
     UISprite m_RankingType2;
 
-    [System.SerializeField]
+    [SerializeField]
     UISprite spriteMaxCombo;
-    [System.SerializeField]
+    [SerializeField]
     UISprite spriteTotalCombo;
-    [System.SerializeField]
+    [SerializeField]
     UISprite spriteMaxDamage;
-    [System.SerializeField]
+    [SerializeField]
     UISprite spriteTotalOverkill;
-    [System.SerializeField]
+    [SerializeField]
     UISprite spriteAll;
-	[System.SerializeField]
+	[SerializeField]
 	GameObject spriteReward;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject RankingBtnPosition;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject PanelUnitDetail;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject panelLoaclUserDetail;
 
-    [System.SerializeField]
+    [SerializeField]
     UIAtlas commonAtlas;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject AroundErrorPopUP;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject NoUserErrorPanel;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject SpriteBtnRight;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject SpriteBtnLeft;
 
-    [System.SerializeField]
+    [SerializeField]
     UILabel labelTitle;
 
-    [System.SerializeField]
+    [SerializeField]
     GameObject WebViewPrefab;
 
         
@@ -1312,7 +1312,7 @@ public class InterfaceRanking : MonoBehaviour
 
     t_members memberList;
 
-    private BELSAREXAtlasCacheManager atlasManager;
+    private SUJAtlasCacheManager atlasManager;
     string rank_type = string.Empty;
     bool isFinished = false;
 

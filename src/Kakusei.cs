@@ -1,8 +1,7 @@
 using UnityEngine;
-using SoS;
 
 public class Kakusei : MonoBehaviour {
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 	[SerializeField]
 	private GameObject Top;
 	[SerializeField]
@@ -46,7 +45,7 @@ public class Kakusei : MonoBehaviour {
 		vecPos.y = vecPos.y + (manualHeight - 960) / 2;
 		TitleBar.transform.localPosition = vecPos;
 		
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 
 		setKakuseStatus(KAKUSEI_STATUS.KAKUSEI_STATUS_LIST);
 	}

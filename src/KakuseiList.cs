@@ -1,11 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SoS;
 
 public class KakuseiList : MonoBehaviour {
 
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 
 	[SerializeField]
 	private GameObject kakuseiListPrefab;
@@ -17,7 +16,7 @@ public class KakuseiList : MonoBehaviour {
 	private Kakusei kakusei;
 
 	void Start () {
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		kakusei = KakuseiObject.GetComponent<Kakusei>();
 		setList();
 	}
@@ -86,7 +85,7 @@ public class KakuseiList : MonoBehaviour {
 					
 					UISprite sprite = kakusei.transform.FindChild("SpriteFaceIcon").transform.GetComponent<UISprite>();
 					sprite.atlas = atlasManager.GetUnitFaceAtlas((int)rotList[i-1]);
-					sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName((int)rotList[i-1]);
+					sprite.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName((int)rotList[i-1]);
 					kakusei.gameObject.transform.FindChild("LabelName").GetComponent<UILabel>().text = ownUnitData[((int)rotList[i-1])].name;
 					kakusei.gameObject.transform.FindChild("LabelNotGet").gameObject.SetActive(true);
 					kakusei.gameObject.transform.FindChild("SpriteHp/LabelHp").GetComponent<UILabel>().text = 
@@ -109,7 +108,7 @@ public class KakuseiList : MonoBehaviour {
 						
 						UISprite sprite = kakusei.transform.FindChild("SpriteFaceIcon").transform.GetComponent<UISprite>();
 						sprite.atlas = atlasManager.GetUnitFaceAtlas(v.m_unit_id);
-						sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName(v.m_unit_id);
+						sprite.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName(v.m_unit_id);
 						kakusei.gameObject.transform.FindChild("LabelName").GetComponent<UILabel>().text = v.name;
 						kakusei.gameObject.transform.FindChild("LabelNotGet").gameObject.SetActive(false);
 						// MAX shows only when the unit is at the top tier of its group (rare ==

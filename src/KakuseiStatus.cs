@@ -26,7 +26,7 @@ public class KakuseiStatus : MonoBehaviour
     
     private const float ADD_GAGE = 0.01f;
     
-    private BELSAREXAtlasCacheManager atlasManager;
+    private SUJAtlasCacheManager atlasManager;
     
     //覚醒する対象
     [SerializeField]
@@ -184,14 +184,14 @@ public class KakuseiStatus : MonoBehaviour
         
         go.transform.FindChild(name + "/Indicator").gameObject.SetActive(true);
         
-        string atlasName = BELSAREXAtlasCacheManager.GetUnitAtlasName(unitId);
-	    string bundleName = BELSAREXAtlasCacheManager.GetUnitAssetBundleName(unitId);
+        string atlasName = SUJAtlasCacheManager.GetUnitAtlasName(unitId);
+	    string bundleName = SUJAtlasCacheManager.GetUnitAssetBundleName(unitId);
 		UIAtlas mAtlas = atlasManager.GetUnitAtlas(unitId);
         
         yield return null;
         
         spriteUnit.atlas = mAtlas;
-		spriteUnit.spriteName = BELSAREXAtlasCacheManager.GetUnitSpriteName(unitId);
+		spriteUnit.spriteName = SUJAtlasCacheManager.GetUnitSpriteName(unitId);
         
         go.transform.FindChild(name + "/Indicator").gameObject.SetActive(false);
         
@@ -296,7 +296,7 @@ public class KakuseiStatus : MonoBehaviour
 
 		if(atlasManager == null)
 		{
-		    atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		    atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		}
 		
 		StartCoroutine(SetDetailUnitSprite(sp.m_unit_id, unitsprite, "SpriteUnit"));
@@ -885,7 +885,7 @@ public class KakuseiStatus : MonoBehaviour
 	
 	void Start()
 	{
-        atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+        atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
         kakusei = KakuseiObject.GetComponent<Kakusei>();
 	}
 

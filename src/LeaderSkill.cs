@@ -136,23 +136,23 @@ public class LeaderSkill	// パーティの隊長
 
 	/// <summary>
 	/// The all-element bonus is always included and each element adds its own; with all 0.1 and
-	/// fire 0.2, FIRE gives 0.3. ATTRIB.ICE reads the water value.
+	/// fire 0.2, FIRE gives 0.3. ATTRIBUTE.ICE reads the water value.
 	/// </summary>
-	public float	getAttackParameter(ATTRIB attrib)
+	public float	getAttackParameter(ATTRIBUTE attrib)
     {
         float temp = this.AllAttackParameter;
         switch (attrib)
         {
-        case ATTRIB.FIRE:
+        case ATTRIBUTE.FIRE:
             temp += this.FireAttackParameter;
             break;
-        case ATTRIB.ICE:
+        case ATTRIBUTE.ICE:
             temp += this.WaterAttackParameter;
             break;
-        case ATTRIB.EARTH:
+        case ATTRIBUTE.EARTH:
             temp += this.EarthAttackParameter;
             break;
-        case ATTRIB.WIND:
+        case ATTRIBUTE.WIND:
             temp += this.WindAttackParameter;
             break;
         }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using MiniJSON;
-using SWS;
 
 public class LimitBreakAnimationManager : MonoBehaviour
 {

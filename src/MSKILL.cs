@@ -67,7 +67,7 @@ public class MSKILL
 						minusTimer = skillInfo.num;
 						break;
 					case 5:   // 属性封印
-						sealedAttrib = (ATTRIB) skillInfo.num;
+						sealedAttrib = (ATTRIBUTE) skillInfo.num;
 						break;
 					case 6:   // 敵ダメージカット
 						damageCut = skillInfo.num;
@@ -98,9 +98,9 @@ public class MSKILL
 			set { numbers = value; }
 		}
 
-		public ATTRIB sealedAttrib
+		public ATTRIBUTE sealedAttrib
 		{
-			get { return (ATTRIB) numbers; }
+			get { return (ATTRIBUTE) numbers; }
 			set { numbers = (int) value; }
 		}
 	}

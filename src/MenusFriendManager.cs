@@ -65,7 +65,7 @@ public class MenusFriendManager : MonoBehaviour {
 	private int FriendMemberId;
 	private int FriendSelectId;
 
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 
 	private Hashtable AtlasListUnit = new Hashtable();
 	private Hashtable AtlasListEquip = new Hashtable();
@@ -1361,7 +1361,7 @@ public class MenusFriendManager : MonoBehaviour {
 	// Use this for initialization
 	void Start()
 	{
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		// The defaults are ascending order (ROW = 1) by the MODIFIED key (0).
 		currentListSortHighRow = (FriendSortHighRow)PlayerPrefs.GetInt("Friend.ListSortHighRow", 1);
 		currentListSortType = (FriendSortType)PlayerPrefs.GetInt("Friend.ListSortType", 0);

@@ -60,7 +60,7 @@ public class MenusGachaManager : MonoBehaviour
     private int diff_manual_height;
     [SerializeField]GameObject panelUserEquipDetail;
 
-    private BELSAREXAtlasCacheManager atlasManager;
+    private SUJAtlasCacheManager atlasManager;
     private enum ManagerStatus
     {
         Init,
@@ -557,7 +557,7 @@ public class MenusGachaManager : MonoBehaviour
         GachaEffectManager effectManager = mObjectEffectManager.GetComponent<GachaEffectManager>();
         UISprite poke = go.GetComponent<UISprite>();
         poke.atlas = effectManager.GachaUnitAtlasList[0];
-        poke.spriteName = BELSAREXAtlasCacheManager.GetUnitSpriteName(unitId);
+        poke.spriteName = SUJAtlasCacheManager.GetUnitSpriteName(unitId);
     }
 
     private void SetUnitFace(GameObject go,int unitId)
@@ -661,9 +661,9 @@ public class MenusGachaManager : MonoBehaviour
         mPanelGacha.transform.localPosition = new Vector3(0f, diff_manual_height, 0);
 
         SetPanel(PanelType.Gacha);
-        if(GameObject.Find("BELSAREXAtlasCacheManager") != null)
+        if(GameObject.Find("SUJAtlasCacheManager") != null)
         {
-            atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+            atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
         }
 
         //BGMを再生.

@@ -92,7 +92,7 @@ public class MenusHomeManager : MonoBehaviour {
 	private Hashtable AtlasListEquip = new Hashtable();
 
 	//使用アトラス管理クラスの本体
-	private BELSAREXAtlasCacheManager atlasManager = null;
+	private SUJAtlasCacheManager atlasManager = null;
 
 	private int stamp_bonus_count = 0;
 	private int login_count = 0;
@@ -126,7 +126,7 @@ public class MenusHomeManager : MonoBehaviour {
 		questCampaignCount	= 0;
 		SoundManager.Instance.PlayBGM( BGM_NUM.BGM_MAIN, true );
 		
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		
 		GameObject mmObj = GameObject.Find("MenuManager");
 		mmObj.GetComponent<MainMenuManager>().UpdateGlobalNaviInformation();
@@ -885,22 +885,22 @@ public class MenusHomeManager : MonoBehaviour {
 	{
 		UISprite	sprite		= this.m_LeaderUnitSprite.GetComponent<UISprite>();
 		this.m_LeaderUnitSprite.transform.FindChild("Indicator").gameObject.SetActive(true) ;
-		string		atlasName	= BELSAREXAtlasCacheManager.GetUnitAtlasName( unitId ) ;			//[NGUI]
+		string		atlasName	= SUJAtlasCacheManager.GetUnitAtlasName( unitId ) ;			//[NGUI]
 
-		string		bundleName	= BELSAREXAtlasCacheManager.GetUnitAssetBundleName( unitId ) ;	//[AB]
+		string		bundleName	= SUJAtlasCacheManager.GetUnitAssetBundleName( unitId ) ;	//[AB]
 
-		GameObject	ACMobj	= GameObject.Find("BELSAREXAtlasCacheManager") ;
+		GameObject	ACMobj	= GameObject.Find("SUJAtlasCacheManager") ;
 		if( ACMobj != null )
 		{
 			if( !this.AtlasListEquip.Contains(unitId) )
 			{
-				this.AtlasListUnit[unitId]	= ACMobj.GetComponent<BELSAREXAtlasCacheManager>().GetAtlas(atlasName, bundleName)  ;
+				this.AtlasListUnit[unitId]	= ACMobj.GetComponent<SUJAtlasCacheManager>().GetAtlas(atlasName, bundleName)  ;
 			}
 			yield return null;
 
 			sprite.atlas	= (UIAtlas)this.AtlasListUnit[unitId] ; // [NGUI][AB]
 			Debug.Log(sprite.atlas);
-			sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitSpriteName(unitId);
+			sprite.spriteName = SUJAtlasCacheManager.GetUnitSpriteName(unitId);
 			this.m_LeaderUnitSprite.transform.FindChild("Indicator").gameObject.SetActive(false) ;
 		}
 		yield return null;

@@ -49,7 +49,7 @@ public class MenusMessageManager : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-        atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+        atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 
         // フレンド一覧ソート
         currentListSortHighRow = (FriendSortHighRow)PlayerPrefs.GetInt("Friend.ListSortHighRow", (int)FriendSortHighRow.ROW);
@@ -1324,7 +1324,7 @@ public class MenusMessageManager : MonoBehaviour
     [SerializeField]
     GameObject panelUserDetail;
 
-    private BELSAREXAtlasCacheManager atlasManager;
+    private SUJAtlasCacheManager atlasManager;
 
     System.Collections.Hashtable AtlasListUnit = new System.Collections.Hashtable();
     System.Collections.Hashtable AtlasListEquip = new System.Collections.Hashtable();

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class MenusMissionManager : MonoBehaviour
 {
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 	private enum MISSION_CATEGORY
 	{
 		MISSION_CATEGORY_DAILY = 1,
@@ -1145,7 +1145,7 @@ public class MenusMissionManager : MonoBehaviour
 
 		bPopupOpen	= false;
 
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 
 		if (AllUnitList == null)
 		{

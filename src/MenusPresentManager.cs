@@ -36,7 +36,7 @@ public class MenusPresentManager : MonoBehaviour {
 	//プレゼント行のY座標の間隔
 	private const float DISTANCE_Y = -180f;
 	//アトラス管理クラス
-	BELSAREXAtlasCacheManager atlasManager;
+	SUJAtlasCacheManager atlasManager;
 	//ゲームオブジェクト
 	[SerializeField]
 	private GameObject Top;
@@ -620,7 +620,7 @@ public class MenusPresentManager : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Start () {
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		// 960 is the base layout height. Half of the extra height goes to each edge, e.g. a
 		// manualHeight of 1136 raises the top elements by 88 and lowers the bottom ones by 88.
 		// This uses integer division, so an odd difference loses half a unit.

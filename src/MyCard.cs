@@ -180,7 +180,7 @@ public class MyCard : MonoBehaviour
 								this.overCard.card.overlap = 5;
                             }
                             // overlapと通常カードと交換するジョーカー
-                            if (this.overCard.card.attrib == ATTRIB.ALL && this.overCard.card.number < this.card.number)
+                            if (this.overCard.card.attrib == ATTRIBUTE.ALL && this.overCard.card.number < this.card.number)
                             {
                                 this.overCard.card.number = this.card.number;
                                 Utility.SetSprite(this.overCard.gameObject,"SpriteCard",this.overCard.card.getCardImage());
@@ -415,10 +415,10 @@ public class MyCard : MonoBehaviour
 	{
 		// Jokers stack only on jokers below level 5; numbered cards stack only on cards with the
 		// same number, whatever their attribute.
-		if( card.attrib == ATTRIB.ALL  &&  mc.card.attrib == ATTRIB.ALL  &&  mc.card.overlap < 5 )
+		if( card.attrib == ATTRIBUTE.ALL  &&  mc.card.attrib == ATTRIBUTE.ALL  &&  mc.card.overlap < 5 )
 			return true;
 
-		if ( card.attrib != ATTRIB.ALL  &&  mc.card.attrib != ATTRIB.ALL  &&  mc.card.number == card.number )
+		if ( card.attrib != ATTRIBUTE.ALL  &&  mc.card.attrib != ATTRIBUTE.ALL  &&  mc.card.number == card.number )
 			return true;
 
 		return false;
@@ -439,11 +439,11 @@ public class MyCard : MonoBehaviour
 				int ngcard = resume.ngcard;
 				for(int i=1; i<resume.overlap; i++) {
 					CardInfo ngCard = new CardInfo(this.card.id, resume);
-					if (resume.attrib != ATTRIB.ALL)
+					if (resume.attrib != ATTRIBUTE.ALL)
 					{
 						// Each further level reads its attribute from the next 4 bits of ngcard,
-						// low bits first; jokers keep ATTRIB.ALL.
-						ngCard.attrib = (ATTRIB)(ngcard & 0x0F);
+						// low bits first; jokers keep ATTRIBUTE.ALL.
+						ngCard.attrib = (ATTRIBUTE)(ngcard & 0x0F);
 					}
 					this.panCard.addNgCard(ngCard);
 					ngcard = ngcard >> 4;
@@ -467,7 +467,7 @@ public class MyCard : MonoBehaviour
             }
             else if (isJoker && this.isJokerPicup())
             {
-                this.card.attrib = ATTRIB.ALL;
+                this.card.attrib = ATTRIBUTE.ALL;
 				this.card.number = 0;
 				// In the GORGEOUS event a joker has number 1 for a roll of 300 or below out of
 				// 1000, about 30.1 percent, otherwise 0.
@@ -583,23 +583,23 @@ public class MyCard : MonoBehaviour
 			case 0:
 				switch (id) {
 				case 0:
-					card.attrib = ATTRIB.FIRE;
+					card.attrib = ATTRIBUTE.FIRE;
 					card.number = 0;
 					break;
 				case 1:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 4;
 					break;
 				case 2:
-					card.attrib = ATTRIB.EARTH;
+					card.attrib = ATTRIBUTE.EARTH;
 					card.number = 5;
 					break;
 				case 3:
-					card.attrib = ATTRIB.WIND;
+					card.attrib = ATTRIBUTE.WIND;
 					card.number = 9;
 					break;
 				case 4:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 0;
 					break;
 				}
@@ -607,29 +607,29 @@ public class MyCard : MonoBehaviour
 			case 3:
 				switch (id) {
 				case 0:
-					card.attrib = ATTRIB.WIND;
+					card.attrib = ATTRIBUTE.WIND;
 					card.number = 0;
 					break;
 				case 1:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 3;
 					break;
 				case 2:
-					card.attrib = ATTRIB.EARTH;
+					card.attrib = ATTRIBUTE.EARTH;
 					card.number = 4;
 					break;
 				case 3:
-					card.attrib = ATTRIB.WIND;
+					card.attrib = ATTRIBUTE.WIND;
 					card.number = 8;
 					break;
 				case 4:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 9;
 					break;
 				}
 				break;
 			case 5:
-				card.attrib = ATTRIB.ICE;
+				card.attrib = ATTRIBUTE.ICE;
 				card.number = 1;
 				break;
 			case 8:
@@ -637,49 +637,49 @@ public class MyCard : MonoBehaviour
 			case 10:
 				switch (id) {
 				case 2:
-					card.attrib = ATTRIB.EARTH;
+					card.attrib = ATTRIBUTE.EARTH;
 					card.number = 2;
 					break;
 				case 3:
-					card.attrib = ATTRIB.WIND;
+					card.attrib = ATTRIBUTE.WIND;
 					card.number = 6;
 					break;
 				case 4:
-					card.attrib = ATTRIB.EARTH;
+					card.attrib = ATTRIBUTE.EARTH;
 					card.number = 11;
 					break;
 				}
 				break;
 			case 11:
-				card.attrib = ATTRIB.FIRE;
+				card.attrib = ATTRIBUTE.FIRE;
 				card.number = 3;
 				break;
 			case 14:
 				switch (id) {
 				case 0:
-					card.attrib = ATTRIB.FIRE;
+					card.attrib = ATTRIBUTE.FIRE;
 					card.number = 10;
 					break;
 				case 1:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 10;
 					break;
 				case 2:
-					card.attrib = ATTRIB.EARTH;
+					card.attrib = ATTRIBUTE.EARTH;
 					card.number = 11;
 					break;	
 				case 3:
-					card.attrib = ATTRIB.WIND;
+					card.attrib = ATTRIBUTE.WIND;
 					card.number = 12;
 					break;
 				case 4:
-					card.attrib = ATTRIB.HEAL;
+					card.attrib = ATTRIBUTE.HEAL;
 					card.number = 0;
 					break;
 				}
 				break;
 			case 16:
-				card.attrib = ATTRIB.ICE;
+				card.attrib = ATTRIBUTE.ICE;
 				card.number = 2;
 				break;
 			case 17:
@@ -687,23 +687,23 @@ public class MyCard : MonoBehaviour
 			case 19:
 				switch (id) {
 				case 0:
-					card.attrib = ATTRIB.FIRE;
+					card.attrib = ATTRIBUTE.FIRE;
 					card.number = 6;
 					break;
 				case 1:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 7;
 					break;
 				case 2:
-					card.attrib = ATTRIB.EARTH;
+					card.attrib = ATTRIBUTE.EARTH;
 					card.number = 8;
 					break;
 				case 3:
-					card.attrib = ATTRIB.HEAL;
+					card.attrib = ATTRIBUTE.HEAL;
 					card.number = 10;
 					break;
 				case 4:
-					card.attrib = ATTRIB.WIND;
+					card.attrib = ATTRIBUTE.WIND;
 					card.number = 0;
 					break;
 				}
@@ -711,28 +711,28 @@ public class MyCard : MonoBehaviour
 			}		
 		} else if (battle.tmResume.turnNow == 2) {
 			if (step == 24) {
-				card.attrib = ATTRIB.ALL;
+				card.attrib = ATTRIBUTE.ALL;
 				card.number = 0;
 			} else {
 				switch (id) {
 				case 0:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 7;
 					break;
 				case 1:
-					card.attrib = ATTRIB.ICE;
+					card.attrib = ATTRIBUTE.ICE;
 					card.number = 8;
 					break;
 				case 2:
-					card.attrib = ATTRIB.EARTH;
+					card.attrib = ATTRIBUTE.EARTH;
 					card.number = 8;
 					break;
 				case 3:
-					card.attrib = ATTRIB.FIRE;
+					card.attrib = ATTRIBUTE.FIRE;
 					card.number = 9;
 					break;
 				case 4:
-					card.attrib = ATTRIB.WIND;
+					card.attrib = ATTRIBUTE.WIND;
 					card.number = 6;
 					break;
 				}

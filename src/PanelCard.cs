@@ -105,7 +105,7 @@ public class PanelCard : MonoBehaviour
 	private float autoInterval;				/**< オート間隔 */
 
 	//unit skill
-	public ATTRIB usCardAttrib;
+	public ATTRIBUTE usCardAttrib;
 	public int usCardRate;
 	public int usCardPlus;
 	public bool usCardAllIntoFlg;
@@ -116,7 +116,7 @@ public class PanelCard : MonoBehaviour
 
 	//sealed
 	public int msSealedId;
-	public ATTRIB msSealedAttrib;
+	public ATTRIBUTE msSealedAttrib;
 
 	public bool isShuffleMax { get { return shuffleCount >= SHUFFLE_MAX; } }
 
@@ -235,7 +235,7 @@ public class PanelCard : MonoBehaviour
 			if (mc == null || mc.card == null || mc.msSealed) {
 				continue;
 			}
-			if (mc.card.attrib == ATTRIB.ALL) {
+			if (mc.card.attrib == ATTRIBUTE.ALL) {
 				jokerId = mc.id;
 			} else if (usCardAllIntoFlg || autoIsIntoCard (mc.card)) {
 				ids [count++] = mc.id;
@@ -251,8 +251,8 @@ public class PanelCard : MonoBehaviour
 	bool autoIsIntoCard (CardInfo ci)
 	{
 		//All封印
-		if (msSealedId != 1 && onBoard[0].attrib == ATTRIB.ALL ||
-			msSealedId != 2 && onBoard[1].attrib == ATTRIB.ALL) {
+		if (msSealedId != 1 && onBoard[0].attrib == ATTRIBUTE.ALL ||
+			msSealedId != 2 && onBoard[1].attrib == ATTRIBUTE.ALL) {
 			return true;
 		}
 		// A sealed side gets -1, so it can never match a distance.
@@ -266,7 +266,7 @@ public class PanelCard : MonoBehaviour
 		int[] ids = new int[5];
 		int count = 0;
 		foreach (MyCard mc in myCards) {
-			if (mc != null && mc.card != null && !mc.msSealed && mc.card.attrib != ATTRIB.ALL) {
+			if (mc != null && mc.card != null && !mc.msSealed && mc.card.attrib != ATTRIBUTE.ALL) {
 				ids [count++] = mc.id;
 			}
 		}
@@ -288,7 +288,7 @@ public class PanelCard : MonoBehaviour
 		MyCard src = null;
 		MyCard dst = null;
 		foreach (MyCard mc in myCards) {
-			if (mc != null && mc.card != null && !mc.msSealed && mc.card.attrib == ATTRIB.ALL) {
+			if (mc != null && mc.card != null && !mc.msSealed && mc.card.attrib == ATTRIBUTE.ALL) {
 				// Stops on the second joker found, so a joker stack is only tried with at least
 				// two jokers. kind is always 13 here, so the number branch below never runs.
 				if (++counts [13] > 1) {
@@ -306,7 +306,7 @@ public class PanelCard : MonoBehaviour
 				continue;
 			}
 			if (kind == 13) {
-				if (mc.card.attrib == ATTRIB.ALL) {
+				if (mc.card.attrib == ATTRIBUTE.ALL) {
 					dst = mc;
 					break;
 				}
@@ -602,14 +602,14 @@ public class PanelCard : MonoBehaviour
 	{
 		CardInfo[] cards = { new CardInfo (10), new CardInfo (11) };
 		if (dungeon.tutorialFlg) {
-			cards [0].setCard (ATTRIB.HEAL, 2);
-			cards [1].setCard (ATTRIB.HEAL, 7);
+			cards [0].setCard (ATTRIBUTE.HEAL, 2);
+			cards [1].setCard (ATTRIBUTE.HEAL, 7);
 		} else if (battle.tmResume.isResumeCard) {
 			cards [0].setCard (battle.tmResume.getCard (5));
 			cards [1].setCard (battle.tmResume.getCard (6));
 		} else {
-			cards [0].setCard (CardInfo.Attribute (ATTRIB.NONE, ATTRIB.NONE, 0), CardInfo.Number);
-			cards [1].setCard (CardInfo.Attribute (ATTRIB.NONE, ATTRIB.NONE, 0), CardInfo.Number);
+			cards [0].setCard (CardInfo.Attribute (ATTRIBUTE.NONE, ATTRIBUTE.NONE, 0), CardInfo.Number);
+			cards [1].setCard (CardInfo.Attribute (ATTRIBUTE.NONE, ATTRIBUTE.NONE, 0), CardInfo.Number);
 		}
 		intoCard (0, cards [0], 0);
 		intoCard (1, cards [1], 0);
@@ -626,7 +626,7 @@ public class PanelCard : MonoBehaviour
 	public bool isNgCard (CardInfo ci)
 	{
 		// Jokers never count as duplicates.
-		if (ci.attrib == ATTRIB.ALL) {
+		if (ci.attrib == ATTRIBUTE.ALL) {
 			return false;
 		}
 		foreach (CardInfo ng in ngCardList) {
@@ -681,7 +681,7 @@ public class PanelCard : MonoBehaviour
 	int getResumeNgCard (CardInfo ci)
 	{
 		int result = 0;
-		if (ci.attrib != ATTRIB.ALL && ci.overlap > 1) {
+		if (ci.attrib != ATTRIBUTE.ALL && ci.overlap > 1) {
 			foreach (CardInfo ng in ngCardList) {
 				if (ci.id == ng.id && ci.attrib != ng.attrib) {
 					// Packs the attribute of every other card stacked under this one into 4 bits
@@ -726,7 +726,7 @@ public class PanelCard : MonoBehaviour
 	{
 		int count = 0;
 		foreach (MyCard mc in myCards) {
-			if (mc != null && mc.card != null && mc.card.attrib == ATTRIB.ALL) {
+			if (mc != null && mc.card != null && mc.card.attrib == ATTRIBUTE.ALL) {
 				count += mc.card.overlap;
 			}
 		}
@@ -868,7 +868,7 @@ public class PanelCard : MonoBehaviour
 		initTimerStart ();
 		if (moveId < 0) {
 			//置けなかった
-			if (drag.card.attrib != ATTRIB.ALL) {
+			if (drag.card.attrib != ATTRIBUTE.ALL) {
 				dispBad (moveId + 2);
 			}
 			stopCard ();
@@ -907,7 +907,7 @@ public class PanelCard : MonoBehaviour
 			// Two or more stacked jokers start the joker chain, handled by ultimateJoker through
 			// ultimateView. ultimateCount is 0 to 3 here and selects the sprite, sound and card
 			// count.
-			int numJoker = drag.card.attrib == ATTRIB.ALL ? drag.card.overlap : 0;
+			int numJoker = drag.card.attrib == ATTRIBUTE.ALL ? drag.card.overlap : 0;
 			if (numJoker >= 2) {
 				// Joker number 0 uses the first atlas and sound row. Any other number uses the
 				// second row.
@@ -1017,7 +1017,7 @@ public class PanelCard : MonoBehaviour
 			comboMaxNum = comboNowNum;
 			battle.startLeaderSkillUsed (comboMaxNum);
 		}
-		if (ci.attrib == ATTRIB.ALL && ci.overlap > 1 && battle.tmResume.jokerOverlap < ci.overlap) {
+		if (ci.attrib == ATTRIBUTE.ALL && ci.overlap > 1 && battle.tmResume.jokerOverlap < ci.overlap) {
 			battle.tmResume.jokerOverlap = ci.overlap;
 		}
 	}
@@ -1042,18 +1042,18 @@ public class PanelCard : MonoBehaviour
 		}
 		// A joker can go on any field card that is not already a joker. It tries the dropped side
 		// first, then left, then right.
-		if (ci.attrib == ATTRIB.ALL) {
-			if (onBoard [side].attrib != ATTRIB.ALL) {
+		if (ci.attrib == ATTRIBUTE.ALL) {
+			if (onBoard [side].attrib != ATTRIBUTE.ALL) {
 				return side;
 			}
-			if (left && onBoard [0].attrib != ATTRIB.ALL) {
+			if (left && onBoard [0].attrib != ATTRIBUTE.ALL) {
 				return 0;
 			}
-			if (right && onBoard [1].attrib != ATTRIB.ALL) {
+			if (right && onBoard [1].attrib != ATTRIBUTE.ALL) {
 				return 1;
 			}
 		} else {
-			if (onBoard [side].attrib == ATTRIB.ALL) {
+			if (onBoard [side].attrib == ATTRIBUTE.ALL) {
 				return side;
 			}
 			// A sealed side gets distance 0, which never equals 1, so it can only be chosen
@@ -1077,10 +1077,10 @@ public class PanelCard : MonoBehaviour
 			if (dist2 == 1) {
 				return 1;
 			}
-			if (left && onBoard [0].attrib == ATTRIB.ALL) {
+			if (left && onBoard [0].attrib == ATTRIBUTE.ALL) {
 				return 0;
 			}
-			if (right && onBoard [1].attrib == ATTRIB.ALL) {
+			if (right && onBoard [1].attrib == ATTRIBUTE.ALL) {
 				return 1;
 			}
 		}
@@ -1092,10 +1092,10 @@ public class PanelCard : MonoBehaviour
 	int getIntoDirection (CardInfo ci, float xpos, bool isDrag)
 	{
 		int side = xpos < 0f ? 0 : 1;
-		if (!isDrag && (onBoard [0].attrib == ATTRIB.ALL || onBoard [1].attrib == ATTRIB.ALL)) {
-			if (onBoard [0].attrib != ATTRIB.ALL) {
+		if (!isDrag && (onBoard [0].attrib == ATTRIBUTE.ALL || onBoard [1].attrib == ATTRIBUTE.ALL)) {
+			if (onBoard [0].attrib != ATTRIBUTE.ALL) {
 				side = 0;
-			} else if (onBoard [1].attrib != ATTRIB.ALL) {
+			} else if (onBoard [1].attrib != ATTRIBUTE.ALL) {
 				side = 1;
 			}
 		}
@@ -1210,7 +1210,7 @@ public class PanelCard : MonoBehaviour
 					// The last two cards of a joker chain are always jokers. A forced combo
 					// (ultimateType 10 and above) never adds jokers.
 					if (ultimateType < 10 && ultimateIndex >= ultimateCount - 2) {
-						ult.card.attrib = ATTRIB.ALL;
+						ult.card.attrib = ATTRIBUTE.ALL;
 						ult.card.number = battle.eventId == Dungeon.EVENT.GORGEOUS ? 1 : 0;
 						break;
 					}
@@ -1263,7 +1263,7 @@ public class PanelCard : MonoBehaviour
 		reverseCount = 0;
 		int count = 0;
 		foreach (MyCard mc in myCards) {
-			if (mc != null && mc.card != null && mc.card.attrib != ATTRIB.ALL) {
+			if (mc != null && mc.card != null && mc.card.attrib != ATTRIBUTE.ALL) {
 				count++;
 			}
 		}
@@ -1273,7 +1273,7 @@ public class PanelCard : MonoBehaviour
 		int[] ids = new int[count];
 		int n = 0;
 		foreach (MyCard mc in myCards) {
-			if (mc != null && mc.card != null && mc.card.attrib != ATTRIB.ALL) {
+			if (mc != null && mc.card != null && mc.card.attrib != ATTRIBUTE.ALL) {
 				ids [n++] = mc.id;
 			}
 		}
@@ -1304,7 +1304,7 @@ public class PanelCard : MonoBehaviour
 		yield return new WaitForSeconds (0.05f);
 
 		removeNgCard (mc.card);
-		mc.card.attrib = ATTRIB.ALL;
+		mc.card.attrib = ATTRIBUTE.ALL;
 		mc.card.number = reverseType;
 		mc.card.overlap = 1;
 		mc.dispCard (20);
@@ -1404,7 +1404,7 @@ public class PanelCard : MonoBehaviour
 		}
 	}
 
-	public IEnumerator startSealedCardAttrib (ATTRIB attrib, Action callback = null)
+	public IEnumerator startSealedCardAttrib (ATTRIBUTE attrib, Action callback = null)
 	{
 		if (attrib != 0) {
 			GameObject gobj = Utility.CreatePrefab ("ATTRIB", prefabSealedA, ccSealed, -1);
@@ -1433,7 +1433,7 @@ public class PanelCard : MonoBehaviour
 
 	public void stopSealedCardAttrib ()
 	{
-		msSealedAttrib = ATTRIB.NONE;
+		msSealedAttrib = ATTRIBUTE.NONE;
 	}
 
 	//カードを裏返す

@@ -8,7 +8,7 @@ public class PanelDetailManager : MonoBehaviour
 {
 		GameObject PanelDetail;
 
-		BELSAREXAtlasCacheManager atlasManager;
+		SUJAtlasCacheManager atlasManager;
 		private Hashtable AtlasListUnit = new Hashtable();
 		private Hashtable AtlasListEquip = new Hashtable();
 	
@@ -17,7 +17,7 @@ public class PanelDetailManager : MonoBehaviour
         // The panel is this object's parent, so the position, tween and child lookups all act on
         // the parent. The panel starts at x=700 so that MoveDetailRight can slide it in to 0.
         PanelDetail = transform.parent.gameObject;
-        atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+        atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
         PanelDetail.transform.localPosition = new Vector3 (700, 0);
         PanelDetail.transform.localScale = Vector3.one;
 
@@ -126,7 +126,7 @@ public class PanelDetailManager : MonoBehaviour
     public void setEquipData(int user_id)
     {
         PanelDetail = transform.parent.gameObject;
-        atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+        atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
         PanelDetail.transform.localPosition = new Vector3(700, 0);
         PanelDetail.transform.localScale = Vector3.one;
 
@@ -284,7 +284,7 @@ public class PanelDetailManager : MonoBehaviour
         {
             int currentLvExp = GetUnitCurrentLvExp(lv, max_lv);
             int currentHavingExp = GetUnitCurrentHavingExp(lv, max_lv, exp);
-            float a = Utility.ToRoundDown((float)currentHavingExp / (float)currentLvExp, 2);
+            float a = (float)Utility.ToRoundDown((float)currentHavingExp / (float)currentLvExp, 2);
             // A zero ratio is bumped to a tiny value, so the width becomes (int)(gageWidth *
             // 0.001), which is usually 0 anyway for gauges under 1000 pixels.
             if (a == 0) a = 0.001f;
@@ -345,7 +345,7 @@ public class PanelDetailManager : MonoBehaviour
         {
             int currentLvExp = GetEquipCurrentLvExp(lv, max_lv);
             int currentHavingExp = GetEquipCurrentHavingExp(lv, max_lv, exp);
-            float a = Utility.ToRoundDown((float)currentHavingExp / (float)currentLvExp, 2);
+            float a = (float)Utility.ToRoundDown((float)currentHavingExp / (float)currentLvExp, 2);
             if (a == 0) a = 0.001f;
             return (int)(gageWidth * a);
         }
@@ -464,14 +464,14 @@ public class PanelDetailManager : MonoBehaviour
 		PanelDetail.transform.FindChild ("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(true);
 
 
-		string atlasName = BELSAREXAtlasCacheManager.GetUnitAtlasName(unitId);
-		string bundleName = BELSAREXAtlasCacheManager.GetUnitAssetBundleName(unitId);
+		string atlasName = SUJAtlasCacheManager.GetUnitAtlasName(unitId);
+		string bundleName = SUJAtlasCacheManager.GetUnitAssetBundleName(unitId);
 		UIAtlas mAtlas = atlasManager.GetUnitAtlas(unitId);
 
 		// This yields one frame so the indicator can draw before the sprite switches.
 		yield return null;
 		sprite.atlas = mAtlas;
-		sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitSpriteName(unitId);
+		sprite.spriteName = SUJAtlasCacheManager.GetUnitSpriteName(unitId);
 
 		PanelDetail.transform.FindChild ("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(false);
 		yield return null;
@@ -484,8 +484,8 @@ public class PanelDetailManager : MonoBehaviour
 		PanelDetail.transform.FindChild ("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(true);
 
 
-		string atlasName = BELSAREXAtlasCacheManager.GetEquipAtlasName(equipId);
-		string bundleName = BELSAREXAtlasCacheManager.GetEquipAssetBundleName(equipId);
+		string atlasName = SUJAtlasCacheManager.GetEquipAtlasName(equipId);
+		string bundleName = SUJAtlasCacheManager.GetEquipAssetBundleName(equipId);
 		// The equipment atlas is looked up once per id and kept in this panel's table. If
 		// atlasManager is null, nothing is stored, and the sprite gets a null atlas.
 		if (!AtlasListEquip.Contains(equipId) && atlasManager != null) {
@@ -494,7 +494,7 @@ public class PanelDetailManager : MonoBehaviour
 
 		yield return null;
 		sprite.atlas = (UIAtlas)AtlasListEquip[equipId];
-		sprite.spriteName = BELSAREXAtlasCacheManager.GetEquipSpriteName(equipId);
+		sprite.spriteName = SUJAtlasCacheManager.GetEquipSpriteName(equipId);
 
 		PanelDetail.transform.FindChild ("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(false);
 		yield return null;

@@ -10,7 +10,7 @@ using MiniJSON;
 public class PanelLocalDetailManager : MonoBehaviour {
 
 	GameObject PanelDetail;
-	BELSAREXAtlasCacheManager atlasManager = null;
+	SUJAtlasCacheManager atlasManager = null;
 	/// <summary>
 	/// Per-instance atlas caches keyed by unit id or equip id. They only avoid a second GetAtlas
 	/// call within this one panel's life.
@@ -59,7 +59,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		PanelDetail = transform.parent.gameObject;
 		scene_name = sceneName;
 		// image Cache manager
-		atlasManager = GameObject.Find ("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find ("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		
 		// Init
 		PanelDetail.transform.localPosition = new Vector3(700f,0f);
@@ -126,7 +126,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		PanelDetail.transform.FindChild("Footer/Unit/LabelHp").GetComponent<UILabel>().text = hp.ToString();
 		PanelDetail.transform.FindChild("Footer/Unit/LabelAtk").GetComponent<UILabel>().text = atk.ToString();
 		PanelDetail.transform.FindChild("Footer/Unit/LabelGenkaiToppa").GetComponent<UILabel>().text = limitCount.ToString();
-		if (!BELSAREXDefinition.isSpecialUnit(my_id)) {
+		if (!SUJDefinition.isSpecialUnit(my_id)) {
 			// The skill level is shown out of a fixed 5, the same value the training-button rule
 			// below treats as maxed.
 			PanelDetail.transform.FindChild("Footer/Unit/LabelSkillName").GetComponent<UILabel>().text =my_skill.name + "  (Lv" + skillLv.ToString() + "/" + 5.ToString() + ")";
@@ -144,7 +144,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 
 			// 特殊パネルか Maxであれば表示しない
 
-		if (BELSAREXDefinition.isSpecialUnit(my_id) || ( skillLv == 5 && lv == max_lv ) || scene_name != "UnitList" && scene_name != "UnitEdit") {
+		if (SUJDefinition.isSpecialUnit(my_id) || ( skillLv == 5 && lv == max_lv ) || scene_name != "UnitList" && scene_name != "UnitEdit") {
 			PanelDetail.transform.FindChild("Header/SpriteToTraining").gameObject.SetActive(false);
 		}
 		// 覚醒ボタン
@@ -174,7 +174,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		PanelDetail = transform.parent.gameObject;
 		scene_name = sceneName;
 		// image Cache manager
-		atlasManager = GameObject.Find ("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find ("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		
 		// Init
 		PanelDetail.transform.localPosition = new Vector3(700f,0f);
@@ -223,7 +223,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 			PanelDetail.transform.FindChild("Footer/Equip/Exp/LabelFameNumber").GetComponent<UILabel>().text = GetEquipCurrentHavingExp(equip_master) + "/" + GetEquipCurrentLvExp(equip_master);
 
 
-			if (!BELSAREXDefinition.isSpecialEquip(equip_id)) {
+			if (!SUJDefinition.isSpecialEquip(equip_id)) {
 				// Equip skills are keyed as ten entries per group, indexed by level. Example:
 				// group 2 at level 3 gives key 13. The entry must exist, or the lookup throws.
 				PanelDetail.transform.FindChild("Footer/Equip/LabelSkillName").GetComponent<UILabel>().text = skill_list[( equip_master.skill_group - 1) * 10 + lv].name;
@@ -242,7 +242,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 
 			// Unlike units, the equip training rule checks only the level cap, because equips have
 			// no skill level.
-			if (BELSAREXDefinition.isSpecialEquip(equip_id) || lv == max_lv || scene_name != "UnitList" && scene_name != "UnitEdit") {
+			if (SUJDefinition.isSpecialEquip(equip_id) || lv == max_lv || scene_name != "UnitList" && scene_name != "UnitEdit") {
 				PanelDetail.transform.FindChild("Header/SpriteToTraining").gameObject.SetActive(false);
 			}
 
@@ -537,8 +537,8 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		UISprite sprite = PanelDetail.transform.FindChild("UnitEdit_DetailUnit").GetComponent<UISprite>();
 		PanelDetail.transform.FindChild("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(true);		
 
-		string atlasName = BELSAREXAtlasCacheManager.GetUnitAtlasName(unitId);
-		string bundleName = BELSAREXAtlasCacheManager.GetUnitAssetBundleName(unitId);
+		string atlasName = SUJAtlasCacheManager.GetUnitAtlasName(unitId);
+		string bundleName = SUJAtlasCacheManager.GetUnitAssetBundleName(unitId);
 		// The atlas is fetched once per id for this panel. If atlasManager is null, nothing is
 		// cached, and the atlas read later is null.
 		if (!AtlasListUnit.Contains(unitId) ) {
@@ -551,7 +551,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		sprite.atlas = (UIAtlas)AtlasListUnit[unitId];
 
 		// スプライト名は　alt_[m_unit_id]-hd のような形式で保存されている。
-		sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitSpriteName(unitId);
+		sprite.spriteName = SUJAtlasCacheManager.GetUnitSpriteName(unitId);
 
 		PanelDetail.transform.FindChild("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(false);
 		yield return null;
@@ -564,8 +564,8 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		UISprite sprite = PanelDetail.transform.FindChild("UnitEdit_DetailUnit").GetComponent<UISprite>();
 		PanelDetail.transform.FindChild("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(true);		
 
-		string atlasName = BELSAREXAtlasCacheManager.GetEquipAtlasName(equipId);
-		string bundleName = BELSAREXAtlasCacheManager.GetEquipAssetBundleName(equipId);
+		string atlasName = SUJAtlasCacheManager.GetEquipAtlasName(equipId);
+		string bundleName = SUJAtlasCacheManager.GetEquipAssetBundleName(equipId);
 		if (!AtlasListEquip.Contains(equipId) ) {
 			if (atlasManager!= null) {
 				AtlasListEquip[equipId] = atlasManager.GetAtlas(atlasName, bundleName);
@@ -575,7 +575,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		sprite.atlas = (UIAtlas)AtlasListEquip[equipId];
 
 		// スプライト名は　alt_[m_unit_id]-hd のような形式で保存されている。
-		sprite.spriteName = BELSAREXAtlasCacheManager.GetEquipSpriteName(equipId);
+		sprite.spriteName = SUJAtlasCacheManager.GetEquipSpriteName(equipId);
 
 		PanelDetail.transform.FindChild("UnitEdit_DetailUnit/Indicator").gameObject.SetActive(false);
 		yield return null;

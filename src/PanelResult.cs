@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using BELSAREX.Define;
 using UnityEngine;
 
 public class PanelResult : MonoBehaviour
@@ -779,10 +778,10 @@ public class PanelResult : MonoBehaviour
 		boxWaitStep();
 		switch (item.type) {
 		case ITEM.TYPE.UNIT:
-			setUnitGet(BELSAREXDefinition.isSpecialUnit(item.id) ? eANIM.UNIT_9000 : eANIM.UNIT_NORMAL);
+			setUnitGet(SUJDefinition.isSpecialUnit(item.id) ? eANIM.UNIT_9000 : eANIM.UNIT_NORMAL);
 			break;
 		case ITEM.TYPE.EQUIP:
-			setEquipGet(BELSAREXDefinition.isSpecialEquip(item.id) ? eANIM.EQUIP_9000 : eANIM.EQUIP_NORMAL);
+			setEquipGet(SUJDefinition.isSpecialEquip(item.id) ? eANIM.EQUIP_9000 : eANIM.EQUIP_NORMAL);
 			break;
 		case ITEM.TYPE.ITEM:
 			setItemGet();
@@ -807,7 +806,7 @@ public class PanelResult : MonoBehaviour
 		m_units unit = tmClear.mUnits[tmClear.drop_items[boxIndex].id];
 		GameObject animObject = setBoxAnimation(anim);
 		adjustPanelPosition(animObject, "DungeonResult_Unit_00/Panel", true);
-		UISprite sprite = Utility.SetSprite(animObject, "DungeonResult_Unit_02", BELSAREXAtlasCacheManager.GetUnitSpriteName(unit.id), -1, true);
+		UISprite sprite = Utility.SetSprite(animObject, "DungeonResult_Unit_02", SUJAtlasCacheManager.GetUnitSpriteName(unit.id), -1, true);
 		sprite.atlas = getAtlasList("unit", unit.id);
 		GameObject panel = Utility.Find(animObject, "DungeonResult_Unit_00/Panel");
 		Utility.SetLabelText(panel, "LabelName", unit.name);
@@ -836,7 +835,7 @@ public class PanelResult : MonoBehaviour
 		GameObject animObject = setBoxAnimation(anim);
 		adjustPanelPosition(animObject, "DungeonResult_Equip_02/Panel", true);
 		adjustPanelPosition(animObject, "DungeonResult_Equip_05/Panel", false);
-		UISprite sprite = Utility.SetSprite(animObject, "DungeonResult_Equip_03", BELSAREXAtlasCacheManager.GetEquipSpriteName(equip.id), -1, true);
+		UISprite sprite = Utility.SetSprite(animObject, "DungeonResult_Equip_03", SUJAtlasCacheManager.GetEquipSpriteName(equip.id), -1, true);
 		sprite.atlas = getAtlasList("equip", equip.id);
 		GameObject panel = Utility.Find(animObject, "DungeonResult_Equip_02/Panel");
 		Utility.SetLabelText(panel, "LabelName", equip.name);
@@ -1150,7 +1149,7 @@ public class PanelResult : MonoBehaviour
 			if (tmClear.first_item[0].type == ITEM.TYPE.EQUIP) {
 				m_equips equip = tmClear.mEquips[tmClear.first_item[0].id];
 				string equipPath = popupAnim == eANIM.QUEST_INTRO ? "Quest_Result_Firstclear_Intro_02" : "Quest_Result_Firstclear_End_02";
-				UISprite equipSprite = Utility.SetSprite(gobj, equipPath, BELSAREXAtlasCacheManager.GetEquipSpriteName(equip.id), -1, true);
+				UISprite equipSprite = Utility.SetSprite(gobj, equipPath, SUJAtlasCacheManager.GetEquipSpriteName(equip.id), -1, true);
 				equipSprite.atlas = getAtlasList("equip", equip.id);
 			}
 			break;
@@ -1160,7 +1159,7 @@ public class PanelResult : MonoBehaviour
 				if (tmClear.clear_items[0].type == ITEM.TYPE.UNIT) {
 					m_units unit = tmClear.mUnits[tmClear.clear_items[0].id];
 					string unitPath = popupAnim == eANIM.CLEAR_INTRO ? "DungeonResult_DungeonAllClearLayer_Allclear_Intro_02" : "DungeonResult_DungeonAllClearLayer_Allclear_End_02";
-					UISprite unitSprite = Utility.SetSprite(gobj, unitPath, BELSAREXAtlasCacheManager.GetUnitSpriteName(unit.id), -1, true);
+					UISprite unitSprite = Utility.SetSprite(gobj, unitPath, SUJAtlasCacheManager.GetUnitSpriteName(unit.id), -1, true);
 					unitSprite.atlas = getAtlasList("unit", unit.id);
 					unitSprite.transform.localPosition = Vector3.zero;
 					unitPath = popupAnim == eANIM.CLEAR_INTRO ? "DungeonResult_DungeonAllClearLayer_Allclear_Intro_03" : "DungeonResult_DungeonAllClearLayer_Allclear_End_03";

@@ -45,7 +45,7 @@ public class QuestCoopManager : MonoBehaviour {
     int paramMoney = 1;
     int paramFame = 1;
 
-    BELSAREXAtlasCacheManager atlasManager;
+    SUJAtlasCacheManager atlasManager;
 
     private bool isRewardDetail = false;
     void onPressBack() {
@@ -222,11 +222,11 @@ public class QuestCoopManager : MonoBehaviour {
         switch (itemType) {
             case 1:
                 sprite.atlas = atlasManager.GetUnitFaceAtlas(itemId);
-                sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName((itemId));
+                sprite.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName((itemId));
                 break;
             case 2:
                 sprite.atlas = atlasManager.GetEquipListAtlas(itemId);
-                sprite.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(itemId);
+                sprite.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(itemId);
                 break;
             case 3:
                 break;
@@ -358,7 +358,7 @@ public class QuestCoopManager : MonoBehaviour {
         // SwitchScene.
         PlayerPrefs.SetInt("Dungeon.QuestId", new TMemberRequest().getData().m_request_id);
         PlayerPrefs.SetInt("Dungeon.RaidPartyId", new TMember().getData().main_t_member_deck_second_id);
-        PlayerPrefs.SetInt("Dungeon.Type", (int)BELSAREXDefinition.DungeonType.DUNGEON_TYPE_PARTY);
+        PlayerPrefs.SetInt("Dungeon.Type", (int)Dungeon.MAP_TYPE.RAID);
         // QuestStart and EventId are written as 0 for a cooperative join.
         PlayerPrefs.SetInt("Dungeon.QuestStart", 0);
         PlayerPrefs.SetInt("Dungeon.EventId", 0);
@@ -401,7 +401,7 @@ public class QuestCoopManager : MonoBehaviour {
             : $"[241200]{requestInfo.item[1].item_num}[-]";
 
         //クリアステータスの表示
-        TMemberRequestClear check = new TMemberRequestClear().getDataById(Id);
+        t_member_request_clears check = new TMemberRequestClear().getDataById(Id);
 
         PopupPanel.transform.FindChild("OptionPopUP/QuestStatus/Label_ClearStatus").GetComponent<UILabel>().text = (check != null) ? "クリア済" : "未クリア";
         //参加人数の表示
@@ -499,12 +499,12 @@ public class QuestCoopManager : MonoBehaviour {
 
         // Only the out values are used; each call overwrites check. If no campaign is open, the
         // value written to the out parameter is what the labels compare against 1.
-        check = Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST, out paramMoney);
-        check = Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST, out paramFame);
+        check = Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST, out paramMoney);
+        check = Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST, out paramFame);
     }
 
     void Start() {
-        atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+        atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 
         //画面の大きさにより、位置を調整
         int screenHeight = (GameObject.Find("UI Root") ?? this.gameObject).transform.GetComponent<UIRoot>().manualHeight;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SUJDefinition;
+using static SUJDefinition;
 
 public class QuestEventCoopManager : MonoBehaviour {
 	/// <summary>

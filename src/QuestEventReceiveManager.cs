@@ -46,7 +46,7 @@ public class QuestEventReceiveManager : MonoBehaviour
 	private Dictionary<int, m_requests> requests_view;
 	private Dictionary<int, t_member_requests_emergency> request_emergency;
 
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 
 	//討伐ランクのボス数の閾値 
 	private const int MAX_BOSS_BY_RANK = 10;
@@ -194,11 +194,11 @@ public class QuestEventReceiveManager : MonoBehaviour
 			break;
 		case 1:
 			sprite.atlas =atlasManager.GetUnitFaceAtlas(itemId);
-			sprite.spriteName =BELSAREXAtlasCacheManager.GetUnitFaceSpriteName( itemId );
+			sprite.spriteName =SUJAtlasCacheManager.GetUnitFaceSpriteName( itemId );
 			break;
 		case 2:
 			sprite.atlas =atlasManager.GetEquipListAtlas(itemId);
-			sprite.spriteName =BELSAREXAtlasCacheManager.GetEquipListSpriteName( itemId );
+			sprite.spriteName =SUJAtlasCacheManager.GetEquipListSpriteName( itemId );
 			break;
 		case 3:
 			break;
@@ -261,7 +261,7 @@ public class QuestEventReceiveManager : MonoBehaviour
 		UISprite sprite_enemy = PopupPanel.transform.FindChild( "OptionPopUP/QuestStatus/Sprite_Enemy" ).GetComponent<UISprite>();
 		UIAtlas atlas = atlasManager.GetQuestIconAtlas( requests[k+1].m_request_boss_id );
 		sprite_enemy.atlas =  atlas;
-		sprite_enemy.spriteName = BELSAREXAtlasCacheManager.GetQuestIconSpriteName( requests[k+1].m_request_boss_id );
+		sprite_enemy.spriteName = SUJAtlasCacheManager.GetQuestIconSpriteName( requests[k+1].m_request_boss_id );
 		
 		string clear = string.Empty;
 		// Clear status is looked up by k+1, which assumes the same id scheme as the lookups above.
@@ -591,7 +591,7 @@ public class QuestEventReceiveManager : MonoBehaviour
 
 		eventId = PlayerPrefs.GetInt( "Dungeon.EventId" );
 		
-		atlasManager = GameObject.Find( "BELSAREXAtlasCacheManager" ).GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find( "SUJAtlasCacheManager" ).GetComponent<SUJAtlasCacheManager>();
 		MRequestBosses mRequestBoss = new MRequestBosses((Dungeon.EVENT)eventId);
 		request_bosses = mRequestBoss.getAllData();	
 
@@ -722,18 +722,18 @@ public class QuestEventReceiveManager : MonoBehaviour
 		foreach( int Id in campaignList.Keys ) {
 			switch( campaignList[Id].type )
 			{
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST:
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST:
 
 				// point is overwritten on each call. The label ends up showing the last open
 				// campaign, which is also the only one kept when the list has one entry.
-				if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST,out point)){
+				if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST,out point)){
 					arrayQuestCampaign.Add( string.Format("獲得クリア報酬{0}倍中", point));
 					uiLabelQuestCampaign.text = string.Format("獲得クリア報酬{0}倍中", point);
 				}
 				break;
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST:
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST:
 
-				if (Utility.isOpenCampaign( BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST,out point)){
+				if (Utility.isOpenCampaign( SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST,out point)){
 					arrayQuestCampaign.Add( string.Format("レアドロップ率{0}倍中", point));
 					uiLabelQuestCampaign.text = 	string.Format("レアドロップ率{0}倍中", point);
 				}
@@ -759,8 +759,8 @@ public class QuestEventReceiveManager : MonoBehaviour
 	{
 		// Both out params are set on every call, so a closed campaign leaves whatever value
 		// isOpenCampaign writes, and SetRequest shows the multiplier only when it is not 1.
-		Utility.isOpenCampaign( BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST ,out this.paramMoney);
-		Utility.isOpenCampaign( BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST ,out this.paramFame);
+		Utility.isOpenCampaign( SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST ,out this.paramMoney);
+		Utility.isOpenCampaign( SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST ,out this.paramFame);
 
 	}
 

@@ -19,7 +19,7 @@ public class QuestFailureManager : MonoBehaviour {
   [SerializeField] GameObject QuestResultPrefab;
   [SerializeField] GameObject Boss;
   [SerializeField] GameObject panelUserDetail;
-  private BELSAREXAtlasCacheManager atlasManager;
+  private SUJAtlasCacheManager atlasManager;
 
   private t_member_requests tmr;
   private Dictionary<int, t_member_request_coops> tmrc;
@@ -72,7 +72,7 @@ public class QuestFailureManager : MonoBehaviour {
     int MainDeckId = data.main_t_member_deck_second_id;
     int unitId = dataDecks.getLeaderUnitIdByDeckId(MainDeckId);
     t_member_units_with_master unit = new TMemberUnit().getForId(unitId);
-    atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+    atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
     GameObject accountScrollGo = PanelFailure.transform.FindChild ("Top/Scroll/ScrollPanel/Base/Scroll View").gameObject;
 
     // Instance
@@ -84,7 +84,7 @@ public class QuestFailureManager : MonoBehaviour {
     Sprite_Unitface.name = data.id.ToString();
     UISprite sprite_UnitList = Sprite_Unitface.GetComponent<UISprite> ();
     sprite_UnitList.atlas = atlasManager.GetUnitFaceAtlas (unit.m_unit_id);
-    sprite_UnitList.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName (unit.m_unit_id);
+    sprite_UnitList.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName (unit.m_unit_id);
     UILabel Label_YourName = go.transform.FindChild("Label_Name").GetComponent<UILabel>();
     Label_YourName.text = data.name;
     UILabel Label_TotalDamage = go.transform.FindChild("Label_TotalDamage").GetComponent<UILabel>();
@@ -184,7 +184,7 @@ public class QuestFailureManager : MonoBehaviour {
     int MainDeckId = data.main_t_member_deck_second_id;
     int unitId = dataDecks.getLeaderUnitIdByDeckId(MainDeckId);
     t_member_units_with_master unit = new TMemberUnit().getForId(unitId);
-    atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+    atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
     GameObject accountScrollGo = PanelFailure.transform.FindChild ("Top/Scroll/ScrollPanel/Base/Scroll View").gameObject;
 
     // Instance

@@ -18,14 +18,14 @@ public class QuestManager : MonoBehaviour {
 	[SerializeField]
 	private GameObject QuestInPage;
 	// アトラス管理クラス
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 	private int eventId;
 
 	void Start () {
 		// イベントの判別をハードコーティング
 		eventId = PlayerPrefs.GetInt( "Dungeon.EventId" );
 
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		// BGM再生
 		SoundManager.Instance.PlayBGM( BGM_NUM.BGM_QUEST, true );
 
@@ -97,7 +97,7 @@ public class QuestManager : MonoBehaviour {
 		Boss.transform.FindChild("Sprite_Enemy").GetComponent<UISprite>().atlas = atlasManager.GetQuestIconAtlas(m_request_bosses_Data[mission_id].id);
 		// Both boss and request dictionaries are indexed by the stored m_request_id, so a master
 		// record missing for that id throws here.
-		Boss.transform.FindChild("Sprite_Enemy").GetComponent<UISprite>().spriteName = BELSAREXAtlasCacheManager.GetQuestIconSpriteName(m_request_bosses_Data[mission_id].id);
+		Boss.transform.FindChild("Sprite_Enemy").GetComponent<UISprite>().spriteName = SUJAtlasCacheManager.GetQuestIconSpriteName(m_request_bosses_Data[mission_id].id);
 
 
 		// ミッション名

@@ -83,7 +83,7 @@ public class QuestReceiveManager : MonoBehaviour {
 	/// <summary>
 	/// アトラス管理クラス
 	/// </summary>
-	BELSAREXAtlasCacheManager atlasManager;
+	SUJAtlasCacheManager atlasManager;
 
 	/// <summary>
   /// 最大ボス数
@@ -239,12 +239,12 @@ public class QuestReceiveManager : MonoBehaviour {
 		// ユニット
 		case 1 :
 			sprite.atlas = atlasManager.GetUnitFaceAtlas( itemId );
-			sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName( itemId );
+			sprite.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName( itemId );
 			break;
 		// 装備
 		case 2 :
 			sprite.atlas = atlasManager.GetEquipListAtlas( itemId );
-			sprite.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName( itemId );
+			sprite.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName( itemId );
 			break;
 		case 3 :
 			break;
@@ -315,7 +315,7 @@ public class QuestReceiveManager : MonoBehaviour {
 		UISprite spriteEnemy = PopupPanel.transform.FindChild("OptionPopUP/QuestStatus/Sprite_Enemy").GetComponent<UISprite>();
 		UIAtlas atlas = atlasManager.GetQuestIconAtlas(request_bosses[data + 1].id);
 		spriteEnemy.atlas = atlas;
-		spriteEnemy.spriteName = BELSAREXAtlasCacheManager.GetQuestIconSpriteName(request_bosses[data + 1].id);
+		spriteEnemy.spriteName = SUJAtlasCacheManager.GetQuestIconSpriteName(request_bosses[data + 1].id);
 
     string getStatus = string.Empty;
 
@@ -749,15 +749,15 @@ public class QuestReceiveManager : MonoBehaviour {
 		// どのキャンペーンが開催中か見つける
 		foreach (int key in ht.Keys) {
 			switch (ht[key].type) {
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST:
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST:
 				// クエスト成功ドロップ報酬
-				if( Utility.isOpenCampaign( BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST, out effect ) ){
+				if( Utility.isOpenCampaign( SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST, out effect ) ){
 					arrayQuestCampaign.Add("獲得クリア報酬" + effect + "倍中");
 					text.text = "獲得クリア報酬" + effect + "倍中";
 				}
 				break;
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST:
-				if( Utility.isOpenCampaign( BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST, out effect ) ){
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST:
+				if( Utility.isOpenCampaign( SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST, out effect ) ){
 					arrayQuestCampaign.Add("レアドロップ率" + effect + "倍中");
 					text.text = "レアドロップ率" + effect + "倍中";
 				}
@@ -782,15 +782,15 @@ public class QuestReceiveManager : MonoBehaviour {
 	private void setCampaignParam(){
 		// The out values replace the default of 1 and act as the "× n" suffix in the reward
 		// labels. A value of 1 hides the suffix.
-		Utility.isOpenCampaign (BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST, out paramMoney);
-		Utility.isOpenCampaign (BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST, out paramFame);
+		Utility.isOpenCampaign (SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST, out paramMoney);
+		Utility.isOpenCampaign (SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST, out paramFame);
 	}
 
 	/// <summary>
 	/// 開始時にする処理
 	/// </summary>
 	void Start(){
-		atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		//クエストボスのリストを持ってくる
 		MRequestBosses _repository = new MRequestBosses();
 		request_bosses = _repository.getAllData();

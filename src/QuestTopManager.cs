@@ -258,43 +258,43 @@ public class QuestTopManager : MonoBehaviour {
 		{
 			switch(mCampaign[key].type)
 			{
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST:
-				if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST, out Rate))
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST:
+				if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_BOSSDROP_UP_REQUEST, out Rate))
 				{
 					arrayQuestCampaign.Add(string.Format("獲得クリア報酬{0}倍中", Rate));
 					Text.text = string.Format("獲得クリア報酬{0}倍中", Rate);
 				}
 				break;
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EXP_UP_REQUEST:
-				if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EXP_UP_REQUEST, out Rate))
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EXP_UP_REQUEST:
+				if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_EXP_UP_REQUEST, out Rate))
 				{
 					arrayQuestCampaign.Add(string.Format("獲得EXP{0}倍中", Rate));
 					Text.text = string.Format("獲得EXP{0}倍中", Rate);
 				}
 				break;
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST:
-				if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST, out Rate))
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST:
+				if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_FAIR_UP_REQUEST, out Rate))
 				{
 					arrayQuestCampaign.Add(string.Format("獲得名声{0}倍中", Rate));
 					Text.text = string.Format("獲得名声{0}倍中", Rate);
 				}
 				break;
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_GACHA_UP_REQUEST:
-				if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_GACHA_UP_REQUEST, out Rate))
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_GACHA_UP_REQUEST:
+				if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_GACHA_UP_REQUEST, out Rate))
 				{
 					arrayQuestCampaign.Add(string.Format("獲得ガチャP{0}倍中", Rate));
 					Text.text = string.Format("獲得ガチャP{0}倍中", Rate);
 				}
 				break;
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST:
-				if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST, out Rate))
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST:
+				if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_REQUEST, out Rate))
 				{
 					arrayQuestCampaign.Add(string.Format("獲得マネー{0}倍中", Rate));
 					Text.text = string.Format("獲得マネー{0}倍中", Rate);
 				}
 				break;
-			case (int)BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST :
-				if(Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST, out Rate))
+			case (int)SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST :
+				if(Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_RAREDROP_UP_REQUEST, out Rate))
 				{
 					arrayQuestCampaign.Add(string.Format("レアドロップ率{0}倍中", Rate));
 					Text.text = string.Format("レアドロップ率{0}倍中", Rate);

@@ -7,7 +7,7 @@ using UnityEngine;
 public class ResultCard : MonoBehaviour
 {
 	public int id;
-	public ATTRIB attrib;
+	public ATTRIBUTE attrib;
 	public int number;
 
 	protected void Start()

@@ -19,7 +19,7 @@ public class ResultQuestManager : MonoBehaviour {
   [SerializeField] GameObject Quest_Result_Win_00;
   [SerializeField] GameObject animBossAlert;
   [SerializeField] UIAtlas effect2;
-  private BELSAREXAtlasCacheManager atlasManager;
+  private SUJAtlasCacheManager atlasManager;
   private t_member_requests tmr;
   private Dictionary<int, t_member_request_coops> tmrc;
 
@@ -36,7 +36,7 @@ public class ResultQuestManager : MonoBehaviour {
     int MainDeckId = data.main_t_member_deck_second_id;
     int unitId = dataDecks.getLeaderUnitIdByDeckId(MainDeckId);
     t_member_units_with_master unit = new TMemberUnit().getForId(unitId);
-    atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+    atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
     GameObject accountScrollGo = transform.FindChild ("Scroll/ScrollPanel/Base/Scroll View").gameObject;
 
     // Instance

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class ResumeCard {
-	public ATTRIB attrib;
+	public ATTRIBUTE attrib;
 	public int number;
 	public int overlap;
 	public int ngcard;
@@ -11,7 +11,7 @@ public class ResumeCard {
 	/// </summary>
 	public ResumeCard() : this(new CardInfo(0), 0) { }
 
-	public ResumeCard(ATTRIB attrib, int number, int overlap, int ngcard = 0) {
+	public ResumeCard(ATTRIBUTE attrib, int number, int overlap, int ngcard = 0) {
 		this.attrib = attrib;
 		this.number = number;
 		this.overlap = overlap;

@@ -59,7 +59,7 @@ public class SKILL
 		public TYPE type;
 		public TARGET effTarget;
 		public RANGE effRange;
-		public ATTRIB effAttrib;
+		public ATTRIBUTE effAttrib;
 		public int effParam;
 		public float effParamEx;
 		public int maxTurn;

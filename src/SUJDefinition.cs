@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Security;
 using System.Security.Cryptography;
-using P31RestKit;
 
 /**
  *  SUJ定義

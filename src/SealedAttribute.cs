@@ -10,10 +10,10 @@ public class SealedAttribute : MonoBehaviour
 	[SerializeField]
 	private GameObject[] animSealed;
 
-	public IEnumerator start(ATTRIB attrib)
+	public IEnumerator start(ATTRIBUTE attrib)
 	{
 		// NONE has nothing to seal, so the object is removed.
-		if (attrib == ATTRIB.NONE)
+		if (attrib == ATTRIBUTE.NONE)
 		{
 			Destroy(gameObject);
 			yield break;

@@ -256,7 +256,7 @@ public class ShopMenu : MonoBehaviour
 		get
 		{
 			int powerBonus;
-			if (Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP, out powerBonus))
+			if (Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP, out powerBonus))
 			{
 				// During the shop money campaign the exchange pays ADD_GOLD_NUM times powerBonus,
 				// so the cap check must use the multiplied amount. Example: powerBonus 2 gives
@@ -476,14 +476,14 @@ public class ShopMenu : MonoBehaviour
 			// Set to 1 before the call, but the out parameter overwrites it whether or not a
 			// campaign is open.
 			int powerBonus = 1;
-			if (Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP, out powerBonus))
+			if (Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP, out powerBonus))
 			{
 				Utility.SetActive(panelGold, new string[]{
 					"ButtonYes", "ButtonNo", "LabelMsg1", "LabelMsg3", "LabelMsg2"
 				}, true);
 				DateTime start;
 				DateTime end;
-				Utility.isOpenCampaignStartEnd(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP, out start, out end);
+				Utility.isOpenCampaignStartEnd(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MONEY_UP_SHOP, out start, out end);
 				// The banner shows only the extra amount above the base exchange. Example:
 				// powerBonus 3 shows 60000G extra on top of the base 30000.
 				Utility.SetLabelText(panelGold, "LabelMsg3", string.Format("[ff0000]{0}まで{1}G増量中！！[000000] ", end.ToString("M月d日H時m分"), ADD_GOLD_NUM * (powerBonus - 1)));

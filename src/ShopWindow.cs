@@ -574,6 +574,12 @@ public class ShopWindow : MonoBehaviour
 		transform.GetComponent<UISprite>().height += num;
 	}
 
+	// A failed start, as in createShopListener; any step below 0 ends openWindow with SHOP_FAILED.
+	public static class STEP
+	{
+		public const int ERR = -99;
+	}
+
 	public enum MESSAGE
 	{
 		FAILED,

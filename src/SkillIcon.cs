@@ -22,7 +22,7 @@ public class SkillIcon : MonoBehaviour {
 
 	public int id;
 	public int unitId;
-	public ATTRIB attrib;
+	public ATTRIBUTE attrib;
 
 	private SKILL.ICON updown;
 	private int dispArrow;

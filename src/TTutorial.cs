@@ -4,6 +4,18 @@
 public class TTutorial : BaseModel
 {
 	public TTutorial() {}
+
+	/// <summary>
+	/// The type of a t_tutorials row. PointB is the first tutorial, whose step goes 1 battle,
+	/// 2 home, 3 downloads, 4 done; the others count as done once their row exists.
+	/// </summary>
+	public static class TYPE
+	{
+		public const int PointB		= 1;
+		public const int Gacha		= 2;
+		public const int UnitMenu	= 3;
+		public const int Quest		= 4;
+	}
 	
 	public t_tutorials getDataByType(int type)
 	{

@@ -78,7 +78,7 @@ public class TrainingGageBar : MonoBehaviour {
 	/// <summary>
 	/// ゲージ増加 起動.
 	/// </summary>
-	public void StartAddGage(int _upLv, t_member_units_with_master unitInfoPre, t_member_units_with_master unitInfo, t_member_equips_with_master equipInfoPre, t_member_equips_with_master equipInfo) {
+	public void StartAddGage(int _upLv, t_member_units_with_master unitInfoPre, t_member_units_with_master unitInfo, t_member_equips_with_master equipInfoPre = null, t_member_equips_with_master equipInfo = null) {
 
 		IsMove = true;
 		IsCall = true;

@@ -455,7 +455,7 @@ public class Unit : MonoBehaviour
 	}
 
 	// ステータスの設定
-	public void setStatus(float hp, float atk, float def)
+	public void setStatus(float hp, float atk, float def = 0)
 	{
 		float value;
 		// Sets current and max to the same value; def is taken but not stored.
@@ -529,9 +529,9 @@ public class Unit : MonoBehaviour
 	{
 		get { return tmUnit.m_unit_id;  }
 	}
-	public ATTRIB attrib
+	public ATTRIBUTE attrib
 	{
-		get { return (ATTRIB)tmUnit.nature_type;  }
+		get { return (ATTRIBUTE)tmUnit.nature_type;  }
 	}
 	public string unitName
 	{
@@ -585,7 +585,7 @@ public class Unit : MonoBehaviour
 	public string skillName { get { return isSkillHave ? mSkill.name : string.Empty; } }
 	public int skillEffTurn { get { return isSkillHave ? mSkill.getSkillTurn(skillLevel) : 0; } }
 	public int skillNeedTurn { get { return isSkillHave ? mSkill.need_turn : 0; } }
-	public ATTRIB skillAttrib { get { return (ATTRIB)(isSkillHave ? mSkill.eff_nature_type : 1); } }
+	public ATTRIBUTE skillAttrib { get { return (ATTRIBUTE)(isSkillHave ? mSkill.eff_nature_type : 1); } }
 	public int skillParam { get { return isSkillHave ? mSkill.eff_param : 0; } }
 	public float skillParamEx { get { return isSkillHave ? mSkill.getSkillParam(skillLevel, tmUnit.rare) : 0f; } }
 	public SKILL.TYPE skillType { get { return (SKILL.TYPE)(isSkillHave ? mSkill.type : 0); } }

@@ -155,7 +155,7 @@ public class UnitEditManager : MonoBehaviour
     private GameObject[] PartyEquipFrameList;
     private UIAtlas atlasCommon;
     private GameObject EditToListObject = null;
-    private BELSAREXAtlasCacheManager atlasManager;
+    private SUJAtlasCacheManager atlasManager;
     [SerializeField]
     GameObject GUIPanelTop;
     [SerializeField]
@@ -1007,7 +1007,7 @@ public class UnitEditManager : MonoBehaviour
             t_member_units_with_master t_unit = SingletonMonoBehaviour<DataManager>.Instance.GetTMemberUnitList()[id];
 
             /// スペルキャスター不可チェック
-            if (BELSAREXDefinition.isSpecialUnit(t_unit.m_unit_id))
+            if (SUJDefinition.isSpecialUnit(t_unit.m_unit_id))
             {
                 return false;
             }
@@ -1092,7 +1092,7 @@ public class UnitEditManager : MonoBehaviour
             }
             t_member_equips_with_master t_equip = SingletonMonoBehaviour<DataManager>.Instance.GetTMemberEquipList()[cEquipId];
             /// スペルキャスター不可チェック
-            if (BELSAREXDefinition.isSpecialEquip(t_equip.m_equip_id))
+            if (SUJDefinition.isSpecialEquip(t_equip.m_equip_id))
             {
                 return false;
             }
@@ -1660,7 +1660,7 @@ public class UnitEditManager : MonoBehaviour
             {
                 UISprite uiSprite = go.GetComponent<UISprite>();
                 uiSprite.atlas = atlasManager.GetEquipListAtlas(equipId);
-                uiSprite.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(equipId);
+                uiSprite.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(equipId);
             }
         }
     }
@@ -1841,7 +1841,7 @@ public class UnitEditManager : MonoBehaviour
             }
         }
 
-        if (BELSAREXDefinition.isSpecialUnit(t_unit.m_unit_id))
+        if (SUJDefinition.isSpecialUnit(t_unit.m_unit_id))
         {
             unitObj.GetComponent<UIWidget>().color = new Color(0.25f, 0.25f, 0.25f);
         }
@@ -1893,7 +1893,7 @@ public class UnitEditManager : MonoBehaviour
             }
         }
 
-        if (BELSAREXDefinition.isSpecialEquip(t_equip.m_equip_id))
+        if (SUJDefinition.isSpecialEquip(t_equip.m_equip_id))
         {
             equipObj.GetComponent<UIWidget>().color = new Color(0.25f, 0.25f, 0.25f);
         }
@@ -2227,9 +2227,9 @@ public class UnitEditManager : MonoBehaviour
 
         Utility.SetLabelText(GUIPanelTop, "Titlebar/Label", "編成");
 
-        if (GameObject.Find("BELSAREXAtlasCacheManager") != null)
+        if (GameObject.Find("SUJAtlasCacheManager") != null)
         {
-            atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+            atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
         }
         // Starts on the saved main deck's position and stores that same value under
         // Dungeon.PartyId. CallBackPartyDecide stores a deck id under that key instead.

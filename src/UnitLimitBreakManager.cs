@@ -21,6 +21,7 @@ public class UnitLimitBreakManager : MonoBehaviour
     public enum eUnitLimitBreakStatus
     {
         LimitBreak = 0,
+        Training = LimitBreak, // the top page, as InterfaceMenusUnitLimitBreak names it
         UnitList,
         EquipList,
         Result,
@@ -184,7 +185,7 @@ public class UnitLimitBreakManager : MonoBehaviour
     [SerializeField]
     private GameObject EquipListScrollView;
 
-    private BELSAREXAtlasCacheManager atlasManager;
+    private SUJAtlasCacheManager atlasManager;
 
     [SerializeField]
     private GameObject mInterfaceMenusUnitTraining;
@@ -1695,7 +1696,7 @@ public class UnitLimitBreakManager : MonoBehaviour
         {
             UISprite sprite = go.GetComponent<UISprite>();
             sprite.atlas = atlasManager.GetUnitFaceAtlas(unitId);
-            sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName(unitId);
+            sprite.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName(unitId);
         }
     }
 
@@ -1716,7 +1717,7 @@ public class UnitLimitBreakManager : MonoBehaviour
             UISprite sprite = go.GetComponent<UISprite>();
             sprite.atlas = atlasManager.GetEquipListAtlas(equipId);
             sprite
-                .spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(equipId);
+                .spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(equipId);
         }
     }
 
@@ -1730,7 +1731,7 @@ public class UnitLimitBreakManager : MonoBehaviour
             UISprite sprite = go.GetComponent<UISprite>();
             sprite.atlas = atlasManager.GetEquipListAtlas(equipId);
             sprite
-                .spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(equipId);
+                .spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(equipId);
         }
     }
 
@@ -2618,9 +2619,9 @@ public class UnitLimitBreakManager : MonoBehaviour
 		GUIPanelBottom.transform.localPosition -= new Vector3(0, (manualHeight - 960) / 2);
 
         Utility.SetLabelText(GUIPanelTop, "Titlebar/Label", "限界突破");
-        if (GameObject.Find("BELSAREXAtlasCacheManager") != null)
+        if (GameObject.Find("SUJAtlasCacheManager") != null)
         {
-            atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+            atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
         }
 
         // Order matters: SetMaterials fills frames by index from 0. A material count above 10

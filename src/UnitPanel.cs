@@ -38,10 +38,10 @@ public class UnitPanel : MonoBehaviour
             Utility.SetActive(gameObject, "SpriteFriend", companion.friend_flg == true);
             Utility.SetActive(gameObject, "FriendSkill", companion.friend_flg == true && companion.leader_m_equip_id > 0);
 
-            GameObject sucAtlasMgr = GameObject.Find("BELSAREXAtlasCacheManager");
+            GameObject sucAtlasMgr = GameObject.Find("SUJAtlasCacheManager");
             if (sucAtlasMgr != null)
             {
-                var manager = sucAtlasMgr.GetComponent<BELSAREXAtlasCacheManager>();
+                var manager = sucAtlasMgr.GetComponent<SUJAtlasCacheManager>();
                 StartCoroutine(manager.SetUnitFaceAtlas(Utility.Find(gameObject, "SpriteFace"), companion.leader_m_unit_id));
                 if (companion.leader_m_equip_id > 0)
                 {

@@ -149,7 +149,7 @@ public class UnitSellManager : MonoBehaviour
 	[SerializeField]
 	private GameObject panelLocalUserDetail;
 
-	private BELSAREXAtlasCacheManager 	atlasManager;
+	private SUJAtlasCacheManager 	atlasManager;
 	[SerializeField]
 	private GameObject	mLabelPreResultParams;
 	[SerializeField]
@@ -650,7 +650,7 @@ public class UnitSellManager : MonoBehaviour
 			if( atlasManager != null ) {
 				UISprite sprite = go.GetComponent<UISprite>();
 				sprite.atlas = atlasManager.GetUnitFaceAtlas(unitId);
-				sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName(unitId);
+				sprite.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName(unitId);
 			}
 		}
 	}
@@ -665,7 +665,7 @@ public class UnitSellManager : MonoBehaviour
 			if( atlasManager != null ) {
 				UISprite sprite = go.GetComponent<UISprite>();
 				sprite.atlas = atlasManager.GetEquipListAtlas(equipId);
-				sprite.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(equipId);
+				sprite.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(equipId);
 			}
 		}
 	}
@@ -1749,8 +1749,8 @@ public class UnitSellManager : MonoBehaviour
 
 		Utility.SetLabelText(GUIPanelTop, "Titlebar/Label", "売却");
 
-		if ( GameObject.Find("BELSAREXAtlasCacheManager") != null ) {
-			atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+		if ( GameObject.Find("SUJAtlasCacheManager") != null ) {
+			atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		}
 
 		SozaiFrameList = new GameObject [] { 

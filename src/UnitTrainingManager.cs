@@ -15,6 +15,7 @@ public class UnitTrainingManager : MonoBehaviour
 	public enum eUnitTrainingStatus
 	{
 		Training,
+		TopMenu = Training, // the top page, as InterfaceMenusUnitTraining names it
 		UnitList,
 		EquipList,
 		Result,
@@ -186,7 +187,7 @@ public class UnitTrainingManager : MonoBehaviour
 	[SerializeField]
 	private GameObject EquipListScrollView;
 
-	private BELSAREXAtlasCacheManager atlasManager;
+	private SUJAtlasCacheManager atlasManager;
 
 	[SerializeField]
 	private GameObject mInterfaceMenusUnitTraining;
@@ -449,7 +450,7 @@ public class UnitTrainingManager : MonoBehaviour
 		Debug.Log("currentHavingExp:" + unitCurrentHavingExp + ", currentLvExp:" + unitCurrentLvExp);
 		// The ratio is rounded down to two decimals before scaling the bar. For example, 37 / 120
 		// = 0.308 becomes 0.30, and 178 × 0.30 gives a width of 53.
-		float rate = Utility.ToRoundDown((float)unitCurrentHavingExp / (float)unitCurrentLvExp, 2);
+		float rate = (float)Utility.ToRoundDown((float)unitCurrentHavingExp / (float)unitCurrentLvExp, 2);
 		// A zero ratio is replaced by 0.001 rather than returned as zero. A ratio of 1 or more
 		// returns the full width, so the bar never overshoots.
 		if (rate == 0f)
@@ -502,7 +503,7 @@ public class UnitTrainingManager : MonoBehaviour
 		int equipCurrentLvExp = GetEquipCurrentLvExp(equipInfo);
 		int equipCurrentHavingExp = GetEquipCurrentHavingExp(equipInfo);
 		Debug.Log("currentHavingExp:" + equipCurrentHavingExp + ", currentLvExp:" + equipCurrentLvExp);
-		float rate = Utility.ToRoundDown((float)equipCurrentHavingExp / (float)equipCurrentLvExp, 2);
+		float rate = (float)Utility.ToRoundDown((float)equipCurrentHavingExp / (float)equipCurrentLvExp, 2);
 		if (rate == 0f)
 		{
 			rate = 0.001f;
@@ -627,7 +628,7 @@ public class UnitTrainingManager : MonoBehaviour
 		}
 		// The campaign rate multiplies the summed total once, after every material has been added,
 		// not each material separately.
-		if (Utility.isOpenCampaign(BELSAREXDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MIX_UP, out var mixUpRateValue))
+		if (Utility.isOpenCampaign(SUJDefinition.CAMPAIGN_TYPE.CAMPAIGN_TYPE_MIX_UP, out var mixUpRateValue))
 		{
 			exp *= mixUpRateValue;
 		}
@@ -1678,7 +1679,7 @@ public class UnitTrainingManager : MonoBehaviour
 		{
 			UISprite sprite = go.GetComponent<UISprite>();
 			sprite.atlas = atlasManager.GetUnitFaceAtlas(unitId);
-			sprite.spriteName = BELSAREXAtlasCacheManager.GetUnitFaceSpriteName(unitId);
+			sprite.spriteName = SUJAtlasCacheManager.GetUnitFaceSpriteName(unitId);
 		}
 	}
 
@@ -1695,7 +1696,7 @@ public class UnitTrainingManager : MonoBehaviour
 		{
 			UISprite sprite = go.GetComponent<UISprite>();
 			sprite.atlas = atlasManager.GetEquipListAtlas(equipId);
-			sprite.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(equipId);
+			sprite.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(equipId);
 		}
 	}
 
@@ -1705,7 +1706,7 @@ public class UnitTrainingManager : MonoBehaviour
 		{
 			UISprite sprite = go.GetComponent<UISprite>();
 			sprite.atlas = atlasManager.GetEquipListAtlas(equipId);
-			sprite.spriteName = BELSAREXAtlasCacheManager.GetEquipListSpriteName(equipId);
+			sprite.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(equipId);
 		}
 	}
 
@@ -2532,7 +2533,7 @@ public class UnitTrainingManager : MonoBehaviour
 			if (buttonSprite.spriteName == "unit_gray_btn")
 			{
 				Detail detail = GameObject.Find("PanelDetail").GetComponent<Detail>();
-				detail.UnitLocalDetail(unitId, isDeck: false);
+				detail.UnitLocalDetail(unitId, isViewLock: false);
 				CurrentButton = null;
 			}
 			else
@@ -2545,7 +2546,7 @@ public class UnitTrainingManager : MonoBehaviour
 		else if (CurrentPageStatus == eUnitTrainingStatus.UnitList)
 		{
 			Detail detail3 = GameObject.Find("PanelDetail").GetComponent<Detail>();
-			detail3.UnitLocalDetail(unitId, isDeck: false);
+			detail3.UnitLocalDetail(unitId, isViewLock: false);
 			CurrentButton = null;
 		}
 		else if (CurrentPageStatus == eUnitTrainingStatus.EquipList)
@@ -2725,9 +2726,9 @@ public class UnitTrainingManager : MonoBehaviour
 		GUIPanelTop.transform.localPosition += new Vector3(0f, (manualHeight - 960) / 2);
 		Utility.SetLabelText(GUIPanelTop, "Titlebar/Label", "強化");
 		GUIPanelBottom.transform.localPosition -= new Vector3(0f, (manualHeight - 960) / 2);
-		if (GameObject.Find("BELSAREXAtlasCacheManager") != null)
+		if (GameObject.Find("SUJAtlasCacheManager") != null)
 		{
-			atlasManager = GameObject.Find("BELSAREXAtlasCacheManager").GetComponent<BELSAREXAtlasCacheManager>();
+			atlasManager = GameObject.Find("SUJAtlasCacheManager").GetComponent<SUJAtlasCacheManager>();
 		}
 		// Slot order here fixes the on-screen order of the numbered materials.
 		SozaiFrameList = new GameObject[10] { mObjectSozaiFrame01, mObjectSozaiFrame02, mObjectSozaiFrame03, mObjectSozaiFrame04, mObjectSozaiFrame05, mObjectSozaiFrame06, mObjectSozaiFrame07, mObjectSozaiFrame08, mObjectSozaiFrame09, mObjectSozaiFrame10 };

@@ -4,8 +4,7 @@ using UnityEngine;
 using System.Security.Cryptography;
 using System.Text;
 
-using P31RestKit.Network;
-using SUJDefinition;
+using static SUJDefinition;
 
 // ユーティリティクラス.
 public class Utility : MonoBehaviour
@@ -109,7 +108,7 @@ public class Utility : MonoBehaviour
     }
 
     /// GameObject を検索して表示/非表示を設定する.
-    public static GameObject SetActive(GameObject gobj, string name, bool active)
+    public static GameObject SetActive(GameObject gobj, string name, bool active = true)
     {
         // This throws if the child is absent, because .gameObject is read on a null Transform.
         gobj = gobj.transform.Find(name).gameObject;
@@ -118,7 +117,7 @@ public class Utility : MonoBehaviour
     }
 
     /// GameObject を検索して表示/非表示を設定する.
-    public static void SetActive(GameObject gobj, string[] names, bool active)
+    public static void SetActive(GameObject gobj, string[] names, bool active = true)
     {
         foreach (var it in names)
         {
@@ -1153,7 +1152,7 @@ public class Utility : MonoBehaviour
             DateTime nowDate = DateTime.Now;
             DateTime startDate = DateTime.Parse(campaigns[id].start_date);
             DateTime endDate = DateTime.Parse(campaigns[id].end_date);
-            if (startDate < nowDate && endDate > nowDate && campaigns[id].type == (int)CAMPAIGN_TYPE.QUEST)
+            if (startDate < nowDate && endDate > nowDate && campaigns[id].type == (int)CAMPAIGN_TYPE.CAMPAIGN_TYPE_EVENT_QUEST)
             {
                 return true;
             }
@@ -1169,7 +1168,7 @@ public class Utility : MonoBehaviour
             DateTime nowDate = DateTime.Now;
             DateTime startDate = DateTime.Parse(campaigns[id].start_date);
             DateTime endDate = DateTime.Parse(campaigns[id].end_date);
-            if (startDate < nowDate && endDate > nowDate && campaigns[id].type == (int)CAMPAIGN_TYPE.DUNGEON)
+            if (startDate < nowDate && endDate > nowDate && campaigns[id].type == (int)CAMPAIGN_TYPE.CAMPAIGN_TYPE_EVENT_DUNGEON)
             {
                 return true;
             }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Direction of the team HP gauge effect, passed to PanelGage.startHpEffect as an int: Battle
+/// passes 0 after damage and 1 after a heal.
+/// </summary>
+public enum BattleHpEffectType
+{
+	Damage = 0,
+	Heal = 1,
+}

@@ -1,0 +1,18 @@
+// Stands in for the UI library's UIAtlas: a material and the list of sprites cut from its texture.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIAtlas : MonoBehaviour
+{
+	public Material spriteMaterial;
+	public List<UISpriteData> spriteList = new List<UISpriteData>();
+
+	/// The sprite of that name, or null.
+	public UISpriteData GetSprite(string name)
+	{
+		if (string.IsNullOrEmpty(name)) return null;
+		foreach (UISpriteData sprite in spriteList)
+			if (sprite != null && sprite.name == name) return sprite;
+		return null;
+	}
+}

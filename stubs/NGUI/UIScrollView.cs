@@ -1,0 +1,63 @@
+// Stands in for the UI library's UIScrollView: the panel beside it is the scrolled view and the widgets
+// under it are the content. Dragging is a touch matter and is not simulated; ResetPosition
+// scrolls the content back to its start, its top-left corner on the clip region's top-left.
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+	public UIScrollBar horizontalScrollBar;
+	public UIScrollBar verticalScrollBar;
+
+	/// Scrolls so that the content's top-left corner meets the clip region's, with the bars at
+	/// the start.
+	public void ResetPosition()
+	{
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel == null) return;
+
+		float xMin, yMax;
+		if (ContentTopLeft(panel, out xMin, out yMax))
+		{
+			Vector4 clip = panel.clipRange;
+			float dx = (clip.x - clip.z * 0.5f) - xMin;
+			float dy = (clip.y + clip.w * 0.5f) - yMax;
+			Vector3 pos = transform.localPosition;
+			transform.localPosition = new Vector3(pos.x + dx, pos.y + dy, pos.z);
+			Vector2 offset = panel.clipOffset;
+			panel.clipOffset = new Vector2(offset.x - dx, offset.y - dy);
+		}
+		if (horizontalScrollBar != null) horizontalScrollBar.value = 0f;
+		if (verticalScrollBar != null) verticalScrollBar.value = 0f;
+	}
+
+	/// Left and top edges of the active widgets under the view, in the panel's space.
+	bool ContentTopLeft(UIPanel panel, out float xMin, out float yMax)
+	{
+		xMin = float.MaxValue;
+		yMax = float.MinValue;
+		bool found = false;
+		UIWidget[] widgets = GetComponentsInChildren<UIWidget>();
+		foreach (UIWidget w in widgets)
+		{
+			if (w.transform == transform) continue;
+			Vector3 p = WidgetMath.InSpaceOf(w.transform, panel.transform);
+			float left = p.x - WidgetMath.PivotX(w.pivot) * w.width;
+			float top = p.y + (1f - WidgetMath.PivotY(w.pivot)) * w.height;
+			if (left < xMin) xMin = left;
+			if (top > yMax) yMax = top;
+			found = true;
+		}
+		return found;
+	}
+
+	/// Keeps the view where it is after its content or clip region changed (no drag is
+	/// simulated, so there is nothing to pull back).
+	public void UpdatePosition()
+	{
+	}
+
+	/// The bars follow drags, which are not simulated: they keep their values.
+	public void UpdateScrollbars()
+	{
+	}
+}

@@ -1,0 +1,24 @@
+// Stands in for the billing plug-in's helper Prime31.Utils: logObject writes an object, or each
+// item of a list, to the log.
+using System.Collections;
+using System.Text;
+using UnityEngine;
+
+namespace Prime31
+{
+	public static class Utils
+	{
+		public static void logObject(object obj)
+		{
+			if (obj is IEnumerable && !(obj is string)) {
+				var sb = new StringBuilder();
+				foreach (object item in (IEnumerable)obj) {
+					sb.AppendLine(item == null ? "null" : item.ToString());
+				}
+				Debug.Log(sb.ToString());
+			} else {
+				Debug.Log(obj == null ? "null" : obj.ToString());
+			}
+		}
+	}
+}
