@@ -22,7 +22,10 @@ public class UnitUtil
 		return unitId;
 	}
 
-	public static void SetUnitId(GameObject unit, int unitId)
+	/// <summary>
+	/// Without an id the frame is cleared, as with 0.
+	/// </summary>
+	public static void SetUnitId(GameObject unit, int unitId = 0)
 	{
 		GameObject label = unit.transform.FindChild("LabelUnitId").gameObject;
 
@@ -34,7 +37,7 @@ public class UnitUtil
 		}
 	}
 
-	public static void SetUnitLv(GameObject unit, int lv)
+	public static void SetUnitLv(GameObject unit, int lv = 0)
 	{
 		GameObject labelLv = unit.transform.FindChild("LabelLv").gameObject;
 
@@ -47,7 +50,7 @@ public class UnitUtil
 		labelLv.SetActive(true);
 	}
 
-	public static void SetUnitRare(GameObject unit, int rare)
+	public static void SetUnitRare(GameObject unit, int rare = 0)
 	{
 		// 全部消して、必要な分だけ表示
 		for (int index = 1; index < 7; index++) {
@@ -89,9 +92,9 @@ public class UnitUtil
 	}
 
 	/// <summary>
-	/// -1 means an empty label; any other value, 0 included, is printed.
+	/// -1, the default, means an empty label; any other value, 0 included, is printed.
 	/// </summary>
-	public static void SetUnitParam(GameObject unit, int param)
+	public static void SetUnitParam(GameObject unit, int param = -1)
 	{
 		if (param == -1) {
 			unit.transform.FindChild("LabelParam").GetComponent<UILabel>().text = string.Empty;

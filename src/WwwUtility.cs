@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 using MiniJSON;
 
 /// <summary>
@@ -21,7 +20,7 @@ public class WwwUtility {
 	/// here: the request is sent as plain form data.
 	/// </summary>
 	public IEnumerator PostRequest (string url, Hashtable form, Action<string, string> callback, bool isEncrypt = false, bool isBackground = false, bool isLock = false) {
-		WWW www = new WWW (url, EncodeForm (form));
+		WWW www = new WWW (url, MakeForm (form));
 
 		// 通信タイムアウト待ち
 		bool isTimeout = false;
@@ -77,24 +76,19 @@ public class WwwUtility {
 		}
 	}
 
-	// key=value&... (application/x-www-form-urlencoded); bool goes as 1 or 0
-	private byte[] EncodeForm (Hashtable form) {
-		StringBuilder body = new StringBuilder ();
+	// form -> WWWForm (sent as application/x-www-form-urlencoded); a bool goes as 1 or 0
+	private WWWForm MakeForm (Hashtable form) {
+		WWWForm wwwForm = new WWWForm ();
 		if (form != null) {
 			foreach (DictionaryEntry field in form) {
-				object value = field.Value;
-				if (value is bool) {
-					value = (bool)value ? 1 : 0;
+				if (field.Value is bool) {
+					wwwForm.AddField (field.Key.ToString (), (bool)field.Value ? 1 : 0);
+				} else {
+					wwwForm.AddField (field.Key.ToString (), Convert.ToString (field.Value));
 				}
-				if (body.Length > 0) {
-					body.Append ("&");
-				}
-				body.Append (WWW.EscapeURL (field.Key.ToString (), Encoding.UTF8));
-				body.Append ("=");
-				body.Append (WWW.EscapeURL (Convert.ToString (value), Encoding.UTF8));
 			}
 		}
-		return Encoding.UTF8.GetBytes (body.ToString ());
+		return wwwForm;
 	}
 
 	// rows: {"t_table":[{"col":value,...},...]} -> INSERT OR REPLACE, one statement a row

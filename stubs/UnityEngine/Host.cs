@@ -70,6 +70,8 @@ namespace UnityEngine
 			s_scenes.Clear();
 			s_sceneOrder.Clear();
 			Time.Reset();
+			Input.ResetInputAxes();
+			Random.seed = 0;
 			QuitRequested = false;
 		}
 	}

@@ -211,10 +211,9 @@ namespace UnityEngine
 				CopyFields(p.Key, p.Value, StopType(p.Key), map, 0);
 			}
 			root.name = srcRoot.name + "(Clone)";
-			if (place) {
-				root.transform.m_localPosition = position;
-				root.transform.m_localRotation = rotation;
-			}
+			// The copy is a top-level object: where the original is in the world, or where asked.
+			root.transform.m_localPosition = place ? position : srcRoot.transform.position;
+			root.transform.m_localRotation = place ? rotation : srcRoot.transform.rotation;
 			if (root.activeInHierarchy) root.ActivateTree();
 			object result;
 			map.TryGetValue(original, out result);

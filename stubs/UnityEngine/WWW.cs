@@ -206,7 +206,8 @@ namespace UnityEngine
 				s_pending.RemoveAll(t => t.IsCompleted);
 				tasks = s_pending.ToArray();
 			}
-			if (tasks.Length > 0) Task.WaitAll(tasks, milliseconds);
+			// WhenAll: waiting on the tasks themselves could run a task not yet started on this thread.
+			if (tasks.Length > 0 && milliseconds > 0) Task.WhenAll(tasks).Wait(milliseconds);
 		}
 
 		internal static void ResetPending()

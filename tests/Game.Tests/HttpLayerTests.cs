@@ -27,6 +27,7 @@ public class HttpLayerTests : IDisposable
 	int answerStatus = 200;
 	bool answerNever;
 	string seenMethod, seenPath, seenBody;
+	readonly int waitMilliseconds = Host.RequestWaitMilliseconds;
 
 	public HttpLayerTests()
 	{
@@ -59,7 +60,12 @@ public class HttpLayerTests : IDisposable
 
 	public void Dispose()
 	{
+		lock (held)
+		{
+			foreach (var ctx in held) ctx.Response.Abort();
+		}
 		listener.Close();
+		Host.RequestWaitMilliseconds = waitMilliseconds;
 		Host.Reset();
 	}
 
@@ -105,7 +111,8 @@ public class HttpLayerTests : IDisposable
 	}
 
 	// Posts through WwwUtility and steps frames until the callback came (or maxFrames passed).
-	(string json, string code, int frames) Post(string url, Hashtable form, int maxFrames = 600, int sleepMs = 5)
+	// A frame waits for the answer of a request under way (Host.RequestWaitMilliseconds).
+	(string json, string code, int frames) Post(string url, Hashtable form, int maxFrames = 100)
 	{
 		string json = null, code = null;
 		var runner = new GameObject("Runner").AddComponent<HttpTestRunner>();
@@ -115,7 +122,6 @@ public class HttpLayerTests : IDisposable
 		{
 			Host.Step();
 			frames++;
-			if (sleepMs > 0) Thread.Sleep(sleepMs);
 		}
 		return (json, code, frames);
 	}
@@ -204,6 +210,40 @@ public class HttpLayerTests : IDisposable
 	}
 
 	[Fact]
+	public void User_deleted_answer_removes_the_member_and_reaches_the_callback()
+	{
+		answerBody = "{\"result_code\":\"0700\",\"deletes\":{\"t_members\":[1]}}";
+
+		var (json, code, _) = Post(FriendUpdateUrl, null);
+
+		Assert.Equal("0700", code);
+		Assert.Equal("", json);
+		using (var db = OpenDb(dataPath))
+		{
+			Assert.Equal(0L, Scalar(db, "SELECT count(*) FROM t_members"));
+		}
+	}
+
+	[Fact]
+	public void App_update_answer_opens_the_store_page()
+	{
+		answerBody = "{\"result_code\":\"0500\"}";
+		var logs = new List<string>();
+		Action<string> log = Host.Log;
+		Host.Log = logs.Add;
+		try
+		{
+			var (_, code, _) = Post(FriendUpdateUrl, null);
+			Assert.Equal("0500", code);
+		}
+		finally
+		{
+			Host.Log = log;
+		}
+		Assert.Contains(logs, l => l.Contains(SUJDefinition.APPLI_URL_GOOGLE_PLAY));
+	}
+
+	[Fact]
 	public void Http_failure_gives_server_error()
 	{
 		answerStatus = 500;
@@ -219,17 +259,15 @@ public class HttpLayerTests : IDisposable
 	public void No_answer_times_out_after_the_games_time_out()
 	{
 		answerNever = true;
+		// Frames don't wait for an answer that never comes: game time runs out as on a device.
+		Host.RequestWaitMilliseconds = 0;
 		int timeoutFrames = (int)Math.Ceiling(SUJDefinition.TIMEOUT_SECOND / Host.FrameStep);
 
-		var (json, code, frames) = Post(FriendUpdateUrl, new Hashtable { { "person_id", 1 } }, timeoutFrames + 30, 0);
+		var (json, code, frames) = Post(FriendUpdateUrl, new Hashtable { { "person_id", 1 } }, timeoutFrames + 30);
 
 		Assert.Equal("0900", code);
 		Assert.Equal("", json);
 		Assert.InRange(frames, timeoutFrames - 2, timeoutFrames + 3);
-		lock (held)
-		{
-			foreach (var ctx in held) ctx.Response.Abort();
-		}
 	}
 
 	[Fact]

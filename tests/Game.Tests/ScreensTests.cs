@@ -43,12 +43,12 @@ public class ScreensTests : IDisposable
 		for (int u = 1; u <= 7; u++)
 		{
 			cols.Add("t_unit_id_" + u);
-			if (u > 5) continue;
 			for (int e = 1; e <= 6; e++) cols.Add("t_equip_id_" + u + "_" + e);
 			cols.Add("equip_cost_" + u);
 			cols.Add("total_hp_" + u);
 			cols.Add("total_atk_" + u);
 		}
+		cols.Add("created");
 		return string.Join(", ", cols);
 	}
 
