@@ -1,9 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Gesture input of the vertical banner scroll (ScrollManager): a swipe up or down, read from the
-/// mouse like InputManager. A swipe is kept until SwipeUp or SwipeDown is asked for it, which
-/// answers true once and gives the release position; a new press clears an unasked swipe.
+/// Gesture input of the vertical gacha panel (ScrollManager): a drag up or down, read from the
+/// mouse like InputManager. While the pointer is held more than swipeDistance up or down from where
+/// it was pressed (more up or down than sideways), SwipeUp or SwipeDown answers true once a frame
+/// and gives that offset from the press point, so the panel can follow the finger by the change
+/// since the last answer. A press or a release clears it.
 /// </summary>
 public class InputManagerUpDown : MonoBehaviour, IGestureDetector
 {
@@ -21,12 +23,12 @@ public class InputManagerUpDown : MonoBehaviour, IGestureDetector
 
 	private eState state = eState.None;
 
-	// A release this far up or down from the press, more up or down than sideways, is a swipe (pixels).
-	public float swipeDistance = 50f;
+	// How far the pointer must move up or down from the press to be a swipe (pixels).
+	public float swipeDistance = 20f;
 
 	private bool isPressed = false;
 	private Vector3 downPosition = Vector3.zero;
-	private Vector3 gesturePosition = Vector3.zero;
+	private Vector3 gestureOffset = Vector3.zero;
 
 	void Awake()
 	{
@@ -55,32 +57,42 @@ public class InputManagerUpDown : MonoBehaviour, IGestureDetector
 
 	public void Enqueue(CustomInput currentInput)
 	{
-		if (currentInput.phase == CustomInput.ePhase.Began) {
+		switch (currentInput.phase) {
+		case CustomInput.ePhase.Began:
 			state = eState.None;
 			isPressed = true;
 			downPosition = currentInput.position;
-		} else if (currentInput.phase == CustomInput.ePhase.Ended && isPressed) {
-			isPressed = false;
+			break;
+
+		case CustomInput.ePhase.Held:
 			float moveX = currentInput.position.x - downPosition.x;
 			float moveY = currentInput.position.y - downPosition.y;
+			state = eState.None;
 			// Screen y grows upwards.
 			if (Mathf.Abs(moveY) >= swipeDistance && Mathf.Abs(moveY) > Mathf.Abs(moveX)) {
 				state = moveY > 0 ? eState.SwipeUp : eState.SwipeDown;
-				gesturePosition = currentInput.position;
+				gestureOffset = new Vector3(moveX, moveY, 0);
 			}
+			break;
+
+		case CustomInput.ePhase.Ended:
+			state = eState.None;
+			isPressed = false;
+			break;
 		}
 	}
 
-	private bool TakeGesture(eState gesture, ref Vector3 position)
+	private bool TakeGesture(eState gesture, ref Vector3 offset)
 	{
 		if (state != gesture) {
 			return false;
 		}
 		state = eState.None;
-		position = gesturePosition;
+		offset = gestureOffset;
 		return true;
 	}
 
+	// position receives the offset of the pointer from where it was pressed.
 	public bool SwipeUp(ref Vector3 position)
 	{
 		return TakeGesture(eState.SwipeUp, ref position);

@@ -6,8 +6,19 @@ using System.Reflection;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 
-public class MendsTests
+public class MendsTests : System.IDisposable
 {
+	// The host settings these tests change, given back after each test.
+	readonly System.Action<string> savedLog = Host.Log;
+	readonly string savedDataPath = Host.PersistentDataPath;
+
+	public void Dispose()
+	{
+		Host.Reset();
+		Host.Log = savedLog;
+		Host.PersistentDataPath = savedDataPath;
+	}
+
 	// A BattleEffect whose skillList holds 56 effects named Effect0..Effect55, the size that its
 	// table of effect rows points into.
 	static BattleEffect NewBattleEffect(List<string> log)
