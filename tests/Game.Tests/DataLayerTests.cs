@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 
@@ -32,10 +33,10 @@ public class DataLayerTests : IDisposable
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 
-	// The repository's StreamingAssets/, found upwards from the test's output folder.
-	static string ShippedFolder()
+	// The repository's StreamingAssets/, found upwards from this source file.
+	static string ShippedFolder([CallerFilePath] string source = "")
 	{
-		for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		for (var dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
 		{
 			string folder = Path.Combine(dir.FullName, "StreamingAssets");
 			if (File.Exists(Path.Combine(folder, DatabaseManager.DB_FILE)))
