@@ -1,0 +1,187 @@
+// The start: does the Unity player's part. It sets the data paths and the game server's address,
+// starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
+// printing what the game logs and each scene switch, until the game waits for the player; then
+// it reads the player's touches from standard input, one a line:
+//   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
+//   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
+// Blank lines and lines starting with # are skipped. It ends at the end of the input.
+using System;
+using System.IO;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
+
+public static class Program
+{
+	// Frames without anything new (no log line, no object made, shown or hidden, no switch) after
+	// which the game is taken to wait for the player.
+	const int RestFrames = 300;
+	const int MaxFramesPerTouch = 20000;
+
+	static int logLines;
+	static string scene = "";
+	static string subScene;
+
+	public static int Main(string[] args)
+	{
+		string data = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine("run", "data"));
+		Directory.CreateDirectory(data);
+		Host.PersistentDataPath = data;
+		Host.StreamingAssetsPath = FindStreamingAssets();
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+		Host.GameServer = string.IsNullOrEmpty(server) ? "127.0.0.1:8780" : server;
+		Host.Log = line => {
+			logLines++;
+			Console.WriteLine(line);
+		};
+
+		Console.WriteLine("[start] data " + data + ", streaming assets " + Host.StreamingAssetsPath + ", game server " + Host.GameServer);
+		StartServer(Host.GameServer, Path.Combine(data, "server-state.json"));
+		try {
+			Scenes.Register();
+			Application.LoadLevel("Logo");
+			Rest();
+			string line;
+			while ((line = Console.In.ReadLine()) != null) {
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) {
+					continue;
+				}
+				Touch(line);
+				Rest();
+			}
+			Console.WriteLine("[start] end of input; scene " + Application.loadedLevelName + (subScene != null ? ", sub-screen " + subScene : ""));
+		} finally {
+			StopServer();
+		}
+		return 0;
+	}
+
+	public static void Touch(string line)
+	{
+		int eq = line.IndexOf('=');
+		string path = eq < 0 ? line : line.Substring(0, eq).Trim();
+		GameObject go = GameObject.Find(path);
+		if (go == null) {
+			Console.WriteLine("[start] no active object at " + path);
+			return;
+		}
+		if (eq >= 0) {
+			string text = line.Substring(eq + 1);
+			UIInput input = go.GetComponent<UIInput>();
+			if (input == null) {
+				Console.WriteLine("[start] no UIInput at " + path);
+				return;
+			}
+			Console.WriteLine("[start] type \"" + text + "\" into " + path);
+			input.value = text;
+			input.Submit();
+			return;
+		}
+		Console.WriteLine("[start] click " + path);
+		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouse(middle, true);
+		Step();
+		Input.SetMouse(middle, false);
+		if (go.activeInHierarchy) {
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	// Steps frames until RestFrames pass with nothing new.
+	static void Rest()
+	{
+		long last = Signature();
+		int quiet = 0;
+		for (int i = 0; i < MaxFramesPerTouch && quiet < RestFrames; i++) {
+			Step();
+			long now = Signature();
+			quiet = now == last ? quiet + 1 : 0;
+			last = now;
+			if (Host.QuitRequested) {
+				return;
+			}
+		}
+		Console.WriteLine("[start] waiting for the player: scene " + Application.loadedLevelName + (subScene != null ? ", sub-screen " + subScene : ""));
+	}
+
+	static long Signature()
+	{
+		long sum = logLines * 1000003L;
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
+			sum += go.GetInstanceID() * 7919L + 1;
+		}
+		return sum + Application.loadedLevelName.GetHashCode();
+	}
+
+	static void Step()
+	{
+		Host.Step();
+		if (Application.loadedLevelName != scene) {
+			string from = scene;
+			scene = Application.loadedLevelName;
+			subScene = null;
+			Console.WriteLine("[start] scene " + (from.Length > 0 ? from + " -> " : "") + scene);
+			if (from == "Downloader") {
+				Console.WriteLine("[start] master rows loaded: " + MasterRows());
+			}
+		}
+		SceneLoader loader = SceneLoader.instance;
+		string now = loader != null ? loader.mNowSceneName : null;
+		if (now != subScene && !string.IsNullOrEmpty(now)) {
+			subScene = now;
+			Console.WriteLine("[start] sub-screen " + subScene);
+		}
+	}
+
+	// The rows of the master tables (m_*) in the game's database.
+	static long MasterRows()
+	{
+		string file = Path.Combine(Host.PersistentDataPath, DatabaseManager.DB_FILE);
+		long rows = 0;
+		using (SqliteConnection db = new SqliteConnection("Data Source=" + file + ";Mode=ReadOnly;Pooling=False")) {
+			db.Open();
+			SqliteCommand tables = db.CreateCommand();
+			tables.CommandText = "SELECT name FROM sqlite_master WHERE type = 'table' AND name LIKE 'm\\_%' ESCAPE '\\'";
+			System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+			using (SqliteDataReader r = tables.ExecuteReader()) {
+				while (r.Read()) {
+					names.Add(r.GetString(0));
+				}
+			}
+			foreach (string name in names) {
+				SqliteCommand count = db.CreateCommand();
+				count.CommandText = "SELECT COUNT(*) FROM \"" + name + "\"";
+				rows += (long)count.ExecuteScalar();
+			}
+		}
+		return rows;
+	}
+
+	// The repository's StreamingAssets/ (with the shipped database), looked for upward from the
+	// working folder and from the program's own.
+	static string FindStreamingAssets()
+	{
+		foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
+			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent) {
+				string candidate = Path.Combine(d.FullName, "StreamingAssets");
+				if (File.Exists(Path.Combine(candidate, DatabaseManager.DB_FILE))) {
+					return candidate;
+				}
+			}
+		}
+		Console.WriteLine("[start] no StreamingAssets/" + DatabaseManager.DB_FILE + " above the working folder: start it from the repository");
+		return Host.StreamingAssetsPath;
+	}
+
+	// The server keeps its one player beside the game's data, so a returning player is known.
+	static void StartServer(string address, string stateFile)
+	{
+		ServerStandIn.GameServer.Log = line => Console.WriteLine("[server] " + line);
+		ServerStandIn.GameServer.Start(address, stateFile);
+	}
+
+	static void StopServer()
+	{
+		ServerStandIn.GameServer.Stop();
+	}
+}

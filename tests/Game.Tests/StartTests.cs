@@ -1,0 +1,285 @@
+// Tests of the start chain as the start joins it: the scenes that Scenes.Register builds, the
+// server stand-in in this process, frames stepped with Host.Step and touches given as the start
+// gives them (Program.Touch). Each test has a fresh world, a fresh server and its own data folder.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
+
+public class StartTests : IDisposable
+{
+	readonly string dataPath;
+	readonly string server;
+
+	public StartTests()
+	{
+		Host.Reset();
+		dataPath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dataPath);
+		Host.PersistentDataPath = dataPath;
+		Host.StreamingAssetsPath = StreamingAssets();
+		SceneCache.instance.ClearCache();
+		ServerStandIn.GameServer.Log = line => { };
+		server = "127.0.0.1:" + FreePort();
+		Host.GameServer = server;
+		ServerStandIn.GameServer.Start(server);
+		Scenes.Register();
+	}
+
+	public void Dispose()
+	{
+		ServerStandIn.GameServer.Stop();
+		Host.Reset();
+		SqliteConnection.ClearAllPools();
+		try { Directory.Delete(dataPath, true); } catch (IOException) { }
+	}
+
+	// ---- Logo and Downloader -------------------------------------------------------------------
+
+	[Fact]
+	public void LogoReachesDownloaderOnceTheCopyAndTheFadeInAreDone()
+	{
+		Application.LoadLevel("Logo");
+		StepUntil(() => Application.loadedLevelName == "Downloader", 600);
+		Assert.True(File.Exists(Path.Combine(dataPath, DatabaseManager.DB_FILE)));
+		Assert.True(Time.time > 2f, "the switch waits for the fade-in and one more second");
+	}
+
+	[Fact]
+	public void DownloaderRunsTheServedSqlAndRecordsItsBundles()
+	{
+		Application.LoadLevel("Logo");
+		StepUntil(() => Application.loadedLevelName == "Op", 1200);
+		for (int id = 175; id <= 178; id++) {
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM m_units WHERE id = " + id));
+		}
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM m_help_smalls WHERE id = 1000"));
+		Assert.True(Count("SELECT COUNT(*) FROM t_member_downloads") > 0);
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_member_downloads WHERE version IS NULL OR version = ''"));
+	}
+
+	[Fact]
+	public void DownloaderSkipsABundleAlreadyRecordedAtTheSameVersion()
+	{
+		Application.LoadLevel("Logo");
+		StepUntil(() => Application.loadedLevelName == "Op", 1200);
+		long recorded = Count("SELECT COUNT(*) FROM t_member_downloads");
+		Execute("DELETE FROM m_units");
+
+		// The next start: the same list, the same versions, nothing fetched again.
+		Restart();
+		Application.LoadLevel("Logo");
+		StepUntil(() => Application.loadedLevelName == "Op", 1200);
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM m_units"));
+		Assert.Equal(recorded, Count("SELECT COUNT(*) FROM t_member_downloads"));
+	}
+
+	[Fact]
+	public void DownloaderShowsItsErrorPopupWhenTheListCannotBeHad()
+	{
+		Application.LoadLevel("Logo");
+		StepUntil(() => Application.loadedLevelName == "Downloader", 600);
+		ServerStandIn.GameServer.Stop();
+		Host.Step(30);
+		Assert.NotNull(GameObject.Find("UI Root/Popup"));
+		Assert.Equal("Downloader", Application.loadedLevelName);
+	}
+
+	// ---- Op ------------------------------------------------------------------------------------
+
+	[Fact]
+	public void TermsYesMakesTheMember()
+	{
+		ToTheTerms();
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_members"));
+		Tap("UI Root/HelpDetailPopupPanel/ButtonYes");
+		Host.Step(10);
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_members"));
+		Assert.NotNull(GameObject.Find("UI Root/TopAnchor"));
+	}
+
+	[Fact]
+	public void ARefusedNameKeepsTheNameStep()
+	{
+		ToTheTerms();
+		Tap("UI Root/HelpDetailPopupPanel/ButtonYes");
+		Tap("UI Root/TopAnchor/ButtonStart");
+		GiveName(RefusedName);
+		Assert.NotNull(GameObject.Find("UI Root/InputName/ChangeNameError"));
+		Assert.Null(GameObject.Find("UI Root/SelectLeaderUnit"));
+		Tap("UI Root/InputName/ChangeNameError/ButtonOK");
+		Assert.NotNull(GameObject.Find("UI Root/InputName/InfoNameChangePopup"));
+	}
+
+	[Fact]
+	public void ThePickedLeaderIsTheUnitThePlayerThenHolds()
+	{
+		NewPlayerThroughOp(2);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_units"));
+		Assert.Equal(177L, Count("SELECT m_unit_id FROM t_member_units"));
+	}
+
+	// ---- Title ---------------------------------------------------------------------------------
+
+	[Fact]
+	public void TitleTapGoesToTheMainMenu()
+	{
+		ReturningPlayerAtTitle();
+		Tap("UI Root/Wall");
+		StepUntil(() => Application.loadedLevelName == "MainMenu", 300);
+	}
+
+	[Fact]
+	public void TitleTapOffersToResumeASavedBattle()
+	{
+		ReturningPlayerAtTitle();
+		Execute("INSERT INTO t_member_resume (flag, type, stid, ptid) VALUES (1, 0, 1, 1)");
+		Tap("UI Root/Wall");
+		Host.Step(60);
+		Assert.Equal("Title", Application.loadedLevelName);
+		Assert.NotNull(GameObject.Find("UI Root/PopupResume"));
+	}
+
+	// ---- MainMenu ------------------------------------------------------------------------------
+
+	[Fact]
+	public void MainMenuOpensTheFirstSubScreenThatTheTutorialRowsSay()
+	{
+		// A new member has no tutorial row: the battle tutorial's DungeonSelect.
+		NewPlayerThroughOp(0);
+		SubScreenOpened("DungeonSelect");
+
+		foreach (int step in new int[] { 1, 2, 4 }) {
+			Execute("INSERT OR REPLACE INTO t_tutorials (id, type, step) VALUES (1, 1, " + step + ")");
+			SceneLoader.instance.SendMessage("SwitchScene", "MainMenu");
+			StepUntil(() => Application.loadedLevelName == "MainMenu" && SceneLoader.instance.mNowSceneName != null, 300);
+			SubScreenOpened(step == 1 ? "DungeonSelect" : "HomeMenu");
+		}
+	}
+
+	// The sub-screen's switch has ended with its root in the cache, and the menu stays there.
+	static void SubScreenOpened(string name)
+	{
+		StepUntil(() => !SceneLoader.instance.sceanLoaderStart, 300);
+		Host.Step(60);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(name, SceneLoader.instance.mNowSceneName);
+		Assert.True(SceneCache.instance.IsCached(name));
+		Assert.NotNull(GameObject.Find("/" + name));
+	}
+
+	// ---- helpers -------------------------------------------------------------------------------
+
+	const string RefusedName = "ngword";
+
+	// A new player, from Logo to the terms of use shown after the opening clips.
+	void ToTheTerms()
+	{
+		Application.LoadLevel("Logo");
+		StepUntil(() => Application.loadedLevelName == "Op", 1200);
+		// The opening clips play out.
+		Host.Step(900);
+		Tap("UI Root/Wall");
+		Assert.NotNull(GameObject.Find("UI Root/HelpDetailPopupPanel"));
+	}
+
+	void GiveName(string name)
+	{
+		Program.Touch("UI Root/InputName/InfoNameChangePopup/Input=" + name);
+		Tap("UI Root/InputName/InfoNameChangePopup/ButtonOK");
+		Tap("UI Root/InputName/InfoNameChangeConfirmationPopup/ButtonYes");
+		Host.Step(10);
+	}
+
+	// A new player through Op to MainMenu, picking the leader `pages` pages on from the first.
+	void NewPlayerThroughOp(int pages)
+	{
+		ToTheTerms();
+		Tap("UI Root/HelpDetailPopupPanel/ButtonYes");
+		Tap("UI Root/TopAnchor/ButtonStart");
+		GiveName("Hero");
+		for (int i = 0; i < pages; i++) {
+			Tap("UI Root/SelectLeaderUnit/SelectLeaderUnitPanel/ArrowRight");
+			Host.Step(60);
+		}
+		Tap("UI Root/SelectLeaderUnit/SelectLeaderUnitPanel/BottumAnchor/Sprite_SelectUnit");
+		Tap("UI Root/SelectLeaderUnit/UnitSelectConfirmationPopup/ButtonYes");
+		StepUntil(() => Application.loadedLevelName == "MainMenu", 300);
+	}
+
+	// A player who has registered, started again: Logo, Downloader, then Title, its clips played.
+	void ReturningPlayerAtTitle()
+	{
+		NewPlayerThroughOp(0);
+		Restart();
+		Application.LoadLevel("Logo");
+		StepUntil(() => Application.loadedLevelName == "Title", 1200);
+		Host.Step(900);
+	}
+
+	// A fresh world on the same data folder and server, as when the program starts again.
+	void Restart()
+	{
+		Host.Reset();
+		SceneCache.instance.ClearCache();
+		Scenes.Register();
+	}
+
+	void Tap(string path)
+	{
+		Assert.NotNull(GameObject.Find(path));
+		Program.Touch(path);
+		Host.Step(30);
+	}
+
+	static void StepUntil(Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames && !done(); i++) {
+			Host.Step();
+		}
+		Assert.True(done(), "not reached in " + frames + " frames; scene " + Application.loadedLevelName);
+	}
+
+	long Count(string sql)
+	{
+		using (var db = new SqliteConnection("Data Source=" + Path.Combine(dataPath, DatabaseManager.DB_FILE) + ";Pooling=False")) {
+			db.Open();
+			var cmd = db.CreateCommand();
+			cmd.CommandText = sql;
+			return Convert.ToInt64(cmd.ExecuteScalar());
+		}
+	}
+
+	void Execute(string sql)
+	{
+		using (var db = new SqliteConnection("Data Source=" + Path.Combine(dataPath, DatabaseManager.DB_FILE) + ";Pooling=False")) {
+			db.Open();
+			var cmd = db.CreateCommand();
+			cmd.CommandText = sql;
+			cmd.ExecuteNonQuery();
+		}
+	}
+
+	// The repository's StreamingAssets/, found upwards from this source file.
+	static string StreamingAssets([CallerFilePath] string source = "")
+	{
+		for (DirectoryInfo d = new DirectoryInfo(Path.GetDirectoryName(source)); d != null; d = d.Parent) {
+			string candidate = Path.Combine(d.FullName, "StreamingAssets");
+			if (File.Exists(Path.Combine(candidate, DatabaseManager.DB_FILE))) return candidate;
+		}
+		throw new DirectoryNotFoundException("StreamingAssets");
+	}
+
+	static int FreePort()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+}
