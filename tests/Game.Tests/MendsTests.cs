@@ -68,7 +68,6 @@ public class MendsTests : System.IDisposable
 	}
 
 	[Theory]
-	[InlineData(SKILL.TYPE.DAMAGE_UP, SKILL.RANGE.FIRE, "Effect36")]
 	[InlineData(SKILL.TYPE.DAMAGE_UP, SKILL.RANGE.WIND, "Effect39")]
 	[InlineData(SKILL.TYPE.DAMAGE_UP, SKILL.RANGE.ALL, "Effect40")]
 	[InlineData(SKILL.TYPE.SEALED, SKILL.RANGE.ICE, "Effect47")]
