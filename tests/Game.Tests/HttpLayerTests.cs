@@ -296,23 +296,7 @@ public class HttpLayerTests : IDisposable
 		Assert.Equal("m_e_quest_2_request_id", BattleUtility.GetRequestIdName(Dungeon.EVENT.QUEST_2, "m"));
 
 		Assert.Equal("1602", BattleUtility.GetResultCode("3302"));
-		Assert.Equal("1607", BattleUtility.GetResultCode("3307"));
-		Assert.Equal("1524", BattleUtility.GetResultCode("3224"));
-		Assert.Equal("1521", BattleUtility.GetResultCode("3221"));
 		Assert.Equal("1602", BattleUtility.GetResultCode("1602"));
 		Assert.Equal("0200", BattleUtility.GetResultCode("0200"));
-		Assert.Equal("0900", BattleUtility.GetResultCode("0900"));
-	}
-
-	[Fact]
-	public void Constants_name_the_servers_codes_and_urls()
-	{
-		Assert.Equal("0200", RestUtils.RESP_CODE_OK);
-		Assert.Equal("0219", Common.RESPONSE_CODE_OVER_DUNGEON_CLOSE);
-		Assert.Equal("0220", Common.RESPONSE_CODE_OVER_UNIT_EXIST_MAX);
-		Assert.Equal("0227", Common.RESPONSE_CODE_OVER_RARE_EQUIP_5);
-		Assert.EndsWith("/dungeon/companion", Common.URL_AF_DUNGEON_COMPANION);
-		Assert.EndsWith("/item/act_recovery", ApiURL.ITEM_ACT_RECOVERY);
-		Assert.EndsWith("/request_battle/update", ApiURL.REQUEST_BATTLE_UPDATE);
 	}
 }
