@@ -24,4 +24,20 @@ public class CustomInput
 		this.position = position;
 		this.time = time;
 	}
+
+	/// <summary>
+	/// The pointer this frame: pressed, released, still held (while isPressed) or none.
+	/// </summary>
+	public static CustomInput Read(bool isPressed)
+	{
+		ePhase phase = ePhase.None;
+		if (Input.GetMouseButtonDown(0)) {
+			phase = ePhase.Began;
+		} else if (Input.GetMouseButtonUp(0)) {
+			phase = ePhase.Ended;
+		} else if (isPressed) {
+			phase = ePhase.Held;
+		}
+		return new CustomInput(phase, Input.mousePosition, Time.time);
+	}
 }

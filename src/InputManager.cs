@@ -53,15 +53,7 @@ public class InputManager : MonoBehaviour, IGestureDetector
 
 	void Update()
 	{
-		CustomInput.ePhase phase = CustomInput.ePhase.None;
-		if (Input.GetMouseButtonDown(0)) {
-			phase = CustomInput.ePhase.Began;
-		} else if (Input.GetMouseButtonUp(0)) {
-			phase = CustomInput.ePhase.Ended;
-		} else if (isPressed) {
-			phase = CustomInput.ePhase.Held;
-		}
-		Enqueue(new CustomInput(phase, Input.mousePosition, Time.time));
+		Enqueue(CustomInput.Read(isPressed));
 	}
 
 	public void Enqueue(CustomInput currentInput)
