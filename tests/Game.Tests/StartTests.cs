@@ -161,6 +161,34 @@ public class StartTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void HomeMenuShowsTheMypageAnswerAndPlaysTheOutro()
+	{
+		NewPlayerThroughOp(0);
+		SubScreenOpened("DungeonSelect");
+		Execute("INSERT OR REPLACE INTO t_tutorials (id, type, step) VALUES (1, 1, 4)");
+		Execute("UPDATE t_members SET present_count = 0, last_login_date = '0'");
+		SceneLoader.instance.SendMessage("SwitchScene", "MainMenu");
+		StepUntil(() => Application.loadedLevelName == "MainMenu" && SceneLoader.instance.mNowSceneName == "HomeMenu", 300);
+
+		// Once mypage/index has answered and the switch is over, the loading card goes out.
+		StepUntil(() => GameObject.Find("/SceneLoader/Loadhing_outro") != null, 300);
+		Assert.Matches("^[0-9]+位$", Text("Records/MaxCombo/Label_MaxCombo_Ranking"));
+		Assert.Equal("0", Text("Records/MaxCombo/Label_MaxCombo"));
+		// The answer's member row: the server's welcome present and its last login.
+		Assert.Equal(1L, Count("SELECT present_count FROM t_members"));
+		Assert.NotEqual(0L, Count("SELECT last_login_date FROM t_members"));
+		Assert.Equal("1", Text("Bottom/PresentCount/LabelPresentCount"));
+		Assert.NotNull(GameObject.Find("/HomeMenu/Contents/Fukidashi/LabelNaviSerif"));
+		StepUntil(() => GameObject.Find("/SceneLoader/Loadhing_outro") == null, 60);
+		Assert.Null(GameObject.Find("/HomeMenu/Contents/Banner/ScrollView/not_delete"));
+	}
+
+	static string Text(string path)
+	{
+		return GameObject.Find("/HomeMenu/Contents/" + path).GetComponent<UILabel>().text;
+	}
+
 	// The sub-screen's switch has ended with its root in the cache, and the menu stays there.
 	static void SubScreenOpened(string name)
 	{
