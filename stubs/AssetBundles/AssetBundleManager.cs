@@ -1,9 +1,9 @@
 // Stands in for the outside asset bundle manager (AssetBundles.AssetBundleManager): a synchronous
 // keeper of loaded bundles, built over the engine's WWW.LoadFromCacheOrDownload and AssetBundle.
 // Load<T>(name, url, version[, crc]) loads the bundle at url and version once (waiting for it
-// there and then), keeps it, and gives its asset "name" as T (the main asset when name is empty),
-// or null when the bundle can't be had or holds no such asset of that type. Release unloads every
-// kept bundle.
+// there and then), keeps it, and gives its asset "name" as T, or null when the bundle can't be
+// had or holds no such asset of that type. The crc is not checked. Release unloads every kept
+// bundle.
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
@@ -16,12 +16,9 @@ namespace AssetBundles
 
 		public static T Load<T>(string name, string url, int version, uint crc = 0) where T : Object
 		{
-			AssetBundle bundle = GetBundle(url, version, crc);
+			AssetBundle bundle = GetBundle(url, version);
 			if (bundle == null) {
 				return null;
-			}
-			if (string.IsNullOrEmpty(name)) {
-				return bundle.mainAsset as T;
 			}
 			return bundle.Load(name, typeof(T)) as T;
 		}
@@ -29,21 +26,19 @@ namespace AssetBundles
 		public static void Release()
 		{
 			foreach (AssetBundle bundle in bundles.Values) {
-				if (bundle != null) {
-					bundle.Unload(false);
-				}
+				bundle.Unload(false);
 			}
 			bundles.Clear();
 		}
 
-		static AssetBundle GetBundle(string url, int version, uint crc)
+		static AssetBundle GetBundle(string url, int version)
 		{
 			string key = url + "#" + version;
 			AssetBundle bundle;
-			if (bundles.TryGetValue(key, out bundle) && bundle != null) {
+			if (bundles.TryGetValue(key, out bundle)) {
 				return bundle;
 			}
-			using (WWW www = crc == 0 ? WWW.LoadFromCacheOrDownload(url, version) : WWW.LoadFromCacheOrDownload(url, version, crc)) {
+			using (WWW www = WWW.LoadFromCacheOrDownload(url, version)) {
 				while (!www.isDone) {
 					Thread.Sleep(1);
 				}

@@ -2,8 +2,6 @@
 // Hands on to System.Text.Json: objects become Dictionary<string, object>, arrays List<object>,
 // whole numbers long, other numbers double, true/false bool, null null. Text that is not JSON
 // gives null, which the callers' "as IDictionary" casts expect.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -61,8 +59,8 @@ namespace MiniJSON
 		}
 
 		/// <summary>
-		/// Writes dictionaries as objects (keys as text), other collections as arrays, numbers,
-		/// bools and null as themselves, and anything else as its text.
+		/// Writes what Deserialize gives back as JSON: dictionaries as objects, lists as arrays,
+		/// text, long and double numbers, bools and null as themselves.
 		/// </summary>
 		public static string Serialize(object obj)
 		{
@@ -79,31 +77,27 @@ namespace MiniJSON
 		{
 			if (obj == null) {
 				w.WriteNullValue();
-			} else if (obj is string || obj is char) {
-				w.WriteStringValue(obj.ToString());
+			} else if (obj is string) {
+				w.WriteStringValue((string)obj);
 			} else if (obj is bool) {
 				w.WriteBooleanValue((bool)obj);
-			} else if (obj is IDictionary) {
+			} else if (obj is Dictionary<string, object>) {
 				w.WriteStartObject();
-				foreach (DictionaryEntry entry in (IDictionary)obj) {
-					w.WritePropertyName(entry.Key.ToString());
+				foreach (KeyValuePair<string, object> entry in (Dictionary<string, object>)obj) {
+					w.WritePropertyName(entry.Key);
 					Write(w, entry.Value);
 				}
 				w.WriteEndObject();
-			} else if (obj is IEnumerable) {
+			} else if (obj is List<object>) {
 				w.WriteStartArray();
-				foreach (object item in (IEnumerable)obj) {
+				foreach (object item in (List<object>)obj) {
 					Write(w, item);
 				}
 				w.WriteEndArray();
-			} else if (obj is float || obj is double || obj is decimal) {
-				w.WriteRawValue(Convert.ToDouble(obj).ToString("R", CultureInfo.InvariantCulture));
-			} else if (obj is Enum) {
-				w.WriteNumberValue(Convert.ToInt64(obj));
-			} else if (obj is IConvertible && obj.GetType().IsPrimitive) {
-				w.WriteRawValue(Convert.ToString(obj, CultureInfo.InvariantCulture));
+			} else if (obj is long) {
+				w.WriteNumberValue((long)obj);
 			} else {
-				w.WriteStringValue(obj.ToString());
+				w.WriteRawValue(((double)obj).ToString("R", CultureInfo.InvariantCulture));
 			}
 		}
 	}

@@ -1,37 +1,18 @@
 // Stands in for the UI library's SpringPanel: while enabled it pulls its object's local position toward
 // target, each frame by a share that grows with strength, and moves the panel's clip offset the
-// other way so the clip region stays put; close enough, it snaps, disables itself and calls
-// onFinished.
+// other way so the clip region stays put; close enough, it snaps and disables itself.
 using UnityEngine;
 
 public class SpringPanel : MonoBehaviour
 {
-	public delegate void OnFinished();
-
 	public Vector3 target = new Vector3(0f, 0f, 0f);
 	public float strength = 10f;
-	public OnFinished onFinished;
-
-	UIPanel mPanel;
-
-	void Start()
-	{
-		mPanel = GetComponent<UIPanel>();
-	}
 
 	void Update()
 	{
-		Advance(Time.deltaTime);
-	}
-
-	/// One frame of the spring, delta seconds long.
-	public void Advance(float delta)
-	{
-		if (!enabled) return;
-		if (mPanel == null) mPanel = GetComponent<UIPanel>();
-
+		UIPanel panel = GetComponent<UIPanel>();
 		Vector3 before = transform.localPosition;
-		float share = 1f - (float)System.Math.Exp(-strength * delta);
+		float share = 1f - (float)System.Math.Exp(-strength * Time.deltaTime);
 		Vector3 after = new Vector3(
 			before.x + (target.x - before.x) * share,
 			before.y + (target.y - before.y) * share,
@@ -42,28 +23,22 @@ public class SpringPanel : MonoBehaviour
 		if (done) after = target;
 
 		transform.localPosition = after;
-		if (mPanel != null)
+		if (panel != null)
 		{
-			Vector2 offset = mPanel.clipOffset;
-			mPanel.clipOffset = new Vector2(offset.x - (after.x - before.x), offset.y - (after.y - before.y));
+			Vector2 offset = panel.clipOffset;
+			panel.clipOffset = new Vector2(offset.x - (after.x - before.x), offset.y - (after.y - before.y));
 		}
 
-		if (done)
-		{
-			enabled = false;
-			if (onFinished != null) onFinished();
-		}
+		if (done) enabled = false;
 	}
 
 	/// Starts (or retargets) the spring on go toward pos.
-	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
+	public static void Begin(GameObject go, Vector3 pos, float strength)
 	{
 		SpringPanel sp = go.GetComponent<SpringPanel>();
 		if (sp == null) sp = go.AddComponent<SpringPanel>();
 		sp.target = pos;
 		sp.strength = strength;
-		sp.onFinished = null;
 		sp.enabled = true;
-		return sp;
 	}
 }

@@ -22,7 +22,7 @@ public class TweenAlpha : UITweener
 		}
 	}
 
-	public float value
+	float value
 	{
 		get { return rect != null ? rect.alpha : 1f; }
 		set { if (rect != null) rect.alpha = value; }
@@ -41,7 +41,7 @@ public class TweenAlpha : UITweener
 		comp.to = alpha;
 		if (duration <= 0f)
 		{
-			comp.Sample(1f, true);
+			comp.OnUpdate(1f, true);
 			comp.enabled = false;
 		}
 		return comp;

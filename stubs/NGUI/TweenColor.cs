@@ -22,7 +22,7 @@ public class TweenColor : UITweener
 		}
 	}
 
-	public Color value
+	Color value
 	{
 		get { return widget != null ? widget.color : new Color(1f, 1f, 1f, 1f); }
 		set { if (widget != null) widget.color = value; }
@@ -43,11 +43,6 @@ public class TweenColor : UITweener
 		TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
 		comp.from = comp.value;
 		comp.to = color;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
 		return comp;
 	}
 }

@@ -6,7 +6,7 @@ public class TweenScale : UITweener
 	public Vector3 from = new Vector3(1f, 1f, 1f);
 	public Vector3 to = new Vector3(1f, 1f, 1f);
 
-	public Vector3 value
+	Vector3 value
 	{
 		get { return transform.localScale; }
 		set { transform.localScale = value; }
@@ -23,11 +23,6 @@ public class TweenScale : UITweener
 		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
 		comp.from = comp.value;
 		comp.to = scale;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
 		return comp;
 	}
 }

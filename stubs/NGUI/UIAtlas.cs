@@ -10,9 +10,6 @@ public class UIAtlas : MonoBehaviour
 	/// The sprite of that name, or null.
 	public UISpriteData GetSprite(string name)
 	{
-		if (string.IsNullOrEmpty(name)) return null;
-		foreach (UISpriteData sprite in spriteList)
-			if (sprite != null && sprite.name == name) return sprite;
-		return null;
+		return spriteList.Find(sprite => sprite.name == name);
 	}
 }

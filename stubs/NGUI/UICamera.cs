@@ -1,7 +1,6 @@
 // Stands in for the UI library's UICamera: the camera that turns touches into OnClick/OnPress messages.
 // Here a test or the start sends those messages itself (GameObject.SendMessage("OnClick")) and
-// may set the touch position and camera that the handlers read; a UICamera put on a camera
-// makes that camera the current one when none is.
+// may set the touch position and camera that the handlers read.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -11,9 +10,4 @@ public class UICamera : MonoBehaviour
 
 	/// Screen position of the last touch.
 	public static Vector2 lastTouchPosition = new Vector2(0f, 0f);
-
-	void Awake()
-	{
-		if (currentCamera == null) currentCamera = GetComponent<Camera>();
-	}
 }

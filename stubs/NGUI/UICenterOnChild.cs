@@ -7,7 +7,6 @@ public class UICenterOnChild : MonoBehaviour
 {
 	public delegate void OnCenterCallback(GameObject centeredObject);
 
-	public float springStrength = 8f;
 	public OnCenterCallback onCenter;
 
 	GameObject mCenteredObject;
@@ -53,12 +52,12 @@ public class UICenterOnChild : MonoBehaviour
 	public void CenterOn(Transform target)
 	{
 		UIPanel panel = WidgetMath.FindPanel(transform);
-		if (panel == null || target == null) return;
+		if (panel == null) return;
 
 		mCenteredObject = target.gameObject;
 		Vector3 d = FromMiddle(panel, target);
 		Vector3 from = panel.transform.localPosition;
-		SpringPanel.Begin(panel.gameObject, new Vector3(from.x - d.x, from.y - d.y, from.z), springStrength);
+		SpringPanel.Begin(panel.gameObject, new Vector3(from.x - d.x, from.y - d.y, from.z), 8f);
 
 		if (onCenter != null) onCenter(mCenteredObject);
 	}

@@ -6,7 +6,5 @@ public class UIDrawCall : MonoBehaviour
 	public enum Clipping
 	{
 		None,
-		SoftClip,
-		ConstrainButDontClip,
 	}
 }

@@ -8,6 +8,6 @@ public class UIEventTrigger : MonoBehaviour
 
 	void OnClick()
 	{
-		if (enabled) EventDelegate.Execute(onClick);
+		EventDelegate.Execute(onClick);
 	}
 }

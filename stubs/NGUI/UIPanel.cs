@@ -14,14 +14,13 @@ public class UIPanel : UIRect
 	public override float alpha
 	{
 		get { return mAlpha; }
-		set { mAlpha = value < 0f ? 0f : (value > 1f ? 1f : value); }
+		set { mAlpha = value; }
 	}
 
 	/// The clip region where it is now: baseClipRegion moved by clipOffset.
 	public Vector4 clipRange
 	{
 		get { return new Vector4(baseClipRegion.x + clipOffset.x, baseClipRegion.y + clipOffset.y, baseClipRegion.z, baseClipRegion.w); }
-		set { baseClipRegion = new Vector4(value.x - clipOffset.x, value.y - clipOffset.y, value.z, value.w); }
 	}
 
 	/// Sets the clip region to centre (x, y) and size width by height.

@@ -8,7 +8,6 @@ public class UIRoot : MonoBehaviour
 	{
 		Flexible,
 		Constrained,
-		ConstrainedOnMobiles,
 	}
 
 	public Scaling scalingStyle = Scaling.Flexible;

@@ -1,14 +1,9 @@
-// Stands in for the UI library's UIScrollBar: a progress bar whose value is the scroll position and
-// barSize the visible share of the content (both 0..1).
+// Stands in for the UI library's UIScrollBar: value is the scroll position and barSize the visible
+// share of the content (both 0..1). Nothing is drawn: the values are held.
 using UnityEngine;
 
-public class UIScrollBar : UIProgressBar
+public class UIScrollBar : MonoBehaviour
 {
-	float mSize = 1f;
-
-	public float barSize
-	{
-		get { return mSize; }
-		set { mSize = value < 0f ? 0f : (value > 1f ? 1f : value); }
-	}
+	public float value = 1f;
+	public float barSize = 1f;
 }

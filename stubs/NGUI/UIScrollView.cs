@@ -5,11 +5,7 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public UIScrollBar horizontalScrollBar;
-	public UIScrollBar verticalScrollBar;
-
-	/// Scrolls so that the content's top-left corner meets the clip region's, with the bars at
-	/// the start.
+	/// Scrolls so that the content's top-left corner meets the clip region's.
 	public void ResetPosition()
 	{
 		UIPanel panel = GetComponent<UIPanel>();
@@ -26,11 +22,10 @@ public class UIScrollView : MonoBehaviour
 			Vector2 offset = panel.clipOffset;
 			panel.clipOffset = new Vector2(offset.x - dx, offset.y - dy);
 		}
-		if (horizontalScrollBar != null) horizontalScrollBar.value = 0f;
-		if (verticalScrollBar != null) verticalScrollBar.value = 0f;
 	}
 
-	/// Left and top edges of the active widgets under the view, in the panel's space.
+	/// Left and top edges of the active widgets under the view (centred on their positions),
+	/// in the panel's space.
 	bool ContentTopLeft(UIPanel panel, out float xMin, out float yMax)
 	{
 		xMin = float.MaxValue;
@@ -41,8 +36,8 @@ public class UIScrollView : MonoBehaviour
 		{
 			if (w.transform == transform) continue;
 			Vector3 p = WidgetMath.InSpaceOf(w.transform, panel.transform);
-			float left = p.x - WidgetMath.PivotX(w.pivot) * w.width;
-			float top = p.y + (1f - WidgetMath.PivotY(w.pivot)) * w.height;
+			float left = p.x - 0.5f * w.width;
+			float top = p.y + 0.5f * w.height;
 			if (left < xMin) xMin = left;
 			if (top > yMax) yMax = top;
 			found = true;

@@ -1,5 +1,5 @@
-// Stands in for the UI library's UIWidget: a drawn element's state (colour, alpha, depth, size, pivot).
-// Nothing is drawn; the values are held for the callers.
+// Stands in for the UI library's UIWidget: a drawn element's state (colour, alpha, depth, size).
+// Nothing is drawn; the values are held for the callers. Its Pivot kinds are named by the grid.
 using UnityEngine;
 
 public class UIWidget : UIRect
@@ -7,18 +7,9 @@ public class UIWidget : UIRect
 	public enum Pivot
 	{
 		TopLeft,
-		Top,
-		TopRight,
-		Left,
-		Center,
-		Right,
-		BottomLeft,
-		Bottom,
-		BottomRight,
 	}
 
 	public Color color = new Color(1f, 1f, 1f, 1f);
-	public Pivot pivot = Pivot.Center;
 	public int depth;
 	public int width = 100;
 	public int height = 100;

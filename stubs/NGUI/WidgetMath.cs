@@ -4,28 +4,6 @@ using UnityEngine;
 
 internal static class WidgetMath
 {
-	/// 0 at the left, 0.5 at the centre, 1 at the right.
-	internal static float PivotX(UIWidget.Pivot p)
-	{
-		switch (p)
-		{
-			case UIWidget.Pivot.TopLeft: case UIWidget.Pivot.Left: case UIWidget.Pivot.BottomLeft: return 0f;
-			case UIWidget.Pivot.TopRight: case UIWidget.Pivot.Right: case UIWidget.Pivot.BottomRight: return 1f;
-			default: return 0.5f;
-		}
-	}
-
-	/// 0 at the bottom, 0.5 at the centre, 1 at the top.
-	internal static float PivotY(UIWidget.Pivot p)
-	{
-		switch (p)
-		{
-			case UIWidget.Pivot.TopLeft: case UIWidget.Pivot.Top: case UIWidget.Pivot.TopRight: return 1f;
-			case UIWidget.Pivot.BottomLeft: case UIWidget.Pivot.Bottom: case UIWidget.Pivot.BottomRight: return 0f;
-			default: return 0.5f;
-		}
-	}
-
 	/// Position of t in the space of its ancestor root (local positions and scales on the way up).
 	internal static Vector3 InSpaceOf(Transform t, Transform root)
 	{

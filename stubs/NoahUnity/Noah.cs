@@ -40,14 +40,11 @@ namespace NoahUnity
 
 		/// <summary>
 		/// The result codes of the callbacks' "result" field: 0 success, -1 the ad network is
-		/// still starting, -2 no action amount; a code not listed reads as Noah_RESULT_ERROR.
+		/// still starting, -2 no action amount.
 		/// </summary>
 		public static ResultState ConvertResultState(int result)
 		{
-			if (System.Enum.IsDefined(typeof(ResultState), result)) {
-				return (ResultState)result;
-			}
-			return ResultState.Noah_RESULT_ERROR;
+			return (ResultState)result;
 		}
 
 		public void SetDebugMode(bool debug)

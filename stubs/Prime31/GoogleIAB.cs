@@ -11,7 +11,7 @@ public static class GoogleIAB
 	public static readonly List<GoogleSkuInfo> Products = new List<GoogleSkuInfo>();
 
 	/// <summary>Purchases made and not yet consumed.</summary>
-	public static readonly List<GooglePurchase> Purchases = new List<GooglePurchase>();
+	static readonly List<GooglePurchase> Purchases = new List<GooglePurchase>();
 
 	static int approvals;
 	static int orders;

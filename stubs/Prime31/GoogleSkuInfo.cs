@@ -3,12 +3,11 @@
 public class GoogleSkuInfo
 {
 	public string productId { get; set; }
-	public string title { get; set; }
 	public string price { get; set; }
 	public string description { get; set; }
 
 	public override string ToString()
 	{
-		return string.Format("<GoogleSkuInfo> productId: {0}, title: {1}, price: {2}, description: {3}", productId, title, price, description);
+		return string.Format("<GoogleSkuInfo> productId: {0}, price: {1}, description: {2}", productId, price, description);
 	}
 }

@@ -1,5 +1,5 @@
-// Stands in for the billing plug-in's helper Prime31.Utils: logObject writes an object, or each
-// item of a list, to the log.
+// Stands in for the billing plug-in's helper Prime31.Utils: logObject writes each item of a list to
+// the log.
 using System.Collections;
 using System.Text;
 using UnityEngine;
@@ -10,15 +10,11 @@ namespace Prime31
 	{
 		public static void logObject(object obj)
 		{
-			if (obj is IEnumerable && !(obj is string)) {
-				var sb = new StringBuilder();
-				foreach (object item in (IEnumerable)obj) {
-					sb.AppendLine(item == null ? "null" : item.ToString());
-				}
-				Debug.Log(sb.ToString());
-			} else {
-				Debug.Log(obj == null ? "null" : obj.ToString());
+			var sb = new StringBuilder();
+			foreach (object item in (IEnumerable)obj) {
+				sb.AppendLine(item.ToString());
 			}
+			Debug.Log(sb.ToString());
 		}
 	}
 }

@@ -1,16 +1,13 @@
 // Stands in for the SQLite plug-in's database handle (SQLiteLib.SQLiteDB), handing on to
-// Microsoft.Data.Sqlite. Open opens (or creates) the file. Key keeps the cipher key it is given
-// in CipherKey and does nothing else: the SQLite library bundled with Microsoft.Data.Sqlite has no
-// cipher, so the database files here are plain SQLite files.
+// Microsoft.Data.Sqlite. Open opens (or creates) the file. Key takes the cipher key and does
+// nothing with it: the SQLite library bundled with Microsoft.Data.Sqlite has no cipher, so the
+// database files here are plain SQLite files.
 using Microsoft.Data.Sqlite;
 
 namespace SQLiteLib
 {
 	public class SQLiteDB
 	{
-		/// <summary>The key last given to Key; nothing is encrypted with it.</summary>
-		public string CipherKey { get; private set; }
-
 		internal SqliteConnection Connection { get; private set; }
 
 		public void Open(string path)
@@ -22,7 +19,6 @@ namespace SQLiteLib
 
 		public void Key(string key)
 		{
-			CipherKey = key;
 		}
 	}
 }

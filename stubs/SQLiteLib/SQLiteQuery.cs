@@ -104,7 +104,7 @@ namespace SQLiteLib
 
 		public bool Contains(string name)
 		{
-			return columns != null && columns.ContainsKey(name);
+			return columns.ContainsKey(name);
 		}
 
 		public void Release()
@@ -127,16 +127,12 @@ namespace SQLiteLib
 
 		int Column(string name)
 		{
-			int i;
-			if (columns == null || !columns.TryGetValue(name, out i)) {
-				throw new ArgumentException("no column '" + name + "' in the current row");
-			}
-			return i;
+			return columns[name];
 		}
 
 		/// <summary>
-		/// Numbers each "?" outside quotes and comments (?1, ?2, ...), so that the values bound in
-		/// order reach them by name; SQLite itself numbers a plain "?" the same way.
+		/// Numbers each "?" outside quotes (?1, ?2, ...), so that the values bound in order reach
+		/// them by name; SQLite itself numbers a plain "?" the same way.
 		/// </summary>
 		static string NumberPlaceholders(string sql)
 		{
@@ -144,23 +140,12 @@ namespace SQLiteLib
 			int n = 0;
 			for (int i = 0; i < sql.Length; i++) {
 				char c = sql[i];
-				if (c == '\'' || c == '"' || c == '`' || c == '[') {
-					char close = c == '[' ? ']' : c;
-					int end = sql.IndexOf(close, i + 1);
+				if (c == '\'' || c == '"') {
+					int end = sql.IndexOf(c, i + 1);
 					end = end < 0 ? sql.Length - 1 : end;
 					sb.Append(sql, i, end - i + 1);
 					i = end;
-				} else if (c == '-' && i + 1 < sql.Length && sql[i + 1] == '-') {
-					int end = sql.IndexOf('\n', i);
-					end = end < 0 ? sql.Length - 1 : end;
-					sb.Append(sql, i, end - i + 1);
-					i = end;
-				} else if (c == '/' && i + 1 < sql.Length && sql[i + 1] == '*') {
-					int end = sql.IndexOf("*/", i + 2, StringComparison.Ordinal);
-					end = end < 0 ? sql.Length - 1 : end + 1;
-					sb.Append(sql, i, end - i + 1);
-					i = end;
-				} else if (c == '?' && (i + 1 >= sql.Length || !char.IsDigit(sql[i + 1]))) {
+				} else if (c == '?') {
 					sb.Append('?').Append(++n);
 				} else {
 					sb.Append(c);

@@ -1,29 +1,10 @@
 // Stand-in for the engine's bridge to Java on Android: nothing of Android exists here, so each
 // call and field read answers its type's default value.
-using System;
-
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args)
-		{
-		}
-
-		public void Call(string methodName, params object[] args)
-		{
-		}
-
 		public T Call<T>(string methodName, params object[] args)
-		{
-			return default(T);
-		}
-
-		public void CallStatic(string methodName, params object[] args)
-		{
-		}
-
-		public T CallStatic<T>(string methodName, params object[] args)
 		{
 			return default(T);
 		}
@@ -37,15 +18,11 @@ namespace UnityEngine
 		{
 			return default(T);
 		}
-
-		public void Dispose()
-		{
-		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string className) : base(className)
+		public AndroidJavaClass(string className)
 		{
 		}
 	}

@@ -9,13 +9,8 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor,
-		OSXPlayer,
-		WindowsPlayer,
-		WindowsEditor,
 		IPhonePlayer,
 		Android,
-		LinuxPlayer
 	}
 
 	public class AsyncOperation : YieldInstruction
@@ -27,7 +22,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_isDone; } }
 		public float progress { get { return m_progress; } }
 		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public static class Application
@@ -35,11 +29,8 @@ namespace UnityEngine
 		static string s_pendingLevel;
 		static readonly List<AsyncOperation> s_additive = new List<AsyncOperation>();
 		static string s_loadedLevelName = "";
-		static int s_loadedLevel = -1;
-		internal static float levelLoadTime;
 
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 
 		public static string persistentDataPath
 		{
@@ -52,24 +43,15 @@ namespace UnityEngine
 		}
 
 		public static string streamingAssetsPath { get { return Host.StreamingAssetsPath; } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 
 		public static string loadedLevelName { get { return s_loadedLevelName; } }
-		public static int loadedLevel { get { return s_loadedLevel; } }
 
 		// The load happens at the start of the next frame, as the engine does.
 		public static void LoadLevel(string name)
 		{
 			s_pendingLevel = name;
-		}
-
-		public static void LoadLevelAdditive(string name)
-		{
-			Build(name);
 		}
 
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
@@ -85,19 +67,12 @@ namespace UnityEngine
 			Debug.Log("OpenURL: " + url);
 		}
 
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
-			Host.QuitRequested = true;
-			MonoBehaviour.RunOnAll("OnApplicationQuit");
-		}
-
-		static bool Build(string name)
+		static void Build(string name)
 		{
 			Action build;
-			if (name == null || !Host.s_scenes.TryGetValue(name, out build)) {
+			if (!Host.s_scenes.TryGetValue(name, out build)) {
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
-				return false;
+				return;
 			}
 			// As when a scene file loads: Awake and OnEnable once every object of it is there.
 			bool outer = !MonoBehaviour.s_deferring;
@@ -109,7 +84,6 @@ namespace UnityEngine
 			} finally {
 				if (outer) MonoBehaviour.RunDeferred();
 			}
-			return true;
 		}
 
 		internal static void RunPendingLoads()
@@ -124,8 +98,6 @@ namespace UnityEngine
 						if (!go.m_destroyed && go.transform.parent == null && !go.m_keepOnLoad) go.DestroyTree();
 					}
 					s_loadedLevelName = level;
-					s_loadedLevel = Host.s_sceneOrder.IndexOf(level);
-					levelLoadTime = Time.time;
 					Build(level);
 				}
 			}
@@ -146,8 +118,6 @@ namespace UnityEngine
 			s_pendingLevel = null;
 			s_additive.Clear();
 			s_loadedLevelName = "";
-			s_loadedLevel = -1;
-			levelLoadTime = 0f;
 			targetFrameRate = -1;
 		}
 	}

@@ -9,17 +9,13 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		byte[] m_bytes = new byte[0];
-
-		public TextAsset() { }
+		byte[] m_bytes;
 
 		internal TextAsset(string name, byte[] bytes)
 		{
 			this.name = name;
-			m_bytes = bytes ?? new byte[0];
+			m_bytes = bytes;
 		}
-
-		public byte[] bytes { get { return m_bytes; } }
 
 		public string text
 		{
@@ -29,8 +25,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(m_bytes, start, m_bytes.Length - start);
 			}
 		}
-
-		public override string ToString() { return text; }
 	}
 
 	public class AssetBundle : Object
@@ -45,8 +39,6 @@ namespace UnityEngine
 			m_bytes = bytes;
 		}
 
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle("", binary); }
-
 		public Object mainAsset
 		{
 			get
@@ -57,19 +49,15 @@ namespace UnityEngine
 			}
 		}
 
-		public bool Contains(string name) { return !m_unloaded; }
-
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 
 		// The file's contents as a TextAsset; an asset of another type is a blank one of that type.
 		public Object Load(string name, Type type)
 		{
 			if (m_unloaded) return null;
-			if (type == null || type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(name, m_bytes);
+			if (type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(name, m_bytes);
 			return Resources.Placeholder(name, type);
 		}
-
-		public Object[] LoadAll() { return m_unloaded ? new Object[0] : new Object[] { mainAsset }; }
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
@@ -84,8 +72,6 @@ namespace UnityEngine
 
 		public static bool ready { get { return true; } }
 		public static bool enabled = true;
-		public static long maximumAvailableDiskSpace = long.MaxValue;
-		public static int expirationDelay = 150 * 24 * 60 * 60;
 
 		static string Key(string url, int version) { return version + " " + url; }
 
@@ -94,22 +80,16 @@ namespace UnityEngine
 			lock (s_cached) s_cached.Add(Key(url, version));
 		}
 
-		public static bool IsVersionCached(string url, int version)
+		static bool IsVersionCached(string url, int version)
 		{
 			lock (s_cached) return s_cached.Contains(Key(url, version));
 		}
 
 		public static bool MarkAsUsed(string url, int version) { return IsVersionCached(url, version); }
 
-		public static bool CleanCache()
-		{
-			lock (s_cached) s_cached.Clear();
-			return true;
-		}
-
 		internal static void ResetRecords()
 		{
-			CleanCache();
+			lock (s_cached) s_cached.Clear();
 			enabled = true;
 		}
 	}

@@ -1,6 +1,6 @@
-// Stands in for the engine's script attributes (SerializeField, ExecuteInEditMode, RequireComponent,
-// HideInInspector, AddComponentMenu). SerializeField marks a private field that Instantiate copies;
-// RequireComponent makes AddComponent add the named components first.
+// Stands in for the engine's script attributes (SerializeField, ExecuteInEditMode, RequireComponent).
+// SerializeField marks a private field that Instantiate copies; RequireComponent makes AddComponent
+// add the named component first.
 using System;
 
 namespace UnityEngine
@@ -10,31 +10,16 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute
-	{
-	}
-
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute
 	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the engine's Camera: it holds its settings and maps points between the screen and
-// the world as a camera looking along its own +z would; it draws nothing.
+// Stand-in for the engine's Camera: it holds its screen rect and maps screen points to the world as
+// a perspective camera (60 degrees of view) looking along its own +z would; it draws nothing.
 using System;
 
 namespace UnityEngine
@@ -7,14 +7,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public bool orthographic;
-		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
+		const float FieldOfView = 60f;
 
 		// The first enabled camera on an active object tagged "MainCamera", or null.
 		public static Camera main
@@ -31,7 +24,7 @@ namespace UnityEngine
 		}
 
 		// The enabled cameras on active objects of the scene, in the order made.
-		public static Camera[] allCameras
+		static Camera[] allCameras
 		{
 			get
 			{
@@ -39,13 +32,8 @@ namespace UnityEngine
 			}
 		}
 
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
-		}
-
 		// The part of the screen the camera draws to, in pixels.
-		public Rect pixelRect
+		Rect pixelRect
 		{
 			get
 			{
@@ -54,11 +42,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float pixelWidth { get { return pixelRect.width; } }
-
-		public float pixelHeight { get { return pixelRect.height; } }
-
-		public float aspect
+		float aspect
 		{
 			get
 			{
@@ -70,7 +54,7 @@ namespace UnityEngine
 		// Half the height of the view at distance z in front of the camera.
 		float HalfHeight(float z)
 		{
-			return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return z * Mathf.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
 		}
 
 		// x and y in pixels, z the distance in front of the camera.
@@ -84,23 +68,10 @@ namespace UnityEngine
 			return transform.position + transform.rotation * local;
 		}
 
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float half = HalfHeight(local.z);
-			float nx = half != 0f ? local.x / (half * aspect) : 0f;
-			float ny = half != 0f ? local.y / half : 0f;
-			Rect r = pixelRect;
-			return new Vector3(r.x + (nx + 1f) * 0.5f * r.width, r.y + (ny + 1f) * 0.5f * r.height, local.z);
-		}
-
-		// A ray from the near plane under the screen point, along the camera's view.
+		// The ray under the screen point (it hits nothing; see Physics).
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			if (orthographic)
-				return new Ray(near, transform.rotation * new Vector3(0f, 0f, 1f));
-			return new Ray(near, near - transform.position);
+			return new Ray();
 		}
 	}
 }

@@ -127,7 +127,7 @@ namespace UnityEngine
 
 		internal static void Stop(Coroutine co)
 		{
-			if (co == null || co.finished) return;
+			if (co.finished) return;
 			co.finished = true;
 			s_all.Remove(co);
 		}
@@ -143,13 +143,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in s_all.ToArray()) {
 				if (ReferenceEquals(co.owner, owner) && co.methodName == methodName) Stop(co);
-			}
-		}
-
-		internal static void StopByRoutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in s_all.ToArray()) {
-				if (ReferenceEquals(co.owner, owner) && ReferenceEquals(co.routine, routine)) Stop(co);
 			}
 		}
 	}

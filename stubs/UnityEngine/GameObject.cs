@@ -19,18 +19,11 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
 			m_transform = (Transform)AddComponentRaw(typeof(Transform));
 			s_scene.Add(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return m_transform; } }
@@ -64,8 +57,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -125,9 +116,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 }) {
-					if (req != null && GetComponent(req) == null) AddComponent(req);
-				}
+				if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			}
 			Component c = AddComponentRaw(componentType);
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -166,14 +155,6 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components) {
-				if (!c.m_destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			}
-			return null;
-		}
-
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> found = new List<Component>();
@@ -200,8 +181,6 @@ namespace UnityEngine
 			return (T)(object)GetComponentInChildren(typeof(T));
 		}
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> found = new List<Component>();
@@ -215,17 +194,6 @@ namespace UnityEngine
 		{
 			return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
 		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent) {
-				Component c = t.m_gameObject.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
 		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found, bool firstOnly)
 		{
@@ -251,8 +219,6 @@ namespace UnityEngine
 		}
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		// ---- Messages ----
 
@@ -261,35 +227,9 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, options); }
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (Transform t in m_transform.GetComponentsInChildren<Transform>()) {
-				any |= Messages.Deliver(t.m_gameObject, methodName, parameter);
-			}
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform t = m_transform; t != null; t = t.m_parent) {
-				if (t.m_gameObject.activeInHierarchy) any |= Messages.Deliver(t.m_gameObject, methodName, value);
-			}
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
 		// ---- Scene look-ups ----
 
 		internal static GameObject[] SceneObjects() { return s_scene.ToArray(); }
-
-		internal static void Unlist(GameObject go) { s_scene.Remove(go); }
 
 		internal static void ResetScene()
 		{
@@ -316,7 +256,6 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			if (name == null) return null;
 			if (name.IndexOf('/') < 0) {
 				foreach (GameObject go in Walk()) {
 					if (go.name == name && go.activeInHierarchy) return go;
@@ -333,16 +272,6 @@ namespace UnityEngine
 				if (fromRoot && go.m_transform.m_parent != null) continue;
 				Transform t = rest == null ? go.m_transform : go.m_transform.Find(rest);
 				if (t != null && t.m_gameObject.activeInHierarchy) return t.m_gameObject;
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Walk()) {
-				if (go.m_tag == tag && go.activeInHierarchy) return go;
 			}
 			return null;
 		}

@@ -18,15 +18,13 @@ namespace UnityEngine
 		// How long (real time) a frame waits for the HTTP requests and file reads still under way.
 		public static int RequestWaitMilliseconds = 30000;
 
-		// Set by Application.Quit.
+		// Read by the start; the game never calls Application.Quit, so nothing sets it.
 		public static bool QuitRequested;
 
 		internal static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
-		internal static readonly List<string> s_sceneOrder = new List<string>();
 
 		public static void RegisterScene(string name, Action build)
 		{
-			if (!s_scenes.ContainsKey(name)) s_sceneOrder.Add(name);
 			s_scenes[name] = build;
 		}
 
@@ -68,7 +66,6 @@ namespace UnityEngine
 			Application.ResetState();
 			PlayerPrefs.ResetCache();
 			s_scenes.Clear();
-			s_sceneOrder.Clear();
 			Time.Reset();
 			Input.ResetInputAxes();
 			Random.seed = 0;

@@ -1,8 +1,7 @@
 // Stands in for the engine's MonoBehaviour: the base of the game's scripts, with their life
 // (Awake when the object is or becomes active, OnEnable/OnDisable, Start before the first Update,
 // Update and LateUpdate each frame while active and enabled, OnDestroy), coroutines and
-// Invoke/InvokeRepeating timers.
-using System;
+// InvokeRepeating timers.
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -17,8 +16,6 @@ namespace UnityEngine
 		internal bool m_awoken;
 		internal bool m_started;
 		internal bool m_onEnableDone;
-
-		public bool useGUILayout = true;
 
 		internal static void Register(MonoBehaviour mb) { s_live.Add(mb); }
 
@@ -135,13 +132,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void RunOnAll(string method)
-		{
-			foreach (MonoBehaviour mb in s_live.ToArray()) {
-				if (mb.Running) mb.CallMessage(method);
-			}
-		}
-
 		// ---- Coroutines ----
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -159,23 +149,18 @@ namespace UnityEngine
 			return CoroutineScheduler.Start(this, routine, methodName);
 		}
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = Messages.Pick(GetType(), methodName, value, value != null);
+			MethodInfo m = Messages.Pick(GetType(), methodName, null, false);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) {
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			IEnumerator routine = Messages.Call(this, m, value) as IEnumerator;
+			IEnumerator routine = Messages.Call(this, m, null) as IEnumerator;
 			return StartCoroutine(routine, methodName);
 		}
 
 		public void StopCoroutine(string methodName) { CoroutineScheduler.StopByName(this, methodName); }
-		public void StopCoroutine(IEnumerator routine) { CoroutineScheduler.StopByRoutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { CoroutineScheduler.Stop(routine); }
-		public void StopAllCoroutines() { CoroutineScheduler.StopAll(this); }
 
 		// ---- Invoke ----
 
@@ -188,11 +173,6 @@ namespace UnityEngine
 		}
 
 		static readonly List<Timer> s_timers = new List<Timer>();
-
-		public void Invoke(string methodName, float time)
-		{
-			s_timers.Add(new Timer { owner = this, method = methodName, due = Time.time + time, repeat = -1f });
-		}
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
@@ -209,16 +189,6 @@ namespace UnityEngine
 			s_timers.RemoveAll(t => ReferenceEquals(t.owner, this) && t.method == methodName);
 		}
 
-		public bool IsInvoking()
-		{
-			return s_timers.Exists(t => ReferenceEquals(t.owner, this));
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return s_timers.Exists(t => ReferenceEquals(t.owner, this) && t.method == methodName);
-		}
-
 		internal static void RunInvokes()
 		{
 			float now = Time.time;
@@ -226,15 +196,9 @@ namespace UnityEngine
 				if (!s_timers.Contains(t)) continue;
 				if (t.owner.m_destroyed) { s_timers.Remove(t); continue; }
 				if (t.due > now) continue;
-				if (t.repeat > 0f) {
-					while (t.due <= now) t.due += t.repeat;
-				} else {
-					s_timers.Remove(t);
-				}
+				while (t.due <= now) t.due += t.repeat;
 				if (t.owner.m_gameObject == null || t.owner.m_gameObject.activeInHierarchy) t.owner.CallMessage(t.method);
 			}
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

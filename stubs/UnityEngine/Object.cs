@@ -75,29 +75,16 @@ namespace UnityEngine
 
 		// ---- Destroy ----
 
-		struct PendingDestroy
-		{
-			public Object target;
-			public float due;
-		}
+		static readonly List<Object> s_destroyQueue = new List<Object>();
 
-		static readonly List<PendingDestroy> s_destroyQueue = new List<PendingDestroy>();
-
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if (IsNull(obj)) return;
-			PendingDestroy p;
-			p.target = obj;
-			p.due = Time.time + t;
-			s_destroyQueue.Add(p);
+			s_destroyQueue.Add(obj);
 		}
 
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
+		public static void DestroyObject(Object obj) { Destroy(obj); }
 
-		public static void DestroyImmediate(Object obj) { DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyNow(obj); }
 
 		internal static void DestroyNow(Object obj)
@@ -110,19 +97,11 @@ namespace UnityEngine
 			obj.m_destroyed = true;
 		}
 
-		// End of frame: what Destroy marked (and whose delay has run out) goes now.
+		// End of frame: what Destroy marked goes now.
 		internal static void ProcessDestroyQueue()
 		{
-			if (s_destroyQueue.Count == 0) return;
-			float now = Time.time;
-			List<Object> due = new List<Object>();
-			for (int i = 0; i < s_destroyQueue.Count; i++) {
-				if (s_destroyQueue[i].due <= now) {
-					due.Add(s_destroyQueue[i].target);
-					s_destroyQueue.RemoveAt(i);
-					i--;
-				}
-			}
+			Object[] due = s_destroyQueue.ToArray();
+			s_destroyQueue.Clear();
 			foreach (Object o in due) DestroyNow(o);
 		}
 
@@ -148,11 +127,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return FindObjectOfType(typeof(T)) as T;
 		}
 
 		public static Object[] FindObjectsOfType(Type type)

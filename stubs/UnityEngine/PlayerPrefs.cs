@@ -1,4 +1,4 @@
-// Stands in for the engine's PlayerPrefs: int, float and string values kept in a file under
+// Stands in for the engine's PlayerPrefs: int and string values kept in a file under
 // Application.persistentDataPath (read at first use, written on each change and on Save).
 using System;
 using System.Collections.Generic;
@@ -37,12 +37,10 @@ namespace UnityEngine
 			if (!File.Exists(path)) return values;
 			foreach (string line in File.ReadAllLines(path, Encoding.UTF8)) {
 				string[] parts = line.Split('\t');
-				if (parts.Length != 3) continue;
 				string key = Uri.UnescapeDataString(parts[1]);
 				string text = Uri.UnescapeDataString(parts[2]);
 				switch (parts[0]) {
 				case "i": values[key] = int.Parse(text, CultureInfo.InvariantCulture); break;
-				case "f": values[key] = float.Parse(text, CultureInfo.InvariantCulture); break;
 				default: values[key] = text; break;
 				}
 			}
@@ -54,8 +52,8 @@ namespace UnityEngine
 			Dictionary<string, object> values = Values;
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> kv in values) {
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string text = kv.Value is float ? ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				string type = kv.Value is int ? "i" : "s";
+				string text = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 				sb.Append(type).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(text)).Append('\n');
 			}
 			File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));
@@ -68,7 +66,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -78,18 +75,10 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
+		public static string GetString(string key)
 		{
 			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+			return Values.TryGetValue(key, out v) && v is string ? (string)v : "";
 		}
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
@@ -97,12 +86,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			if (Values.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
 		}
 
 		internal static void ResetCache()

@@ -63,15 +63,5 @@ namespace UnityEngine
 			o.name = name;
 			return o;
 		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation op = new AsyncOperation();
-			op.m_progress = 1f;
-			op.m_isDone = true;
-			return op;
-		}
-
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 }

@@ -1,31 +1,21 @@
 // Stand-in for the engine's Screen, SleepTimeout and QualitySettings: values that are held and
-// change nothing. The screen is 640 x 960 pixels (the game's reference size) until
-// Screen.SetResolution sets another.
+// change nothing. The screen is 640 x 960 pixels (the game's reference size).
 namespace UnityEngine
 {
 	public static class Screen
 	{
-		static int screenWidth = 640;
-		static int screenHeight = 960;
-
 		public static int width
 		{
-			get { return screenWidth; }
+			get { return 640; }
 		}
 
 		public static int height
 		{
-			get { return screenHeight; }
+			get { return 960; }
 		}
 
 		// SleepTimeout.NeverSleep, SleepTimeout.SystemSetting or seconds.
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			screenWidth = width;
-			screenHeight = height;
-		}
 	}
 
 	public static class SleepTimeout

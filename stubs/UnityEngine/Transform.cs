@@ -45,8 +45,6 @@ namespace UnityEngine
 			return m_parent == null ? p : m_parent.TransformPoint(p);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 p = m_parent == null ? position : m_parent.InverseTransformPoint(position);
@@ -54,37 +52,20 @@ namespace UnityEngine
 			return new Vector3(Div(p.x, m_localScale.x), Div(p.y, m_localScale.y), Div(p.z, m_localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
-		public void Translate(Vector3 translation) { position = position + rotation * translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulerAngles) { m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 
 		// ---- Hierarchy ----
 
 		public Transform parent
 		{
 			get { return m_parent; }
-			set { SetParent(value, true); }
+			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform parent) { SetParent(parent, true); }
-
-		public void SetParent(Transform parent, bool worldPositionStays)
+		// The object keeps its place, rotation and scale in the world.
+		void SetParent(Transform parent)
 		{
 			if (parent == m_parent) return;
-			for (Transform t = parent; t != null; t = t.m_parent) {
-				if (t == this) {
-					Debug.LogError("Can't make '" + name + "' a child of itself or of its own child.");
-					return;
-				}
-			}
 			GameObject go = m_gameObject;
 			bool wasActive = go.activeInHierarchy;
 			Vector3 wp = position;
@@ -93,14 +74,12 @@ namespace UnityEngine
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = parent;
 			if (parent != null) parent.m_children.Add(this);
-			if (worldPositionStays) {
-				position = wp;
-				rotation = wr;
-				if (parent == null) m_localScale = ws;
-				else {
-					Vector3 ps = parent.lossyScale;
-					m_localScale = new Vector3(ps.x == 0f ? ws.x : ws.x / ps.x, ps.y == 0f ? ws.y : ws.y / ps.y, ps.z == 0f ? ws.z : ws.z / ps.z);
-				}
+			position = wp;
+			rotation = wr;
+			if (parent == null) m_localScale = ws;
+			else {
+				Vector3 ps = parent.lossyScale;
+				m_localScale = new Vector3(ps.x == 0f ? ws.x : ws.x / ps.x, ps.y == 0f ? ws.y : ws.y / ps.y, ps.z == 0f ? ws.z : ws.z / ps.z);
 			}
 			bool isActive = go.activeInHierarchy;
 			if (isActive && !wasActive) go.ActivateTree();
@@ -121,18 +100,9 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_children[index]; }
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent) {
-				if (t == parent) return true;
-			}
-			return false;
-		}
-
 		// A child by name, or a path of names "a/b/c" below this one (inactive ones too).
 		public Transform Find(string name)
 		{
-			if (name == null) return null;
 			Transform t = this;
 			foreach (string part in name.Split('/')) {
 				if (part.Length == 0) continue;
@@ -147,26 +117,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string name) { return Find(name); }
-
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_parent == null) return;
-			List<Transform> list = m_parent.m_children;
-			list.Remove(this);
-			if (index < 0) index = 0;
-			if (index > list.Count) index = list.Count;
-			list.Insert(index, this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_children.ToArray()) c.parent = null;
-		}
 
 		public IEnumerator GetEnumerator()
 		{

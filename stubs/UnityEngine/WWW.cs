@@ -17,10 +17,9 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 
-		public Dictionary<string, string> headers
+		internal Dictionary<string, string> headers
 		{
 			get
 			{
@@ -30,14 +29,14 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] data
+		internal byte[] data
 		{
 			get
 			{
 				StringBuilder sb = new StringBuilder();
 				foreach (KeyValuePair<string, string> kv in m_fields) {
 					if (sb.Length > 0) sb.Append('&');
-					sb.Append(WWW.EscapeURL(kv.Key)).Append('=').Append(WWW.EscapeURL(kv.Value));
+					sb.Append(WWW.EscapeURL(kv.Key, Encoding.UTF8)).Append('=').Append(WWW.EscapeURL(kv.Value, Encoding.UTF8));
 				}
 				return Encoding.UTF8.GetBytes(sb.ToString());
 			}
@@ -53,17 +52,12 @@ namespace UnityEngine
 		volatile bool m_done;
 		byte[] m_bytes;
 		string m_error;
-		Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
 		AssetBundle m_bundle;
 		readonly int m_cacheVersion;
 
-		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url) : this(url, null, null, -1) { }
 
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, -1) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers, -1) { }
 
 		WWW(string url, byte[] postData, Dictionary<string, string> headers, int cacheVersion)
 		{
@@ -73,14 +67,10 @@ namespace UnityEngine
 			lock (s_pending) s_pending.Add(task);
 		}
 
-		public string url { get { return m_url; } }
 		public bool isDone { get { return m_done; } }
 		public float progress { get { return m_done ? 1f : 0f; } }
-		public float uploadProgress { get { return m_done ? 1f : 0f; } }
 		public string error { get { return m_done ? m_error : null; } }
 		public byte[] bytes { get { return m_done && m_bytes != null ? m_bytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
-		public Dictionary<string, string> responseHeaders { get { return m_responseHeaders; } }
 
 		public string text
 		{
@@ -110,15 +100,7 @@ namespace UnityEngine
 			return new WWW(url, null, null, version);
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
-		{
-			return LoadFromCacheOrDownload(url, version);
-		}
-
-		public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
 		public static string EscapeURL(string s, Encoding e) { return s == null ? null : HttpUtility.UrlEncode(s, e); }
-		public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-		public static string UnEscapeURL(string s, Encoding e) { return s == null ? null : HttpUtility.UrlDecode(s, e); }
 
 		static string BundleName(string url)
 		{
@@ -184,10 +166,7 @@ namespace UnityEngine
 					if (req.Content != null) req.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
 					using (HttpResponseMessage res = s_client.SendAsync(req).GetAwaiter().GetResult()) {
 						m_bytes = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-						foreach (KeyValuePair<string, IEnumerable<string>> h in res.Headers) m_responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-						foreach (KeyValuePair<string, IEnumerable<string>> h in res.Content.Headers) m_responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 						int code = (int)res.StatusCode;
-						m_responseHeaders["STATUS"] = "HTTP/1.1 " + code + " " + res.ReasonPhrase;
 						if (code >= 400) m_error = code + " " + res.ReasonPhrase;
 					}
 				}

@@ -10,7 +10,6 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	bool hasValue;
 	float from;
 	float to;
 	float time;
@@ -31,7 +30,6 @@ public class iTween : MonoBehaviour
 	public static void ValueTo(GameObject target, Hashtable args)
 	{
 		iTween tween = Launch(target, args);
-		tween.hasValue = true;
 		tween.from = Convert.ToSingle(args["from"]);
 		tween.to = Convert.ToSingle(args["to"]);
 		tween.onupdate = args["onupdate"] as string;
@@ -45,7 +43,7 @@ public class iTween : MonoBehaviour
 	static iTween Launch(GameObject target, Hashtable args)
 	{
 		iTween tween = target.AddComponent<iTween>();
-		tween.time = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
+		tween.time = Convert.ToSingle(args["time"]);
 		tween.oncomplete = args["oncomplete"] as string;
 		tween.oncompletetarget = (args["oncompletetarget"] as GameObject) ?? target;
 		return tween;
@@ -54,13 +52,13 @@ public class iTween : MonoBehaviour
 	void Update()
 	{
 		elapsed += Time.deltaTime;
-		float t = (time <= 0f || elapsed >= time) ? 1f : elapsed / time;
-		if (hasValue && onupdate != null) {
+		float t = elapsed >= time ? 1f : elapsed / time;
+		if (onupdate != null) {
 			gameObject.SendMessage(onupdate, from + (to - from) * t, SendMessageOptions.DontRequireReceiver);
 		}
 		if (t >= 1f) {
 			Destroy(this);
-			if (oncomplete != null && oncompletetarget != null) {
+			if (oncomplete != null) {
 				oncompletetarget.SendMessage(oncomplete, SendMessageOptions.DontRequireReceiver);
 			}
 		}
