@@ -97,9 +97,6 @@ public static class Program
 			long now = Signature();
 			quiet = now == last ? quiet + 1 : 0;
 			last = now;
-			if (Host.QuitRequested) {
-				return;
-			}
 		}
 		Console.WriteLine("[start] waiting for the player: scene " + Application.loadedLevelName + (subScene != null ? ", sub-screen " + subScene : ""));
 	}

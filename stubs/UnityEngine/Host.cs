@@ -18,9 +18,6 @@ namespace UnityEngine
 		// How long (real time) a frame waits for the HTTP requests and file reads still under way.
 		public static int RequestWaitMilliseconds = 30000;
 
-		// Read by the start; the game never calls Application.Quit, so nothing sets it.
-		public static bool QuitRequested;
-
 		internal static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
 
 		public static void RegisterScene(string name, Action build)
@@ -69,7 +66,6 @@ namespace UnityEngine
 			Time.Reset();
 			Input.ResetInputAxes();
 			Random.seed = 0;
-			QuitRequested = false;
 		}
 	}
 }
