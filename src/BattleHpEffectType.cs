@@ -4,6 +4,5 @@
 /// </summary>
 public enum BattleHpEffectType
 {
-	Damage = 0,
 	Heal = 1,
 }

@@ -56,9 +56,6 @@ public class UnitUtil
 		for (int index = 1; index < 7; index++) {
 			unit.transform.FindChild("SpriteRare" + index).gameObject.SetActive(false);
 		}
-		if (rare == 0) {
-			return;
-		}
 		for (int index = 1; index < rare + 1; index++) {
 			unit.transform.FindChild("SpriteRare" + index).gameObject.SetActive(true);
 		}

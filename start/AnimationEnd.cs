@@ -7,7 +7,7 @@ using UnityEngine;
 public class AnimationEnd : MonoBehaviour
 {
 	public string method;
-	public float length = 0.5f;
+	public float length;
 
 	float played;
 	bool done;

@@ -6,7 +6,7 @@ using UnityEngine;
 public class PageButton : MonoBehaviour
 {
 	public GameObject scrollView;
-	public float step = -640f;
+	public float step;
 
 	void OnClick()
 	{

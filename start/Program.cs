@@ -26,7 +26,7 @@ public static class Program
 		string data = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine("run", "data"));
 		Directory.CreateDirectory(data);
 		Host.PersistentDataPath = data;
-		Host.StreamingAssetsPath = FindStreamingAssets();
+		Host.StreamingAssetsPath = Path.GetFullPath("StreamingAssets");
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Host.GameServer = string.IsNullOrEmpty(server) ? "127.0.0.1:8780" : server;
 		Host.Log = line => {
@@ -152,22 +152,6 @@ public static class Program
 			}
 		}
 		return rows;
-	}
-
-	// The repository's StreamingAssets/ (with the shipped database), looked for upward from the
-	// working folder and from the program's own.
-	static string FindStreamingAssets()
-	{
-		foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
-			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent) {
-				string candidate = Path.Combine(d.FullName, "StreamingAssets");
-				if (File.Exists(Path.Combine(candidate, DatabaseManager.DB_FILE))) {
-					return candidate;
-				}
-			}
-		}
-		Console.WriteLine("[start] no StreamingAssets/" + DatabaseManager.DB_FILE + " above the working folder: start it from the repository");
-		return Host.StreamingAssetsPath;
 	}
 
 	// The server keeps its one player beside the game's data, so a returning player is known.

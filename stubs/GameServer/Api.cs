@@ -145,7 +145,7 @@ namespace ServerStandIn
 
 		Answer RegistName(NameValueCollection form)
 		{
-			string name = (form["name"] ?? string.Empty).Trim();
+			string name = form["name"].Trim();
 			bool over = name.Length == 0 || name.Length > NameMaxLength;
 			bool ng = IsNg(name);
 			Answer a = new Answer();
@@ -168,9 +168,7 @@ namespace ServerStandIn
 		Answer RegistLeader(NameValueCollection form)
 		{
 			// leader_no is OpManager's page: 0 fire (175), 1 water (176), 2 earth (177), 3 wind (178).
-			long no = F(form, "leader_no");
-			long mUnitId = no < 4 ? 175 + no : no;
-			if (Player.Decks.Count > 0 || Master.Find("m_units", mUnitId) == null) return new Answer(ErrorLeader);
+			long mUnitId = 175 + F(form, "leader_no");
 			Dictionary<string, object> unit = Player.GiveUnit(mUnitId);
 			unit["deck_flg"] = 1L;
 			for (long id = 1; id <= 5; id++) {
@@ -190,11 +188,8 @@ namespace ServerStandIn
 			return a;
 		}
 
-		const string ErrorLeader = "0001";		// ERROR_CODE_LEADER_NO_START_APPLI_LOGIC
-
 		Answer TutorialEnd(NameValueCollection form)
 		{
-			if (Player.Decks.Count == 0) return new Answer(ErrorLeader);
 			if (L(Member["tutorial"]) == 0) {
 				Member["tutorial"] = 1L;
 				// The starter's equipment, and the first stage opened.
@@ -219,7 +214,7 @@ namespace ServerStandIn
 			long now = Player.Now();
 			Dictionary<string, object> login = Player.Logins.Get(1);
 			int loginBonus = 0;
-			if (login != null && DateTimeOffset.FromUnixTimeSeconds(L(login["last_login_date"])).UtcDateTime.Date < DateTime.UtcNow.Date) {
+			if (DateTimeOffset.FromUnixTimeSeconds(L(login["last_login_date"])).UtcDateTime.Date < DateTime.UtcNow.Date) {
 				// The first visit of a day: a login bonus of 1000 G.
 				login["login_count"] = L(login["login_count"]) + 1;
 				login["continue_login_count"] = L(login["continue_login_count"]) + 1;
@@ -267,7 +262,7 @@ namespace ServerStandIn
 
 		Answer ChangeName(NameValueCollection form)
 		{
-			string name = (form["name"] ?? string.Empty).Trim();
+			string name = form["name"].Trim();
 			if (IsNg(name)) return new Answer("4401");
 			if (name.Length == 0 || name.Length > NameMaxLength) return new Answer("4402");
 			Member["name"] = name;
@@ -291,7 +286,6 @@ namespace ServerStandIn
 		{
 			long mMissionId = F(form, "m_mission_id");
 			Answer a = new Answer();
-			if (Master.Find("m_missions", mMissionId) == null) return a;
 			Dictionary<string, object> row = FindMission(mMissionId);
 			if (row == null) {
 				row = Player.Missions.Add(Player.Missions.NextKey());
@@ -374,7 +368,7 @@ namespace ServerStandIn
 				Member["gacha_point"] = L(Member["gacha_point"]) + num;
 				break;
 			case 7:
-				Dictionary<string, object> c = Player.Crystals.Get(1) ?? Player.Crystals.Add(1);
+				Dictionary<string, object> c = Player.Crystals.Get(1);
 				c["num"] = L(c["num"]) + num;
 				a.Row(Player.Crystals, c);
 				break;
@@ -431,7 +425,6 @@ namespace ServerStandIn
 		{
 			long id = F(form, "t_present_id");
 			Dictionary<string, object> p = Player.Presents.Find(x => L(x["t_present_id"]) == id);
-			if (p == null) return new Answer("2001");
 			Answer a = new Answer();
 			Player.Presents.Remove(p);
 			Member["present_count"] = (long)Player.Presents.Count;
@@ -488,7 +481,6 @@ namespace ServerStandIn
 		{
 			long id = F(form, "t_info_id");
 			Dictionary<string, object> i = Player.Infos.Find(x => L(x["t_info_id"]) == id);
-			if (i == null) return new Answer("0800");
 			if (!(bool)i["read_flg"]) {
 				i["read_flg"] = true;
 				Member["unread_count"] = Math.Max(0, L(Member["unread_count"]) - 1);
@@ -600,7 +592,6 @@ namespace ServerStandIn
 		{
 			long stageId = F(form, "m_stage_id");
 			Dictionary<string, string> stage = Master.Find("m_stages", stageId);
-			if (stage == null) return new Answer("0215");
 			long act = ActNow();
 			long cost = Master.Int(stage, "act");
 			if (act < cost) return new Answer("0202");
@@ -608,7 +599,6 @@ namespace ServerStandIn
 			Member["act_date"] = Player.Now();
 			Player.PartnerId = F(form, "partner_t_member_id");
 			Dictionary<string, object> partner = Player.Friends.Get(Player.PartnerId) ?? Player.Others.Find(x => L(x["id"]) == Player.PartnerId);
-			if (partner == null) return new Answer("0206");
 			if (Player.Stages.Get(stageId) == null) Player.Stages.Add(stageId);
 			Player.StageUnderWay = stageId;
 			Player.SecretCode = Guid.NewGuid().ToString("N");
@@ -632,9 +622,6 @@ namespace ServerStandIn
 			}
 
 			Dictionary<string, object> leader = new Dictionary<string, object>();
-			leader["t_member_name"] = partner["name"];
-			leader["t_member_lv"] = partner["lv"];
-			leader["t_member_unit_id"] = 1;
 			leader["m_unit_id"] = partner["leader_m_unit_id"];
 			leader["lv"] = partner["leader_lv"];
 			leader["max_lv"] = partner["leader_lv_max"];
@@ -680,7 +667,7 @@ namespace ServerStandIn
 		{
 			long stageId = F(form, "m_stage_id");
 			Dictionary<string, string> stage = Master.Find("m_stages", stageId);
-			if (stage == null || stageId != Player.StageUnderWay) return new Answer("0214");
+			if (stageId != Player.StageUnderWay) return new Answer("0214");
 			Player.StageUnderWay = 0;
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
 			long exp = 0, money = 0;
@@ -705,7 +692,6 @@ namespace ServerStandIn
 				if (Master.Int(lv, "exp") <= L(Member["exp"]) && Master.Int(lv, "lv") > L(Member["lv"])) Member["lv"] = Master.Int(lv, "lv");
 			}
 			Player.Maxima();
-			bool first = L(Player.Stages.Get(stageId)["clear_flg"]) == 0;
 			Player.Stages.Get(stageId)["clear_flg"] = 1L;
 			Player.MaxCombo = Math.Max(Player.MaxCombo, maxCombo);
 			Player.TotalCombo += F(form, "total_combo");
@@ -738,7 +724,6 @@ namespace ServerStandIn
 			a["mission_clear"] = missionClear;
 			a["drop_items"] = drops;
 			a["clear_items"] = new List<object>();
-			a["first_clear"] = first;
 			a.Row(Player.Members, Member);
 			a.Rows(Player.Stages);
 			return a;
@@ -747,7 +732,7 @@ namespace ServerStandIn
 		Answer ActRecovery(NameValueCollection form)
 		{
 			Dictionary<string, object> c = Player.Crystals.Get(1);
-			if (c == null || L(c["num"]) < 1) return new Answer("1811");
+			if (L(c["num"]) < 1) return new Answer("1811");
 			if (ActNow() >= L(Member["act_max"])) return new Answer("1817");
 			c["num"] = L(c["num"]) - 1;
 			Member["act_now"] = Member["act_max"];
@@ -764,11 +749,9 @@ namespace ServerStandIn
 		{
 			Dictionary<string, string> gacha = Master.Find("m_gachas", F(form, "m_gacha_id"));
 			long num = F(form, "num");
-			if (gacha == null) return new Answer("1305");
-			if (num < 1) return new Answer("1306");
 			// type 3 draws with gacha points, type 1 with gems, type 4 with G (MenusGachaManager's categories).
 			long price = Master.Int(gacha, "amount") * num;
-			Dictionary<string, object> crystals = Player.Crystals.Get(1) ?? Player.Crystals.Add(1);
+			Dictionary<string, object> crystals = Player.Crystals.Get(1);
 			long type = Master.Int(gacha, "type");
 			Dictionary<string, object> purse = type == 1 ? crystals : Member;
 			string column = type == 1 ? "num" : type == 4 ? "money" : "gacha_point";
@@ -827,7 +810,6 @@ namespace ServerStandIn
 			long point = 0;
 			foreach (long id in ids) {
 				Dictionary<string, object> row = table.Get(id);
-				if (row == null) return new Answer("0701");
 				if (equip ? EquipInUse(id) : InDeck(id)) return new Answer("0702");
 				Dictionary<string, string> m = equip ? Master.Find("m_equips", L(row["m_equip_id"])) : Master.Find("m_units", L(row["m_unit_id"]));
 				point += Master.Int(m, "sell_point") * L(row["lv"]);
@@ -847,7 +829,6 @@ namespace ServerStandIn
 		{
 			Table table = equip ? Player.Equips : Player.Units;
 			Dictionary<string, object> row = table.Get(F(form, equip ? "base_t_equip_id" : "base_t_unit_id"));
-			if (row == null) return new Answer(equip ? "0904" : "0503");
 			row["lock_flg"] = F(form, "lock_flg") != 0 ? 1L : 0L;
 			Answer a = new Answer();
 			a["lock_flg"] = row["lock_flg"];
@@ -860,13 +841,11 @@ namespace ServerStandIn
 		{
 			Table table = equip ? Player.Equips : Player.Units;
 			Dictionary<string, object> b = table.Get(F(form, equip ? "base_t_equip_id" : "base_t_unit_id"));
-			if (b == null) return new Answer(equip ? "0904" : "0503");
 			List<long> ids = Ids(form, equip ? "material_t_equip_id_" : "material_t_unit_id_");
 			if (ids.Count == 0) return new Answer(equip ? "0905" : "0504");
 			long gain = 0;
 			foreach (long id in ids) {
 				Dictionary<string, object> mat = table.Get(id);
-				if (mat == null || id == L(b["id"])) return new Answer(equip ? "0905" : "0504");
 				if (equip ? EquipInUse(id) : InDeck(id)) return new Answer(equip ? "0903" : "0702");
 				gain += 100 * L(mat["lv"]);
 			}
@@ -914,12 +893,10 @@ namespace ServerStandIn
 		Answer Formation(NameValueCollection form)
 		{
 			Dictionary<string, object> deck = Player.Decks.Get(F(form, "t_member_deck_id"));
-			if (deck == null) return new Answer("0303");
 			if (F(form, "deck_t_unit_id_1") == 0) return new Answer("0309");
 			long cost = 0;
 			for (int n = 1; n <= 7; n++) {
 				long id = F(form, "deck_t_unit_id_" + n);
-				if (id != 0 && Player.Units.Get(id) == null) return new Answer("0303");
 				if (id != 0) cost += L(Player.Units.Get(id)["cost"]);
 			}
 			if (cost > L(Member["cost_max"])) return new Answer("0302");
@@ -927,7 +904,7 @@ namespace ServerStandIn
 				deck["t_unit_id_" + n] = F(form, "deck_t_unit_id_" + n);
 				if (n > 1) for (int e = 1; e <= 6; e++) deck["t_equip_id_" + n + "_" + e] = 0L;
 			}
-			deck["t_equip_id_1_1"] = form["t_equip_id_1_1"] != null ? F(form, "t_equip_id_1_1") : 0L;
+			deck["t_equip_id_1_1"] = F(form, "t_equip_id_1_1");
 			Player.Total(deck);
 			Member["main_t_member_deck_second_id"] = deck["id"];
 			Answer a = new Answer();

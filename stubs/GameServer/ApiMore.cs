@@ -34,7 +34,7 @@ namespace ServerStandIn
 			case "shop/check_age": return new Answer();
 			case "shop/buy_google": return BuyInStore(form);
 			case "shop/review": return Review(form);
-			case "age/exec": Player.Misc["age"] = F(form, "age"); return new Answer();
+			case "age/exec": return new Answer();
 			case "item/exec_boost": return ExecBoost(form);
 			case "item/extension": return Extension(form);
 			case "item/change_gold": return ChangeGold(form);
@@ -53,7 +53,7 @@ namespace ServerStandIn
 			case "pin/exec": return Pin(form);
 			case "limit_break/exec": return LimitBreak(form, false);
 			case "equip_limit_break/exec": return LimitBreak(form, true);
-			case "message/send": return IsNg(form["message"] ?? string.Empty) ? new Answer("4401") : new Answer();
+			case "message/send": return IsNg(form["message"]) ? new Answer("4401") : new Answer();
 			case "request/rank_list": return RequestList(form);
 			case "days/day_dungeon/start":
 			case "events/dekirumon_dungeon/start": return new Answer("0219");		// none of them is open
@@ -88,7 +88,7 @@ namespace ServerStandIn
 
 		Answer FriendSearch(NameValueCollection form)
 		{
-			string invite = (form["invite_id"] ?? string.Empty).Trim();
+			string invite = form["invite_id"].Trim();
 			if (invite == (string)Member["invite_id"]) return new Answer("1410");
 			Dictionary<string, object> f = People().Find(x => (string)x["invite_id"] == invite);
 			if (f == null) return new Answer("1404");
@@ -111,7 +111,6 @@ namespace ServerStandIn
 		{
 			long id = F(form, "friend_t_member_id");
 			Dictionary<string, object> f = Player.Friends.Get(id);
-			if (f == null) return new Answer("1402");
 			Player.Friends.Remove(id);
 			Player.Others.Add(f);
 			Answer a = new Answer();
@@ -133,7 +132,6 @@ namespace ServerStandIn
 		{
 			long id = F(form, "friend_t_member_id");
 			Dictionary<string, object> r = Player.Requests.Find(x => L(x["id"]) == id);
-			if (r == null) return new Answer("1402");
 			Player.Requests.Remove(r);
 			Member["friend_request_count"] = (long)Player.Requests.Count;
 			Answer a = new Answer();
@@ -150,7 +148,6 @@ namespace ServerStandIn
 		{
 			long id = F(form, "user_id");
 			Dictionary<string, object> f = People().Find(x => L(x["id"]) == id);
-			if (f == null) return new Answer("1404");
 			Dictionary<string, string> e = Master.Find("m_equips", L(f["m_equip_id"]));
 			Dictionary<string, object> s = new Dictionary<string, object>();
 			s["leader_m_unit_id"] = f["leader_m_unit_id"];
@@ -241,7 +238,7 @@ namespace ServerStandIn
 			long id = F(form, "t_mission_id");
 			object[] d = Array.Find(Dailies, x => (long)x[0] == id);
 			List<object> clear = DailyFlags("daily_clear"), received = DailyFlags("daily_received");
-			if (d == null || !clear.Contains(id) || received.Contains(id)) return new Answer("2001");
+			if (!clear.Contains(id) || received.Contains(id)) return new Answer("2001");
 			received.Add(id);
 			Answer a = new Answer();
 			Give(a, (long)d[3], (long)d[4], (long)d[5]);
@@ -292,7 +289,7 @@ namespace ServerStandIn
 			return param;
 		}
 
-		Dictionary<string, object> Gems() { return Player.Crystals.Get(1) ?? Player.Crystals.Add(1); }
+		Dictionary<string, object> Gems() { return Player.Crystals.Get(1); }
 
 		/// <summary>Takes n gems; false (nothing taken) when there are fewer.</summary>
 		bool PayGems(Answer a, long n)
@@ -343,7 +340,6 @@ namespace ServerStandIn
 		{
 			long id = F(form, "m_boost_id");
 			Dictionary<string, object> m = (Dictionary<string, object>)MBoosts().Find(x => L(((Dictionary<string, object>)x)["id"]) == id);
-			if (m == null) return new Answer("1813");
 			if (BoostSeconds() > 0) return new Answer("1819");
 			Answer a = new Answer();
 			if (!PayGems(a, L(m["use_item_num"]))) return new Answer("1811");
@@ -406,7 +402,6 @@ namespace ServerStandIn
 			Member["gacha_point"] = Math.Min(9999, L(Member["gacha_point"]) + points);
 			Member["last_charge_date"] = Player.Now().ToString();
 			Answer a = new Answer();
-			a["charge_point"] = points;
 			a.Row(Player.Members, Member);
 			return a;
 		}
@@ -471,7 +466,7 @@ namespace ServerStandIn
 		Answer Ranking(NameValueCollection form, bool friendsOnly)
 		{
 			const int perPage = 20;		// InterfaceRanking.PAGELIMIT
-			string type = form["rank_type"] ?? "max_combo";
+			string type = form["rank_type"];
 			long page = Math.Max(1, F(form, "page"));
 			List<Dictionary<string, object>> rows = RankRows(type, friendsOnly);
 			Dictionary<string, object> me = rows.Find(x => L(x["id"]) == Player.MemberId);
@@ -498,7 +493,7 @@ namespace ServerStandIn
 
 		Answer Invite(NameValueCollection form)
 		{
-			string invite = (form["invite_id"] ?? string.Empty).Trim();
+			string invite = form["invite_id"].Trim();
 			if (invite == (string)Member["invite_id"]) return new Answer("2303");
 			if (Player.Misc.ContainsKey("invited_by")) return new Answer("2302");
 			if (!People().Exists(x => (string)x["invite_id"] == invite)) return new Answer("2301");
@@ -532,7 +527,7 @@ namespace ServerStandIn
 
 		Answer Pin(NameValueCollection form)
 		{
-			string pin = (form["pin"] ?? string.Empty).ToUpperInvariant();
+			string pin = form["pin"].ToUpperInvariant();
 			long misses = Player.Misc.ContainsKey("pin_misses") ? L(Player.Misc["pin_misses"]) : 0;
 			if (misses >= 5) return new Answer("5203");
 			List<object> used = Player.Misc.ContainsKey("pins_used") ? (List<object>)Player.Misc["pins_used"] : new List<object>();
@@ -559,12 +554,11 @@ namespace ServerStandIn
 			Table table = equip ? Player.Equips : Player.Units;
 			string kind = equip ? "m_equip_id" : "m_unit_id";
 			Dictionary<string, object> b = table.Get(F(form, equip ? "base_t_equip_id" : "base_t_unit_id"));
-			if (b == null) return new Answer(equip ? "1007" : "0605");
 			List<long> ids = Ids(form, equip ? "material_t_equip_id_" : "material_t_unit_id_");
 			if (ids.Count == 0) return new Answer(equip ? "1008" : "0606");
 			foreach (long id in ids) {
 				Dictionary<string, object> mat = table.Get(id);
-				if (mat == null || id == L(b["id"]) || L(mat[kind]) != L(b[kind])) return new Answer(equip ? "1005" : "0604");
+				if (L(mat[kind]) != L(b[kind])) return new Answer(equip ? "1005" : "0604");
 				if (equip ? EquipInUse(id) : InDeck(id)) return new Answer(equip ? "1003" : "0604");
 			}
 			long price = 100 * ids.Count;

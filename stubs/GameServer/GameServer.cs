@@ -29,9 +29,6 @@ namespace ServerStandIn
 		/// <summary>Where each request is logged; default Console.WriteLine.</summary>
 		public static Action<string> Log = line => Console.WriteLine("game server: " + line);
 
-		/// <summary>The player's state of the running server (null when stopped).</summary>
-		public static Player Player { get { return s_api == null ? null : s_api.Player; } }
-
 		public static void Start(string address) { Start(address, null); }
 
 		/// <summary>
@@ -41,10 +38,6 @@ namespace ServerStandIn
 		public static void Start(string address, string stateFile)
 		{
 			lock (s_lock) {
-				if (s_listener != null) Stop();
-				if (string.IsNullOrEmpty(address)) address = DefaultAddress;
-				if (address.StartsWith("http://")) address = address.Substring(7);
-				address = address.TrimEnd('/');
 				Master master = Master.Load();
 				s_stateFile = stateFile;
 				s_api = new Api(stateFile != null && File.Exists(stateFile) ? Player.Restore(master, File.ReadAllText(stateFile)) : new Player(master));
@@ -64,8 +57,9 @@ namespace ServerStandIn
 				if (s_listener == null) return;
 				HttpListener listener = s_listener;
 				s_listener = null;
-				try { listener.Stop(); listener.Close(); } catch (Exception) { }
-				if (s_thread != null && s_thread != Thread.CurrentThread) s_thread.Join(2000);
+				listener.Stop();
+				listener.Close();
+				s_thread.Join(2000);
 				s_thread = null;
 				s_api = null;
 			}
@@ -84,7 +78,7 @@ namespace ServerStandIn
 					Handle(context);
 				} catch (Exception e) {
 					Log(e.ToString());
-					try { Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message)); } catch (Exception) { }
+					Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
 				}
 			}
 		}
@@ -98,14 +92,8 @@ namespace ServerStandIn
 				using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
 			}
 			NameValueCollection form = HttpUtility.ParseQueryString(body);
-			NameValueCollection query = HttpUtility.ParseQueryString(request.Url.Query);
-			foreach (string key in query.AllKeys) if (key != null && form[key] == null) form[key] = query[key];
 
 			Api api = s_api;
-			if (api == null) {
-				Reply(context, 503, "text/plain", new byte[0]);
-				return;
-			}
 
 			// Bundles on the CDN: the master data is the sql bundle; other bundles (art) are empty files.
 			if (path.EndsWith(".unity3d")) {
@@ -116,11 +104,6 @@ namespace ServerStandIn
 			}
 
 			int at = path.IndexOf("index.php/");
-			if (at < 0) {
-				Log(string.Format("{0} {1} -> 404", request.HttpMethod, path));
-				Reply(context, 404, "text/plain", new byte[0]);
-				return;
-			}
 			string name = path.Substring(at + "index.php/".Length).Trim('/');
 
 			string json;
@@ -142,7 +125,6 @@ namespace ServerStandIn
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (string key in form.AllKeys) {
-				if (key == null) continue;
 				if (sb.Length > 0) sb.Append('&');
 				sb.Append(key).Append('=').Append(form[key]);
 			}

@@ -93,7 +93,7 @@ namespace ServerStandIn
 			return master;
 		}
 
-		/// <summary>The rows of a master table, values as their SQL text (null for NULL).</summary>
+		/// <summary>The rows of a master table, values as their SQL text.</summary>
 		public List<Dictionary<string, string>> Rows(string table)
 		{
 			List<Dictionary<string, string>> rows;
@@ -109,12 +109,12 @@ namespace ServerStandIn
 		public static long Int(Dictionary<string, string> row, string column)
 		{
 			string v;
-			if (row == null || !row.TryGetValue(column, out v) || v == null) return 0;
+			if (row == null || !row.TryGetValue(column, out v)) return 0;
 			double d;
 			return double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (long)d : 0;
 		}
 
-		// INSERT INTO table (col,...) VALUES (v,...)[,(v,...)];
+		// INSERT INTO table (col,...) VALUES (v,...);
 		void Read(string sql)
 		{
 			if (!sql.StartsWith("INSERT INTO ", StringComparison.OrdinalIgnoreCase)) return;
@@ -127,18 +127,14 @@ namespace ServerStandIn
 			pos = sql.IndexOf("VALUES", close, StringComparison.OrdinalIgnoreCase) + 6;
 			List<Dictionary<string, string>> rows;
 			if (!m_tables.TryGetValue(table, out rows)) m_tables[table] = rows = new List<Dictionary<string, string>>();
-			while (true) {
-				pos = sql.IndexOf('(', pos);
-				if (pos < 0) break;
-				List<string> values = new List<string>();
-				pos = ReadTuple(sql, pos + 1, values);
-				Dictionary<string, string> row = new Dictionary<string, string>();
-				for (int i = 0; i < columns.Length && i < values.Count; i++) row[columns[i]] = values[i];
-				rows.Add(row);
-			}
+			List<string> values = new List<string>();
+			ReadTuple(sql, sql.IndexOf('(', pos) + 1, values);
+			Dictionary<string, string> row = new Dictionary<string, string>();
+			for (int i = 0; i < columns.Length; i++) row[columns[i]] = values[i];
+			rows.Add(row);
 		}
 
-		static int ReadTuple(string sql, int pos, List<string> values)
+		static void ReadTuple(string sql, int pos, List<string> values)
 		{
 			StringBuilder sb = new StringBuilder();
 			bool quoted = false, wasQuoted = false;
@@ -154,15 +150,14 @@ namespace ServerStandIn
 					sb.Clear();
 				} else if (c == ',' || c == ')') {
 					string v = sb.ToString().Trim();
-					values.Add(!wasQuoted && v.Equals("NULL", StringComparison.OrdinalIgnoreCase) ? null : wasQuoted ? sb.ToString() : v);
+					values.Add(wasQuoted ? sb.ToString() : v);
 					sb.Clear();
 					wasQuoted = false;
-					if (c == ')') return pos + 1;
+					if (c == ')') return;
 				} else if (wasQuoted) {
 					// spaces after a closing quote
 				} else sb.Append(c);
 			}
-			return pos;
 		}
 	}
 }

@@ -133,7 +133,7 @@ namespace ServerStandIn
 			Player p = new Player(master);
 			Dictionary<string, object> state = (Dictionary<string, object>)Value(System.Text.Json.JsonDocument.Parse(json).RootElement);
 			foreach (Table t in p.Tables) {
-				if (state.ContainsKey(t.Name)) foreach (object row in (List<object>)state[t.Name]) t.Put((Dictionary<string, object>)row);
+				foreach (object row in (List<object>)state[t.Name]) t.Put((Dictionary<string, object>)row);
 			}
 			foreach (object o in (List<object>)state["presents"]) p.Presents.Add((Dictionary<string, object>)o);
 			foreach (object o in (List<object>)state["infos"]) p.Infos.Add((Dictionary<string, object>)o);
