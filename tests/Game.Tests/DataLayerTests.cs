@@ -20,9 +20,9 @@ public class DataLayerTests : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "data-layer-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Host.PersistentDataPath = dataPath;
-		Host.StreamingAssetsPath = ShippedFolder();
+		Host.StreamingAssetsPath = TestPlaces.StreamingAssets();
 		dbFile = Path.Combine(dataPath, DatabaseManager.DB_FILE);
-		File.Copy(Path.Combine(ShippedFolder(), DatabaseManager.DB_FILE), dbFile);
+		File.Copy(Path.Combine(TestPlaces.StreamingAssets(), DatabaseManager.DB_FILE), dbFile);
 		new GameObject("DatabaseManager").AddComponent<DatabaseManager>();
 	}
 
@@ -31,18 +31,6 @@ public class DataLayerTests : IDisposable
 		Host.Reset();
 		SqliteConnection.ClearAllPools();
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
-	}
-
-	// The repository's StreamingAssets/, found upwards from this source file.
-	static string ShippedFolder([CallerFilePath] string source = "")
-	{
-		for (var dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-		{
-			string folder = Path.Combine(dir.FullName, "StreamingAssets");
-			if (File.Exists(Path.Combine(folder, DatabaseManager.DB_FILE)))
-				return folder;
-		}
-		throw new FileNotFoundException("StreamingAssets/" + DatabaseManager.DB_FILE);
 	}
 
 	void Sql(string sql)
@@ -75,7 +63,7 @@ public class DataLayerTests : IDisposable
 	[Fact]
 	public void TheShippedDatabaseHasTheTablesAndNoRows()
 	{
-		string shipped = Path.Combine(ShippedFolder(), DatabaseManager.DB_FILE);
+		string shipped = Path.Combine(TestPlaces.StreamingAssets(), DatabaseManager.DB_FILE);
 		using (var db = new SqliteConnection("Data Source=" + shipped + ";Mode=ReadOnly;Pooling=False"))
 		{
 			db.Open();

@@ -51,7 +51,7 @@ public class HttpLayerTests : IDisposable
 		}
 		new GameObject("DatabaseManager").AddComponent<DatabaseManager>();
 
-		int port = FreePort();
+		int port = TestPlaces.FreePort();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
 		Host.GameServer = "127.0.0.1:" + port;
@@ -67,15 +67,6 @@ public class HttpLayerTests : IDisposable
 		listener.Close();
 		Host.RequestWaitMilliseconds = waitMilliseconds;
 		Host.Reset();
-	}
-
-	static int FreePort()
-	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
 	}
 
 	void Serve()

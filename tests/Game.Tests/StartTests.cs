@@ -20,10 +20,10 @@ public class StartTests : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Host.PersistentDataPath = dataPath;
-		Host.StreamingAssetsPath = StreamingAssets();
+		Host.StreamingAssetsPath = TestPlaces.StreamingAssets();
 		SceneCache.instance.ClearCache();
 		ServerStandIn.GameServer.Log = line => { };
-		server = "127.0.0.1:" + FreePort();
+		server = "127.0.0.1:" + TestPlaces.FreePort();
 		Host.GameServer = server;
 		ServerStandIn.GameServer.Start(server);
 		Scenes.Register();
@@ -290,24 +290,5 @@ public class StartTests : IDisposable
 			cmd.CommandText = sql;
 			cmd.ExecuteNonQuery();
 		}
-	}
-
-	// The repository's StreamingAssets/, found upwards from this source file.
-	static string StreamingAssets([CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo d = new DirectoryInfo(Path.GetDirectoryName(source)); d != null; d = d.Parent) {
-			string candidate = Path.Combine(d.FullName, "StreamingAssets");
-			if (File.Exists(Path.Combine(candidate, DatabaseManager.DB_FILE))) return candidate;
-		}
-		throw new DirectoryNotFoundException("StreamingAssets");
-	}
-
-	static int FreePort()
-	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
 	}
 }
