@@ -3,9 +3,6 @@
 // gives them (Program.Touch). Each test has a fresh world, a fresh server and its own data folder.
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 
