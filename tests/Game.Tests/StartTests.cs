@@ -1,39 +1,11 @@
-// Tests of the start chain as the start joins it: the scenes that Scenes.Register builds, the
-// server stand-in in this process, frames stepped with Host.Step and touches given as the start
-// gives them (Program.Touch). Each test has a fresh world, a fresh server and its own data folder.
-using System;
+// Tests of the start chain as the start joins it: Logo, Downloader, Op, Title and MainMenu's
+// first sub-screen, through StartWorld (the scenes of Scenes.Register, the server stand-in in this
+// process, frames stepped with Host.Step, touches given as Program.Touch gives them).
 using System.IO;
-using Microsoft.Data.Sqlite;
 using UnityEngine;
 
-public class StartTests : IDisposable
+public class StartTests : StartWorld
 {
-	readonly string dataPath;
-	readonly string server;
-
-	public StartTests()
-	{
-		Host.Reset();
-		dataPath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dataPath);
-		Host.PersistentDataPath = dataPath;
-		Host.StreamingAssetsPath = TestPlaces.StreamingAssets();
-		SceneCache.instance.ClearCache();
-		ServerStandIn.GameServer.Log = line => { };
-		server = "127.0.0.1:" + TestPlaces.FreePort();
-		Host.GameServer = server;
-		ServerStandIn.GameServer.Start(server);
-		Scenes.Register();
-	}
-
-	public void Dispose()
-	{
-		ServerStandIn.GameServer.Stop();
-		Host.Reset();
-		SqliteConnection.ClearAllPools();
-		try { Directory.Delete(dataPath, true); } catch (IOException) { }
-	}
-
 	// ---- Logo and Downloader -------------------------------------------------------------------
 
 	[Fact]
@@ -184,108 +156,5 @@ public class StartTests : IDisposable
 	static string Text(string path)
 	{
 		return GameObject.Find("/HomeMenu/Contents/" + path).GetComponent<UILabel>().text;
-	}
-
-	// The sub-screen's switch has ended with its root in the cache, and the menu stays there.
-	static void SubScreenOpened(string name)
-	{
-		StepUntil(() => !SceneLoader.instance.sceanLoaderStart, 300);
-		Host.Step(60);
-		Assert.Equal("MainMenu", Application.loadedLevelName);
-		Assert.Equal(name, SceneLoader.instance.mNowSceneName);
-		Assert.True(SceneCache.instance.IsCached(name));
-		Assert.NotNull(GameObject.Find("/" + name));
-	}
-
-	// ---- helpers -------------------------------------------------------------------------------
-
-	const string RefusedName = "ngword";
-
-	// A new player, from Logo to the terms of use shown after the opening clips.
-	void ToTheTerms()
-	{
-		Application.LoadLevel("Logo");
-		StepUntil(() => Application.loadedLevelName == "Op", 1200);
-		// The opening clips play out.
-		Host.Step(900);
-		Tap("UI Root/Wall");
-		Assert.NotNull(GameObject.Find("UI Root/HelpDetailPopupPanel"));
-	}
-
-	void GiveName(string name)
-	{
-		Program.Touch("UI Root/InputName/InfoNameChangePopup/Input=" + name);
-		Tap("UI Root/InputName/InfoNameChangePopup/ButtonOK");
-		Tap("UI Root/InputName/InfoNameChangeConfirmationPopup/ButtonYes");
-		Host.Step(10);
-	}
-
-	// A new player through Op to MainMenu, picking the leader `pages` pages on from the first.
-	void NewPlayerThroughOp(int pages)
-	{
-		ToTheTerms();
-		Tap("UI Root/HelpDetailPopupPanel/ButtonYes");
-		Tap("UI Root/TopAnchor/ButtonStart");
-		GiveName("Hero");
-		for (int i = 0; i < pages; i++) {
-			Tap("UI Root/SelectLeaderUnit/SelectLeaderUnitPanel/ArrowRight");
-			Host.Step(60);
-		}
-		Tap("UI Root/SelectLeaderUnit/SelectLeaderUnitPanel/BottumAnchor/Sprite_SelectUnit");
-		Tap("UI Root/SelectLeaderUnit/UnitSelectConfirmationPopup/ButtonYes");
-		StepUntil(() => Application.loadedLevelName == "MainMenu", 300);
-	}
-
-	// A player who has registered, started again: Logo, Downloader, then Title, its clips played.
-	void ReturningPlayerAtTitle()
-	{
-		NewPlayerThroughOp(0);
-		Restart();
-		Application.LoadLevel("Logo");
-		StepUntil(() => Application.loadedLevelName == "Title", 1200);
-		Host.Step(900);
-	}
-
-	// A fresh world on the same data folder and server, as when the program starts again.
-	void Restart()
-	{
-		Host.Reset();
-		SceneCache.instance.ClearCache();
-		Scenes.Register();
-	}
-
-	void Tap(string path)
-	{
-		Assert.NotNull(GameObject.Find(path));
-		Program.Touch(path);
-		Host.Step(30);
-	}
-
-	static void StepUntil(Func<bool> done, int frames)
-	{
-		for (int i = 0; i < frames && !done(); i++) {
-			Host.Step();
-		}
-		Assert.True(done(), "not reached in " + frames + " frames; scene " + Application.loadedLevelName);
-	}
-
-	long Count(string sql)
-	{
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(dataPath, DatabaseManager.DB_FILE) + ";Pooling=False")) {
-			db.Open();
-			var cmd = db.CreateCommand();
-			cmd.CommandText = sql;
-			return Convert.ToInt64(cmd.ExecuteScalar());
-		}
-	}
-
-	void Execute(string sql)
-	{
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(dataPath, DatabaseManager.DB_FILE) + ";Pooling=False")) {
-			db.Open();
-			var cmd = db.CreateCommand();
-			cmd.CommandText = sql;
-			cmd.ExecuteNonQuery();
-		}
 	}
 }
