@@ -2,10 +2,14 @@
 // starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
 // printing what the game logs and each scene switch, until the game waits for the player; then
 // it reads the player's touches from standard input, one a line:
-//   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
+//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), a frame,
+//                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
+//   PATH>DX,DY    drags the object at PATH by (DX, DY) pixels: OnPress(true) over it, OnDrag in a
+//                 few steps, a frame each, then OnPress(false), as NGUI's camera sends them
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
+using System.Globalization;
 using System.IO;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
@@ -16,6 +20,7 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
+	const int DragSteps = 5;
 
 	static int logLines;
 	static string scene = "";
@@ -59,7 +64,9 @@ public static class Program
 	public static void Touch(string line)
 	{
 		int eq = line.IndexOf('=');
-		string path = eq < 0 ? line : line.Substring(0, eq).Trim();
+		int drag = eq < 0 ? line.IndexOf('>') : -1;
+		int end = eq >= 0 ? eq : drag;
+		string path = end < 0 ? line : line.Substring(0, end).Trim();
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
@@ -77,14 +84,51 @@ public static class Program
 			input.Submit();
 			return;
 		}
+		if (drag >= 0) {
+			Drag(go, path, line.Substring(drag + 1));
+			return;
+		}
 		Console.WriteLine("[start] click " + path);
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 		Input.SetMouse(middle, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
 		Input.SetMouse(middle, false);
 		if (go.activeInHierarchy) {
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	// The touch starts over the object, as the scene's interface camera (UICamera) sees it.
+	static void Drag(GameObject go, string path, string by)
+	{
+		string[] xy = by.Split(',');
+		float dx, dy;
+		if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) {
+			Console.WriteLine("[start] no drag DX,DY in " + by);
+			return;
+		}
+		UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
+		Camera cam = ui != null ? ui.GetComponent<Camera>() : null;
+		UICamera.currentCamera = cam;
+		Vector3 at = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		at.z = 0f;
+		Vector3 step = new Vector3(dx / DragSteps, dy / DragSteps, 0f);
+		Console.WriteLine("[start] drag " + path + " by " + by);
+		Input.SetMouse(at, true);
+		UICamera.lastTouchPosition = at;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Step();
+		for (int i = 0; i < DragSteps; i++) {
+			at += step;
+			Input.SetMouse(at, true);
+			UICamera.lastTouchPosition = at;
+			go.SendMessage("OnDrag", (Vector2)step, SendMessageOptions.DontRequireReceiver);
+			Step();
+		}
+		Input.SetMouse(at, false);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// Steps frames until RestFrames pass with nothing new.

@@ -171,11 +171,21 @@ namespace ServerStandIn
 			long mUnitId = 175 + F(form, "leader_no");
 			Dictionary<string, object> unit = Player.GiveUnit(mUnitId);
 			unit["deck_flg"] = 1L;
+			// The first party: the leader and four starter units (the battle tutorial has the fifth,
+			// a healer, use its skill).
+			long[] starters = { 1, 2, 1, 3 };
 			for (long id = 1; id <= 5; id++) {
 				Dictionary<string, object> deck = Player.Decks.Add(id);
 				deck["t_member_id"] = Player.MemberId;
 				deck["created"] = Player.Now();
-				if (id == 1) deck["t_unit_id_1"] = unit["id"];
+				if (id == 1) {
+					deck["t_unit_id_1"] = unit["id"];
+					for (int n = 0; n < starters.Length; n++) {
+						Dictionary<string, object> starter = Player.GiveUnit(starters[n]);
+						starter["deck_flg"] = 1L;
+						deck["t_unit_id_" + (n + 2)] = starter["id"];
+					}
+				}
 				Player.Total(deck);
 			}
 			Member["main_t_member_deck_id"] = 1L;
@@ -195,6 +205,11 @@ namespace ServerStandIn
 				// The starter's equipment, and the first stage opened.
 				Player.GiveEquip(1);
 				Player.Stages.Add(1);
+				// The first battle's gain, given here: the battle tutorial, played from level 1, shows
+				// its result up to the member's level 2 (and goes on at the level-up).
+				Member["lv"] = 2L;
+				Member["exp"] = Master.Int(Master.Find("m_levels", 2), "exp");
+				Player.Maxima();
 			}
 			Answer a = new Answer();
 			a.Row(Player.Members, Member);

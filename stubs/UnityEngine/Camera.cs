@@ -1,5 +1,6 @@
 // Stand-in for the engine's Camera: it holds its screen rect and maps screen points to the world as
-// a perspective camera (60 degrees of view) looking along its own +z would; it draws nothing.
+// a perspective camera (60 degrees of view) looking along its own +z would, or as an orthographic
+// one (an interface's camera) orthographicSize high above and below its middle; it draws nothing.
 using System;
 
 namespace UnityEngine
@@ -7,6 +8,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		public bool orthographic;
+		public float orthographicSize = 5f;
 		const float FieldOfView = 60f;
 
 		// The first enabled camera on an active object tagged "MainCamera", or null.
@@ -63,9 +66,20 @@ namespace UnityEngine
 			Rect r = pixelRect;
 			float nx = r.width > 0f ? (position.x - r.x) / r.width * 2f - 1f : 0f;
 			float ny = r.height > 0f ? (position.y - r.y) / r.height * 2f - 1f : 0f;
-			float half = HalfHeight(position.z);
+			float half = orthographic ? orthographicSize : HalfHeight(position.z);
 			Vector3 local = new Vector3(nx * half * aspect, ny * half, position.z);
 			return transform.position + transform.rotation * local;
+		}
+
+		// The screen point (pixels, and the distance in front of the camera as z) of a world point.
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			float half = orthographic ? orthographicSize : HalfHeight(local.z);
+			float nx = half > 0f ? local.x / (half * aspect) : 0f;
+			float ny = half > 0f ? local.y / half : 0f;
+			return new Vector3(r.x + (nx + 1f) / 2f * r.width, r.y + (ny + 1f) / 2f * r.height, local.z);
 		}
 
 		// The ray under the screen point (it hits nothing; see Physics).
