@@ -2,8 +2,11 @@
 // starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
 // printing what the game logs and each scene switch, until the game waits for the player; then
 // it reads the player's touches from standard input, one a line:
-//   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
+//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), OnPress(false),
+//                 then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
+//   PATH>DX,DY    drags the object at PATH by (DX, DY) pixels: OnPress(true), OnDrag in a few
+//                 steps, OnPress(false) (a swipe)
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.IO;
@@ -16,6 +19,8 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
+	// The frames a drag takes, each moving by its share.
+	const int DragSteps = 5;
 
 	static int logLines;
 	static string scene = "";
@@ -59,7 +64,8 @@ public static class Program
 	public static void Touch(string line)
 	{
 		int eq = line.IndexOf('=');
-		string path = eq < 0 ? line : line.Substring(0, eq).Trim();
+		int drag = eq < 0 ? line.IndexOf('>') : -1;
+		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : line;
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
@@ -77,12 +83,28 @@ public static class Program
 			input.Submit();
 			return;
 		}
-		Console.WriteLine("[start] click " + path);
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		if (drag >= 0) {
+			string[] by = line.Substring(drag + 1).Split(',');
+			Vector2 step = new Vector2(float.Parse(by[0]) / DragSteps, float.Parse(by[1]) / DragSteps);
+			Console.WriteLine("[start] drag " + path + " by " + line.Substring(drag + 1));
+			Input.SetMouse(middle, true);
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			for (int i = 0; i < DragSteps; i++) {
+				Step();
+				go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
+			}
+			Input.SetMouse(middle, false);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			return;
+		}
+		Console.WriteLine("[start] click " + path);
 		Input.SetMouse(middle, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
 		Input.SetMouse(middle, false);
 		if (go.activeInHierarchy) {
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 	}

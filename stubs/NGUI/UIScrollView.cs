@@ -1,10 +1,27 @@
 // Stands in for the UI library's UIScrollView: the panel beside it is the scrolled view and the widgets
-// under it are the content. Dragging is a touch matter and is not simulated; ResetPosition
+// under it are the content. A drag (Drag, from a UIDragScrollView) moves the view by the pointer's
+// move (the screen is 640x960 as the interfaces are, one pixel a unit) and the clip region with
+// it; when the press ends, a UICenterOnChild under it centres the nearest child. ResetPosition
 // scrolls the content back to its start, its top-left corner on the clip region's top-left.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
+	public void Press(bool pressed)
+	{
+		UICenterOnChild center = GetComponentInChildren<UICenterOnChild>();
+		if (!pressed && center != null) center.Recenter();
+	}
+
+	public void Drag(Vector2 delta)
+	{
+		SpringPanel spring = GetComponent<SpringPanel>();
+		if (spring != null) spring.enabled = false;
+		transform.localPosition = transform.localPosition + new Vector3(delta.x, delta.y, 0f);
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel != null) panel.clipOffset = new Vector2(panel.clipOffset.x - delta.x, panel.clipOffset.y - delta.y);
+	}
+
 	/// Scrolls so that the content's top-left corner meets the clip region's.
 	public void ResetPosition()
 	{

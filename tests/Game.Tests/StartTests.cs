@@ -118,15 +118,20 @@ public class StartTests : StartWorld
 	[Fact]
 	public void MainMenuOpensTheFirstSubScreenThatTheTutorialRowsSay()
 	{
-		// A new member has no tutorial row: the battle tutorial's DungeonSelect.
+		// A new member has no tutorial row: DungeonSelect, where the first tutorial starts.
 		NewPlayerThroughOp(0);
 		SubScreenOpened("DungeonSelect");
 
-		foreach (int step in new int[] { 1, 2, 4 }) {
+		// Step 1 (the tutorial's battle) opens DungeonSelect too, which goes on into the battle.
+		foreach (int step in new int[] { 2, 4, 1 }) {
 			Execute("INSERT OR REPLACE INTO t_tutorials (id, type, step) VALUES (1, 1, " + step + ")");
 			SceneLoader.instance.SendMessage("SwitchScene", "MainMenu");
 			StepUntil(() => Application.loadedLevelName == "MainMenu" && SceneLoader.instance.mNowSceneName != null, 300);
-			SubScreenOpened(step == 1 ? "DungeonSelect" : "HomeMenu");
+			if (step == 1) {
+				StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+			} else {
+				SubScreenOpened("HomeMenu");
+			}
 		}
 	}
 
