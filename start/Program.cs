@@ -5,8 +5,9 @@
 //   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), a frame,
 //                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
-//   PATH>DX,DY    drags the object at PATH by (DX, DY) pixels: OnPress(true) over it, OnDrag in a
-//                 few steps, a frame each, then OnPress(false), as NGUI's camera sends them
+//   PATH>DX,DY    drags the object at PATH by (DX, DY) pixels (a swipe): OnPress(true) over it,
+//                 OnDrag in a few steps, a frame each, then OnPress(false), as NGUI's camera sends
+//                 them
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -20,6 +21,7 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
+	// The frames a drag takes, each moving by its share.
 	const int DragSteps = 5;
 
 	static int logLines;

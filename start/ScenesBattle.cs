@@ -1,10 +1,10 @@
-// The battle (the Dungeon scene, a top-level scene) and the first tutorial's clips that it and
-// HomeMenu play. Dungeon drives the battle from "UI Root": Battle ("PanelBattle") brings in the
-// units and enemies, PanelCard the cards, PanelGage the HP and the timer, CardResult the combo
-// count of a turn, PanelMain the stage clear, the game over and the popups, PanelResult the
-// result, and FirstTutorial (type 1) the guided first battle. The clips' end events (NGUI's
-// animations here) come from the start's AnimationEnd after a set time: DungeonAnimation's
-// animationFinished, AutoDelete's Delete for an effect that ends itself.
+// The battle (the Dungeon scene, a top-level scene), and the home tutorial on HomeMenu. Dungeon
+// drives the battle from "UI Root": Battle ("PanelBattle") brings in the units and enemies,
+// PanelCard the cards, PanelGage the HP and the timer, CardResult the combo count of a turn,
+// PanelMain the stage clear, the game over and the popups, PanelResult the result, and
+// FirstTutorial (type 1; its clips in ScenesDungeon.cs) the guided first battle. The clips' end
+// events (NGUI's animations here) come from the start's AnimationEnd after a set time:
+// DungeonAnimation's animationFinished, AutoDelete's Delete for an effect that ends itself.
 using UnityEngine;
 
 public static partial class Scenes
@@ -47,8 +47,7 @@ public static partial class Scenes
 		CardResultScene(cardResult);
 		ResultScene(result, main, cardResult, fadeTop);
 
-		GameObject tutorial = Obj("FirstTutorial", root);
-		Set(tutorial.AddComponent<FirstTutorial>(), "animTable", TutorialClips());
+		FirstTutorialObject(root);
 
 		Set(dungeon, "sceneLoader", loader);
 		Set(dungeon, "panelMain", main);
@@ -416,13 +415,13 @@ public static partial class Scenes
 		Obj("BG2", skill);
 
 		// The stage clear's tips; OK goes on to the result.
-		GameObject tips = Popup("PopupTips", popups, "LabelTitle", "LabelMessage");
+		GameObject tips = ScalePopup("PopupTips", popups, "LabelTitle", "LabelMessage");
 		Button("ButtonOK", tips, main, "OnPressTipsReturn").AddComponent<BoxCollider>();
 		// After a defeat: continue with a crystal, or give up (the surrender's question).
-		GameObject continuePopup = Popup("PopupContinue", popups, "LabelTitle", "LabelMsg1", "LabelMsg2", "LabelCrystal");
+		GameObject continuePopup = ScalePopup("PopupContinue", popups, "LabelTitle", "LabelMsg1", "LabelMsg2", "LabelCrystal");
 		Button("ButtonYes", continuePopup, main, "OnPressContinueYes");
 		Button("ButtonNo", continuePopup, main, "OnPressContinueNo");
-		GameObject surrender = Popup("PopupSurrender", popups, "LabelTitle", "LabelMsg", "LabelExp", "LabelCoin");
+		GameObject surrender = ScalePopup("PopupSurrender", popups, "LabelTitle", "LabelMsg", "LabelExp", "LabelCoin");
 		Obj("ButtonYes", surrender).AddComponent<UIEventTrigger>();
 		Obj("ButtonNo", surrender).AddComponent<UIEventTrigger>();
 		GameObject items = Obj("Items", surrender);
@@ -430,11 +429,11 @@ public static partial class Scenes
 			Sprite(i.ToString(), items).AddComponent<GetItems>();
 		}
 		// A message: its buttons all close it.
-		GameObject message = Popup("PopupMessage", popups, "LabelTitle", "LabelMessage");
+		GameObject message = ScalePopup("PopupMessage", popups, "LabelTitle", "LabelMessage");
 		foreach (string name in new string[] { "OK", "OK2", "Return", "Yes", "No", "Retry" }) {
 			Button("Button" + name, message, main, "OnPressMessage" + name);
 		}
-		GameObject crystal = Popup("PopupCrystal", popups, "LabelTitle", "LabelMsg1", "LabelMsg2");
+		GameObject crystal = ScalePopup("PopupCrystal", popups, "LabelTitle", "LabelMsg1", "LabelMsg2");
 		Button("ButtonOK", crystal, main, "OnPressCrystalOK");
 
 		// The crystal shop, made in the shop's popup when the battle starts (not in the tutorial).
@@ -458,14 +457,11 @@ public static partial class Scenes
 	}
 
 	// A popup that scales in (its first TweenScale) and out (its second), with its labels.
-	static GameObject Popup(string name, GameObject parent, params string[] labels)
+	static GameObject ScalePopup(string name, GameObject parent, params string[] labels)
 	{
-		GameObject popup = Inactive(name, parent);
+		GameObject popup = Popup(name, parent, labels);
 		Tween<TweenScale>(popup);
 		Tween<TweenScale>(popup);
-		foreach (string label in labels) {
-			Label(label, popup);
-		}
 		return popup;
 	}
 
@@ -701,61 +697,10 @@ public static partial class Scenes
 		return Prefab(message);
 	}
 
-	// ---- the first tutorial's clips ------------------------------------------------------------
-
-	// FirstTutorial's animation table, by its eANIM (the battle's, type 1, and the home's, type 2):
-	// each clip's end (FirstTutorialAnimation, by the clip's name) tells FirstTutorial an intro is
-	// over or takes an outro away; the cursors stay until the tutorial takes them. The message
-	// windows hold the label the messages are typed into.
-	static GameObject[] TutorialClips()
-	{
-		int[] intros = { 8, 10, 12, 14, 36, 39, 41, 43, 45, 47, 49, 51, 53, 55, 57, 59, 61, 63, 65, 67, 69, 75, 77, 79 };
-		int[] outros = { 9, 11, 13, 15, 37, 40, 42, 44, 46, 48, 50, 52, 54, 56, 58, 60, 62, 64, 66, 68, 70, 76, 78, 80, 81 };
-		string[] navis = { "Tutorial_15-01_navi002", "Tutorial_15-02_navi006", "Tutorial_15-03_navi004", "Tutorial_15-04_navi005" };
-		GameObject[] clips = new GameObject[82];
-		for (int i = 0; i < clips.Length; i++) {
-			GameObject clip = Obj("TutorialClip" + i);
-			clips[i] = clip;
-			if (System.Array.IndexOf(intros, i) >= 0 || System.Array.IndexOf(outros, i) >= 0) {
-				TutorialClip(clip);
-			} else if (i <= 7) {
-				// The home's navigator: its intro and outro end one level below.
-				TutorialClip(Obj(navis[i / 2] + (i % 2 == 0 ? "_in" : "_out"), clip));
-			}
-			if (i <= 7 || i == 79 || i == 80) {
-				Obj("menu", clip);
-			}
-			if (i == 8 || i == 39 || i == 41) {
-				Label("Label", Obj("Window", clip));
-			}
-			if (i == 77 || i == 78) {
-				GameObject window = Obj(i == 77 ? "Tutorial_window_15_10_bonus_in" : "Tutorial_window_15_10_bonus_out", clip);
-				for (int t = 1; t <= 3; t++) {
-					Label("txt0" + t, window);
-				}
-			}
-		}
-		// The cursors over the cards, one part a card, that the tutorial hides as they are played.
-		for (int id = 0; id <= 4; id++) {
-			Obj("Tutorial_cursol_battle_05-0" + id, clips[21]);
-			Obj("Tutorial_cursol_battle_01-0" + (id + 1), clips[17]);
-		}
-		for (int i = 0; i < clips.Length; i++) {
-			Prefab(clips[i]);
-		}
-		return clips;
-	}
-
-	static void TutorialClip(GameObject go)
-	{
-		go.AddComponent<FirstTutorialAnimation>();
-		ClipEnd(go, "animationFinished", 0.3f);
-	}
-
 	// The home tutorial (FirstTutorial type 2) that HomeMenu runs at the first tutorial's step 2.
 	static void HomeTutorial(GameObject contents)
 	{
-		Set(Obj("FirstTutorial", contents).AddComponent<FirstTutorial>(), "animTable", TutorialClips());
+		FirstTutorialObject(contents);
 	}
 
 	// ---- what the battle's builders share -----------------------------------------------------

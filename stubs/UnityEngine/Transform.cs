@@ -100,8 +100,8 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_children[index]; }
 
-		// A child by name, or a path of names "a/b/c" below this one (inactive ones too); ".." in the
-		// path is the parent.
+		// A child by name, or a path of names "a/b/c" below this one (inactive ones too); ".." is
+		// the parent.
 		public Transform Find(string name)
 		{
 			Transform t = this;

@@ -88,8 +88,9 @@ public class StartTests : StartWorld
 	{
 		NewPlayerThroughOp(2);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
-		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_units"));
-		Assert.Equal(177L, Count("SELECT m_unit_id FROM t_member_units"));
+		// The leader of the first party, with the starter units.
+		Assert.Equal(177L, Count("SELECT U.m_unit_id FROM t_member_units U, t_member_deck_seconds D WHERE D.id = 1 AND U.id = D.t_unit_id_1"));
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_units WHERE m_unit_id BETWEEN 175 AND 178"));
 	}
 
 	// ---- Title ---------------------------------------------------------------------------------
@@ -118,15 +119,20 @@ public class StartTests : StartWorld
 	[Fact]
 	public void MainMenuOpensTheFirstSubScreenThatTheTutorialRowsSay()
 	{
-		// A new member has no tutorial row: the battle tutorial's DungeonSelect.
+		// A new member has no tutorial row: DungeonSelect, where the first tutorial starts.
 		NewPlayerThroughOp(0);
 		SubScreenOpened("DungeonSelect");
 
-		foreach (int step in new int[] { 1, 2, 4 }) {
+		// Step 1 (the tutorial's battle) opens DungeonSelect too, which goes on into the battle.
+		foreach (int step in new int[] { 2, 4, 1 }) {
 			Execute("INSERT OR REPLACE INTO t_tutorials (id, type, step) VALUES (1, 1, " + step + ")");
 			SceneLoader.instance.SendMessage("SwitchScene", "MainMenu");
 			StepUntil(() => Application.loadedLevelName == "MainMenu" && SceneLoader.instance.mNowSceneName != null, 300);
-			SubScreenOpened(step == 1 ? "DungeonSelect" : "HomeMenu");
+			if (step == 1) {
+				StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+			} else {
+				SubScreenOpened("HomeMenu");
+			}
 		}
 	}
 
