@@ -206,9 +206,10 @@ namespace ServerStandIn
 				Player.GiveEquip(1);
 				Player.Stages.Add(1);
 				// The first battle's gain, given here: the battle tutorial, played from level 1, shows
-				// its result up to the member's level 2 (and goes on at the level-up).
-				Member["lv"] = 2L;
-				Member["exp"] = Master.Int(Master.Find("m_levels", 2), "exp");
+				// its result up to the member's level 3, where the auto battle opens (the tutorial goes
+				// on at the level-up).
+				Member["lv"] = 3L;
+				Member["exp"] = Master.Int(Master.Find("m_levels", 3), "exp");
 				Player.Maxima();
 			}
 			Answer a = new Answer();
