@@ -107,6 +107,10 @@ public class InterfaceMenusDungeon : MonoBehaviour
                         {
                             startDungeon(ds);
                         }
+                        else if (result == SUJDefinition.ERROR_CODE_ACT_DUNGEON_LOGIC || result == SUJDefinition.ERROR_CODE_ACT_DAYS_DAY_DUNGEON_LOGIC)
+                        {
+                            ds.openPanelNoAct();
+                        }
                         else
                         {
                             ds.openPanelEvent(result, Dungeon.MAP_TYPE.DEKIRUMON);

@@ -1,17 +1,171 @@
 // Tests of the dungeon select sub-screen as the start joins it (StartWorld): the first tutorial's
-// way into the battle, the map, stages, companions and parties, and the door checks.
+// way into the battle, the map and stages, companions and parties, and the door checks.
+using System.Collections.Concurrent;
+using System.Net.Http;
+using System.Text;
 using UnityEngine;
 
 public class DungeonSelectTests : StartWorld
 {
+	const string Root = "/DungeonSelect/";
+	const string Stages = Root + "Contents/PanelStage/PanelWindow/";
+	const string Units = Root + "Contents/PanelUnit/PanelWindow/";
+	const string Party = Root + "PanelPartySelect/";
+	const string Go = Party + "Background/BackGroundEditMain/SpriteButtonForward";
+
+	readonly ConcurrentQueue<string> posts = new ConcurrentQueue<string>();
+
+	public DungeonSelectTests()
+	{
+		ServerStandIn.GameServer.Log = line => posts.Enqueue(line);
+	}
+
+	// ---- the first tutorial ----------------------------------------------------------------------
+
+	[Fact]
+	public void ANewPlayerIsLedThroughTheMapIntoTheTutorialBattle()
+	{
+		NewPlayerThroughOp(0);
+		SubScreenOpened("DungeonSelect");
+		// The navigator's messages, each tapped on once typed, and between them the steps that
+		// the cursor points at: the map's dungeon, its first stage, the companion, the party's go.
+		Read(16);
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		Read(2);
+		Tap(Stages + "Mid/ScrollView/1");
+		Read(3);
+		Tap(Units + "Mid/ScrollView/1");
+		Read(2);
+		Assert.Equal(1L, Count("SELECT step FROM t_tutorials WHERE type = 1"));
+		Tap(Go);
+		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+		// The tutorial's battle is the game's own: no dungeon/start.
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_member_battles"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Dungeon.StageId"));
+	}
+
 	[Fact]
 	public void APlayerAtTheTutorialBattleGoesStraightIntoTheBattle()
 	{
 		NewPlayerThroughOp(0, 1);
 		StepUntil(() => Application.loadedLevelName == "Dungeon", 600);
-		// The tutorial's battle: the first stage of the first dungeon, with the main party.
 		Assert.Equal(1, PlayerPrefs.GetInt("Dungeon.DungeonId"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Dungeon.StageId"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Dungeon.PartyId"));
+	}
+
+	// ---- a returning player ----------------------------------------------------------------------
+
+	[Fact]
+	public void TheMapOpensADungeonsStagesWithTheirMarksAndTheBackButtonsReturn()
+	{
+		AtTheMap();
+		Assert.Equal("1/3", Text(Root + "Background/PanelMap/ScrollView/1/Panel/LabelClear"));
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		// Stage 1 cleared, stage 2 the next one, new.
+		Assert.Equal("森の入口", Text(Stages + "Mid/ScrollView/1/Label/TextName"));
+		Assert.True(Shown(Stages + "Mid/ScrollView/1/SpriteClear"));
+		Assert.False(Shown(Stages + "Mid/ScrollView/2/SpriteClear"));
+		Assert.True(Shown(Stages + "Mid/ScrollView/2/SpriteNew"));
+		Assert.Null(GameObject.Find(Stages + "Mid/ScrollView/3"));
+		Tap(Stages + "Under/Stage/ButtonBack");
+		Assert.NotNull(GameObject.Find(Root + "Background/PanelMap"));
+		Assert.Null(GameObject.Find(Root + "Contents/PanelStage"));
+
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		Tap(Stages + "Mid/ScrollView/2");
+		Assert.Equal("森の小道", Text(Root + "Contents/PanelUnit/Description/LabelStage"));
+		Tap(Units + "Under/Unit/ButtonBack");
+		Assert.NotNull(GameObject.Find(Stages + "Mid/ScrollView/2"));
+	}
+
+	[Fact]
+	public void ACompanionAndAPartyPickedGoIntoTheBattleWithDungeonStart()
+	{
+		AtTheMap();
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		Tap(Stages + "Mid/ScrollView/2");
+		// dungeon/companion's players, the friend first.
+		Transform list = GameObject.Find(Units + "Mid/ScrollView").transform;
+		Assert.Equal("200001", list.GetChild(0).name);
+		Assert.Equal("ルル", Text(Units + "Mid/ScrollView/200002/Label/TextName"));
+		Tap(Units + "Mid/ScrollView/200002");
+		Assert.Equal("200002", Text(Party + "ScrollView/Party1/DungeonSelect_UnitInfo8/LabelUnitId"));
+		Tap(Party + "Background/BackGroundEditMain/SpriteButtonBack");
+		Assert.Null(GameObject.Find(Party));
+
+		Tap(Units + "Mid/ScrollView/200002");
+		Program.Touch(Party + "ScrollView/Party1>-700,0");
+		Host.Step(60);
+		Assert.Equal("Party2", Text(Party + "LabelPartyNum"));
+		Tap(Go);
+		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+		string start = Assert.Single(posts, line => line.StartsWith("POST dungeon/start"));
+		foreach (string field in new string[] { "partner_t_member_id=200002", "m_stage_id=2", "current_deck_id=2", "-> 0200" }) {
+			Assert.Contains(field, start);
+		}
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_battles"));
+		Assert.Equal(2, PlayerPrefs.GetInt("Dungeon.StageId"));
+		Assert.Equal(2, PlayerPrefs.GetInt("Dungeon.PartyId"));
+	}
+
+	// ---- the door checks ---------------------------------------------------------------------------
+
+	[Fact]
+	public void TooLittleStaminaOffersARecoveryThatWithNoCrystalShowsTheCrystalPopup()
+	{
+		AtTheMap();
+		// The stamina spent on other starts, the crystals on more room.
+		while (Post("dungeon/start", "partner_t_member_id=200001&m_stage_id=1&current_deck_id=1")) { }
+		while (Post("item/extension", "")) { }
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		Tap(Stages + "Mid/ScrollView/1");
+		Tap(Units + "Mid/ScrollView/200001");
+		Tap(Go);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal("体力が足りません", Text(Root + "PanelNoAct/LabelTitle"));
+		Tap(Root + "PanelNoAct/ButtonYes");
+		Assert.Contains(posts, line => line.StartsWith("POST item/act_recovery {} -> 1811"));
+		Assert.Null(GameObject.Find(Root + "PanelNoAct"));
+		Assert.NotNull(GameObject.Find(Root + "PanelCrystal"));
+	}
+
+	// A player past the tutorial who has cleared the first stage, from home to the map.
+	void AtTheMap()
+	{
+		PlayerAtHome();
+		Execute("UPDATE t_member_stages SET clear_flg = 1 WHERE m_stage_id = 1");
+		Tap("/HomeMenu/Contents/Bottom/ButtonDungeon");
+		SubScreenOpened("DungeonSelect");
+		Assert.Contains(posts, line => line.StartsWith("POST dungeon/companion {} -> 0200"));
+	}
+
+	// Taps on each of the navigator's next messages once it is typed out (its arrow shows).
+	static void Read(int messages)
+	{
+		for (int i = 0; i < messages; i++) {
+			StepUntil(() => GameObject.Find(Root + "FirstTutorial/39/Tutorial_message_01_in_yazirusi_on") != null, 300);
+			Tap("/DungeonSelect");
+		}
+	}
+
+	// Posts to the server as the game does; true when it answers success.
+	static bool Post(string api, string form)
+	{
+		using (HttpClient http = new HttpClient()) {
+			StringContent body = new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded");
+			string answer = http.PostAsync("http://" + Host.GameServer + "/index.php/" + api, body).Result.Content.ReadAsStringAsync().Result;
+			return answer.Contains("\"result_code\":\"0200\"");
+		}
+	}
+
+	static string Text(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static bool Shown(string path)
+	{
+		return GameObject.Find(path).GetComponent<UISprite>().enabled;
 	}
 }
