@@ -588,18 +588,20 @@ namespace ServerStandIn
 			return Math.Min(act, Math.Max(L(Member["act_max"]), L(Member["act_now"])));
 		}
 
-		Answer DungeonStart(NameValueCollection form)
+		/// <summary>A stage's start (dungeon/start), or a day dungeon stage's (days/day_dungeon/start, day).</summary>
+		Answer DungeonStart(NameValueCollection form, bool day = false)
 		{
-			long stageId = F(form, "m_stage_id");
-			Dictionary<string, string> stage = Master.Find("m_stages", stageId);
+			string prefix = day ? "m_day_" : "m_";
+			long stageId = F(form, prefix + "stage_id");
+			Dictionary<string, string> stage = Master.Find(prefix + "stages", stageId);
 			long act = ActNow();
 			long cost = Master.Int(stage, "act");
-			if (act < cost) return new Answer("0202");
+			if (act < cost) return new Answer(day ? "2702" : "0202");
 			Member["act_now"] = act - cost;
 			Member["act_date"] = Player.Now();
 			Player.PartnerId = F(form, "partner_t_member_id");
 			Dictionary<string, object> partner = Player.Friends.Get(Player.PartnerId) ?? Player.Others.Find(x => L(x["id"]) == Player.PartnerId);
-			if (Player.Stages.Get(stageId) == null) Player.Stages.Add(stageId);
+			if (!day && Player.Stages.Get(stageId) == null) Player.Stages.Add(stageId);
 			Player.StageUnderWay = stageId;
 			Player.SecretCode = Guid.NewGuid().ToString("N");
 
@@ -607,8 +609,12 @@ namespace ServerStandIn
 			Player.Drops.Clear();
 			Dictionary<string, object> dropFlgs = new Dictionary<string, object>();
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
-			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs).
-			Dictionary<string, string> group = Master.Find("m_monster_groups", Master.Int(stage, "m_monster_group_id") + rounds - 1);
+			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs); a day
+			// dungeon's rounds fight the groups that group_ids names.
+			long firstGroup = Master.Int(stage, prefix + "monster_group_id");
+			Dictionary<string, object> groupIds = new Dictionary<string, object>();
+			for (long r = 1; day && r <= rounds; r++) groupIds[r.ToString()] = firstGroup + r - 1;
+			Dictionary<string, string> group = Master.Find(prefix + "monster_groups", firstGroup + rounds - 1);
 			Dictionary<string, string> monster = Master.Find("m_monsters", Master.Int(group, "m_monster_id1"));
 			if (Master.Int(monster, "item_type1") != 0) {
 				Dictionary<string, object> d = new Dictionary<string, object>();
@@ -652,7 +658,7 @@ namespace ServerStandIn
 			battle["rare"] = rare;
 			battle["drop_flgs"] = dropFlgs;
 			battle["partner_t_member"] = p;
-			battle["group_ids"] = new Dictionary<string, object>();
+			battle["group_ids"] = groupIds;
 
 			Dictionary<string, object> row = Player.Battles.Get(1) ?? Player.Battles.Add(1);
 			row["tmp"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(battle)));

@@ -55,7 +55,7 @@ namespace ServerStandIn
 			case "equip_limit_break/exec": return LimitBreak(form, true);
 			case "message/send": return IsNg(form["message"]) ? new Answer("4401") : new Answer();
 			case "request/rank_list": return RequestList(form);
-			case "days/day_dungeon/start":
+			case "days/day_dungeon/start": return DungeonStart(form, true);
 			case "events/dekirumon_dungeon/start": return new Answer("0219");		// none of them is open
 			}
 			return null;

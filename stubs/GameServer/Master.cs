@@ -73,6 +73,8 @@ namespace ServerStandIn
 			}
 			foreach (Dictionary<string, string> r in Rows("m_monsters")) names.Add(string.Format("Monster/ms{0:D4}", Int(r, "id")));
 			foreach (Dictionary<string, string> r in Rows("m_dungeons")) names.Add(string.Format("DungeonBG/bg{0:D4}", Int(r, "id")));
+			// A day dungeon's background goes by its map id, 1000 on (DungeonSelect.setStagePanel).
+			foreach (Dictionary<string, string> r in Rows("m_day_dungeons")) names.Add(string.Format("DungeonBG/bg{0:D4}", 1000 + Int(r, "id")));
 			foreach (Dictionary<string, string> r in Rows("m_campaigns")) names.Add(string.Format("CampaignBanner/cb{0:D4}", Int(r, "id")));
 			foreach (Dictionary<string, string> r in Rows("m_gachas")) {
 				names.Add(string.Format("UnitGachaBanner/ug{0:D4}", Int(r, "id")));

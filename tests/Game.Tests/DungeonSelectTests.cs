@@ -130,6 +130,52 @@ public class DungeonSelectTests : StartWorld
 		Assert.NotNull(GameObject.Find(Root + "PanelCrystal"));
 	}
 
+	[Fact]
+	public void TooManyUnitsOpenTheErrorPopupWhoseButtonsGoToTheirScreens()
+	{
+		PlayerAtHome();
+		// As many units as the member may hold (100).
+		Execute("WITH RECURSIVE n(i) AS (SELECT 1000 UNION ALL SELECT i + 1 FROM n WHERE i < 1099) INSERT INTO t_member_units (id, m_unit_id) SELECT i, 175 FROM n");
+		Tap("/HomeMenu/Contents/Bottom/ButtonDungeon");
+		SubScreenOpened("DungeonSelect");
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		Tap(Stages + "Mid/ScrollView/1");
+		Assert.NotNull(GameObject.Find(Root + "PanelError"));
+		Assert.Null(GameObject.Find(Root + "Contents/PanelUnit"));
+		Tap(Root + "PanelError/ButtonUnitSell");
+		Assert.Equal("UnitSell", SceneLoader.instance.mNowSceneName);
+		Assert.Equal(0, PlayerPrefs.GetInt("DungeonSelect.SellType"));
+	}
+
+	[Fact]
+	public void TheEventButtonShowsTheDayDungeonWhoseStagesStartWithDayDungeonStart()
+	{
+		AtTheMap();
+		Tap(Root + "Background/EventButton/SpriteDayEvent");
+		Assert.Equal("1001", GameObject.Find(Root + "Background/PanelMap/ScrollView").GetComponent<UICenterOnChild>().centeredObject.name);
+		Tap(Root + "Background/PanelMap/ScrollView/1001");
+		Assert.Equal("洞窟の入口", Text(Stages + "Mid/ScrollView/1/Label/TextName"));
+		Tap(Stages + "Mid/ScrollView/1");
+		Tap(Units + "Mid/ScrollView/200001");
+		Tap(Go);
+		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+		string start = Assert.Single(posts, line => line.StartsWith("POST days/day_dungeon/start"));
+		Assert.Contains("m_day_stage_id=1", start);
+		Assert.EndsWith("-> 0200", start);
+		Assert.Equal((int)Dungeon.MAP_TYPE.DAY, PlayerPrefs.GetInt("Dungeon.Type"));
+	}
+
+	[Fact]
+	public void InTheTutorialTheEventButtonSkipsItAsADebugBuildLets()
+	{
+		NewPlayerThroughOp(0);
+		SubScreenOpened("DungeonSelect");
+		Tap(Root + "Background/EventButton/SpriteDayEvent");
+		// The tutorial recorded as played up to the downloads, the game starts again from Logo.
+		StepUntil(() => Application.loadedLevelName == "MainMenu" && SceneLoader.instance.mNowSceneName == "HomeMenu", 1500);
+		Assert.Equal(4L, Count("SELECT step FROM t_tutorials WHERE type = 1"));
+	}
+
 	// A player past the tutorial who has cleared the first stage, from home to the map.
 	void AtTheMap()
 	{
