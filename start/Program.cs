@@ -36,10 +36,7 @@ public static class Program
 		Host.StreamingAssetsPath = Path.GetFullPath("StreamingAssets");
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Host.GameServer = string.IsNullOrEmpty(server) ? "127.0.0.1:8780" : server;
-		Host.Log = line => {
-			logLines++;
-			Console.WriteLine(line);
-		};
+		Host.Log = Log;
 
 		Console.WriteLine("[start] data " + data + ", streaming assets " + Host.StreamingAssetsPath + ", game server " + Host.GameServer);
 		StartServer(Host.GameServer, Path.Combine(data, "server-state.json"));
@@ -61,6 +58,13 @@ public static class Program
 			StopServer();
 		}
 		return 0;
+	}
+
+	// The game's log: printed, and counted as something new (Rest).
+	public static void Log(string line)
+	{
+		logLines++;
+		Console.WriteLine(line);
 	}
 
 	public static void Touch(string line)
@@ -133,8 +137,8 @@ public static class Program
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 	}
 
-	// Steps frames until RestFrames pass with nothing new.
-	static void Rest()
+	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).
+	public static void Rest()
 	{
 		long last = Signature();
 		int quiet = 0;

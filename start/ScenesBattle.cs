@@ -81,7 +81,24 @@ public static partial class Scenes
 		for (int i = 0; i < skills.Length; i++) {
 			skills[i] = Effect("SkillEffect" + i, 0.5f);
 		}
-		Set(effects.AddComponent<BattleEffect>(), "skillList", skills);
+		BattleEffect battleEffect = effects.AddComponent<BattleEffect>();
+		Set(battleEffect, "skillList", skills);
+		// The damage cut's shields (one, or two: HP and attack), each with its rate; the first
+		// shield's end takes the effect away.
+		GameObject[] shields = new GameObject[2];
+		for (int i = 0; i < shields.Length; i++) {
+			shields[i] = Obj("DamageCut" + i);
+			for (int n = 1; n <= i + 1; n++) {
+				string name = string.Format("Effect_Cutskill_0{0}_sheld0{1}", i + 1, n);
+				Obj(name + "_pt01", shields[i]).AddComponent<ParticleSystem>();
+				GameObject rate = Label(name + "_n", shields[i]);
+				if (n == 1) {
+					DungeonClip(rate, 0.5f);
+				}
+			}
+			Prefab(shields[i]);
+		}
+		Set(battleEffect, "damageCut", shields);
 
 		// The damage and heal numbers; a strong hit shakes the enemies.
 		GameObject numbers = Obj("BattleNumber", field);
@@ -599,14 +616,15 @@ public static partial class Scenes
 			}
 		}
 		// LVUP_INTRO, LVUP_END, RANKUP_INTRO, RANKUP_END: the level and the rank up, with the tips
-		// on the auto battle once the player reaches level 3.
+		// on the auto battle once the player reaches level 3 (the level's end shows the one of the
+		// two that the code turns on).
 		string[] layers = { "LvupLayer", "LvupLayer", "RankupLayer", "RankupLayer" };
 		string[][] texts = {
 			new string[] { "TitleCost", "TitleLV", "TitleExp", "LabelCost", "LabelLV", "LabelExp" },
 			new string[] { "TitleRank", "TitleAct", "LabelRank", "LabelAct", "LabelMsg1", "LabelMsg2" } };
 		for (int i = 11; i <= 14; i++) {
 			clips[i] = Obj("Popup" + i);
-			GameObject layer = Obj(layers[i - 11], clips[i]);
+			GameObject layer = i == 12 ? Inactive(layers[i - 11], clips[i]) : Obj(layers[i - 11], clips[i]);
 			foreach (string name in texts[(i - 11) / 2]) {
 				Label(name, layer);
 			}
