@@ -24,8 +24,8 @@ public static partial class Scenes
 		scrollMap.AddComponent<UIScrollView>();
 		scrollMap.AddComponent<UICenterOnChild>().enabled = false;
 		GameObject eventButton = Obj("EventButton", background);
-		Button("SpriteDayEvent", eventButton, root, "OnPressDayEvent").AddComponent<UISprite>();
-		Button("SpritePeriodEvent", eventButton, root, "OnPressDayEvent").AddComponent<UISprite>();
+		Button("SpriteDayEvent", eventButton, root, "OnPressDayEvent");
+		Button("SpritePeriodEvent", eventButton, root, "OnPressDayEvent");
 
 		// The stage and unit panels: the dungeon's background and description; the list window
 		// is made in them from the window prefab.
@@ -46,10 +46,10 @@ public static partial class Scenes
 		GameObject noAct = Popup("PanelNoAct", root, "LabelTitle", "LabelMsg1", "LabelMsg2", "LabelCrystal");
 		Button("ButtonYes", noAct, root, "OnPressButtonToYes");
 		Button("ButtonNo", noAct, root, "OnPressButtonToNo");
-		GameObject crystal = Popup("PanelCrystal", root, "LabelTitle");
+		GameObject crystal = Popup("PanelCrystal", root);
 		Button("ButtonShop", crystal, root, "OnPressButtonToShop");
 		Button("ButtonClose", crystal, root, "OnPressButtonToClose");
-		GameObject error = Popup("PanelError", root, "LabelTitle");
+		GameObject error = Popup("PanelError", root);
 		string[,] errorButtons = {
 			{ "ButtonUnitSell", "OnPressButtonToUnitSell" }, { "ButtonEquipSell", "OnPressButtonToEquipSell" },
 			{ "ButtonUnitMix", "OnPressButtonToUnitMix" }, { "ButtonEquipMix", "OnPressButtonToEquipMix" },
@@ -146,7 +146,7 @@ public static partial class Scenes
 				Label("LabelUnitId", frame);
 				Label("LabelLv", frame);
 				for (int star = 1; star <= 6; star++) {
-					Sprite("SpriteRare" + star, frame);
+					Obj("SpriteRare" + star, frame);
 				}
 				Set(party, "Party" + page + "UnitEdit_UnitInfo" + slot, frame);
 			}
@@ -165,8 +165,8 @@ public static partial class Scenes
 			Set(party, "Party" + page, partyPage);
 			Set(party, "SpritePosDot" + page, Sprite("SpritePosDot" + page, panel));
 		}
-		Set(party, "ArrowLeft", Sprite("ArrowLeft", panel));
-		Set(party, "ArrowRight", Sprite("ArrowRight", panel));
+		Set(party, "ArrowLeft", Obj("ArrowLeft", panel));
+		Set(party, "ArrowRight", Obj("ArrowRight", panel));
 		Set(party, "mPanelUnit", panelUnit);
 		Set(party, "mRootDungeonSelect", root);
 		Set(party, "LabelStageTitle", Label("LabelStageTitle", panel));
@@ -190,7 +190,7 @@ public static partial class Scenes
 		bar.AddComponent<UIScrollBar>();
 		GameObject barBackground = Obj("Background", bar);
 		Sprite("sc_base", barBackground);
-		Sprite("sc_under", barBackground);
+		Obj("sc_under", barBackground);
 		Sprite("Foreground", bar);
 		GameObject under = Obj("Under", window);
 		GameObject stage = Obj("Stage", under);
