@@ -122,16 +122,13 @@ public class StartTests : StartWorld
 		NewPlayerThroughOp(0);
 		SubScreenOpened("DungeonSelect");
 
-		// Step 1 (the tutorial's battle) opens DungeonSelect too, which goes on into the battle.
-		foreach (int step in new int[] { 2, 4, 1 }) {
+		// Step 1 (the tutorial's battle) opens DungeonSelect too, which goes on into the battle
+		// (DungeonSelectTests).
+		foreach (int step in new int[] { 2, 4 }) {
 			Execute("INSERT OR REPLACE INTO t_tutorials (id, type, step) VALUES (1, 1, " + step + ")");
 			SceneLoader.instance.SendMessage("SwitchScene", "MainMenu");
 			StepUntil(() => Application.loadedLevelName == "MainMenu" && SceneLoader.instance.mNowSceneName != null, 300);
-			if (step == 1) {
-				StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
-			} else {
-				SubScreenOpened("HomeMenu");
-			}
+			SubScreenOpened("HomeMenu");
 		}
 	}
 
