@@ -140,12 +140,11 @@ public static partial class Scenes
 
 		// The cut-ins of a unit's skill: the intro's end starts the main one, the end's its fade.
 		GameObject intro = SkillCutin("Intro");
-		DungeonClip(Obj("Cutin_Cutin_Skill_Intro_02", Obj("Cutin_Cutin_Skill_Intro", intro)), 0.3f);
+		DungeonClip(intro.transform.Find("Cutin_Cutin_Skill_Intro/Cutin_Cutin_Skill_Intro_02").gameObject, 0.3f);
 		GameObject cutinMain = SkillCutin("Main");
 		GameObject end = SkillCutin("End");
-		GameObject endClip = end.transform.Find("Cutin_Cutin_Skill_End").gameObject;
-		DungeonClip(endClip.transform.Find("Cutin_Cutin_Skill_End_02").gameObject, 0.3f);
-		Sprite("Cutin_Cutin_Skill_End_01", endClip);
+		DungeonClip(end.transform.Find("Cutin_Cutin_Skill_End/Cutin_Cutin_Skill_End_02").gameObject, 0.3f);
+		Sprite("Cutin_Cutin_Skill_End_01", end.transform.Find("Cutin_Cutin_Skill_End").gameObject);
 
 		// The leader and friend skills: a mark that stays, and its close that ends itself.
 		GameObject[] leader = new GameObject[6];
@@ -163,12 +162,10 @@ public static partial class Scenes
 		Set(heal.GetComponent<Heal>(), "effectList", new GameObject[] { Effect("HealEffect", 0.5f), Effect("RecoverIcon", 0.3f) });
 
 		// The quest battle's windows (a co-op quest's, not served): there, empty.
-		GameObject member = Obj("PopupQBMember", main);
+		GameObject member = Inactive("PopupQBMember", main);
 		Obj("PanelBase", member);
-		member.SetActive(false);
-		GameObject log = Obj("PopupQBLog", main);
+		GameObject log = Inactive("PopupQBLog", main);
 		Obj("PanelBase", log);
-		log.SetActive(false);
 
 		Set(battle, "animBossAlert", Prefab(Obj("BossAlertClip")));
 		Set(battle, "prefabSkillIcon", SkillIconPrefab());
