@@ -78,7 +78,11 @@ namespace ServerStandIn
 					Handle(context);
 				} catch (Exception e) {
 					Log(e.ToString());
-					Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
+					// The client may be gone (a test's world reset mid-request): nothing to answer then.
+					try {
+						Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
+					} catch (Exception) {
+					}
 				}
 			}
 		}
