@@ -1,8 +1,9 @@
 // Stands in for the native clipboard bridge (ClipBoard). There is no device clipboard here:
-// ExportString does nothing.
+// ExportString logs the text it is given, in one line, through the engine's Debug.Log.
 public static class ClipBoard
 {
 	public static void ExportString(string text)
 	{
+		UnityEngine.Debug.Log("ClipBoard: " + text);
 	}
 }
