@@ -64,7 +64,7 @@ namespace UnityEngine
 
 		public static void OpenURL(string url)
 		{
-			Debug.Log("OpenURL: " + url);
+			Debug.Log("[open url] " + url);
 		}
 
 		static void Build(string name)
