@@ -132,8 +132,10 @@ namespace ServerStandIn
 			// A welcome present and a notice.
 			AddPresent(7, 0, 5, "ようこそ！ジェムをお受け取りください");
 			AddInfo(1, "ゲームへようこそ", "遊んでくれてありがとう。\\nまずはダンジョンへ！");
+			AddInfo(2, "メンテナンスのお知らせ", "毎週水曜日の午前4時から6時までメンテナンスを行います。");
+			AddInfo(1, "ランキング開催中", "最大コンボ数などの記録でほかのプレイヤーと競おう！");
 			m["present_count"] = (long)Player.Presents.Count;
-			m["unread_count"] = 1L;
+			m["unread_count"] = (long)Player.Infos.Count;
 
 			Answer a = new Answer();
 			a.Row(Player.Members, m);
@@ -331,10 +333,13 @@ namespace ServerStandIn
 			long mMissionId = F(form, "m_mission_id");
 			Dictionary<string, object> row = FindMission(mMissionId);
 			Dictionary<string, string> m = Master.Find("m_missions", mMissionId);
-			if (row == null || m == null || L(row["receive_flg"]) == 1) return new Answer("2001");
+			if (row == null || m == null) return new Answer("2604");
+			if (L(row["receive_flg"]) == 1) return new Answer("2603");
 			row["receive_flg"] = 1L;
+			// The reward goes to the present box.
+			AddPresent(Master.Int(m, "item_type"), Master.Int(m, "m_item_id"), Master.Int(m, "item_num"), "ミッション「" + m["name"] + "」の報酬です");
+			Member["present_count"] = (long)Player.Presents.Count;
 			Answer a = new Answer();
-			Give(a, Master.Int(m, "item_type"), Master.Int(m, "m_item_id"), Master.Int(m, "item_num"));
 			a.Row(Player.Missions, row);
 			a.Row(Player.Members, Member);
 			return a;
@@ -425,6 +430,8 @@ namespace ServerStandIn
 		{
 			long id = F(form, "t_present_id");
 			Dictionary<string, object> p = Player.Presents.Find(x => L(x["t_present_id"]) == id);
+			if (p == null) return new Answer("2003");
+			if (BoxFull(L(p["item_type"]))) return new Answer("2002");
 			Answer a = new Answer();
 			Player.Presents.Remove(p);
 			Member["present_count"] = (long)Player.Presents.Count;
@@ -445,7 +452,7 @@ namespace ServerStandIn
 			int count = 0;
 			foreach (Dictionary<string, object> p in onPage) {
 				long type = L(p["item_type"]);
-				if ((type == 1 && Player.Units.Count >= L(Member["unit_max"])) || (type == 2 && Player.Equips.Count >= L(Member["equip_max"]))) {
+				if (BoxFull(type)) {
 					unreceives[p["t_present_id"].ToString()] = p;
 					continue;
 				}
@@ -458,6 +465,12 @@ namespace ServerStandIn
 			a["receive_count"] = count;
 			if (unreceives.Count > 0) a["unreceives"] = unreceives;
 			return a;
+		}
+
+		/// <summary>True when a unit (type 1) or equipment (type 2) has no room left in its box.</summary>
+		bool BoxFull(long type)
+		{
+			return (type == 1 && Player.Units.Count >= L(Member["unit_max"])) || (type == 2 && Player.Equips.Count >= L(Member["equip_max"]));
 		}
 
 		// ---------------------------------------------------------------- notices

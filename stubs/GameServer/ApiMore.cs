@@ -477,6 +477,7 @@ namespace ServerStandIn
 			a["ranking"] = list;
 			a["user_ranking"] = me["ranking"];
 			a["user_count"] = me["ranking"];
+			a[type] = me[type];
 			return a;
 		}
 
