@@ -17,6 +17,8 @@ namespace ServerStandIn
 
 		public Player Player;
 		long m_nextMemberId;
+		/// <summary>The server's draws (the gacha's), seeded so that runs repeat.</summary>
+		readonly Random m_random = new Random(1);
 
 		public Api(Player player)
 		{
@@ -758,12 +760,12 @@ namespace ServerStandIn
 			if (L(purse[column]) < price) return new Answer(type == 1 ? "1811" : type == 4 ? "1820" : "1301");
 			if (Player.Units.Count + num > L(Member["unit_max"])) return new Answer("0217");
 			purse[column] = L(purse[column]) - price;
+			// The master holds no rows of units by gacha: each gacha draws from every unit.
 			List<Dictionary<string, string>> pool = Master.Rows("m_units");
-			Random random = new Random();
 			Answer a = new Answer();
 			List<object> gained = new List<object>();
 			for (long i = 0; i < num; i++) {
-				long mUnitId = Master.Int(pool[random.Next(pool.Count)], "id");
+				long mUnitId = Master.Int(pool[m_random.Next(pool.Count)], "id");
 				Dictionary<string, object> g = new Dictionary<string, object>();
 				g["m_unit_id"] = mUnitId;
 				g["new_flg"] = Give(a, 1, mUnitId, 1) ? 1 : 0;

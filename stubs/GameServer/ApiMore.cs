@@ -12,7 +12,7 @@ namespace ServerStandIn
 	{
 		/// <summary>Gems a product gives, by the last three digits of its id (the order of ShopWindow's list).</summary>
 		static readonly long[] ProductGems = { 1, 6, 15, 30, 60, 100, 2, 3, 8, 10, 20, 25, 40, 45, 75, 80, 120, 130, 140, 150 };
-		static readonly string[] Products = { "crystal001", "crystal002", "crystal003" };
+		static readonly string[] Products = { "crystal001", "crystal002", "crystal003", "crystal006" };
 		/// <summary>Item PINs that give a present (made up), 20 characters as the game asks.</summary>
 		static readonly string[] Pins = { "WELCOMEGIFT000000001", "WELCOMEGIFT000000002" };
 		const string PostUrl = "http://promo.example/index.aspx";
@@ -31,7 +31,7 @@ namespace ServerStandIn
 			case "daily_mission/get_mission_list": return DailyList(form);
 			case "daily_mission/receive": return DailyReceive(form);
 			case "shop/product": return ShopProduct(form);
-			case "shop/check_age": return new Answer();
+			case "shop/check_age": return CheckAge(form);
 			case "shop/buy_google": return BuyInStore(form);
 			case "shop/review": return Review(form);
 			case "age/exec": return new Answer();
@@ -308,30 +308,35 @@ namespace ServerStandIn
 			a["m_boosts"] = MBoosts();
 			a["t_member_boosts"] = new List<Dictionary<string, object>>(Player.Boosts.All());
 			a["boost_time_second"] = BoostSeconds();
-			a["review_flg"] = false;
+			a["review_flg"] = !Player.Misc.ContainsKey("reviewed");
 			return a;
 		}
 
 		Answer BuyInStore(NameValueCollection form)
 		{
-			string product = form["product_id"] ?? string.Empty;
 			string order = form["order_id"] ?? string.Empty;
-			int n;
-			if (product.Length < 3 || !int.TryParse(product.Substring(product.Length - 3), out n) || n < 1 || n > ProductGems.Length) return new Answer("2201");
+			long gems = ProductGemsOf(form["product_id"]);
+			if (gems == 0) return new Answer("2201");
 			if (Player.Orders.Contains(order)) return new Answer("2202");		// the order was already counted
 			Player.Orders.Add(order);
+			Paid(gems);
 			Dictionary<string, object> c = Gems();
-			c["num"] = L(c["num"]) + ProductGems[n - 1];
-			Member["last_charge_date"] = Player.Now().ToString();
+			c["num"] = L(c["num"]) + gems;
 			Answer a = new Answer();
 			a.Row(Player.Crystals, c);
-			a.Row(Player.Members, Member);
 			return a;
 		}
 
+		/// <summary>The thanks for a review: a gem in the present box, once.</summary>
 		Answer Review(NameValueCollection form)
 		{
 			Answer a = new Answer();
+			if (!Player.Misc.ContainsKey("reviewed")) {
+				Player.Misc["reviewed"] = true;
+				AddPresent(7, 0, 1, "レビューありがとう！");
+				Member["present_count"] = (long)Player.Presents.Count;
+				a.Row(Player.Members, Member);
+			}
 			a["google_url"] = ReviewUrl;
 			return a;
 		}
@@ -373,13 +378,13 @@ namespace ServerStandIn
 			return a;
 		}
 
-		/// <summary>One gem: 10000 G, up to 9999999 G.</summary>
+		/// <summary>One gem: 30000 G, up to 999999999 G (ShopMenu's ADD_GOLD_NUM and MAX_GOLD_NUM).</summary>
 		Answer ChangeGold(NameValueCollection form)
 		{
-			if (L(Member["money"]) + 10000 > 9999999) return new Answer("1818");
+			if (L(Member["money"]) + 30000 > 999999999) return new Answer("1818");
 			Answer a = new Answer();
 			if (!PayGems(a, 1)) return new Answer("1811");
-			Member["money"] = L(Member["money"]) + 10000;
+			Member["money"] = L(Member["money"]) + 30000;
 			a.Row(Player.Members, Member);
 			return a;
 		}

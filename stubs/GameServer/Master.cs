@@ -73,7 +73,11 @@ namespace ServerStandIn
 			}
 			foreach (Dictionary<string, string> r in Rows("m_monsters")) names.Add(string.Format("Monster/ms{0:D4}", Int(r, "id")));
 			foreach (Dictionary<string, string> r in Rows("m_dungeons")) names.Add(string.Format("DungeonBG/bg{0:D4}", Int(r, "id")));
-			foreach (Dictionary<string, string> r in Rows("m_campaigns")) names.Add(string.Format("CampaignBanner/cb{0:D4}", Int(r, "id")));
+			foreach (Dictionary<string, string> r in Rows("m_campaigns")) {
+				names.Add(string.Format("CampaignBanner/cb{0:D4}", Int(r, "id")));
+				// An event gacha's banners (ScrollManager) are looked up by the campaign's id.
+				if (Int(r, "type") == 5) names.Add(string.Format("UnitGachaBanner/ug{0:D4}", Int(r, "id")));
+			}
 			foreach (Dictionary<string, string> r in Rows("m_gachas")) {
 				names.Add(string.Format("UnitGachaBanner/ug{0:D4}", Int(r, "id")));
 				names.Add(string.Format("TextureUI/ug{0:D4}", Int(r, "id")));

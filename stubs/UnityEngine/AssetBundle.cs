@@ -17,10 +17,12 @@ namespace UnityEngine
 			m_bytes = bytes;
 		}
 
+		// A blank one (a missing text file) has no bytes: its text is empty.
 		public string text
 		{
 			get
 			{
+				if (m_bytes == null) return string.Empty;
 				int start = m_bytes.Length >= 3 && m_bytes[0] == 0xEF && m_bytes[1] == 0xBB && m_bytes[2] == 0xBF ? 3 : 0;
 				return Encoding.UTF8.GetString(m_bytes, start, m_bytes.Length - start);
 			}

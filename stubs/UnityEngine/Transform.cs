@@ -1,5 +1,5 @@
 // Stands in for the engine's Transform: the place of an object in the hierarchy (parent, children,
-// Find by name or "a/b/c" path) and its local and world position, rotation and scale.
+// Find by name or "a/b/c" path, ".." the parent) and its local and world position, rotation and scale.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -100,12 +100,18 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_children[index]; }
 
-		// A child by name, or a path of names "a/b/c" below this one (inactive ones too).
+		// A child by name, or a path of names "a/b/c" below this one (inactive ones too); ".." is
+		// the parent.
 		public Transform Find(string name)
 		{
 			Transform t = this;
 			foreach (string part in name.Split('/')) {
 				if (part.Length == 0) continue;
+				if (part == "..") {
+					t = t.m_parent;
+					if (t == null) return null;
+					continue;
+				}
 				Transform next = null;
 				foreach (Transform c in t.m_children) {
 					if (!c.m_destroyed && c.m_gameObject.name == part) { next = c; break; }

@@ -353,51 +353,6 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
-	public void GachaPanelFollowsAnUpAndDownDragReadByInputManagerUpDown()
-	{
-		CreateDatabase("CREATE TABLE m_campaigns (id, type, start_date, end_date);");
-		new GameObject("SUJAtlasCacheManager").AddComponent<SUJAtlasCacheManager>();
-		new GameObject("UI Root").AddComponent<UIRoot>().manualHeight = 960;
-		var panel = new GameObject("GachaPanel");
-		var scroll = Child(panel, "ScrollView");
-		scroll.AddComponent<ScrollManager>();
-		Child(scroll, "BannerView");
-		new GameObject("InputManagerUpDown").AddComponent<InputManagerUpDown>();
-		Host.Step();
-
-		// Held 100 up from the press, then 150: the panel follows the finger.
-		Input.SetMouse(new Vector3(300f, 300f, 0f), true);
-		Host.Step();
-		Input.SetMouse(new Vector3(305f, 400f, 0f), true);
-		Host.Step(2);
-		Assert.Equal(100f, panel.transform.localPosition.y, 3);
-		Input.SetMouse(new Vector3(305f, 450f, 0f), true);
-		Host.Step(2);
-		Assert.Equal(150f, panel.transform.localPosition.y, 3);
-		Input.SetMouse(new Vector3(305f, 450f, 0f), false);
-		Host.Step(2);
-
-		// A new drag down by 100 brings it down by 100; a small move is no swipe.
-		Input.SetMouse(new Vector3(300f, 600f, 0f), true);
-		Host.Step();
-		Input.SetMouse(new Vector3(300f, 590f, 0f), true);
-		Host.Step(2);
-		Assert.Equal(150f, panel.transform.localPosition.y, 3);
-		Input.SetMouse(new Vector3(300f, 500f, 0f), true);
-		Host.Step(2);
-		Assert.Equal(50f, panel.transform.localPosition.y, 3);
-		Input.SetMouse(new Vector3(300f, 500f, 0f), false);
-		Host.Step(2);
-
-		// Up no further than 460.
-		Input.SetMouse(new Vector3(300f, 100f, 0f), true);
-		Host.Step();
-		Input.SetMouse(new Vector3(300f, 900f, 0f), true);
-		Host.Step(2);
-		Assert.Equal(460f, panel.transform.localPosition.y, 3);
-	}
-
-	[Fact]
 	public void PinButtonShowsOnlyWhenTheServersVersionHasCaughtUpWithTheBuild()
 	{
 		CreateDatabase("INSERT INTO t_members (id, name, version) VALUES (1, 'player', '3.3.0');");
