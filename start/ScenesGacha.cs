@@ -54,6 +54,7 @@ public static partial class Scenes
 		GameObject scroll = Obj("ScrollView", panelGacha);
 		scroll.AddComponent<UIPanel>();
 		scroll.AddComponent<UIScrollView>();
+		// The banners' spring, which ScrollManager retargets.
 		scroll.AddComponent<SpringPanel>().enabled = false;
 		// Its Start makes the banners before BannerView's centres on one.
 		ScrollManager banners = scroll.AddComponent<ScrollManager>();
@@ -64,8 +65,8 @@ public static partial class Scenes
 		Set(banners, "target", faceObject);
 		Set(banners, "mPrefabBanner", Prefab(banner));
 
-		// The draw's clips: the first ends in endGachaStep1Animation, the card of each unit waits
-		// for Next (or Back, which skips to the result).
+		// The draw's clips: the first (a tween of a second) ends in endGachaStep1Animation, the card
+		// of each unit waits for Next (or Back, which skips to the result).
 		GameObject panelEffect = Obj("PanelEffect", contents);
 		GameObject step1 = Obj("UnitGacha_Step1_GachaMain_Step1");
 		Label("LabelComment", Sprite("UnitGacha_Step1_GachaMain_Step1_05", step1));
@@ -131,7 +132,7 @@ public static partial class Scenes
 		GameObject web = NewsView(contents);
 		Set(face, "WebViewPrefab", web);
 
-		Set(manager, "m_Tutorial", GachaTutorial(panelTutorial, manager));
+		Set(manager, "m_Tutorial", GachaTutorial(panelTutorial));
 		Set(manager, "mObjectPopUpAlert", alert);
 		Set(manager, "mObjectPopUpConfirm", confirm);
 		Set(manager, "mObjectEffectManager", effectObject);
@@ -150,7 +151,7 @@ public static partial class Scenes
 	// The gacha tutorial: the navigator's lines, a tap on the background for the next; after the
 	// last the panel fades out (TweenColorAll) and its end records the tutorial. The lines' text
 	// file is a blank asset.
-	static GameObject GachaTutorial(GameObject panel, MenusGachaManager manager)
+	static GameObject GachaTutorial(GameObject panel)
 	{
 		GameObject go = Inactive("Tutorial", panel);
 		TutorialManager tutorial = go.AddComponent<TutorialManager>();
