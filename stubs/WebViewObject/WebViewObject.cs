@@ -1,5 +1,6 @@
 // Stands in for the in-app web view plug-in (WebViewObject). There is no web view here: nothing is
-// drawn and no page runs, so the calls do nothing and the callback given to Init is never called.
+// drawn and no page runs, so LoadURL only logs the page asked for, the other calls do nothing and
+// the callback given to Init is never called.
 using System;
 using UnityEngine;
 
@@ -11,6 +12,7 @@ public class WebViewObject : MonoBehaviour
 
 	public void LoadURL(string url)
 	{
+		Debug.Log("[web view] " + url);
 	}
 
 	public void SetVisibility(bool visibility)
