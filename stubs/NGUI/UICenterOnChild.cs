@@ -1,6 +1,7 @@
 // Stands in for the UI library's UICenterOnChild: centres the scrolled panel above it on one of this
 // object's children, with a SpringPanel, and names that child centeredObject. Recenter picks
-// the active child nearest to the middle of the clip region.
+// the active child nearest to the middle of the clip region; it runs on Start and at the end of
+// each drag of the panel's scroll view.
 using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
@@ -15,6 +16,9 @@ public class UICenterOnChild : MonoBehaviour
 
 	void Start()
 	{
+		UIPanel panel = WidgetMath.FindPanel(transform);
+		UIScrollView view = panel != null ? panel.GetComponent<UIScrollView>() : null;
+		if (view != null) view.onDragFinished = Recenter;
 		Recenter();
 	}
 

@@ -1,10 +1,32 @@
 // Stands in for the UI library's UIScrollView: the panel beside it is the scrolled view and the widgets
-// under it are the content. Dragging is a touch matter and is not simulated; ResetPosition
-// scrolls the content back to its start, its top-left corner on the clip region's top-left.
+// under it are the content. A drag (from UIDragScrollView) moves the content with the pointer and,
+// let go, calls onDragFinished; ResetPosition scrolls the content back to its start, its top-left
+// corner on the clip region's top-left.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
+	public delegate void OnDragNotification();
+
+	public OnDragNotification onDragFinished;
+
+	/// A press stops the spring that is moving the view; the release ends the drag.
+	public void Press(bool pressed)
+	{
+		SpringPanel spring = GetComponent<SpringPanel>();
+		if (pressed && spring != null) spring.enabled = false;
+		if (!pressed && onDragFinished != null) onDragFinished();
+	}
+
+	/// Moves the content by delta, the clip region staying where it is.
+	public void Drag(Vector2 delta)
+	{
+		Vector3 pos = transform.localPosition;
+		transform.localPosition = new Vector3(pos.x + delta.x, pos.y + delta.y, pos.z);
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel != null) panel.clipOffset = new Vector2(panel.clipOffset.x - delta.x, panel.clipOffset.y - delta.y);
+	}
+
 	/// Scrolls so that the content's top-left corner meets the clip region's.
 	public void ResetPosition()
 	{
@@ -45,13 +67,13 @@ public class UIScrollView : MonoBehaviour
 		return found;
 	}
 
-	/// Keeps the view where it is after its content or clip region changed (no drag is
-	/// simulated, so there is nothing to pull back).
+	/// Keeps the view where it is after its content or clip region changed (a drag is not
+	/// pulled back within the content's bounds).
 	public void UpdatePosition()
 	{
 	}
 
-	/// The bars follow drags, which are not simulated: they keep their values.
+	/// The bars do not follow drags here: they keep their values.
 	public void UpdateScrollbars()
 	{
 	}
