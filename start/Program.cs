@@ -4,8 +4,11 @@
 // it reads the player's touches from standard input, one a line:
 //   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
+//   PATH>dx,dy    drags the object at PATH by (dx, dy) pixels (OnPress(true), OnDrag in a few
+//                 steps, OnPress(false), as NGUI's camera sends a drag)
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
+using System.Globalization;
 using System.IO;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
@@ -16,6 +19,7 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
+	const int DragSteps = 10;
 
 	static int logLines;
 	static string scene = "";
@@ -59,10 +63,17 @@ public static class Program
 	public static void Touch(string line)
 	{
 		int eq = line.IndexOf('=');
-		string path = eq < 0 ? line : line.Substring(0, eq).Trim();
+		int gt = eq < 0 ? line.LastIndexOf('>') : -1;
+		int cut = eq >= 0 ? eq : gt;
+		string path = cut < 0 ? line : line.Substring(0, cut).Trim();
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
+			return;
+		}
+		if (gt >= 0) {
+			string[] by = line.Substring(gt + 1).Split(',');
+			Drag(go, path, float.Parse(by[0], CultureInfo.InvariantCulture), float.Parse(by[1], CultureInfo.InvariantCulture));
 			return;
 		}
 		if (eq >= 0) {
@@ -85,6 +96,24 @@ public static class Program
 		if (go.activeInHierarchy) {
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	static void Drag(GameObject go, string path, float dx, float dy)
+	{
+		Console.WriteLine("[start] drag " + path + " by " + dx.ToString(CultureInfo.InvariantCulture) + "," + dy.ToString(CultureInfo.InvariantCulture));
+		Vector2 step = new Vector2(dx / DragSteps, dy / DragSteps);
+		Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouse(at, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		for (int i = 0; i < DragSteps; i++) {
+			Step();
+			at = at + step;
+			Input.SetMouse(at, true);
+			go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
+		}
+		Step();
+		Input.SetMouse(at, false);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// Steps frames until RestFrames pass with nothing new.
