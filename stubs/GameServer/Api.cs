@@ -228,7 +228,8 @@ namespace ServerStandIn
 			DailyCount();
 			Answer a = new Answer();
 			a["boost_time_second"] = BoostSeconds();
-			a["lunaisle_url"] = string.Empty;
+			// The news pages that the home's news button opens (a made-up page; no web view loads it).
+			a["lunaisle_url"] = "http://web.example/news";
 			a["max_combo"] = Player.MaxCombo;
 			a["max_combo_ranking"] = RankOf("max_combo");
 			a["total_combo"] = Player.TotalCombo;
