@@ -125,9 +125,9 @@ namespace ServerStandIn
 			login["last_login_date"] = now;
 
 			// Companions: one friend and one other player; and one player who asks to be a friend.
-			AddFriend(200001, "ココ", 96, 2, 0);
-			AddFriend(200002, "ルル", 177, 0, 1);
-			AddFriend(200003, "ミナ", 176, 1, 2);
+			AddFriend(200001, "ココ", 12, 96, 2, 0);
+			AddFriend(200002, "ルル", 8, 177, 0, 1);
+			AddFriend(200003, "ミナ", 5, 176, 1, 2);
 			m["friend_request_count"] = (long)Player.Requests.Count;
 			// A welcome present and a notice.
 			AddPresent(7, 0, 5, "ようこそ！ジェムをお受け取りください");
@@ -493,8 +493,8 @@ namespace ServerStandIn
 
 		// ---------------------------------------------------------------- friends
 
-		/// <summary>A made-up player with a leader unit (and equipment, 0 for none): list 0 a friend, 1 another player, 2 one who asks to be a friend.</summary>
-		void AddFriend(long id, string name, long leaderUnit, long equip, int list)
+		/// <summary>A made-up player of level lv with a leader unit (and equipment, 0 for none): list 0 a friend, 1 another player, 2 one who asks to be a friend.</summary>
+		void AddFriend(long id, string name, long lv, long leaderUnit, long equip, int list)
 		{
 			Dictionary<string, string> mu = Master.Find("m_units", leaderUnit);
 			Dictionary<string, object> f = list == 0 ? Player.Friends.Add(id) : new Dictionary<string, object>();
@@ -502,7 +502,7 @@ namespace ServerStandIn
 			f["t_member_id"] = id;
 			f["invite_id"] = (id * 1000 + 7).ToString();
 			f["name"] = name;
-			f["lv"] = 5L;
+			f["lv"] = lv;
 			f["fair_name"] = 0L;
 			f["rank"] = 1L;
 			f["last_login_date"] = Player.Now();
