@@ -4,6 +4,7 @@
 // it reads the player's touches from standard input, one a line:
 //   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
+//   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.IO;
@@ -59,7 +60,8 @@ public static class Program
 	public static void Touch(string line)
 	{
 		int eq = line.IndexOf('=');
-		string path = eq < 0 ? line : line.Substring(0, eq).Trim();
+		bool hold = eq < 0 && line.EndsWith("!");
+		string path = eq < 0 ? line.TrimEnd('!') : line.Substring(0, eq).Trim();
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
@@ -77,8 +79,19 @@ public static class Program
 			input.Submit();
 			return;
 		}
-		Console.WriteLine("[start] click " + path);
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		if (hold) {
+			Console.WriteLine("[start] long press " + path);
+			Input.SetMouse(middle, true);
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			for (float held = 0f; held < 1f; held += Host.FrameStep) {
+				Step();
+			}
+			Input.SetMouse(middle, false);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			return;
+		}
+		Console.WriteLine("[start] click " + path);
 		Input.SetMouse(middle, true);
 		Step();
 		Input.SetMouse(middle, false);
