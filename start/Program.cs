@@ -5,8 +5,11 @@
 //   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
 //   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
+//   PATH>DX,DY    a drag on PATH by (DX, DY) pixels from the middle of the screen: OnPress(true),
+//                 OnDrag in a few steps with the pointer moving along, then OnPress(false)
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
+using System.Globalization;
 using System.IO;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
@@ -17,6 +20,8 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
+	// The frames a drag moves over.
+	const int DragSteps = 5;
 
 	static int logLines;
 	static string scene = "";
@@ -62,6 +67,8 @@ public static class Program
 		int eq = line.IndexOf('=');
 		bool hold = eq < 0 && line.EndsWith("!");
 		string path = eq < 0 ? line.TrimEnd('!') : line.Substring(0, eq).Trim();
+		int drag = eq < 0 ? line.LastIndexOf('>') : -1;
+		if (drag >= 0) path = line.Substring(0, drag).Trim();
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
@@ -88,6 +95,22 @@ public static class Program
 				Step();
 			}
 			Input.SetMouse(middle, false);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			return;
+		}
+		if (drag >= 0) {
+			string[] by = line.Substring(drag + 1).Split(',');
+			Vector3 delta = new Vector3(float.Parse(by[0], CultureInfo.InvariantCulture), float.Parse(by[1], CultureInfo.InvariantCulture), 0f);
+			Console.WriteLine("[start] drag " + path + " by " + by[0].Trim() + "," + by[1].Trim());
+			Input.SetMouse(middle, true);
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			for (int i = 1; i <= DragSteps; i++) {
+				Step();
+				Input.SetMouse(middle + delta * ((float)i / DragSteps), true);
+				go.SendMessage("OnDrag", (Vector2)(delta * (1f / DragSteps)), SendMessageOptions.DontRequireReceiver);
+			}
+			Step();
+			Input.SetMouse(middle + delta, false);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
