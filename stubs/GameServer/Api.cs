@@ -588,10 +588,20 @@ namespace ServerStandIn
 			return Math.Min(act, Math.Max(L(Member["act_max"]), L(Member["act_now"])));
 		}
 
-		Answer DungeonStart(NameValueCollection form)
+		/// <summary>The tables of a kind of dungeon: the form's stage key, the stage and monster group masters, and the player's stage rows.</summary>
+		sealed class Course
 		{
-			long stageId = F(form, "m_stage_id");
-			Dictionary<string, string> stage = Master.Find("m_stages", stageId);
+			public string StageKey, Stages, GroupColumn, Groups;
+			public Table Records;
+		}
+
+		Course Normal { get { return new Course { StageKey = "m_stage_id", Stages = "m_stages", GroupColumn = "m_monster_group_id", Groups = "m_monster_groups", Records = Player.Stages }; } }
+
+		Answer DungeonStart(NameValueCollection form, Course c = null)
+		{
+			c = c ?? Normal;
+			long stageId = F(form, c.StageKey);
+			Dictionary<string, string> stage = Master.Find(c.Stages, stageId);
 			long act = ActNow();
 			long cost = Master.Int(stage, "act");
 			if (act < cost) return new Answer("0202");
@@ -599,7 +609,7 @@ namespace ServerStandIn
 			Member["act_date"] = Player.Now();
 			Player.PartnerId = F(form, "partner_t_member_id");
 			Dictionary<string, object> partner = Player.Friends.Get(Player.PartnerId) ?? Player.Others.Find(x => L(x["id"]) == Player.PartnerId);
-			if (Player.Stages.Get(stageId) == null) Player.Stages.Add(stageId);
+			if (c.Records.Get(stageId) == null) c.Records.Add(stageId);
 			Player.StageUnderWay = stageId;
 			Player.SecretCode = Guid.NewGuid().ToString("N");
 
@@ -608,7 +618,7 @@ namespace ServerStandIn
 			Dictionary<string, object> dropFlgs = new Dictionary<string, object>();
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
 			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs).
-			Dictionary<string, string> group = Master.Find("m_monster_groups", Master.Int(stage, "m_monster_group_id") + rounds - 1);
+			Dictionary<string, string> group = Master.Find(c.Groups, Master.Int(stage, c.GroupColumn) + rounds - 1);
 			Dictionary<string, string> monster = Master.Find("m_monsters", Master.Int(group, "m_monster_id1"));
 			if (Master.Int(monster, "item_type1") != 0) {
 				Dictionary<string, object> d = new Dictionary<string, object>();
@@ -659,20 +669,21 @@ namespace ServerStandIn
 			Answer a = new Answer();
 			a.Row(Player.Battles, row);
 			a.Row(Player.Members, Member);
-			a.Rows(Player.Stages);
+			a.Rows(c.Records);
 			return a;
 		}
 
-		Answer DungeonClear(NameValueCollection form)
+		Answer DungeonClear(NameValueCollection form, Course c = null)
 		{
-			long stageId = F(form, "m_stage_id");
-			Dictionary<string, string> stage = Master.Find("m_stages", stageId);
+			c = c ?? Normal;
+			long stageId = F(form, c.StageKey);
+			Dictionary<string, string> stage = Master.Find(c.Stages, stageId);
 			if (stageId != Player.StageUnderWay) return new Answer("0214");
 			Player.StageUnderWay = 0;
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
 			long exp = 0, money = 0;
 			for (long r = 0; r < rounds; r++) {
-				Dictionary<string, string> group = Master.Find("m_monster_groups", Master.Int(stage, "m_monster_group_id") + r);
+				Dictionary<string, string> group = Master.Find(c.Groups, Master.Int(stage, c.GroupColumn) + r);
 				for (int i = 1; i <= 4; i++) {
 					Dictionary<string, string> monster = Master.Find("m_monsters", Master.Int(group, "m_monster_id" + i));
 					exp += Master.Int(monster, "exp");
@@ -692,7 +703,7 @@ namespace ServerStandIn
 				if (Master.Int(lv, "exp") <= L(Member["exp"]) && Master.Int(lv, "lv") > L(Member["lv"])) Member["lv"] = Master.Int(lv, "lv");
 			}
 			Player.Maxima();
-			Player.Stages.Get(stageId)["clear_flg"] = 1L;
+			c.Records.Get(stageId)["clear_flg"] = 1L;
 			Player.MaxCombo = Math.Max(Player.MaxCombo, maxCombo);
 			Player.TotalCombo += F(form, "total_combo");
 			Player.MaxAttack = Math.Max(Player.MaxAttack, F(form, "max_attack"));
@@ -725,7 +736,7 @@ namespace ServerStandIn
 			a["drop_items"] = drops;
 			a["clear_items"] = new List<object>();
 			a.Row(Player.Members, Member);
-			a.Rows(Player.Stages);
+			a.Rows(c.Records);
 			return a;
 		}
 

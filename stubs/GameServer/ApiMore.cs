@@ -55,8 +55,12 @@ namespace ServerStandIn
 			case "equip_limit_break/exec": return LimitBreak(form, true);
 			case "message/send": return IsNg(form["message"]) ? new Answer("4401") : new Answer();
 			case "request/rank_list": return RequestList(form);
-			case "days/day_dungeon/start":
-			case "events/dekirumon_dungeon/start": return new Answer("0219");		// none of them is open
+			case "days/day_dungeon/start": return new Answer("0219");		// it is not open
+			case "events/dekirumon_dungeon/start": return DungeonStart(form, Dekirumon);
+			case "events/dekirumon_dungeon/clear": return DekirumonClear(form);
+			case "events/dekirumon_ranking/index": return DekirumonRanking(form);
+			case "kakusei/index": return KakuseiIndex(form);
+			case "kakusei/exec": return KakuseiExec(form);
 			}
 			return null;
 		}

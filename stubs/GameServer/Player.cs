@@ -7,7 +7,7 @@ using System.Text;
 
 namespace ServerStandIn
 {
-	/// <summary>The player's rows of one user table, by key (id, or m_stage_id for the stage tables).</summary>
+	/// <summary>The player's rows of one user table, by key (id, or the stage id for the stage tables).</summary>
 	public sealed class Table
 	{
 		public readonly string Name;
@@ -66,6 +66,7 @@ namespace ServerStandIn
 		public readonly Table Decks = new Table("t_member_deck_seconds", DeckColumns(), "");
 		public readonly Table Battles = new Table("t_member_battles", "id,tmp", "tmp");
 		public readonly Table Stages = new Table("t_member_stages", "m_stage_id,clear_flg", "", "m_stage_id");
+		public readonly Table EventStages = new Table("t_member_e_dekirumon_stages", "m_e_dekirumon_stage_id,clear_flg", "", "m_e_dekirumon_stage_id");
 		public readonly Table Missions = new Table("t_member_missions", "id,m_mission_id,receive_flg", "");
 		public readonly Table Friends = new Table("t_member_friends",
 			"id,t_member_id,invite_id,name,lv,fair_name,rank,total_power,last_login_date,leader_m_unit_id,m_equip_id,equip_lv,equip_limit_count,leader_skill_lv,leader_limit_count,leader_lv,leader_lv_max,leader_hp,leader_atk,created",
@@ -103,7 +104,7 @@ namespace ServerStandIn
 			Master = master;
 		}
 
-		Table[] Tables { get { return new Table[] { Members, Units, Equips, Decks, Battles, Stages, Missions, Friends, Crystals, Logins, UnitBooks, EquipBooks, Boosts }; } }
+		Table[] Tables { get { return new Table[] { Members, Units, Equips, Decks, Battles, Stages, EventStages, Missions, Friends, Crystals, Logins, UnitBooks, EquipBooks, Boosts }; } }
 
 		/// <summary>The whole state as JSON text (GameServer keeps it in a file when given one).</summary>
 		public string Save()
