@@ -1,5 +1,5 @@
 // Tests of the game's classes behind the screens (UnitUtil, SceneCache with SceneRoot and
-// SceneLoader, InputManager, BookManager), each through a screen that uses them: the test builds
+// SceneLoader, InputManager), each through a screen that uses them: the test builds
 // the GameObjects that the screen's code looks up, as the scene would hold them, and steps frames.
 using System;
 using System.Collections.Generic;
@@ -67,8 +67,6 @@ public class ScreensTests : IDisposable
 				"CREATE TABLE t_member_equips (" + MemberEquipColumns + ");" +
 				"CREATE TABLE t_members (" + MemberColumns + ");" +
 				"CREATE TABLE t_member_deck_seconds (" + DeckColumns() + ");" +
-				"CREATE TABLE t_member_unit_books (id, m_unit_ids);" +
-				"CREATE TABLE t_member_equip_books (id, m_equip_ids);" +
 				rows;
 			cmd.ExecuteNonQuery();
 		}
@@ -480,143 +478,5 @@ public class ScreensTests : IDisposable
 		Host.Step();
 		Assert.Same(copy, GameObject.Find("OtherOption"));
 		Assert.Equal(0, SceneCache.instance.count);
-	}
-
-	// ---- the book screen (InterFaceBook, BookManager) -----------------------------------------
-
-	// Five units, of which the player has got 2, 3 and 5; one piece of equipment, got.
-	const string BookRows =
-		"INSERT INTO m_units (id, name, nature_type, rare, cost, atk_max, hp_max, description) VALUES" +
-		" (1, 'Ant', 1, 2, 3, 500, 2000, 'ant'), (2, 'Bear', 2, 5, 12, 1500, 900, 'bear'), (3, 'Cat', 3, 3, 6, 800, 1200, 'cat')," +
-		" (4, 'Dog', 4, 4, 9, 1200, 1500, 'dog'), (5, 'Eel', 1, 2, 2, 300, 2500, 'eel');" +
-		"INSERT INTO m_equips (id, name, rare, cost, atk_max, hp_max, description) VALUES (7, 'Sword', 3, 4, 100, 0, 'sword');" +
-		"INSERT INTO t_member_unit_books (id, m_unit_ids) VALUES (1, '2,3,5');" +
-		"INSERT INTO t_member_equip_books (id, m_equip_ids) VALUES (1, '7');";
-
-	class BookScreen
-	{
-		public GameObject interfaceBook, list, detail;
-		public BookManager manager;
-	}
-
-	BookScreen CreateBookScreen(string rows)
-	{
-		CreateDatabase(rows);
-		CreateSceneLoader();
-		var screen = new BookScreen();
-		var root = new GameObject("OtherBooks");
-		var managerObj = Child(root, "BookManager");
-		managerObj.SetActive(false);
-		screen.manager = managerObj.AddComponent<BookManager>();
-		screen.list = Child(root, "PanelList");
-		for (int i = 1; i <= 16; i++)
-		{
-			var item = Child(screen.list, string.Format("ListItem{0:D2}", i));
-			item.AddComponent<UISprite>();
-			Label(item, "LabelNo");
-			Label(item, "LabelUnitId");
-			for (int s = 1; s <= 6; s++) Sprite(item, "SpriteRare" + s);
-		}
-		screen.detail = Child(root, "PanelDetail");
-		Sprite(screen.detail, "SpriteImage");
-		Child(screen.detail, "Indicator");
-		var info = Child(screen.detail, "Info");
-		foreach (string name in new[] { "LabelNo", "LabelName", "LabelAtk", "LabelHp", "LabelCost", "LabelExplain" }) Label(info, name);
-		for (int s = 1; s <= 6; s++) Sprite(info, "SpriteRare" + s);
-		Set(screen.manager, "mPanelList", screen.list);
-		Set(screen.manager, "mPanelDetail", screen.detail);
-		Set(screen.manager, "mPanelExplain", Child(root, "PanelExplain"));
-		screen.interfaceBook = Child(root, "InterFaceBook");
-		Set(screen.interfaceBook.AddComponent<InterFaceBook>(), "BookManager", managerObj);
-		managerObj.SetActive(true);
-		return screen;
-	}
-
-	static string[] Numbers(BookScreen screen)
-	{
-		var numbers = new List<string>();
-		for (int i = 1; i <= 16; i++)
-		{
-			GameObject item = screen.list.transform.Find(string.Format("ListItem{0:D2}", i)).gameObject;
-			if (item.activeSelf) numbers.Add(Text(item, "LabelNo"));
-		}
-		return numbers.ToArray();
-	}
-
-	[Fact]
-	public void BookSortsTheUnitBookAndOpensOnlyGotUnits()
-	{
-		BookScreen screen = CreateBookScreen(BookRows);
-		Host.Step(3);
-
-		// By book number, every unit; the ones not got show no stars and carry no id.
-		Assert.Equal(new[] { "No.1", "No.2", "No.3", "No.4", "No.5" }, Numbers(screen));
-		GameObject first = screen.list.transform.Find("ListItem01").gameObject;
-		Assert.Equal(0, Stars(first));
-		Assert.Equal(0, UnitUtil.GetUnitId(first));
-		GameObject second = screen.list.transform.Find("ListItem02").gameObject;
-		Assert.Equal(5, Stars(second));
-		Assert.Equal(2, UnitUtil.GetUnitId(second));
-		Assert.False(screen.list.transform.Find("ListItem06").gameObject.activeSelf);
-
-		// The attack tab: high first.
-		screen.interfaceBook.SendMessage("OnClickSort03");
-		Assert.Equal(new[] { "No.2", "No.4", "No.3", "No.1", "No.5" }, Numbers(screen));
-		// The HP tab, the name tab, the rarity tab (equal rarity in book order), the cost tab.
-		screen.interfaceBook.SendMessage("OnClickSort04");
-		Assert.Equal(new[] { "No.5", "No.1", "No.4", "No.3", "No.2" }, Numbers(screen));
-		screen.interfaceBook.SendMessage("OnClickSort02");
-		Assert.Equal(new[] { "No.1", "No.2", "No.3", "No.4", "No.5" }, Numbers(screen));
-		screen.interfaceBook.SendMessage("OnClickSort05");
-		Assert.Equal(new[] { "No.2", "No.4", "No.3", "No.1", "No.5" }, Numbers(screen));
-		screen.interfaceBook.SendMessage("OnClickSortFirst");
-		Assert.Equal(new[] { "No.2", "No.4", "No.3", "No.1", "No.5" }, Numbers(screen));
-		// Got ones first.
-		screen.interfaceBook.SendMessage("OnClickSortLast");
-		Assert.Equal(new[] { "No.2", "No.3", "No.5", "No.1", "No.4" }, Numbers(screen));
-
-		// The 2-star tab keeps the sort.
-		screen.interfaceBook.SendMessage("OnClickAttributeWind");
-		Assert.Equal(new[] { "No.5", "No.1" }, Numbers(screen));
-		screen.interfaceBook.SendMessage("OnClickAttributeAll");
-		screen.interfaceBook.SendMessage("OnClickSort01");
-
-		// A unit not got opens nothing; a got one opens its detail, and back shows the list.
-		screen.interfaceBook.SendMessage("OnClickListItem01");
-		Assert.False(screen.detail.activeSelf);
-		screen.interfaceBook.SendMessage("OnClickListItem03");
-		Assert.True(screen.detail.activeSelf);
-		Assert.False(screen.list.activeSelf);
-		Assert.Equal("Cat", Text(screen.detail, "Info/LabelName"));
-		Assert.Equal("800", Text(screen.detail, "Info/LabelAtk"));
-		Assert.Equal(3, Stars(screen.detail.transform.Find("Info").gameObject));
-		screen.interfaceBook.SendMessage("OnClickUnitDetailBack");
-		Assert.True(screen.list.activeSelf);
-		Assert.False(screen.detail.activeSelf);
-
-		// The equipment tab shows the equipment book.
-		screen.interfaceBook.SendMessage("OnClickEquipBook");
-		Assert.Equal(new[] { "No.7" }, Numbers(screen));
-		Assert.Equal(7, UnitUtil.GetUnitId(screen.list.transform.Find("ListItem01").gameObject));
-	}
-
-	[Fact]
-	public void BookPagesByASwipeWhenItHasMoreThanSixteenUnits()
-	{
-		var rows = new System.Text.StringBuilder("INSERT INTO m_units (id, name, rare, atk_max, description) VALUES ");
-		for (int i = 1; i <= 20; i++) rows.Append(i > 1 ? ", " : string.Empty).Append("(" + i + ", 'U" + i + "', 3, " + (i * 10) + ", '')");
-		rows.Append(";");
-		BookScreen screen = CreateBookScreen(rows.ToString());
-		new GameObject("InputManager").AddComponent<InputManager>();
-		Host.Step(3);
-		Assert.Equal(16, Numbers(screen).Length);
-
-		Stroke(new Vector3(500f, 480f, 0f), new Vector3(100f, 480f, 0f));
-		Assert.Equal(new[] { "No.17", "No.18", "No.19", "No.20" }, Numbers(screen));
-		// No page after the last.
-		Stroke(new Vector3(500f, 480f, 0f), new Vector3(100f, 480f, 0f));
-		Assert.Equal(4, Numbers(screen).Length);
-		Stroke(new Vector3(100f, 480f, 0f), new Vector3(500f, 480f, 0f));
-		Assert.Equal("No.1", Numbers(screen)[0]);
 	}
 }

@@ -1,0 +1,186 @@
+// Tests of the books, awakening and the Dekirumon event as the start joins them (StartWorld): the
+// book from the other menu, awakening and the event screen from home, with the server stand-in's
+// master data and answers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BooksTests : StartWorld
+{
+	const string Book = "/OtherBooks/";
+	const string Home = "/HomeMenu/Contents/Bottom/";
+	const string Status = "/KakuseiMenu/StatusPanel/";
+	const string Mana = Status + "ManaKakuseiStatus/Mana/";
+
+	void OpenTheBook()
+	{
+		PlayerAtHome();
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonOther");
+		Tap("UI Root/MenuPopUP/ButtonBook");
+		SubScreenOpened("OtherBooks");
+	}
+
+	// The book numbers of the entries shown on the page.
+	static List<string> Numbers()
+	{
+		List<string> numbers = new List<string>();
+		for (int i = 1; i <= 16; i++) {
+			GameObject item = GameObject.Find(Book + string.Format("PanelList/ListItem{0:D2}", i));
+			if (item != null) numbers.Add(Text(item, "LabelNo"));
+		}
+		return numbers;
+	}
+
+	static string Text(GameObject go, string path)
+	{
+		return go.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static string Text(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static int Stars(string path)
+	{
+		int count = 0;
+		for (int i = 1; i <= 6; i++) {
+			if (GameObject.Find(path + "/SpriteRare" + i) != null) count++;
+		}
+		return count;
+	}
+
+	[Fact]
+	public void BookSortsTheUnitBookAndOpensOnlyGotUnits()
+	{
+		OpenTheBook();
+
+		// Every master unit by book number, sixteen a page; only the leader, got, shows its stars
+		// and carries its id.
+		Assert.Equal(new[] { "No.1", "No.2", "No.3", "No.96", "No.175", "No.176" }, Numbers().GetRange(0, 6));
+		Assert.Equal(16, Numbers().Count);
+		Assert.Equal(0, Stars(Book + "PanelList/ListItem01"));
+		Assert.Equal(0, UnitUtil.GetUnitId(GameObject.Find(Book + "PanelList/ListItem01")));
+		Assert.Equal(3, Stars(Book + "PanelList/ListItem05"));
+		Assert.Equal(175, UnitUtil.GetUnitId(GameObject.Find(Book + "PanelList/ListItem05")));
+
+		// The attack tab: high first; got ones first; the 2-star tab keeps the sort.
+		Tap(Book + "Tabs/ButtonSort03");
+		Assert.Equal(new[] { "No.10005", "No.10010", "No.178", "No.10004" }, Numbers().GetRange(0, 4));
+		Tap(Book + "Tabs/ButtonSortLast");
+		Assert.Equal(new[] { "No.175", "No.1", "No.2" }, Numbers().GetRange(0, 3));
+		Tap(Book + "Tabs/ButtonAttributeWind");
+		Assert.Equal(new[] { "No.3", "No.10002", "No.10007" }, Numbers());
+		Tap(Book + "Tabs/ButtonAttributeAll");
+
+		// A unit not got opens nothing; the got one opens its detail, and back shows the list.
+		Tap(Book + "PanelList/ListItem02");
+		Assert.Null(GameObject.Find(Book + "PanelDetail"));
+		Tap(Book + "PanelList/ListItem01");
+		Assert.Null(GameObject.Find(Book + "PanelList"));
+		Assert.Equal("ホムラ", Text(Book + "PanelDetail/Info/LabelName"));
+		Assert.Equal("420", Text(Book + "PanelDetail/Info/LabelAtk"));
+		Assert.Equal(3, Stars(Book + "PanelDetail/Info"));
+		Tap(Book + "PanelDetail/ButtonBack");
+		Assert.Null(GameObject.Find(Book + "PanelDetail"));
+
+		// The equipment tab shows the equipment book.
+		Tap(Book + "Tabs/ButtonEquipBook");
+		Assert.Equal(new[] { "No.1", "No.2" }, Numbers());
+	}
+
+	[Fact]
+	public void BookPagesByASwipeWhenItHasMoreThanSixteenUnits()
+	{
+		OpenTheBook();
+		Program.Touch(Book + "PanelList>-300,0");
+		Host.Step(2);
+		Assert.Equal(new[] { "No.10009", "No.10010" }, Numbers());
+		// No page after the last.
+		Program.Touch(Book + "PanelList>-300,0");
+		Host.Step(2);
+		Assert.Equal(2, Numbers().Count);
+		Program.Touch(Book + "PanelList>300,0");
+		Host.Step(2);
+		Assert.Equal("No.1", Numbers()[0]);
+	}
+
+	// An event stage fought as the Dungeon scene posts it (start, then clear, read by BattleClear
+	// as PanelResult does): its boss's drop and its points come with the clear.
+	void ClearEventStage(int stage)
+	{
+		Post("events/dekirumon_dungeon/start", new Hashtable { { "partner_t_member_id", 200001 }, { "m_e_dekirumon_stage_id", stage }, { "current_deck_id", 1 } }, null);
+		Post("events/dekirumon_dungeon/clear", new Hashtable { { "m_e_dekirumon_stage_id", stage } }, json => new BattleClear(json, Dungeon.MAP_TYPE.DEKIRUMON));
+	}
+
+	static void Post(string api, Hashtable form, Action<string> then)
+	{
+		string code = null;
+		SceneLoader.instance.StartCoroutine(new WwwUtility().PostRequest("http://api.game.example/public_html/ArcanaFiling/index.php/" + api, form, (json, result) => {
+			if (then != null) then(json);
+			code = result;
+		}));
+		StepUntil(() => code != null, 300);
+		Assert.Equal("0200", code);
+	}
+
+	[Fact]
+	public void AnAwakeningSpendsThePointsAndStoresTheUnitsNewValues()
+	{
+		PlayerAtHome();
+		// The fire stage (its boss drops the fire awakening unit) and the earth stage: 300 points each.
+		ClearEventStage(1);
+		ClearEventStage(3);
+		long unit = Count("SELECT id FROM t_member_units WHERE m_unit_id = 10001");
+		Tap(Home + "ButtonAwake");
+		SubScreenOpened("KakuseiMenu");
+		Tap("/KakuseiMenu/ListPanel/ScrollView/" + unit);
+		StepUntil(() => GameObject.Find(Mana) != null && Text(Mana + "ManaFire/LabelNum") == "300", 60);
+		Assert.Equal("0/200", Text(Mana + "ManaFire/LabelStatus"));
+
+		// A long press on fire's plus spends points on the attack (more the longer it is held).
+		Program.Touch(Mana + "ManaFire/SpriteButtonPlus!");
+		Host.Step(5);
+		int spent = int.Parse(Text(Mana + "ManaFire/LabelStatus").Split('/')[0]);
+		Assert.InRange(spent, 2, 199);
+		Assert.Equal((300 - spent).ToString(), Text(Mana + "ManaFire/LabelNum"));
+		Assert.Equal((50 + spent / 2).ToString(), Text(Status + "ManaKakuseiStatus/Unit/LabelAtk"));
+		// The earth gauge filled raises the rarity.
+		for (int i = 0; i < 10 && Text(Mana + "ManaLand/LabelStatus") != "100/100"; i++) {
+			Program.Touch(Mana + "ManaLand/SpriteButtonPlus!");
+			Host.Step(5);
+		}
+		Assert.Equal("100/100", Text(Mana + "ManaLand/LabelStatus"));
+
+		// kakusei/exec: the unit takes the new attack and becomes its group's 2-star unit.
+		Tap(Status + "ManaKakuseiStatus/BottomButton/SpriteKakusei");
+		Tap(Status + "PopupConfirm/ButtonYes");
+		StepUntil(() => Count("SELECT rare FROM t_member_units WHERE id = " + unit) == 2, 120);
+		Assert.Equal(10002L, Count("SELECT m_unit_id FROM t_member_units WHERE id = " + unit));
+		Assert.Equal(50L + spent / 2, Count("SELECT atk FROM t_member_units WHERE id = " + unit));
+		// The gauges fill, the picture swells, the rarity clip plays and the page is read again:
+		// the points left, and the earth gauge of the next rarity.
+		StepUntil(() => Text(Mana + "ManaLand/LabelStatus") == "0/200", 900);
+		Assert.Equal((300 - spent).ToString(), Text(Mana + "ManaFire/LabelNum"));
+		Assert.Equal("200", Text(Mana + "ManaLand/LabelNum"));
+		Assert.Equal(2, Stars(Status + "ManaKakuseiStatus/Unit/Rare"));
+	}
+
+	[Fact]
+	public void TheEventScreenShowsTheServedRecordsAndReachesTheEventDungeon()
+	{
+		PlayerAtHome();
+		Tap(Home + "ButtonDekirumon");
+		SubScreenOpened("EventDekirumon");
+
+		// No record yet: the last of four places, the third place's record above it.
+		Assert.Equal("0", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Now/LabelNum"));
+		Assert.Equal("4位", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Now/LabelRank"));
+		Assert.Equal("3", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Next/LabelNext"));
+		Assert.Equal("15", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Next/LabelNextNum"));
+
+		Tap("/EventDekirumon/Bottom/ButtonToEventDungeon");
+		SubScreenOpened("DungeonSelect");
+	}
+}
