@@ -87,10 +87,10 @@ namespace ServerStandIn
 			unit["skill_lv"] = F(form, "base_unit_skill_lv");
 			long rare = F(form, "base_unit_rare");
 			long group = Master.Int(Master.Find("m_units", L(unit["m_unit_id"])), "kakusei_id");
-			foreach (Dictionary<string, string> m in Master.Rows("m_units")) {
-				if (rare == L(unit["rare"]) || Master.Int(m, "kakusei_id") != group || Master.Int(m, "rare") != rare) continue;
-				unit["m_unit_id"] = Master.Int(m, "id");
-				unit["cost"] = Master.Int(m, "cost");
+			Dictionary<string, string> next = Master.Rows("m_units").Find(m => Master.Int(m, "kakusei_id") == group && Master.Int(m, "rare") == rare);
+			if (rare != L(unit["rare"]) && next != null) {
+				unit["m_unit_id"] = Master.Int(next, "id");
+				unit["cost"] = Master.Int(next, "cost");
 			}
 			unit["rare"] = rare;
 			Answer a = new Answer();
