@@ -3,9 +3,10 @@ using UnityEngine;
 /// <summary>
 /// Gesture input of the unit screens: a tap, a tap and hold, and a swipe left or right, read from
 /// the mouse (which a touch also drives). Each frame the pointer is sampled into a CustomInput and
-/// the gesture it completes is kept in state until a screen asks for it: Tap, TapAndHold,
-/// SwipeLeft and SwipeRight each answer true once for a gesture, give its position and then clear
-/// the state. A new press clears an unasked gesture.
+/// the gesture it completes is kept in state for that frame and the next (whichever order the
+/// screens' Updates run in): Tap, TapAndHold, SwipeLeft and SwipeRight each answer true once for a
+/// gesture, give its position and then clear the state. A gesture left unasked then (a screen
+/// busy with a fade) is gone, as is one that a new press begins over.
 /// </summary>
 public class InputManager : MonoBehaviour, IGestureDetector
 {
@@ -38,6 +39,7 @@ public class InputManager : MonoBehaviour, IGestureDetector
 	private float downTime = 0f;
 	private Vector3 gesturePosition = Vector3.zero;
 	private float gestureHoldTime = 0f;
+	private int gestureFrame;
 
 	void Awake()
 	{
@@ -99,11 +101,12 @@ public class InputManager : MonoBehaviour, IGestureDetector
 		state = gesture;
 		gesturePosition = position;
 		gestureHoldTime = time;
+		gestureFrame = Time.frameCount;
 	}
 
 	private bool TakeGesture(eState gesture, ref Vector3 position)
 	{
-		if (state != gesture) {
+		if (state != gesture || Time.frameCount - gestureFrame > 1) {
 			return false;
 		}
 		state = eState.None;
