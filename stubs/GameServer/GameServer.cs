@@ -29,6 +29,9 @@ namespace ServerStandIn
 		/// <summary>Where each request is logged; default Console.WriteLine.</summary>
 		public static Action<string> Log = line => Console.WriteLine("game server: " + line);
 
+		/// <summary>The player served now (a test gives it units or equipment through its GiveUnit, GiveEquip).</summary>
+		public static Player Player { get { return s_api.Player; } }
+
 		public static void Start(string address) { Start(address, null); }
 
 		/// <summary>
