@@ -2,8 +2,12 @@
 // starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
 // printing what the game logs and each scene switch, until the game waits for the player; then
 // it reads the player's touches from standard input, one a line:
-//   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
+//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), the release,
+//                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
+//   PATH>DX,DY    drags from the object by DX,DY pixels (a swipe): OnPress(true), OnDrag in a few
+//                 steps as the pointer moves, OnPress(false) where it ends
+//   PATH!         holds the object about a second (a long press): OnPress(true), OnPress(false)
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.IO;
@@ -16,6 +20,9 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
+	// A drag moves the pointer in this many frames; a long press holds it this long.
+	const int DragSteps = 5;
+	const float HoldSeconds = 1f;
 
 	static int logLines;
 	static string scene = "";
@@ -59,7 +66,9 @@ public static class Program
 	public static void Touch(string line)
 	{
 		int eq = line.IndexOf('=');
-		string path = eq < 0 ? line : line.Substring(0, eq).Trim();
+		int drag = eq < 0 ? line.IndexOf('>') : -1;
+		bool hold = eq < 0 && drag < 0 && line.EndsWith("!");
+		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : hold ? line.Substring(0, line.Length - 1).Trim() : line;
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
@@ -77,12 +86,31 @@ public static class Program
 			input.Submit();
 			return;
 		}
-		Console.WriteLine("[start] click " + path);
+		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "hold " : "click ") + path));
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Vector3 end = middle;
 		Input.SetMouse(middle, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
-		Input.SetMouse(middle, false);
+		if (drag >= 0) {
+			string[] by = line.Substring(drag + 1).Split(',');
+			Vector2 delta = new Vector2(float.Parse(by[0]) / DragSteps, float.Parse(by[1]) / DragSteps);
+			for (int i = 0; i < DragSteps; i++) {
+				end = new Vector3(end.x + delta.x, end.y + delta.y, 0f);
+				Input.SetMouse(end, true);
+				go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+				Step();
+			}
+		} else if (hold) {
+			for (float held = 0f; held < HoldSeconds; held += Host.FrameStep) {
+				Step();
+			}
+		}
+		Input.SetMouse(end, false);
 		if (go.activeInHierarchy) {
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+		if (drag < 0 && !hold && go.activeInHierarchy) {
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 	}
