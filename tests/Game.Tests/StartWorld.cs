@@ -59,8 +59,9 @@ public abstract class StartWorld : IDisposable
 	// A new player through Op to MainMenu, picking the leader `pages` pages on from the first;
 	// it ends on the frame that loads MainMenu, where the menu has chosen its first sub-screen by
 	// the first tutorial's row: none for a new player, or the given step, written as the leader is
-	// confirmed (the player's door to a screen past the tutorial).
-	protected void NewPlayerThroughOp(int pages, int tutorialStep = 0)
+	// confirmed (the player's door to a screen past the tutorial); beforeLeader runs just before
+	// that confirmation, whose answers (regist_leader, tutorial/end) carry every user row.
+	protected void NewPlayerThroughOp(int pages, int tutorialStep = 0, Action beforeLeader = null)
 	{
 		ToTheTerms();
 		Tap("UI Root/HelpDetailPopupPanel/ButtonYes");
@@ -74,15 +75,18 @@ public abstract class StartWorld : IDisposable
 		if (tutorialStep > 0) {
 			Execute("INSERT OR REPLACE INTO t_tutorials (id, type, step) VALUES (1, 1, " + tutorialStep + ")");
 		}
+		if (beforeLeader != null) {
+			beforeLeader();
+		}
 		Tap("UI Root/SelectLeaderUnit/UnitSelectConfirmationPopup/ButtonYes");
 		StepUntil(() => Application.loadedLevelName == "MainMenu", 300);
 	}
 
 	// A player past the first tutorial (its row at step 4), as MainMenu opens: the menu's first
 	// sub-screen is HomeMenu, and the test waits until its switch is over.
-	protected void PlayerAtHome()
+	protected void PlayerAtHome(Action beforeLeader = null)
 	{
-		NewPlayerThroughOp(0, 4);
+		NewPlayerThroughOp(0, 4, beforeLeader);
 		SubScreenOpened("HomeMenu");
 	}
 
