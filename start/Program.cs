@@ -5,9 +5,9 @@
 //   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), the release,
 //                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
-//   PATH>DX,DY    drags from the object by DX,DY pixels (a swipe): OnPress(true), OnDrag in a few
-//                 steps as the pointer moves, OnPress(false) where it ends
-//   PATH!         holds the object about a second (a long press): OnPress(true), OnPress(false)
+//   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
+//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
+//                 as the pointer moves, then OnPress(false) where it ends
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.IO;
@@ -86,7 +86,7 @@ public static class Program
 			input.Submit();
 			return;
 		}
-		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "hold " : "click ") + path));
+		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 		Vector3 end = middle;
 		Input.SetMouse(middle, true);

@@ -10,9 +10,7 @@ public static partial class Scenes
 
 	static void UnitMenu()
 	{
-		GameObject root = Obj("UnitMenu");
-		root.AddComponent<SceneRoot>();
-		GameObject contents = Obj("Contents", root);
+		GameObject contents = SubScreen("UnitMenu");
 		GameObject faceObject = Obj("InterfaceMenusUnitMenu", contents);
 		InterfaceMenusUnitMenu face = faceObject.AddComponent<InterfaceMenusUnitMenu>();
 
@@ -44,29 +42,10 @@ public static partial class Scenes
 			Button(names[i, 0], buttons, faceObject, names[i, 1]);
 		}
 
-		// The unit tutorial, shown until its row (t_tutorials type 3) is stored: a tap on its
-		// background shows the next line, and on the last one the panel fades out (TweenColorAll)
-		// and ends in EndUnitTutorial. Two lines, the second said by the other speaker; the text is
-		// a blank placeholder, as the art is.
-		GameObject tutorial = Inactive("Tutorial", contents);
-		TutorialManager talk = tutorial.AddComponent<TutorialManager>();
-		Tween<TweenColorAll>(tutorial).onFinished.Add(new EventDelegate(talk, "EndUnitTutorial"));
-		Button("BG", tutorial, tutorial, "onPressBG");
-		foreach (string navi in new string[] { "m_NaviBack", "m_NaviFront", "m_TutoNaviBack", "m_TutoNaviFront" }) {
-			GameObject sprite = Sprite(navi.Substring(2), tutorial);
-			Tween<TweenAlpha>(sprite);
-			Set(talk, navi, sprite);
-		}
-		GameObject balloon = Obj("Hukidashi", tutorial);
-		Tween<TweenScale>(balloon);
-		Label("Label_Serif", balloon);
-		Sprite("Sprite_Hukidashi", balloon);
-		Set(talk, "m_Hukidashi", balloon);
-		Set(talk, "ButtonList", buttons);
-		Set(talk, "m_NaviPattern", new int[] { 1, 1 });
-		Set(talk, "m_TutoNaviPattern", new int[] { 1, 1 });
-		Set(talk, "m_bSpeaker", new bool[] { false, true });
-		Set(talk, "textAsset", Resources.Load<TextAsset>("Tutorial/UnitMenu"));
+		// The unit tutorial, shown until its row (t_tutorials type 3) is stored; its end shows the
+		// buttons again.
+		GameObject tutorial = Tutorial(contents, "EndUnitTutorial", "Tutorial/UnitMenu");
+		Set(tutorial.GetComponent<TutorialManager>(), "ButtonList", buttons);
 
 		Set(face, "m_Tutorial", tutorial);
 		Set(face, "UnitMenuBg", bg);
@@ -85,9 +64,7 @@ public static partial class Scenes
 	// the frames' press (UIButtonMessage on OnPress) tells the manager which frame it was.
 	static void UnitEdit()
 	{
-		GameObject root = Obj("UnitEdit");
-		root.AddComponent<SceneRoot>();
-		GameObject contents = Obj("Contents", root);
+		GameObject contents = SubScreen("UnitEdit");
 		GameObject managerObject = Obj("MenusUnitEditManager", contents);
 		UnitEditManager m = managerObject.AddComponent<UnitEditManager>();
 		GameObject faceObject = Obj("InterfaceMenusUnitEdit", contents);
@@ -129,21 +106,15 @@ public static partial class Scenes
 		Set(m, "mPanelEditMain", editMain);
 
 		GameObject status = Obj("PartyStatus", contents);
-		foreach (string name in new string[] { "LabelCost", "LabelHp", "LabelRare", "LabelAtkFire", "LabelAtkWater", "LabelAtkEarth", "LabelAtkWind" }) {
-			Label(name, status);
-		}
+		Labels(status, "LabelCost", "LabelHp", "LabelRare", "LabelAtkFire", "LabelAtkWater", "LabelAtkEarth", "LabelAtkWind");
 		Set(m, "mObjectPartyStatus", status);
 
 		// The lists to pick from, hidden until a slot is tapped; the fade between the pages ends in
 		// OnFinishTweenBlind.
 		GameObject unitPanel = Inactive("PanelUnitList", contents);
-		GameObject unitScroll = Obj("UnitListScrollView", unitPanel);
-		unitScroll.AddComponent<UIPanel>();
-		unitScroll.AddComponent<UIScrollView>();
+		GameObject unitScroll = ScrollList("UnitListScrollView", unitPanel);
 		GameObject equipPanel = Inactive("PanelEquipList", contents);
-		GameObject equipScroll = Obj("EquipListScrollView", equipPanel);
-		equipScroll.AddComponent<UIPanel>();
-		equipScroll.AddComponent<UIScrollView>();
+		GameObject equipScroll = ScrollList("EquipListScrollView", equipPanel);
 		GameObject fade = Inactive("SpriteFade", contents);
 		fade.AddComponent<UISprite>();
 		TweenAlpha blind = Tween<TweenAlpha>(fade);
@@ -187,9 +158,7 @@ public static partial class Scenes
 	// InterfaceMenusUnitList), and a frame tapped opens its detail, where the lock is posted.
 	static void UnitList()
 	{
-		GameObject root = Obj("UnitList");
-		root.AddComponent<SceneRoot>();
-		ListContents(Obj("Contents", root));
+		ListContents(SubScreen("UnitList"));
 	}
 
 	// The other menu's list: the same list, with the two groups of MenusListManager and InterFaceList
@@ -198,9 +167,7 @@ public static partial class Scenes
 	// shows and ends in OnFinishTweenBlind, which turns the list to the equipment.
 	static void OtherList()
 	{
-		GameObject root = Obj("OtherList");
-		root.AddComponent<SceneRoot>();
-		GameObject contents = Obj("Contents", root);
+		GameObject contents = SubScreen("OtherList");
 		UnitListManager list = ListContents(contents);
 		GameObject listFace = contents.transform.Find("InterfaceMenusUnitList").gameObject;
 		GameObject faceObject = Obj("InterFaceList", contents);
@@ -265,9 +232,7 @@ public static partial class Scenes
 		foreach (string kind in kinds) {
 			GameObject panel = Obj("Panel" + kind + "List", contents);
 			panel.AddComponent<UnitListPanelManager>();
-			GameObject scroll = Obj("ScrollView", panel);
-			scroll.AddComponent<UIPanel>();
-			scroll.AddComponent<UIScrollView>();
+			GameObject scroll = ScrollList("ScrollView", panel);
 			GameObject frame = Frame("Training_ListedUnitInfo", null);
 			Press(frame, null, null);
 			Inactive("SpriteParty", frame);
@@ -316,17 +281,9 @@ public static partial class Scenes
 	// the numbers of a unit (Footer/Unit) or of an equipment (Footer/Equip).
 	static GameObject LocalDetailPanel()
 	{
-		GameObject panel = Obj("PanelLocalUserDetail");
-		Tween<TweenPosition>(panel);
-		GameObject managerObject = Obj("PanelLocalDetailManager", panel);
-		managerObject.AddComponent<PanelLocalDetailManager>();
-		GameObject header = Obj("Header", panel);
-		GameObject nameRare = Obj("NameRare", header);
-		Label("LabelUnitName", nameRare);
-		for (int i = 1; i <= 6; i++) {
-			Sprite("SpriteRare" + i, nameRare);
-		}
-		Sprite("SpriteAttribute", header);
+		GameObject panel = DetailPanel<PanelLocalDetailManager>("PanelLocalUserDetail");
+		GameObject managerObject = panel.transform.Find("PanelLocalDetailManager").gameObject;
+		GameObject header = panel.transform.Find("Header").gameObject;
 		SpriteButton("SpriteLock", header, managerObject, "onPressLock");
 		SpriteButton("SpriteUnLock", header, managerObject, "onPressLock");
 		foreach (string notice in new string[] { "LabelLock", "LabelUnLock" }) {
@@ -343,18 +300,14 @@ public static partial class Scenes
 		string[] kinds = { "Unit", "Equip" };
 		foreach (string kind in kinds) {
 			GameObject part = Obj(kind, footer);
-			foreach (string name in new string[] { "LabelLevel", "LabelCost", "LabelGenkaiToppa", "LabelSkillName", "LabelSkillExplain", "Label" + kind + "Explain" }) {
-				Label(name, part);
-			}
+			Labels(part, "LabelLevel", "LabelCost", "LabelGenkaiToppa", "LabelSkillName", "LabelSkillExplain", "Label" + kind + "Explain");
 			Sprite("Sprite" + kind + "ExplainBK", part);
 			GameObject exp = Obj("Exp", part);
 			Sprite("GageOn", Obj("ExpGage", exp));
 			Label("LabelFameNumber", exp);
 			SpriteButton("ButtonViewExplain", part, managerObject, "Show" + kind + "DetailExplain");
 		}
-		foreach (string name in new string[] { "LabelHp", "LabelAtk", "LabelSkillTurn" }) {
-			Label(name, footer.transform.Find("Unit").gameObject);
-		}
+		Labels(footer.transform.Find("Unit").gameObject, "LabelHp", "LabelAtk", "LabelSkillTurn");
 		return Prefab(panel);
 	}
 
@@ -365,14 +318,26 @@ public static partial class Scenes
 	static GameObject Frame(string name, GameObject parent)
 	{
 		GameObject frame = Sprite(name, parent);
-		Label("LabelLv", frame);
-		for (int i = 1; i <= 6; i++) {
-			Sprite("SpriteRare" + i, frame);
-		}
+		Labels(frame, "LabelLv", "LabelParam", "LabelUnitId");
+		Stars(frame);
 		Sprite("SpriteLock", frame);
-		Label("LabelParam", frame);
-		Label("LabelUnitId", frame);
 		return frame;
+	}
+
+	// A detail panel that slides in (its TweenPosition), its manager T on a child of T's name, and
+	// its header's name, stars and attribute (the gacha's detail of a master unit, the unit screens'
+	// detail of an owned one).
+	static GameObject DetailPanel<T>(string name) where T : Component
+	{
+		GameObject panel = Obj(name);
+		Tween<TweenPosition>(panel);
+		Obj(typeof(T).Name, panel).AddComponent<T>();
+		GameObject header = Obj("Header", panel);
+		GameObject nameRare = Obj("NameRare", header);
+		Label("LabelUnitName", nameRare);
+		Stars(nameRare);
+		Sprite("SpriteAttribute", header);
+		return panel;
 	}
 
 	static GameObject SpriteButton(string name, GameObject parent, GameObject target, string function)

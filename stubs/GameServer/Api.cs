@@ -17,6 +17,8 @@ namespace ServerStandIn
 
 		public Player Player;
 		long m_nextMemberId;
+		/// <summary>The server's draws (the gacha's), seeded so that runs repeat.</summary>
+		readonly Random m_random = new Random(1);
 
 		public Api(Player player)
 		{
@@ -132,8 +134,10 @@ namespace ServerStandIn
 			// A welcome present and a notice.
 			AddPresent(7, 0, 5, "ようこそ！ジェムをお受け取りください");
 			AddInfo(1, "ゲームへようこそ", "遊んでくれてありがとう。\\nまずはダンジョンへ！");
+			AddInfo(2, "メンテナンスのお知らせ", "毎週水曜日の午前4時から6時までメンテナンスを行います。");
+			AddInfo(1, "ランキング開催中", "最大コンボ数などの記録でほかのプレイヤーと競おう！");
 			m["present_count"] = (long)Player.Presents.Count;
-			m["unread_count"] = 1L;
+			m["unread_count"] = (long)Player.Infos.Count;
 
 			Answer a = new Answer();
 			a.Row(Player.Members, m);
@@ -331,10 +335,13 @@ namespace ServerStandIn
 			long mMissionId = F(form, "m_mission_id");
 			Dictionary<string, object> row = FindMission(mMissionId);
 			Dictionary<string, string> m = Master.Find("m_missions", mMissionId);
-			if (row == null || m == null || L(row["receive_flg"]) == 1) return new Answer("2001");
+			if (row == null || m == null) return new Answer("2604");
+			if (L(row["receive_flg"]) == 1) return new Answer("2603");
 			row["receive_flg"] = 1L;
+			// The reward goes to the present box.
+			AddPresent(Master.Int(m, "item_type"), Master.Int(m, "m_item_id"), Master.Int(m, "item_num"), "ミッション「" + m["name"] + "」の報酬です");
+			Member["present_count"] = (long)Player.Presents.Count;
 			Answer a = new Answer();
-			Give(a, Master.Int(m, "item_type"), Master.Int(m, "m_item_id"), Master.Int(m, "item_num"));
 			a.Row(Player.Missions, row);
 			a.Row(Player.Members, Member);
 			return a;
@@ -425,6 +432,8 @@ namespace ServerStandIn
 		{
 			long id = F(form, "t_present_id");
 			Dictionary<string, object> p = Player.Presents.Find(x => L(x["t_present_id"]) == id);
+			if (p == null) return new Answer("2003");
+			if (BoxFull(L(p["item_type"]))) return new Answer("2002");
 			Answer a = new Answer();
 			Player.Presents.Remove(p);
 			Member["present_count"] = (long)Player.Presents.Count;
@@ -445,7 +454,7 @@ namespace ServerStandIn
 			int count = 0;
 			foreach (Dictionary<string, object> p in onPage) {
 				long type = L(p["item_type"]);
-				if ((type == 1 && Player.Units.Count >= L(Member["unit_max"])) || (type == 2 && Player.Equips.Count >= L(Member["equip_max"]))) {
+				if (BoxFull(type)) {
 					unreceives[p["t_present_id"].ToString()] = p;
 					continue;
 				}
@@ -458,6 +467,12 @@ namespace ServerStandIn
 			a["receive_count"] = count;
 			if (unreceives.Count > 0) a["unreceives"] = unreceives;
 			return a;
+		}
+
+		/// <summary>True when a unit (type 1) or equipment (type 2) has no room left in its box.</summary>
+		bool BoxFull(long type)
+		{
+			return (type == 1 && Player.Units.Count >= L(Member["unit_max"])) || (type == 2 && Player.Equips.Count >= L(Member["equip_max"]));
 		}
 
 		// ---------------------------------------------------------------- notices
@@ -758,12 +773,12 @@ namespace ServerStandIn
 			if (L(purse[column]) < price) return new Answer(type == 1 ? "1811" : type == 4 ? "1820" : "1301");
 			if (Player.Units.Count + num > L(Member["unit_max"])) return new Answer("0217");
 			purse[column] = L(purse[column]) - price;
+			// The master holds no rows of units by gacha: each gacha draws from every unit.
 			List<Dictionary<string, string>> pool = Master.Rows("m_units");
-			Random random = new Random();
 			Answer a = new Answer();
 			List<object> gained = new List<object>();
 			for (long i = 0; i < num; i++) {
-				long mUnitId = Master.Int(pool[random.Next(pool.Count)], "id");
+				long mUnitId = Master.Int(pool[m_random.Next(pool.Count)], "id");
 				Dictionary<string, object> g = new Dictionary<string, object>();
 				g["m_unit_id"] = mUnitId;
 				g["new_flg"] = Give(a, 1, mUnitId, 1) ? 1 : 0;

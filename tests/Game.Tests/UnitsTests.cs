@@ -102,8 +102,9 @@ public class UnitsTests : StartWorld
 		Assert.False(Shown("UnitMenu/Contents/ButtonList"));
 		Assert.False(Shown("/UI Root/GUIPanel/Footer"));
 
-		// The first tap shows the second line; the tap on the last one fades the panel out, and its
-		// end stores the row and reports the mission.
+		// Each tap shows the next line; the tap on the last one fades the panel out, and its end
+		// stores the row and reports the mission.
+		Tap("UnitMenu/Contents/Tutorial/BG");
 		Tap("UnitMenu/Contents/Tutorial/BG");
 		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_tutorials WHERE type = 3"));
 		Tap("UnitMenu/Contents/Tutorial/BG");
