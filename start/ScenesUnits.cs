@@ -227,7 +227,7 @@ public static partial class Scenes
 		Set(face, "mGroupEquipAttributeList", bars[1].transform.Find("GUIEquipList").gameObject);
 
 		// The two lists, each a scroll view that UnitListPanelManager fits to the screen; the frames
-		// (one prefab for units, one for equipment) mark a party member and a pick to sell.
+		// (one prefab for units, one for equipment) mark a party's member.
 		string[] kinds = { "Unit", "Equip" };
 		foreach (string kind in kinds) {
 			GameObject panel = Obj("Panel" + kind + "List", contents);
@@ -236,8 +236,6 @@ public static partial class Scenes
 			GameObject frame = Frame("Training_ListedUnitInfo", null);
 			Press(frame, null, null);
 			Inactive("SpriteParty", frame);
-			Inactive("LabelNumber", frame).AddComponent<UILabel>();
-			Inactive("SpriteNumber", frame);
 			Set(m, "mPanel" + kind + "List", panel);
 			Set(m, kind + "ListScrollView", scroll);
 			Set(m, kind + "FramePrefab", Prefab(frame));
