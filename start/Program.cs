@@ -2,11 +2,12 @@
 // starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
 // printing what the game logs and each scene switch, until the game waits for the player; then
 // it reads the player's touches from standard input, one a line:
-//   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
+//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), the release,
+//                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
 //   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
-//   PATH>dx,dy    drags the object at PATH by (dx, dy) pixels (OnPress(true), OnDrag in a few
-//                 steps, OnPress(false), as NGUI's camera sends a drag)
+//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
+//                 as the pointer moves, then OnPress(false) where it ends
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -20,7 +21,9 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
-	const int DragSteps = 10;
+	// A drag moves the pointer in this many frames; a long press holds it this long.
+	const int DragSteps = 5;
+	const float HoldSeconds = 1f;
 
 	static int logLines;
 	static string scene = "";
@@ -64,18 +67,12 @@ public static class Program
 	public static void Touch(string line)
 	{
 		int eq = line.IndexOf('=');
-		bool hold = eq < 0 && line.EndsWith("!");
-		int gt = eq < 0 ? line.LastIndexOf('>') : -1;
-		int cut = eq >= 0 ? eq : gt;
-		string path = cut < 0 ? line.TrimEnd('!') : line.Substring(0, cut).Trim();
+		int drag = eq < 0 ? line.IndexOf('>') : -1;
+		bool hold = eq < 0 && drag < 0 && line.EndsWith("!");
+		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : hold ? line.Substring(0, line.Length - 1).Trim() : line;
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
-			return;
-		}
-		if (gt >= 0) {
-			string[] by = line.Substring(gt + 1).Split(',');
-			Drag(go, path, float.Parse(by[0], CultureInfo.InvariantCulture), float.Parse(by[1], CultureInfo.InvariantCulture));
 			return;
 		}
 		if (eq >= 0) {
@@ -90,43 +87,33 @@ public static class Program
 			input.Submit();
 			return;
 		}
+		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		if (hold) {
-			Console.WriteLine("[start] long press " + path);
-			Input.SetMouse(middle, true);
-			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			for (float held = 0f; held < 1f; held += Host.FrameStep) {
+		Vector3 end = middle;
+		Input.SetMouse(middle, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Step();
+		if (drag >= 0) {
+			string[] by = line.Substring(drag + 1).Split(',');
+			Vector2 delta = new Vector2(float.Parse(by[0], CultureInfo.InvariantCulture) / DragSteps, float.Parse(by[1], CultureInfo.InvariantCulture) / DragSteps);
+			for (int i = 0; i < DragSteps; i++) {
+				end = new Vector3(end.x + delta.x, end.y + delta.y, 0f);
+				Input.SetMouse(end, true);
+				go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
 				Step();
 			}
-			Input.SetMouse(middle, false);
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			return;
+		} else if (hold) {
+			for (float held = 0f; held < HoldSeconds; held += Host.FrameStep) {
+				Step();
+			}
 		}
-		Console.WriteLine("[start] click " + path);
-		Input.SetMouse(middle, true);
-		Step();
-		Input.SetMouse(middle, false);
+		Input.SetMouse(end, false);
 		if (go.activeInHierarchy) {
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+		if (drag < 0 && !hold && go.activeInHierarchy) {
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
-	}
-
-	static void Drag(GameObject go, string path, float dx, float dy)
-	{
-		Console.WriteLine("[start] drag " + path + " by " + dx.ToString(CultureInfo.InvariantCulture) + "," + dy.ToString(CultureInfo.InvariantCulture));
-		Vector2 step = new Vector2(dx / DragSteps, dy / DragSteps);
-		Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Input.SetMouse(at, true);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		for (int i = 0; i < DragSteps; i++) {
-			Step();
-			at = at + step;
-			Input.SetMouse(at, true);
-			go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
-		}
-		Step();
-		Input.SetMouse(at, false);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// Steps frames until RestFrames pass with nothing new.
