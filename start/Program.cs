@@ -2,13 +2,15 @@
 // starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
 // printing what the game logs and each scene switch, until the game waits for the player; then
 // it reads the player's touches from standard input, one a line:
-//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), OnPress(false),
-//                 then OnClick)
+//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), the release,
+//                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
-//   PATH>DX,DY    drags the object at PATH by (DX, DY) pixels: OnPress(true), OnDrag in a few
-//                 steps, OnPress(false) (a swipe)
+//   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
+//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
+//                 as the pointer moves, then OnPress(false) where it ends
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
+using System.Globalization;
 using System.IO;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
@@ -19,8 +21,9 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
-	// The frames a drag takes, each moving by its share.
+	// A drag moves the pointer in this many frames; a long press holds it this long.
 	const int DragSteps = 5;
+	const float HoldSeconds = 1f;
 
 	static int logLines;
 	static string scene = "";
@@ -65,7 +68,8 @@ public static class Program
 	{
 		int eq = line.IndexOf('=');
 		int drag = eq < 0 ? line.IndexOf('>') : -1;
-		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : line;
+		bool hold = eq < 0 && drag < 0 && line.EndsWith("!");
+		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : hold ? line.Substring(0, line.Length - 1).Trim() : line;
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
@@ -83,28 +87,31 @@ public static class Program
 			input.Submit();
 			return;
 		}
+		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		if (drag >= 0) {
-			string[] by = line.Substring(drag + 1).Split(',');
-			Vector2 step = new Vector2(float.Parse(by[0]) / DragSteps, float.Parse(by[1]) / DragSteps);
-			Console.WriteLine("[start] drag " + path + " by " + line.Substring(drag + 1));
-			Input.SetMouse(middle, true);
-			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			for (int i = 0; i < DragSteps; i++) {
-				Step();
-				go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
-			}
-			Input.SetMouse(middle, false);
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			return;
-		}
-		Console.WriteLine("[start] click " + path);
+		Vector3 end = middle;
 		Input.SetMouse(middle, true);
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
-		Input.SetMouse(middle, false);
+		if (drag >= 0) {
+			string[] by = line.Substring(drag + 1).Split(',');
+			Vector2 delta = new Vector2(float.Parse(by[0], CultureInfo.InvariantCulture) / DragSteps, float.Parse(by[1], CultureInfo.InvariantCulture) / DragSteps);
+			for (int i = 0; i < DragSteps; i++) {
+				end = new Vector3(end.x + delta.x, end.y + delta.y, 0f);
+				Input.SetMouse(end, true);
+				go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+				Step();
+			}
+		} else if (hold) {
+			for (float held = 0f; held < HoldSeconds; held += Host.FrameStep) {
+				Step();
+			}
+		}
+		Input.SetMouse(end, false);
 		if (go.activeInHierarchy) {
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+		if (drag < 0 && !hold && go.activeInHierarchy) {
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 	}

@@ -17,6 +17,8 @@ namespace ServerStandIn
 
 		public Player Player;
 		long m_nextMemberId;
+		/// <summary>The server's draws (the gacha's), seeded so that runs repeat.</summary>
+		readonly Random m_random = new Random(1);
 
 		public Api(Player player)
 		{
@@ -125,15 +127,17 @@ namespace ServerStandIn
 			login["last_login_date"] = now;
 
 			// Companions: one friend and one other player; and one player who asks to be a friend.
-			AddFriend(200001, "ココ", 96, 2, 0);
-			AddFriend(200002, "ルル", 177, 0, 1);
-			AddFriend(200003, "ミナ", 176, 1, 2);
+			AddFriend(200001, "ココ", 12, 96, 2, 0);
+			AddFriend(200002, "ルル", 8, 177, 0, 1);
+			AddFriend(200003, "ミナ", 5, 176, 1, 2);
 			m["friend_request_count"] = (long)Player.Requests.Count;
 			// A welcome present and a notice.
 			AddPresent(7, 0, 5, "ようこそ！ジェムをお受け取りください");
 			AddInfo(1, "ゲームへようこそ", "遊んでくれてありがとう。\\nまずはダンジョンへ！");
+			AddInfo(2, "メンテナンスのお知らせ", "毎週水曜日の午前4時から6時までメンテナンスを行います。");
+			AddInfo(1, "ランキング開催中", "最大コンボ数などの記録でほかのプレイヤーと競おう！");
 			m["present_count"] = (long)Player.Presents.Count;
-			m["unread_count"] = 1L;
+			m["unread_count"] = (long)Player.Infos.Count;
 
 			Answer a = new Answer();
 			a.Row(Player.Members, m);
@@ -228,7 +232,8 @@ namespace ServerStandIn
 			DailyCount();
 			Answer a = new Answer();
 			a["boost_time_second"] = BoostSeconds();
-			a["lunaisle_url"] = string.Empty;
+			// The news pages that the home's news button opens (a made-up page; no web view loads it).
+			a["lunaisle_url"] = "http://web.example/news";
 			a["max_combo"] = Player.MaxCombo;
 			a["max_combo_ranking"] = RankOf("max_combo");
 			a["total_combo"] = Player.TotalCombo;
@@ -331,10 +336,13 @@ namespace ServerStandIn
 			long mMissionId = F(form, "m_mission_id");
 			Dictionary<string, object> row = FindMission(mMissionId);
 			Dictionary<string, string> m = Master.Find("m_missions", mMissionId);
-			if (row == null || m == null || L(row["receive_flg"]) == 1) return new Answer("2001");
+			if (row == null || m == null) return new Answer("2604");
+			if (L(row["receive_flg"]) == 1) return new Answer("2603");
 			row["receive_flg"] = 1L;
+			// The reward goes to the present box.
+			AddPresent(Master.Int(m, "item_type"), Master.Int(m, "m_item_id"), Master.Int(m, "item_num"), "ミッション「" + m["name"] + "」の報酬です");
+			Member["present_count"] = (long)Player.Presents.Count;
 			Answer a = new Answer();
-			Give(a, Master.Int(m, "item_type"), Master.Int(m, "m_item_id"), Master.Int(m, "item_num"));
 			a.Row(Player.Missions, row);
 			a.Row(Player.Members, Member);
 			return a;
@@ -425,6 +433,8 @@ namespace ServerStandIn
 		{
 			long id = F(form, "t_present_id");
 			Dictionary<string, object> p = Player.Presents.Find(x => L(x["t_present_id"]) == id);
+			if (p == null) return new Answer("2003");
+			if (BoxFull(L(p["item_type"]))) return new Answer("2002");
 			Answer a = new Answer();
 			Player.Presents.Remove(p);
 			Member["present_count"] = (long)Player.Presents.Count;
@@ -445,7 +455,7 @@ namespace ServerStandIn
 			int count = 0;
 			foreach (Dictionary<string, object> p in onPage) {
 				long type = L(p["item_type"]);
-				if ((type == 1 && Player.Units.Count >= L(Member["unit_max"])) || (type == 2 && Player.Equips.Count >= L(Member["equip_max"]))) {
+				if (BoxFull(type)) {
 					unreceives[p["t_present_id"].ToString()] = p;
 					continue;
 				}
@@ -458,6 +468,12 @@ namespace ServerStandIn
 			a["receive_count"] = count;
 			if (unreceives.Count > 0) a["unreceives"] = unreceives;
 			return a;
+		}
+
+		/// <summary>True when a unit (type 1) or equipment (type 2) has no room left in its box.</summary>
+		bool BoxFull(long type)
+		{
+			return (type == 1 && Player.Units.Count >= L(Member["unit_max"])) || (type == 2 && Player.Equips.Count >= L(Member["equip_max"]));
 		}
 
 		// ---------------------------------------------------------------- notices
@@ -493,8 +509,8 @@ namespace ServerStandIn
 
 		// ---------------------------------------------------------------- friends
 
-		/// <summary>A made-up player with a leader unit (and equipment, 0 for none): list 0 a friend, 1 another player, 2 one who asks to be a friend.</summary>
-		void AddFriend(long id, string name, long leaderUnit, long equip, int list)
+		/// <summary>A made-up player of level lv with a leader unit (and equipment, 0 for none): list 0 a friend, 1 another player, 2 one who asks to be a friend.</summary>
+		void AddFriend(long id, string name, long lv, long leaderUnit, long equip, int list)
 		{
 			Dictionary<string, string> mu = Master.Find("m_units", leaderUnit);
 			Dictionary<string, object> f = list == 0 ? Player.Friends.Add(id) : new Dictionary<string, object>();
@@ -502,7 +518,7 @@ namespace ServerStandIn
 			f["t_member_id"] = id;
 			f["invite_id"] = (id * 1000 + 7).ToString();
 			f["name"] = name;
-			f["lv"] = 5L;
+			f["lv"] = lv;
 			f["fair_name"] = 0L;
 			f["rank"] = 1L;
 			f["last_login_date"] = Player.Now();
@@ -568,13 +584,16 @@ namespace ServerStandIn
 		Answer Companion(NameValueCollection form)
 		{
 			Answer a = new Answer();
-			List<object> friends = new List<object>(), others = new List<object>();
+			List<object> friends = new List<object>(), others = new List<object>(), eventOnes = new List<object>();
 			foreach (Dictionary<string, object> f in Player.Friends.All()) friends.Add(CompanionStatus(f));
 			foreach (Dictionary<string, object> f in Player.Others) others.Add(CompanionStatus(f));
+			// The Dekirumon event's companions, whom the game lists only where the others are not:
+			// the players who asked to be friends.
+			foreach (Dictionary<string, object> f in Player.Requests) eventOnes.Add(CompanionStatus(f));
 			a["boost_time_second"] = BoostSeconds();
 			a["friend_statuses"] = friends;
 			a["other_statuses"] = others;
-			a["dekirumon_statuses"] = new List<object>();
+			a["dekirumon_statuses"] = eventOnes;
 			a.Row(Player.Members, Member);
 			a.Rows(Player.Units);
 			a.Rows(Player.Equips);
@@ -588,20 +607,31 @@ namespace ServerStandIn
 			return Math.Min(act, Math.Max(L(Member["act_max"]), L(Member["act_now"])));
 		}
 
-		/// <summary>A stage's start (dungeon/start), or a day dungeon stage's (days/day_dungeon/start, day).</summary>
-		Answer DungeonStart(NameValueCollection form, bool day = false)
+		/// <summary>The tables of a kind of dungeon: the form's stage key, the stage and monster group masters, and the player's stage rows.</summary>
+		sealed class Course
 		{
-			string prefix = day ? "m_day_" : "m_";
-			long stageId = F(form, prefix + "stage_id");
-			Dictionary<string, string> stage = Master.Find(prefix + "stages", stageId);
+			public string StageKey, Stages, GroupColumn, Groups;
+			public Table Records;
+			/// <summary>A day dungeon: its own stamina code, and group_ids naming each round's group.</summary>
+			public bool Day;
+		}
+
+		Course Normal { get { return new Course { StageKey = "m_stage_id", Stages = "m_stages", GroupColumn = "m_monster_group_id", Groups = "m_monster_groups", Records = Player.Stages }; } }
+		Course Day { get { return new Course { StageKey = "m_day_stage_id", Stages = "m_day_stages", GroupColumn = "m_day_monster_group_id", Groups = "m_day_monster_groups", Records = Player.DayStages, Day = true }; } }
+
+		Answer DungeonStart(NameValueCollection form, Course c = null)
+		{
+			c = c ?? Normal;
+			long stageId = F(form, c.StageKey);
+			Dictionary<string, string> stage = Master.Find(c.Stages, stageId);
 			long act = ActNow();
 			long cost = Master.Int(stage, "act");
-			if (act < cost) return new Answer(day ? "2702" : "0202");
+			if (act < cost) return new Answer(c.Day ? "2702" : "0202");
 			Member["act_now"] = act - cost;
 			Member["act_date"] = Player.Now();
 			Player.PartnerId = F(form, "partner_t_member_id");
-			Dictionary<string, object> partner = Player.Friends.Get(Player.PartnerId) ?? Player.Others.Find(x => L(x["id"]) == Player.PartnerId);
-			if (!day && Player.Stages.Get(stageId) == null) Player.Stages.Add(stageId);
+			Dictionary<string, object> partner = People().Find(x => L(x["id"]) == Player.PartnerId);
+			if (c.Records.Get(stageId) == null) c.Records.Add(stageId);
 			Player.StageUnderWay = stageId;
 			Player.SecretCode = Guid.NewGuid().ToString("N");
 
@@ -611,10 +641,10 @@ namespace ServerStandIn
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
 			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs); a day
 			// dungeon's rounds fight the groups that group_ids names.
-			long firstGroup = Master.Int(stage, prefix + "monster_group_id");
+			long firstGroup = Master.Int(stage, c.GroupColumn);
 			Dictionary<string, object> groupIds = new Dictionary<string, object>();
-			for (long r = 1; day && r <= rounds; r++) groupIds[r.ToString()] = firstGroup + r - 1;
-			Dictionary<string, string> group = Master.Find(prefix + "monster_groups", firstGroup + rounds - 1);
+			for (long r = 1; c.Day && r <= rounds; r++) groupIds[r.ToString()] = firstGroup + r - 1;
+			Dictionary<string, string> group = Master.Find(c.Groups, firstGroup + rounds - 1);
 			Dictionary<string, string> monster = Master.Find("m_monsters", Master.Int(group, "m_monster_id1"));
 			if (Master.Int(monster, "item_type1") != 0) {
 				Dictionary<string, object> d = new Dictionary<string, object>();
@@ -665,20 +695,21 @@ namespace ServerStandIn
 			Answer a = new Answer();
 			a.Row(Player.Battles, row);
 			a.Row(Player.Members, Member);
-			a.Rows(Player.Stages);
+			a.Rows(c.Records);
 			return a;
 		}
 
-		Answer DungeonClear(NameValueCollection form)
+		Answer DungeonClear(NameValueCollection form, Course c = null)
 		{
-			long stageId = F(form, "m_stage_id");
-			Dictionary<string, string> stage = Master.Find("m_stages", stageId);
+			c = c ?? Normal;
+			long stageId = F(form, c.StageKey);
+			Dictionary<string, string> stage = Master.Find(c.Stages, stageId);
 			if (stageId != Player.StageUnderWay) return new Answer("0214");
 			Player.StageUnderWay = 0;
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
 			long exp = 0, money = 0;
 			for (long r = 0; r < rounds; r++) {
-				Dictionary<string, string> group = Master.Find("m_monster_groups", Master.Int(stage, "m_monster_group_id") + r);
+				Dictionary<string, string> group = Master.Find(c.Groups, Master.Int(stage, c.GroupColumn) + r);
 				for (int i = 1; i <= 4; i++) {
 					Dictionary<string, string> monster = Master.Find("m_monsters", Master.Int(group, "m_monster_id" + i));
 					exp += Master.Int(monster, "exp");
@@ -698,7 +729,7 @@ namespace ServerStandIn
 				if (Master.Int(lv, "exp") <= L(Member["exp"]) && Master.Int(lv, "lv") > L(Member["lv"])) Member["lv"] = Master.Int(lv, "lv");
 			}
 			Player.Maxima();
-			Player.Stages.Get(stageId)["clear_flg"] = 1L;
+			c.Records.Get(stageId)["clear_flg"] = 1L;
 			Player.MaxCombo = Math.Max(Player.MaxCombo, maxCombo);
 			Player.TotalCombo += F(form, "total_combo");
 			Player.MaxAttack = Math.Max(Player.MaxAttack, F(form, "max_attack"));
@@ -731,7 +762,7 @@ namespace ServerStandIn
 			a["drop_items"] = drops;
 			a["clear_items"] = new List<object>();
 			a.Row(Player.Members, Member);
-			a.Rows(Player.Stages);
+			a.Rows(c.Records);
 			return a;
 		}
 
@@ -764,12 +795,12 @@ namespace ServerStandIn
 			if (L(purse[column]) < price) return new Answer(type == 1 ? "1811" : type == 4 ? "1820" : "1301");
 			if (Player.Units.Count + num > L(Member["unit_max"])) return new Answer("0217");
 			purse[column] = L(purse[column]) - price;
+			// The master holds no rows of units by gacha: each gacha draws from every unit.
 			List<Dictionary<string, string>> pool = Master.Rows("m_units");
-			Random random = new Random();
 			Answer a = new Answer();
 			List<object> gained = new List<object>();
 			for (long i = 0; i < num; i++) {
-				long mUnitId = Master.Int(pool[random.Next(pool.Count)], "id");
+				long mUnitId = Master.Int(pool[m_random.Next(pool.Count)], "id");
 				Dictionary<string, object> g = new Dictionary<string, object>();
 				g["m_unit_id"] = mUnitId;
 				g["new_flg"] = Give(a, 1, mUnitId, 1) ? 1 : 0;

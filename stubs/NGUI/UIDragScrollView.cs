@@ -1,5 +1,5 @@
-// Stands in for the UI library's UIDragScrollView: names the scroll view that drags on this object
-// move, and hands the press and the drags on to it.
+// Stands in for the UI library's UIDragScrollView: hands the presses and drags on its object to the
+// scroll view that they move.
 using UnityEngine;
 
 public class UIDragScrollView : MonoBehaviour

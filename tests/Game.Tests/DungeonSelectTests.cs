@@ -80,6 +80,24 @@ public class DungeonSelectTests : StartWorld
 	}
 
 	[Fact]
+	public void TheEventsIconOpensItsAltarsWhoseStagesStartWithTheEventsStart()
+	{
+		AtTheMap();
+		Tap(Root + "Background/PanelMap/ScrollView/2001");
+		// The earth altar first; the others once it is cleared.
+		Assert.Equal(new string[] { "2003" }, Children(Root + "PanelDekirumon/Window/Mid"));
+		Tap(Root + "PanelDekirumon/Window/Mid/2003");
+		Assert.Null(GameObject.Find(Root + "PanelDekirumon"));
+		Tap(Stages + "Mid/ScrollView/3");
+		// The event's own companions.
+		Assert.Equal(new string[] { "200003" }, Children(Units + "Mid/ScrollView"));
+		Tap(Units + "Mid/ScrollView/200003");
+		Tap(Go);
+		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+		Assert.Contains(posts, line => line.StartsWith("POST events/dekirumon_dungeon/start") && line.Contains("m_e_dekirumon_stage_id=3"));
+	}
+
+	[Fact]
 	public void ACompanionAndAPartyPickedGoIntoTheBattleWithDungeonStart()
 	{
 		AtTheMap();
@@ -151,6 +169,9 @@ public class DungeonSelectTests : StartWorld
 	public void TheEventButtonShowsTheDayDungeonWhoseStagesStartWithDayDungeonStart()
 	{
 		AtTheMap();
+		// The button shows the open events in turn (the Dekirumon event's too), the day's first.
+		StepUntil(() => GameObject.Find(Root + "Background/EventButton/SpritePeriodEvent") != null, 300);
+		StepUntil(() => GameObject.Find(Root + "Background/EventButton/SpriteDayEvent") != null, 300);
 		Tap(Root + "Background/EventButton/SpriteDayEvent");
 		Assert.Equal("1001", GameObject.Find(Root + "Background/PanelMap/ScrollView").GetComponent<UICenterOnChild>().centeredObject.name);
 		Tap(Root + "Background/PanelMap/ScrollView/1001");
@@ -208,6 +229,15 @@ public class DungeonSelectTests : StartWorld
 	static string Text(string path)
 	{
 		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static string[] Children(string path)
+	{
+		System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+		foreach (Transform child in GameObject.Find(path).transform) {
+			names.Add(child.name);
+		}
+		return names.ToArray();
 	}
 
 	static bool Shown(string path)
