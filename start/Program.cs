@@ -2,12 +2,13 @@
 // starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
 // printing what the game logs and each scene switch, until the game waits for the player; then
 // it reads the player's touches from standard input, one a line:
-//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), a frame,
+//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), the release,
 //                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
-//   PATH>DX,DY    drags the object at PATH by (DX, DY) pixels (a swipe): OnPress(true) over it,
-//                 OnDrag in a few steps, a frame each, then OnPress(false), as NGUI's camera sends
-//                 them
+//   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
+//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
+//                 as the pointer moves, then OnPress(false) where it ends; with an interface
+//                 camera (UICamera) in the scene the pointer starts over the object, as it sees it
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -21,8 +22,9 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
-	// The frames a drag takes, each moving by its share.
+	// A drag moves the pointer in this many frames; a long press holds it this long.
 	const int DragSteps = 5;
+	const float HoldSeconds = 1f;
 
 	static int logLines;
 	static string scene = "";
@@ -71,8 +73,8 @@ public static class Program
 	{
 		int eq = line.IndexOf('=');
 		int drag = eq < 0 ? line.IndexOf('>') : -1;
-		int end = eq >= 0 ? eq : drag;
-		string path = end < 0 ? line : line.Substring(0, end).Trim();
+		bool hold = eq < 0 && drag < 0 && line.EndsWith("!");
+		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : hold ? line.Substring(0, line.Length - 1).Trim() : line;
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
@@ -90,51 +92,45 @@ public static class Program
 			input.Submit();
 			return;
 		}
+		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
+		Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 		if (drag >= 0) {
-			Drag(go, path, line.Substring(drag + 1));
-			return;
+			// NGUI's camera hands the dragged object itself and the touch's position (a card of the
+			// battle follows them).
+			UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
+			UICamera.currentCamera = ui != null ? ui.GetComponent<Camera>() : null;
+			if (UICamera.currentCamera != null) {
+				start = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
+				start.z = 0f;
+			}
 		}
-		Console.WriteLine("[start] click " + path);
-		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Input.SetMouse(middle, true);
+		Vector3 end = start;
+		Input.SetMouse(start, true);
+		UICamera.lastTouchPosition = start;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
-		Input.SetMouse(middle, false);
+		if (drag >= 0) {
+			string[] by = line.Substring(drag + 1).Split(',');
+			Vector2 delta = new Vector2(float.Parse(by[0], CultureInfo.InvariantCulture) / DragSteps, float.Parse(by[1], CultureInfo.InvariantCulture) / DragSteps);
+			for (int i = 0; i < DragSteps; i++) {
+				end = new Vector3(end.x + delta.x, end.y + delta.y, 0f);
+				Input.SetMouse(end, true);
+				UICamera.lastTouchPosition = end;
+				go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+				Step();
+			}
+		} else if (hold) {
+			for (float held = 0f; held < HoldSeconds; held += Host.FrameStep) {
+				Step();
+			}
+		}
+		Input.SetMouse(end, false);
 		if (go.activeInHierarchy) {
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+		if (drag < 0 && !hold && go.activeInHierarchy) {
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
-	}
-
-	// The touch starts over the object, as the scene's interface camera (UICamera) sees it.
-	static void Drag(GameObject go, string path, string by)
-	{
-		string[] xy = by.Split(',');
-		float dx, dy;
-		if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) {
-			Console.WriteLine("[start] no drag DX,DY in " + by);
-			return;
-		}
-		UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
-		Camera cam = ui != null ? ui.GetComponent<Camera>() : null;
-		UICamera.currentCamera = cam;
-		Vector3 at = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		at.z = 0f;
-		Vector3 step = new Vector3(dx / DragSteps, dy / DragSteps, 0f);
-		Console.WriteLine("[start] drag " + path + " by " + by);
-		Input.SetMouse(at, true);
-		UICamera.lastTouchPosition = at;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		Step();
-		for (int i = 0; i < DragSteps; i++) {
-			at += step;
-			Input.SetMouse(at, true);
-			UICamera.lastTouchPosition = at;
-			go.SendMessage("OnDrag", (Vector2)step, SendMessageOptions.DontRequireReceiver);
-			Step();
-		}
-		Input.SetMouse(at, false);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).

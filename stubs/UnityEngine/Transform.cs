@@ -1,5 +1,5 @@
 // Stands in for the engine's Transform: the place of an object in the hierarchy (parent, children,
-// Find by name or "a/b/c" path) and its local and world position, rotation and scale.
+// Find by name or "a/b/c" path, ".." the parent) and its local and world position, rotation and scale.
 using System.Collections;
 using System.Collections.Generic;
 
