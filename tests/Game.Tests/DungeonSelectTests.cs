@@ -1,8 +1,6 @@
 // Tests of the dungeon select sub-screen as the start joins it (StartWorld): the first tutorial's
 // way into the battle, the map and stages, companions and parties, and the door checks.
 using System.Collections.Concurrent;
-using System.Net.Http;
-using System.Text;
 using UnityEngine;
 
 public class DungeonSelectTests : StartWorld
@@ -133,9 +131,11 @@ public class DungeonSelectTests : StartWorld
 	public void TooLittleStaminaOffersARecoveryThatWithNoCrystalShowsTheCrystalPopup()
 	{
 		AtTheMap();
-		// The stamina spent on other starts, the crystals on more room.
-		while (Post("dungeon/start", "partner_t_member_id=200001&m_stage_id=1&current_deck_id=1")) { }
-		while (Post("item/extension", "")) { }
+		// No stamina left, and no crystal.
+		ServerStandIn.Player player = ServerStandIn.GameServer.Player;
+		player.Members.Get(player.MemberId)["act_now"] = 0L;
+		player.Members.Get(player.MemberId)["act_date"] = ServerStandIn.Player.Now();
+		player.Crystals.Get(1)["num"] = 0L;
 		Tap(Root + "Background/PanelMap/ScrollView/1");
 		Tap(Stages + "Mid/ScrollView/1");
 		Tap(Units + "Mid/ScrollView/200001");
@@ -153,7 +153,9 @@ public class DungeonSelectTests : StartWorld
 	{
 		PlayerAtHome();
 		// As many units as the member may hold (100).
-		Execute("WITH RECURSIVE n(i) AS (SELECT 1000 UNION ALL SELECT i + 1 FROM n WHERE i < 1099) INSERT INTO t_member_units (id, m_unit_id) SELECT i, 175 FROM n");
+		for (int i = 0; i < 99; i++) {
+			ServerStandIn.GameServer.Player.GiveUnit(175);
+		}
 		Tap("/HomeMenu/Contents/Bottom/ButtonDungeon");
 		SubScreenOpened("DungeonSelect");
 		Tap(Root + "Background/PanelMap/ScrollView/1");
@@ -213,16 +215,6 @@ public class DungeonSelectTests : StartWorld
 		for (int i = 0; i < messages; i++) {
 			StepUntil(() => GameObject.Find(Root + "FirstTutorial/39/Tutorial_message_01_in_yazirusi_on") != null, 300);
 			Tap("/DungeonSelect");
-		}
-	}
-
-	// Posts to the server as the game does; true when it answers success.
-	static bool Post(string api, string form)
-	{
-		using (HttpClient http = new HttpClient()) {
-			StringContent body = new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded");
-			string answer = http.PostAsync("http://" + Host.GameServer + "/index.php/" + api, body).Result.Content.ReadAsStringAsync().Result;
-			return answer.Contains("\"result_code\":\"0200\"");
 		}
 	}
 
