@@ -2,11 +2,13 @@
 // starts the server stand-in in this process, registers the scenes, loads Logo and steps frames,
 // printing what the game logs and each scene switch, until the game waits for the player; then
 // it reads the player's touches from standard input, one a line:
-//   PATH          clicks the object at PATH (as NGUI's camera would: a press, then OnClick)
+//   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), a frame,
+//                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
 //   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
-//   PATH>dx,dy    drags the object at PATH by (dx, dy) pixels (OnPress(true), OnDrag in a few
-//                 steps, OnPress(false), as NGUI's camera sends a drag)
+//   PATH>DX,DY    drags the object at PATH by (DX, DY) pixels (a swipe): OnPress(true) over it,
+//                 OnDrag in a few steps, a frame each, then OnPress(false), as NGUI's camera sends
+//                 them
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -20,7 +22,8 @@ public static class Program
 	// which the game is taken to wait for the player.
 	const int RestFrames = 300;
 	const int MaxFramesPerTouch = 20000;
-	const int DragSteps = 10;
+	// The frames a drag takes, each moving by its share.
+	const int DragSteps = 5;
 
 	static int logLines;
 	static string scene = "";
@@ -65,17 +68,12 @@ public static class Program
 	{
 		int eq = line.IndexOf('=');
 		bool hold = eq < 0 && line.EndsWith("!");
-		int gt = eq < 0 ? line.LastIndexOf('>') : -1;
-		int cut = eq >= 0 ? eq : gt;
-		string path = cut < 0 ? line.TrimEnd('!') : line.Substring(0, cut).Trim();
+		int drag = eq < 0 ? line.LastIndexOf('>') : -1;
+		int end = eq >= 0 ? eq : drag;
+		string path = end < 0 ? line.TrimEnd('!') : line.Substring(0, end).Trim();
 		GameObject go = GameObject.Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
-			return;
-		}
-		if (gt >= 0) {
-			string[] by = line.Substring(gt + 1).Split(',');
-			Drag(go, path, float.Parse(by[0], CultureInfo.InvariantCulture), float.Parse(by[1], CultureInfo.InvariantCulture));
 			return;
 		}
 		if (eq >= 0) {
@@ -88,6 +86,10 @@ public static class Program
 			Console.WriteLine("[start] type \"" + text + "\" into " + path);
 			input.value = text;
 			input.Submit();
+			return;
+		}
+		if (drag >= 0) {
+			Drag(go, path, line.Substring(drag + 1));
 			return;
 		}
 		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
@@ -104,27 +106,42 @@ public static class Program
 		}
 		Console.WriteLine("[start] click " + path);
 		Input.SetMouse(middle, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
 		Input.SetMouse(middle, false);
 		if (go.activeInHierarchy) {
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
-	static void Drag(GameObject go, string path, float dx, float dy)
+	// The touch starts over the object, as the scene's interface camera (UICamera) sees it.
+	static void Drag(GameObject go, string path, string by)
 	{
-		Console.WriteLine("[start] drag " + path + " by " + dx.ToString(CultureInfo.InvariantCulture) + "," + dy.ToString(CultureInfo.InvariantCulture));
-		Vector2 step = new Vector2(dx / DragSteps, dy / DragSteps);
-		Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Input.SetMouse(at, true);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		for (int i = 0; i < DragSteps; i++) {
-			Step();
-			at = at + step;
-			Input.SetMouse(at, true);
-			go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
+		string[] xy = by.Split(',');
+		float dx, dy;
+		if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) {
+			Console.WriteLine("[start] no drag DX,DY in " + by);
+			return;
 		}
+		UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
+		Camera cam = ui != null ? ui.GetComponent<Camera>() : null;
+		UICamera.currentCamera = cam;
+		Vector3 at = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		at.z = 0f;
+		Vector3 step = new Vector3(dx / DragSteps, dy / DragSteps, 0f);
+		Console.WriteLine("[start] drag " + path + " by " + by);
+		Input.SetMouse(at, true);
+		UICamera.lastTouchPosition = at;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
+		for (int i = 0; i < DragSteps; i++) {
+			at += step;
+			Input.SetMouse(at, true);
+			UICamera.lastTouchPosition = at;
+			go.SendMessage("OnDrag", (Vector2)step, SendMessageOptions.DontRequireReceiver);
+			Step();
+		}
 		Input.SetMouse(at, false);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 	}
