@@ -210,9 +210,10 @@ namespace ServerStandIn
 				Player.GiveEquip(1);
 				Player.Stages.Add(1);
 				// The first battle's gain, given here: the battle tutorial, played from level 1, shows
-				// its result up to the member's level 2 (and goes on at the level-up).
-				Member["lv"] = 2L;
-				Member["exp"] = Master.Int(Master.Find("m_levels", 2), "exp");
+				// its result up to the member's level 3, where the auto battle opens (the tutorial goes
+				// on at the level-up).
+				Member["lv"] = 3L;
+				Member["exp"] = Master.Int(Master.Find("m_levels", 3), "exp");
 				Player.Maxima();
 			}
 			Answer a = new Answer();
@@ -624,10 +625,15 @@ namespace ServerStandIn
 		{
 			public string StageKey, Stages, GroupColumn, Groups;
 			public Table Records;
+			// A day dungeon's: its own stamina code, its rounds' groups named in group_ids, no stage rows.
+			public bool Day;
 		}
 
 		Course Normal { get { return new Course { StageKey = "m_stage_id", Stages = "m_stages", GroupColumn = "m_monster_group_id", Groups = "m_monster_groups", Records = Player.Stages }; } }
 
+		Course Days { get { return new Course { StageKey = "m_day_stage_id", Stages = "m_day_stages", GroupColumn = "m_day_monster_group_id", Groups = "m_day_monster_groups", Records = Player.Stages, Day = true }; } }
+
+		/// <summary>A stage's start (dungeon/start), or that of a day dungeon's or an event's stage.</summary>
 		Answer DungeonStart(NameValueCollection form, Course c = null)
 		{
 			c = c ?? Normal;
@@ -635,12 +641,12 @@ namespace ServerStandIn
 			Dictionary<string, string> stage = Master.Find(c.Stages, stageId);
 			long act = ActNow();
 			long cost = Master.Int(stage, "act");
-			if (act < cost) return new Answer("0202");
+			if (act < cost) return new Answer(c.Day ? "2702" : "0202");
 			Member["act_now"] = act - cost;
 			Member["act_date"] = Player.Now();
 			Player.PartnerId = F(form, "partner_t_member_id");
 			Dictionary<string, object> partner = Player.Friends.Get(Player.PartnerId) ?? Player.Others.Find(x => L(x["id"]) == Player.PartnerId);
-			if (c.Records.Get(stageId) == null) c.Records.Add(stageId);
+			if (!c.Day && c.Records.Get(stageId) == null) c.Records.Add(stageId);
 			Player.StageUnderWay = stageId;
 			Player.SecretCode = Guid.NewGuid().ToString("N");
 
@@ -648,8 +654,12 @@ namespace ServerStandIn
 			Player.Drops.Clear();
 			Dictionary<string, object> dropFlgs = new Dictionary<string, object>();
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
-			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs).
-			Dictionary<string, string> group = Master.Find(c.Groups, Master.Int(stage, c.GroupColumn) + rounds - 1);
+			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs); a day
+			// dungeon's rounds fight the groups that group_ids names.
+			long firstGroup = Master.Int(stage, c.GroupColumn);
+			Dictionary<string, object> groupIds = new Dictionary<string, object>();
+			for (long r = 1; c.Day && r <= rounds; r++) groupIds[r.ToString()] = firstGroup + r - 1;
+			Dictionary<string, string> group = Master.Find(c.Groups, firstGroup + rounds - 1);
 			Dictionary<string, string> monster = Master.Find("m_monsters", Master.Int(group, "m_monster_id1"));
 			if (Master.Int(monster, "item_type1") != 0) {
 				Dictionary<string, object> d = new Dictionary<string, object>();
@@ -693,7 +703,7 @@ namespace ServerStandIn
 			battle["rare"] = rare;
 			battle["drop_flgs"] = dropFlgs;
 			battle["partner_t_member"] = p;
-			battle["group_ids"] = new Dictionary<string, object>();
+			battle["group_ids"] = groupIds;
 
 			Dictionary<string, object> row = Player.Battles.Get(1) ?? Player.Battles.Add(1);
 			row["tmp"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(battle)));
