@@ -23,7 +23,7 @@ namespace ServerStandIn
 			switch (name) {
 			case "friend/search": return FriendSearch(form);
 			case "friend/request": return FriendRequest(F(form, "friend_t_member_id"));
-			case "dungeon/friend_request": return FriendRequest(F(form, "partner_t_member_id"));
+			case "dungeon/friend_request": return DungeonFriendRequest(F(form, "partner_t_member_id"));
 			case "friend/remove": return FriendRemove(form);
 			case "friend/accept": return FriendAccept(form);
 			case "friend/accept_exec": return FriendAcceptExec(form);
@@ -109,6 +109,17 @@ namespace ServerStandIn
 			if (!Player.Others.Exists(x => L(x["id"]) == id)) return new Answer("1404");
 			Player.SentRequests.Add(id);
 			return new Answer();
+		}
+
+		/// <summary>The battle result's request to its companion: friend/request's checks in the codes that
+		/// PanelResult tells apart (0207 no such player, 0210 a friend already, 0211 asked already, 0212
+		/// asked by them).</summary>
+		Answer DungeonFriendRequest(long id)
+		{
+			Answer a = FriendRequest(id);
+			int i = Array.IndexOf(new string[] { "1404", "1407", "1408", "1409" }, a.Code);
+			if (i >= 0) a.Code = new string[] { "0207", "0210", "0211", "0212" }[i];
+			return a;
 		}
 
 		Answer FriendRemove(NameValueCollection form)
