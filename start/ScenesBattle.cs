@@ -40,6 +40,7 @@ public static partial class Scenes
 		GameObject shuffle = ShuffleScene(main);
 		GageScene(main);
 		MainScene(panMain, popups, fieldCard, shuffle);
+		BattleMenu(panMain, popups);
 		Set(panMain, "cardResult", cardResult);
 		Set(panMain, "fadeCard", fadeCard);
 		Set(panMain, "fadeBattle", fadeBattle);
