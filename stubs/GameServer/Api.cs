@@ -600,13 +600,16 @@ namespace ServerStandIn
 		Answer Companion(NameValueCollection form)
 		{
 			Answer a = new Answer();
-			List<object> friends = new List<object>(), others = new List<object>();
+			List<object> friends = new List<object>(), others = new List<object>(), eventOnes = new List<object>();
 			foreach (Dictionary<string, object> f in Player.Friends.All()) friends.Add(CompanionStatus(f));
 			foreach (Dictionary<string, object> f in Player.Others) others.Add(CompanionStatus(f));
+			// The Dekirumon event's companions, whom the game lists only where the others are not:
+			// the players who asked to be friends.
+			foreach (Dictionary<string, object> f in Player.Requests) eventOnes.Add(CompanionStatus(f));
 			a["boost_time_second"] = BoostSeconds();
 			a["friend_statuses"] = friends;
 			a["other_statuses"] = others;
-			a["dekirumon_statuses"] = new List<object>();
+			a["dekirumon_statuses"] = eventOnes;
 			a.Row(Player.Members, Member);
 			a.Rows(Player.Units);
 			a.Rows(Player.Equips);
@@ -625,15 +628,13 @@ namespace ServerStandIn
 		{
 			public string StageKey, Stages, GroupColumn, Groups;
 			public Table Records;
-			// A day dungeon's: its own stamina code, its rounds' groups named in group_ids, no stage rows.
+			/// <summary>A day dungeon: its own stamina code, and group_ids naming each round's group.</summary>
 			public bool Day;
 		}
 
 		Course Normal { get { return new Course { StageKey = "m_stage_id", Stages = "m_stages", GroupColumn = "m_monster_group_id", Groups = "m_monster_groups", Records = Player.Stages }; } }
+		Course Day { get { return new Course { StageKey = "m_day_stage_id", Stages = "m_day_stages", GroupColumn = "m_day_monster_group_id", Groups = "m_day_monster_groups", Records = Player.DayStages, Day = true }; } }
 
-		Course Days { get { return new Course { StageKey = "m_day_stage_id", Stages = "m_day_stages", GroupColumn = "m_day_monster_group_id", Groups = "m_day_monster_groups", Records = Player.Stages, Day = true }; } }
-
-		/// <summary>A stage's start (dungeon/start), or that of a day dungeon's or an event's stage.</summary>
 		Answer DungeonStart(NameValueCollection form, Course c = null)
 		{
 			c = c ?? Normal;
@@ -645,8 +646,8 @@ namespace ServerStandIn
 			Member["act_now"] = act - cost;
 			Member["act_date"] = Player.Now();
 			Player.PartnerId = F(form, "partner_t_member_id");
-			Dictionary<string, object> partner = Player.Friends.Get(Player.PartnerId) ?? Player.Others.Find(x => L(x["id"]) == Player.PartnerId);
-			if (!c.Day && c.Records.Get(stageId) == null) c.Records.Add(stageId);
+			Dictionary<string, object> partner = People().Find(x => L(x["id"]) == Player.PartnerId);
+			if (c.Records.Get(stageId) == null) c.Records.Add(stageId);
 			Player.StageUnderWay = stageId;
 			Player.SecretCode = Guid.NewGuid().ToString("N");
 

@@ -1,8 +1,6 @@
 // Tests of the dungeon select sub-screen as the start joins it (StartWorld): the first tutorial's
 // way into the battle, the map and stages, companions and parties, and the door checks.
 using System.Collections.Concurrent;
-using System.Net.Http;
-using System.Text;
 using UnityEngine;
 
 public class DungeonSelectTests : StartWorld
@@ -80,6 +78,24 @@ public class DungeonSelectTests : StartWorld
 	}
 
 	[Fact]
+	public void TheEventsIconOpensItsAltarsWhoseStagesStartWithTheEventsStart()
+	{
+		AtTheMap();
+		Tap(Root + "Background/PanelMap/ScrollView/2001");
+		// The earth altar first; the others once it is cleared.
+		Assert.Equal(new string[] { "2003" }, Children(Root + "PanelDekirumon/Window/Mid"));
+		Tap(Root + "PanelDekirumon/Window/Mid/2003");
+		Assert.Null(GameObject.Find(Root + "PanelDekirumon"));
+		Tap(Stages + "Mid/ScrollView/3");
+		// The event's own companions.
+		Assert.Equal(new string[] { "200003" }, Children(Units + "Mid/ScrollView"));
+		Tap(Units + "Mid/ScrollView/200003");
+		Tap(Go);
+		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+		Assert.Contains(posts, line => line.StartsWith("POST events/dekirumon_dungeon/start") && line.Contains("m_e_dekirumon_stage_id=3"));
+	}
+
+	[Fact]
 	public void ACompanionAndAPartyPickedGoIntoTheBattleWithDungeonStart()
 	{
 		AtTheMap();
@@ -115,9 +131,11 @@ public class DungeonSelectTests : StartWorld
 	public void TooLittleStaminaOffersARecoveryThatWithNoCrystalShowsTheCrystalPopup()
 	{
 		AtTheMap();
-		// The stamina spent on other starts, the crystals on more room.
-		while (Post("dungeon/start", "partner_t_member_id=200001&m_stage_id=1&current_deck_id=1")) { }
-		while (Post("item/extension", "")) { }
+		// No stamina left, and no crystal.
+		ServerStandIn.Player player = ServerStandIn.GameServer.Player;
+		player.Members.Get(player.MemberId)["act_now"] = 0L;
+		player.Members.Get(player.MemberId)["act_date"] = ServerStandIn.Player.Now();
+		player.Crystals.Get(1)["num"] = 0L;
 		Tap(Root + "Background/PanelMap/ScrollView/1");
 		Tap(Stages + "Mid/ScrollView/1");
 		Tap(Units + "Mid/ScrollView/200001");
@@ -135,7 +153,9 @@ public class DungeonSelectTests : StartWorld
 	{
 		PlayerAtHome();
 		// As many units as the member may hold (100).
-		Execute("WITH RECURSIVE n(i) AS (SELECT 1000 UNION ALL SELECT i + 1 FROM n WHERE i < 1099) INSERT INTO t_member_units (id, m_unit_id) SELECT i, 175 FROM n");
+		for (int i = 0; i < 99; i++) {
+			ServerStandIn.GameServer.Player.GiveUnit(175);
+		}
 		Tap("/HomeMenu/Contents/Bottom/ButtonDungeon");
 		SubScreenOpened("DungeonSelect");
 		Tap(Root + "Background/PanelMap/ScrollView/1");
@@ -151,6 +171,9 @@ public class DungeonSelectTests : StartWorld
 	public void TheEventButtonShowsTheDayDungeonWhoseStagesStartWithDayDungeonStart()
 	{
 		AtTheMap();
+		// The button shows the open events in turn (the Dekirumon event's too), the day's first.
+		StepUntil(() => GameObject.Find(Root + "Background/EventButton/SpritePeriodEvent") != null, 300);
+		StepUntil(() => GameObject.Find(Root + "Background/EventButton/SpriteDayEvent") != null, 300);
 		Tap(Root + "Background/EventButton/SpriteDayEvent");
 		Assert.Equal("1001", GameObject.Find(Root + "Background/PanelMap/ScrollView").GetComponent<UICenterOnChild>().centeredObject.name);
 		Tap(Root + "Background/PanelMap/ScrollView/1001");
@@ -195,19 +218,18 @@ public class DungeonSelectTests : StartWorld
 		}
 	}
 
-	// Posts to the server as the game does; true when it answers success.
-	static bool Post(string api, string form)
-	{
-		using (HttpClient http = new HttpClient()) {
-			StringContent body = new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded");
-			string answer = http.PostAsync("http://" + Host.GameServer + "/index.php/" + api, body).Result.Content.ReadAsStringAsync().Result;
-			return answer.Contains("\"result_code\":\"0200\"");
-		}
-	}
-
 	static string Text(string path)
 	{
 		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static string[] Children(string path)
+	{
+		System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+		foreach (Transform child in GameObject.Find(path).transform) {
+			names.Add(child.name);
+		}
+		return names.ToArray();
 	}
 
 	static bool Shown(string path)
