@@ -33,8 +33,16 @@ namespace UnityEngine
 			}
 		}
 
+		// A fresh world, as when the player quits: the enabled scripts get OnDisable first (so that a
+		// plug-in's static events lose their listeners), then every script is gone.
 		internal static void ResetAll()
 		{
+			foreach (MonoBehaviour mb in s_live.ToArray()) {
+				if (mb.m_onEnableDone && !mb.m_destroyed) {
+					mb.m_onEnableDone = false;
+					mb.CallMessage("OnDisable");
+				}
+			}
 			foreach (MonoBehaviour mb in s_live) mb.m_destroyed = true;
 			s_live.Clear();
 			s_timers.Clear();

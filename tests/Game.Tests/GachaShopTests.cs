@@ -1,21 +1,12 @@
 // Tests of the gacha and the shop as the start joins them: reached by MainMenu's footer tabs, through
 // StartWorld (the scenes of Scenes.Register, the server stand-in in this process, touches given as
 // Program.Touch gives them). The billing stand-in answers unpaid unless a test approves a purchase.
-using System;
 using UnityEngine;
 
-public class GachaShopTests : StartWorld, IDisposable
+public class GachaShopTests : StartWorld
 {
 	const string Gacha = "GachaMenu/Contents/";
 	const string Window = "ShopMenu/PanelWindow/ShopWindow/";
-
-	// The listener of the store's events lives on across loads: it goes as when the game quits, so
-	// that the next test's store does not call this one's.
-	void IDisposable.Dispose()
-	{
-		UnityEngine.Object.DestroyImmediate(GameObject.Find("/GoogleIABEventListener"), false);
-		Dispose();
-	}
 
 	// A player at home opens the gacha tab; past its tutorial unless told otherwise.
 	void ToGacha(bool tutorialDone = true)
