@@ -48,8 +48,8 @@ public class PanelGage : MonoBehaviour
 
     public void startHpEffect(int direction)
     {
-        // Steps the gap between the two HP marks over 20 LateUpdate frames; heal negates it so
-        // LateUpdate moves hpAtEffect2 down instead of hpAtEffect1 up.
+        // Steps the gap between the two HP marks over 20 LateUpdate frames; after damage (0) it is
+        // negated, so LateUpdate moves hpAtEffect2 down to the new HP instead of hpAtEffect1 up.
         hpDelta = (battle.hpAtEffect2 - battle.hpAtEffect1) / 20f;
         if (direction == (int)BattleHpEffectType.Heal)
             hpDelta = -hpDelta;

@@ -158,6 +158,8 @@ public class BattleMenuTests : StartWorld
 		Play(Card + "0");
 		float hp = Party().hpAtTeamStatus;
 		Assert.True(hp < Party().hpAtTeamMaxStatus);
+		// The HP gauge's number has fallen with the damage.
+		Assert.Equal(Mathf.FloorToInt(hp) + "/" + Party().hpAtTeamMaxStatus, Text("UI Root/PanelMain/PanelGage/Hp/ccHpNum"));
 		AtTitleAgain();
 		Assert.NotNull(GameObject.Find("UI Root/PopupResume"));
 		return hp;
