@@ -94,7 +94,7 @@ public static class Program
 		Step();
 		if (drag >= 0) {
 			string[] by = line.Substring(drag + 1).Split(',');
-			Vector2 delta = new Vector2(float.Parse(by[0]) / DragSteps, float.Parse(by[1]) / DragSteps);
+			Vector2 delta = new Vector2(float.Parse(by[0], CultureInfo.InvariantCulture) / DragSteps, float.Parse(by[1], CultureInfo.InvariantCulture) / DragSteps);
 			for (int i = 0; i < DragSteps; i++) {
 				end = new Vector3(end.x + delta.x, end.y + delta.y, 0f);
 				Input.SetMouse(end, true);

@@ -2,7 +2,6 @@
 // SceneLoader, InputManager), each through a screen that uses them: the test builds
 // the GameObjects that the screen's code looks up, as the scene would hold them, and steps frames.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Microsoft.Data.Sqlite;
@@ -63,16 +62,6 @@ public class ScreensTests : IDisposable
 		return go;
 	}
 
-	static UILabel Label(GameObject parent, string name)
-	{
-		return Child(parent, name).AddComponent<UILabel>();
-	}
-
-	static UISprite Sprite(GameObject parent, string name)
-	{
-		return Child(parent, name).AddComponent<UISprite>();
-	}
-
 	static void Set(object target, string field, object value)
 	{
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -85,21 +74,6 @@ public class ScreensTests : IDisposable
 			}
 		}
 		throw new ArgumentException("no field " + field);
-	}
-
-	static string Text(GameObject go, string path)
-	{
-		return go.transform.Find(path).GetComponent<UILabel>().text;
-	}
-
-	static int Stars(GameObject frame)
-	{
-		int count = 0;
-		for (int i = 1; i <= 6; i++)
-		{
-			if (frame.transform.Find("SpriteRare" + i).gameObject.activeSelf) count++;
-		}
-		return count;
 	}
 
 	// The persistent "SceneLoader" with its loading cards, and the sound manager that the screens
@@ -119,18 +93,6 @@ public class ScreensTests : IDisposable
 		var sound = new GameObject("SoundManager");
 		sound.AddComponent<SoundManager>().SE = new AudioClip[0];
 		return loader;
-	}
-
-	// One stroke of the pointer, from a press at one point to a release at another.
-	static void Stroke(Vector3 from, Vector3 to)
-	{
-		Input.SetMouse(from, true);
-		Host.Step();
-		Input.SetMouse(to, true);
-		Host.Step();
-		Input.SetMouse(to, false);
-		Host.Step();
-		Host.Step();
 	}
 
 	[Fact]
