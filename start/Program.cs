@@ -10,6 +10,7 @@
 //                 as the pointer moves, then OnPress(false) where it ends
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
+using System.Globalization;
 using System.IO;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
