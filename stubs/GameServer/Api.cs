@@ -839,7 +839,7 @@ namespace ServerStandIn
 				Dictionary<string, object> row = table.Get(id);
 				if (equip ? EquipInUse(id) : InDeck(id)) return new Answer("0702");
 				Dictionary<string, string> m = equip ? Master.Find("m_equips", L(row["m_equip_id"])) : Master.Find("m_units", L(row["m_unit_id"]));
-				point += Master.Int(m, "sell_point") * L(row["lv"]);
+				point += Master.Int(m, "sell_point") + L(row["rare"]) * L(row["lv"]) * 100;
 			}
 			Answer a = new Answer();
 			foreach (long id in ids) {
@@ -863,10 +863,11 @@ namespace ServerStandIn
 			return a;
 		}
 
-		/// <summary>Mixing: each material gives 100 exp a level to the base; the level follows the level master, hp and atk grow evenly from their default to their max over max_lv; 100 G a material.</summary>
+		/// <summary>Mixing, as the training screen counts it: each material gives MaterialExp (a material of the base's own kind times its rarity) for the base's level * 100 G (at most 20000).</summary>
 		Answer Mix(NameValueCollection form, bool equip)
 		{
 			Table table = equip ? Player.Equips : Player.Units;
+			string kind = equip ? "m_equip_id" : "m_unit_id";
 			Dictionary<string, object> b = table.Get(F(form, equip ? "base_t_equip_id" : "base_t_unit_id"));
 			List<long> ids = Ids(form, equip ? "material_t_equip_id_" : "material_t_unit_id_");
 			if (ids.Count == 0) return new Answer(equip ? "0905" : "0504");
@@ -874,38 +875,17 @@ namespace ServerStandIn
 			foreach (long id in ids) {
 				Dictionary<string, object> mat = table.Get(id);
 				if (equip ? EquipInUse(id) : InDeck(id)) return new Answer(equip ? "0903" : "0702");
-				gain += 100 * L(mat["lv"]);
+				gain += MaterialExp(mat, equip) * (L(mat[kind]) == L(b[kind]) ? L(mat["rare"]) : 1);
 			}
-			long price = 100 * ids.Count;
+			long price = Math.Min(100 * L(b["lv"]), 20000) * ids.Count;
 			if (L(Member["money"]) < price) return new Answer(equip ? "0902" : "0502");
 			Member["money"] = L(Member["money"]) - price;
-
-			Dictionary<string, string> m = equip ? Master.Find("m_equips", L(b["m_equip_id"])) : Master.Find("m_units", L(b["m_unit_id"]));
-			long lv0 = L(b["lv"]), hp0 = L(b["hp"]), atk0 = L(b["atk"]), exp0 = L(b["exp"]);
-			long maxLv = Math.Max(1, L(b["max_lv"]));
-			b["exp"] = exp0 + gain;
-			foreach (Dictionary<string, string> lv in Master.Rows(equip ? "m_level_equips" : "m_level_units")) {
-				long l = Master.Int(lv, "lv");
-				if (Master.Int(lv, "exp") <= L(b["exp"]) && l > L(b["lv"]) && l <= maxLv) b["lv"] = l;
-			}
-			long level = L(b["lv"]);
-			if (maxLv > 1) {
-				b["hp"] = Master.Int(m, "hp_default") + (Master.Int(m, "hp_max") - Master.Int(m, "hp_default")) * (level - 1) / (maxLv - 1);
-				b["atk"] = Master.Int(m, "atk_default") + (Master.Int(m, "atk_max") - Master.Int(m, "atk_default")) * (level - 1) / (maxLv - 1);
-			}
 			Answer a = new Answer();
+			a["up_status"] = Grow(b, gain, equip);
 			foreach (long id in ids) {
 				table.Remove(id);
 				a.Delete(table, id);
 			}
-			Dictionary<string, object> up = new Dictionary<string, object>();
-			up["lv"] = level - lv0;
-			up["exp"] = gain;
-			up["hp"] = L(b["hp"]) - hp0;
-			up["atk"] = L(b["atk"]) - atk0;
-			up["skill_lv"] = 0;
-			up["great_flg"] = false;
-			a["up_status"] = up;
 			a.Row(table, b);
 			a.Row(Player.Members, Member);
 			if (!equip) {
@@ -915,6 +895,38 @@ namespace ServerStandIn
 				}
 			}
 			return a;
+		}
+
+		/// <summary>The experience a material gives, as the training screen counts it: ((1 + cost * 1.6) * (1 + rare) * 10 + its exp / 10) * (1 + the member's level * 2%), three times that for equipment.</summary>
+		long MaterialExp(Dictionary<string, object> mat, bool equip)
+		{
+			float exp = ((1f + L(mat["cost"]) * 1.6f) * ((1f + L(mat["rare"])) * 10f) + L(mat["exp"]) / 10f) * (1f + 0.02f * L(Member["lv"]));
+			return (long)(equip ? exp * 3f : exp);
+		}
+
+		/// <summary>The base takes gain exp: its level as the level master says (up to its max_lv), hp and atk evenly from their default to their max over the master's levels; the growth (up_status) is returned.</summary>
+		Dictionary<string, object> Grow(Dictionary<string, object> b, long gain, bool equip)
+		{
+			Dictionary<string, string> m = equip ? Master.Find("m_equips", L(b["m_equip_id"])) : Master.Find("m_units", L(b["m_unit_id"]));
+			long lv0 = L(b["lv"]), hp0 = L(b["hp"]), atk0 = L(b["atk"]);
+			b["exp"] = L(b["exp"]) + gain;
+			foreach (Dictionary<string, string> lv in Master.Rows(equip ? "m_level_equips" : "m_level_units")) {
+				long l = Master.Int(lv, "lv");
+				if (Master.Int(lv, "exp") <= L(b["exp"]) && l > L(b["lv"]) && l <= L(b["max_lv"])) b["lv"] = l;
+			}
+			long level = L(b["lv"]), maxLv = Master.Int(m, "max_lv_max");
+			if (maxLv > 1) {
+				b["hp"] = Master.Int(m, "hp_default") + (Master.Int(m, "hp_max") - Master.Int(m, "hp_default")) * (level - 1) / (maxLv - 1);
+				b["atk"] = Master.Int(m, "atk_default") + (Master.Int(m, "atk_max") - Master.Int(m, "atk_default")) * (level - 1) / (maxLv - 1);
+			}
+			Dictionary<string, object> up = new Dictionary<string, object>();
+			up["lv"] = level - lv0;
+			up["exp"] = gain;
+			up["hp"] = L(b["hp"]) - hp0;
+			up["atk"] = L(b["atk"]) - atk0;
+			up["skill_lv"] = 0;
+			up["great_flg"] = false;
+			return up;
 		}
 
 		Answer Formation(NameValueCollection form)

@@ -558,7 +558,7 @@ namespace ServerStandIn
 
 		// ---------------------------------------------------------------- limit break
 
-		/// <summary>Each material of the same kind raises limit_count by one and max_lv by five (up to max_lv_max); 100 G a material.</summary>
+		/// <summary>A limit break, as the limit break screen asks it: as many materials as m_evos says for the base's rarity, each of the special kind (evo_type) of its rarity's tier (a unit's of its attribute too); the base takes their experience (MaterialExp), limit_count one up (at most 3) and max_lv a third of the way more from max_lv_min to max_lv_max, for (limit_count + 1) * 2500 G * rarity.</summary>
 		Answer LimitBreak(NameValueCollection form, bool equip)
 		{
 			Table table = equip ? Player.Equips : Player.Units;
@@ -566,30 +566,33 @@ namespace ServerStandIn
 			Dictionary<string, object> b = table.Get(F(form, equip ? "base_t_equip_id" : "base_t_unit_id"));
 			List<long> ids = Ids(form, equip ? "material_t_equip_id_" : "material_t_unit_id_");
 			if (ids.Count == 0) return new Answer(equip ? "1008" : "0606");
+			if (L(b["limit_count"]) >= 3) return new Answer(equip ? "1004" : "0603");
+			long rare = L(b["rare"]);
+			Dictionary<string, string> evo = Master.Find("m_evos", rare);
+			long need = Master.Int(evo, "num1") != 0 ? Master.Int(evo, "num1") : Master.Int(evo, "num2") != 0 ? Master.Int(evo, "num2") : Master.Int(evo, "num3");
+			if (ids.Count != need) return new Answer(equip ? "1005" : "0604");
+			long gain = 0;
 			foreach (long id in ids) {
 				Dictionary<string, object> mat = table.Get(id);
-				if (L(mat[kind]) != L(b[kind])) return new Answer(equip ? "1005" : "0604");
+				Dictionary<string, string> mm = Master.Find(equip ? "m_equips" : "m_units", L(mat[kind]));
+				if (Master.Int(mm, "evo_type") != (rare <= 2 ? 1 : rare == 3 ? 2 : 3) || !equip && Master.Int(mm, "nature_type") != L(b["nature_type"])) return new Answer(equip ? "1005" : "0604");
 				if (equip ? EquipInUse(id) : InDeck(id)) return new Answer(equip ? "1003" : "0604");
+				gain += MaterialExp(mat, equip);
 			}
-			long price = 100 * ids.Count;
+			long price = (L(b["limit_count"]) + 1) * 2500 * rare;
 			if (L(Member["money"]) < price) return new Answer(equip ? "1002" : "0602");
 			Member["money"] = L(Member["money"]) - price;
 			Dictionary<string, string> m = equip ? Master.Find("m_equips", L(b[kind])) : Master.Find("m_units", L(b[kind]));
 			long maxLv0 = L(b["max_lv"]);
-			b["limit_count"] = L(b["limit_count"]) + ids.Count;
-			b["max_lv"] = Math.Min(Master.Int(m, "max_lv_max"), maxLv0 + 5 * ids.Count);
+			b["limit_count"] = L(b["limit_count"]) + 1;
+			b["max_lv"] = Master.Int(m, "max_lv_min") + (Master.Int(m, "max_lv_max") - Master.Int(m, "max_lv_min")) * L(b["limit_count"]) / 3;
+			Dictionary<string, object> up = Grow(b, gain, equip);
+			up["max_lv"] = L(b["max_lv"]) - maxLv0;
 			Answer a = new Answer();
 			foreach (long id in ids) {
 				table.Remove(id);
 				a.Delete(table, id);
 			}
-			Dictionary<string, object> up = new Dictionary<string, object>();
-			up["lv"] = 0;
-			up["exp"] = 0;
-			up["hp"] = 0;
-			up["atk"] = 0;
-			up["skill_lv"] = 0;
-			up["max_lv"] = L(b["max_lv"]) - maxLv0;
 			a["up_status"] = up;
 			a.Row(table, b);
 			a.Row(Player.Members, Member);

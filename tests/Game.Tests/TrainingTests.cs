@@ -1,0 +1,169 @@
+// Tests of the training, limit break and sale as the start joins them (UnitTraining,
+// UnitLimitBreak, UnitSell from the unit menu), through StartWorld: the scenes of Scenes.Register,
+// the server stand-in and Program.Touch.
+using UnityEngine;
+
+public class TrainingTests : StartWorld
+{
+	const string Training = "UnitTraining/Contents/";
+	const string LimitBreak = "UnitLimitBreak/Contents/";
+	const string Sell = "UnitSell/Contents/";
+	const string Money = "UI Root/GUIPanel/Header/LabelMoney";
+
+	// A player at home with 3000 G, past the unit tutorial, who holds besides the leader ホムラ
+	// (fire, rare 3, ATK 110, id 6, alone in party 1) and the starter's sword (equipment 2) what the
+	// server gives before the leader is confirmed (the leader's answers carry it into the local
+	// tables): 1 ゴブリン (fire, rare 1, ATK 30), 2 プチスライム (earth, rare 1), 3 ウンディーネ
+	// (water, rare 2, ATK 60, locked), 4 ココ (earth, rare 3, cost 8, ATK 100), 5 火の精霊石 (the
+	// fire material of a rare 1 or 2 unit's limit break); equipment 1 鍛冶の鉄塊 (the material of a
+	// rare 1 equipment's).
+	void PlayerWithUnits(string screen)
+	{
+		PlayerAtHome(() => {
+			ServerStandIn.Player player = ServerStandIn.GameServer.Player;
+			foreach (long id in new long[] { 2, 1, 3, 96, 9001 }) {
+				player.GiveUnit(id);
+			}
+			player.Units.Get(3)["lock_flg"] = 1L;
+			player.GiveEquip(9001);
+		});
+		Execute("INSERT INTO t_tutorials (id, type, step) VALUES (3, 3, 1)");
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonUnit");
+		SubScreenOpened("UnitMenu");
+		Tap("UnitMenu/Contents/ButtonList/Button" + screen);
+		SubScreenOpened("Unit" + screen);
+	}
+
+	static string Text(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static bool Shown(string path)
+	{
+		return GameObject.Find(path) != null;
+	}
+
+	// A tap that fades to a list or back: the fade is over.
+	static void Fade(string path, string screen)
+	{
+		Tap(path);
+		StepUntil(() => !Shown(screen + "PanelFade"), 60);
+	}
+
+	// ---- training --------------------------------------------------------------------------------
+
+	[Fact]
+	public void TrainingGivesTheBaseTheMaterialsExpForTheCostShown()
+	{
+		PlayerWithUnits("Training");
+		string list = Training + "PanelUnitList/ScrollView/Training_ListedUnitInfo(Clone)";
+		string filters = "UnitTraining/ContentsLeft/GUIPanel/Bottom/GUIUnitList/";
+
+		// The base: the list's first frame, ATK high first, the leader.
+		Fade(Training + "PanelTraining/Units/DungeonSelect_UnitInfo00", Training);
+		Fade(list, Training);
+		Assert.Equal("ホムラ", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitName"));
+		Assert.Equal("0/100", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitExp"));
+
+		// A material: the locked ウンディーネ is not picked, ココ is, numbered 1; its cost and exp.
+		Fade(Training + "PanelTraining/Units/DungeonSelect_UnitInfo01", Training);
+		Tap(filters + "SpriteAttribute_water");
+		Tap(list);
+		Assert.False(Shown(list + "/LabelNumber"));
+		Tap(filters + "SpriteAttribute_earth");
+		Tap(list);
+		Assert.Equal("1", Text(list + "/LabelNumber"));
+		Assert.Equal("100", Text(filters + "LabelCost"));
+		Fade(filters + "SpriteButtonOK", Training);
+		Assert.Equal("563", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingExp"));
+		Assert.Equal("100 G", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingMoney"));
+
+		// The training: the server takes the material and the money, the base has the exp and the
+		// levels it makes; the effect plays out to the result.
+		Tap(Training + "PanelTraining/SpriteButtonTraining");
+		StepUntil(() => Count("SELECT COUNT(*) FROM t_member_units WHERE id = 4") == 0, 120);
+		Assert.Equal(563L, Count("SELECT exp FROM t_member_units WHERE id = 6"));
+		Assert.Equal(4L, Count("SELECT lv FROM t_member_units WHERE id = 6"));
+		Assert.Equal(2900L, Count("SELECT money FROM t_members"));
+		StepUntil(() => Shown(Training + "PanelResult"), 900);
+		Assert.Equal("2,900", Text(Money));
+		Assert.Equal("1", Text(Training + "PanelResult/Footer/LabelLevel"));
+		Assert.Equal("4", Text(Training + "PanelResult/Footer/LabelLevelPost"));
+		Tap(Training + "PanelResult/ButtonOK");
+		Assert.Equal("4/30", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitLevel"));
+	}
+
+	// ---- limit break -----------------------------------------------------------------------------
+
+	[Fact]
+	public void LimitBreakTakesTheMaterialOfTheBasesKindAndRaisesItsCap()
+	{
+		PlayerWithUnits("LimitBreak");
+		string list = LimitBreak + "PanelUnitList/ScrollView/Training_ListedUnitInfo(Clone)";
+		string bars = "UnitLimitBreak/ContentsLeft/GUIPanel/";
+
+		// プチスライム (earth) finds no earth material: refused, nothing posted.
+		Fade(LimitBreak + "PanelLimitBreak/Units/DungeonSelect_UnitInfo00", LimitBreak);
+		Tap(bars + "Bottom/GUIUnitList/SpriteAttribute_earth");
+		Tap(bars + "Top/GUIUnitList/SpriteHightRow");
+		Fade(list, LimitBreak);
+		Assert.Equal("プチスライム", Text(LimitBreak + "PanelLimitBreak/LabelTargetParams/LabelUnitName"));
+		Tap(LimitBreak + "PanelLimitBreak/SpriteButtonTraining");
+		Assert.True(Shown(LimitBreak + "AlertNoMaterial"));
+		Tap(LimitBreak + "AlertNoMaterial/ButtonNo");
+
+		// ゴブリン (fire, rare 1, the first of the fire units, ATK low first) takes the fire
+		// material, one for its rarity: the cap and the count go up, the material and 2500 G go.
+		Fade(LimitBreak + "PanelLimitBreak/Units/DungeonSelect_UnitInfo00", LimitBreak);
+		Tap(bars + "Bottom/GUIUnitList/SpriteAttribute_fire");
+		Fade(list, LimitBreak);
+		Assert.Equal(5, UnitUtil.GetUnitId(GameObject.Find(LimitBreak + "PanelLimitBreak/Units/DungeonSelect_UnitInfo01")));
+		Assert.Equal("0/3 → 1/3", Text(LimitBreak + "PanelLimitBreak/LabelPreResultParams/LabelLimitCount"));
+		Assert.Equal("2500 G", Text(LimitBreak + "PanelLimitBreak/LabelPreResultParams/LabelTrainingMoney"));
+		Tap(LimitBreak + "PanelLimitBreak/SpriteButtonTraining");
+		StepUntil(() => Count("SELECT COUNT(*) FROM t_member_units WHERE id = 5") == 0, 120);
+		Assert.Equal(1L, Count("SELECT limit_count FROM t_member_units WHERE id = 1"));
+		Assert.Equal(13L, Count("SELECT max_lv FROM t_member_units WHERE id = 1"));
+		Assert.Equal(500L, Count("SELECT money FROM t_members"));
+		StepUntil(() => Shown(LimitBreak + "PanelResult"), 900);
+		Assert.Equal("10", Text(LimitBreak + "PanelResult/Footer/LabelLevel"));
+		Assert.Equal("13", Text(LimitBreak + "PanelResult/Footer/LabelLevelPost"));
+		Assert.Equal("500", Text(Money));
+	}
+
+	// ---- sale ------------------------------------------------------------------------------------
+
+	[Fact]
+	public void SaleRemovesTheRowsAndAddsTheMoneyShown()
+	{
+		PlayerWithUnits("Sell");
+		string list = Sell + "PanelUnitList/ScrollView/Training_ListedUnitInfo(Clone)";
+		string bottom = "UnitSell/ContentsLeft/GUIPanel/Bottom/GUIUnitList/";
+
+		// The leader, in the party, can't be picked; ゴブリン (the fire units, ATK low first) can:
+		// 60 + rare 1 * lv 1 * 100 G.
+		Fade(Sell + "PanelSell/Units/DungeonSelect_UnitInfo01", Sell);
+		Tap(list);
+		Assert.False(Shown(list + "/LabelNumber"));
+		Tap("UnitSell/ContentsLeft/GUIPanel/Top/GUIUnitList/SpriteHightRow");
+		Tap(bottom + "SpriteAttribute_fire");
+		Tap(list);
+		Assert.Equal("1", Text(list + "/LabelNumber"));
+		Assert.Equal("160", Text(bottom + "LabelCost"));
+		Fade(bottom + "SpriteButtonOK", Sell);
+		Assert.Equal("160", Text(Sell + "PanelSell/PageText/Result/LabelSellGold"));
+
+		// The sale: the row goes, the money comes, the list is read again.
+		Tap(Sell + "PanelSell/SpriteButtonSell");
+		StepUntil(() => Shown(Sell + "PanelSell/PopUp"), 120);
+		Assert.Equal("160Gで売却しました", Text(Sell + "PanelSell/PopUp/LabelText2"));
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_member_units WHERE id = 1"));
+		Assert.Equal(3160L, Count("SELECT money FROM t_members"));
+		Assert.Equal("3,160", Text(Money));
+		Tap(Sell + "PanelSell/PopUp/ButtonOK");
+		Fade(Sell + "PanelSell/Units/DungeonSelect_UnitInfo01", Sell);
+		Assert.Equal(5, UnitUtil.GetUnitId(GameObject.Find(list)));
+		Assert.Equal("5/100", Text(bottom + "LabelUnitCountText"));
+	}
+}
