@@ -135,16 +135,15 @@ public static partial class Scenes
 
 	// ---- what the three screens hold -----------------------------------------------------------------
 
-	// A page's slots (DungeonSelect_UnitInfo00, the base, if base; 01 to 10 the materials or the
-	// sale), their taps sent to face, set in the manager's fields.
+	// A page's slots (DungeonSelect_UnitInfo00, the base, if withBase; 01 to 10 the materials or the
+	// sale), their press sent to face (the screen's Update reads a tap or a hold on the pressed
+	// one), set in the manager's fields.
 	static void Slots(GameObject panel, GameObject face, object manager, bool withBase)
 	{
 		GameObject units = Obj("Units", panel);
 		for (int i = withBase ? 0 : 1; i <= 10; i++) {
 			GameObject slot = Frame("DungeonSelect_UnitInfo" + i.ToString("D2"), units);
-			UIButtonMessage tap = slot.AddComponent<UIButtonMessage>();
-			tap.target = face;
-			tap.functionName = "OnClickUnitButton";
+			Press(slot, face, "OnClickUnitButton");
 			Set(manager, i == 0 ? "mObjectTargetFrame" : "mObjectSozaiFrame" + i.ToString("D2"), slot);
 		}
 	}
@@ -196,13 +195,14 @@ public static partial class Scenes
 	}
 
 	// The unit and equipment lists, hidden until a slot is tapped: each a scroll view of frames
-	// made from a prefab (a party member marked, a pick numbered), and the fade between the page
-	// and a list, whose end is OnFinishTweenBlind.
+	// made from a prefab (a party member marked, a pick numbered; the code aims the frame's press
+	// at the screen), and the fade between the page and a list, whose end is OnFinishTweenBlind.
 	static void ListPanels(GameObject contents, MonoBehaviour face, object manager)
 	{
 		foreach (string kind in new string[] { "Unit", "Equip" }) {
 			GameObject panel = Inactive("Panel" + kind + "List", contents);
 			GameObject frame = Frame("Training_ListedUnitInfo", null);
+			Press(frame, null, null);
 			Inactive("SpriteParty", frame);
 			Inactive("LabelNumber", frame).AddComponent<UILabel>();
 			Inactive("SpriteNumber", frame);
