@@ -87,7 +87,7 @@ public class BooksTests : StartWorld
 
 		// The equipment tab shows the equipment book.
 		Tap(Book + "Tabs/ButtonEquipBook");
-		Assert.Equal(new[] { "No.1", "No.2" }, Numbers());
+		Assert.Equal(new[] { "No.1", "No.2", "No.9001" }, Numbers());
 	}
 
 	[Fact]
@@ -96,11 +96,12 @@ public class BooksTests : StartWorld
 		OpenTheBook();
 		Program.Touch(Book + "PanelList>-300,0");
 		Host.Step(2);
-		Assert.Equal(new[] { "No.10009", "No.10010" }, Numbers());
+		Assert.Equal("No.10001", Numbers()[0]);
+		Assert.Equal(10, Numbers().Count);
 		// No page after the last.
 		Program.Touch(Book + "PanelList>-300,0");
 		Host.Step(2);
-		Assert.Equal(2, Numbers().Count);
+		Assert.Equal(10, Numbers().Count);
 		Program.Touch(Book + "PanelList>300,0");
 		Host.Step(2);
 		Assert.Equal("No.1", Numbers()[0]);

@@ -15,8 +15,8 @@ public class TrainingTests : StartWorld
 	// server gives before the leader is confirmed (the leader's answers carry it into the local
 	// tables): 1 ゴブリン (fire, rare 1, ATK 30), 2 プチスライム (earth, rare 1), 3 ウンディーネ
 	// (water, rare 2, ATK 60, locked), 4 ココ (earth, rare 3, cost 8, ATK 100), 5 火の精霊石 (the
-	// fire material of a rare 1 or 2 unit's limit break); equipment 1 鍛冶の鉄塊 (the material of a
-	// rare 1 equipment's).
+	// fire material of a rare 1 or 2 unit's limit break); equipment 1 and 2 鍛冶の鉄塊 (cost 1, the
+	// material of a rare 1 equipment's), 3 the sword (cost 2).
 	void PlayerWithUnits(string screen)
 	{
 		PlayerAtHome(() => {
@@ -25,6 +25,7 @@ public class TrainingTests : StartWorld
 				player.GiveUnit(id);
 			}
 			player.Units.Get(3)["lock_flg"] = 1L;
+			player.GiveEquip(9001);
 			player.GiveEquip(9001);
 		});
 		Execute("INSERT INTO t_tutorials (id, type, step) VALUES (3, 3, 1)");
@@ -90,6 +91,8 @@ public class TrainingTests : StartWorld
 		Assert.Equal("2,900", Text(Money));
 		Assert.Equal("1", Text(Training + "PanelResult/Footer/LabelLevel"));
 		Assert.Equal("4", Text(Training + "PanelResult/Footer/LabelLevelPost"));
+		Assert.Equal("113/250", Text(Training + "PanelResult/Footer/LabelExp"));
+		Assert.Equal(80, GameObject.Find(Training + "PanelResult/Footer/SpriteUnitExpGage2").GetComponent<UIWidget>().width);
 		Tap(Training + "PanelResult/ButtonOK");
 		Assert.Equal("4/30", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitLevel"));
 	}
@@ -165,5 +168,65 @@ public class TrainingTests : StartWorld
 		Fade(Sell + "PanelSell/Units/DungeonSelect_UnitInfo01", Sell);
 		Assert.Equal(5, UnitUtil.GetUnitId(GameObject.Find(list)));
 		Assert.Equal("5/100", Text(bottom + "LabelUnitCountText"));
+	}
+
+	// ---- equipment -------------------------------------------------------------------------------
+
+	// The same three through the pages' equipment buttons: the sword trained with an iron, then
+	// limit-broken with the other, then sold.
+	[Fact]
+	public void EquipmentIsTrainedLimitBrokenAndSoldThroughTheEquipmentButtons()
+	{
+		PlayerWithUnits("Training");
+		string list = "PanelEquipList/ScrollView/Training_ListedUnitInfo(Clone)";
+		string order = "ContentsLeft/GUIPanel/Top/GUIEquipList/SpriteHightRow";
+
+		// The sword (cost high first) as the base, an iron (cost low first) as the material.
+		Tap(Training + "PanelTraining/Background/SpriteButtonEquip");
+		Fade(Training + "PanelTraining/Units/DungeonSelect_UnitInfo00", Training);
+		Fade(Training + list, Training);
+		Fade(Training + "PanelTraining/Units/DungeonSelect_UnitInfo01", Training);
+		Tap("UnitTraining/" + order);
+		Tap(Training + list);
+		Fade("UnitTraining/ContentsLeft/GUIPanel/Bottom/GUIEquipList/SpriteButtonOK", Training);
+		Assert.Equal("159", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingExp"));
+		Tap(Training + "PanelTraining/SpriteButtonTraining");
+		StepUntil(() => Count("SELECT COUNT(*) FROM t_member_equips WHERE id = 1") == 0, 120);
+		Assert.Equal(159L, Count("SELECT exp FROM t_member_equips WHERE id = 3"));
+		Assert.Equal(2L, Count("SELECT lv FROM t_member_equips WHERE id = 3"));
+		StepUntil(() => Shown(Training + "PanelResult"), 900);
+		Tap(Training + "PanelResult/ButtonOK");
+		Tap("UnitTraining/ContentsLeft/GUIPanel/Top/Titlebar");
+		SubScreenOpened("UnitMenu");
+
+		// The limit break takes the other iron, and its exp: level 3.
+		Tap("UnitMenu/Contents/ButtonList/ButtonLimitBreak");
+		SubScreenOpened("UnitLimitBreak");
+		Tap(LimitBreak + "PanelLimitBreak/Background/SpriteButtonEquip");
+		Fade(LimitBreak + "PanelLimitBreak/Units/DungeonSelect_UnitInfo00", LimitBreak);
+		Tap("UnitLimitBreak/" + order);
+		Fade(LimitBreak + list, LimitBreak);
+		Tap(LimitBreak + "PanelLimitBreak/SpriteButtonTraining");
+		StepUntil(() => Count("SELECT COUNT(*) FROM t_member_equips WHERE id = 2") == 0, 120);
+		Assert.Equal(1L, Count("SELECT limit_count FROM t_member_equips WHERE id = 3"));
+		Assert.Equal(3L, Count("SELECT lv FROM t_member_equips WHERE id = 3"));
+		Assert.Equal(400L, Count("SELECT money FROM t_members"));
+		StepUntil(() => Shown(LimitBreak + "PanelResult"), 900);
+		Tap(LimitBreak + "PanelResult/ButtonOK");
+		Tap("UnitLimitBreak/ContentsLeft/GUIPanel/Top/Titlebar");
+		SubScreenOpened("UnitMenu");
+
+		// The sale: 30 + rare 1 * lv 3 * 100 G.
+		Tap("UnitMenu/Contents/ButtonList/ButtonSell");
+		SubScreenOpened("UnitSell");
+		Tap("UnitSell/ContentsLeft/GUIPanel/Top/GUISell/SpriteButtonEquip");
+		Fade(Sell + "PanelSell/Units/DungeonSelect_UnitInfo01", Sell);
+		Tap(Sell + list);
+		Fade("UnitSell/ContentsLeft/GUIPanel/Bottom/GUIEquipList/SpriteButtonOK", Sell);
+		Tap(Sell + "PanelSell/SpriteButtonSell");
+		StepUntil(() => Shown(Sell + "PanelSell/PopUp"), 120);
+		Assert.Equal("1個の装備を", Text(Sell + "PanelSell/PopUp/LabelText1"));
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_member_equips"));
+		Assert.Equal(730L, Count("SELECT money FROM t_members"));
 	}
 }

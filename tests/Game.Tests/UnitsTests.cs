@@ -323,7 +323,7 @@ public class UnitsTests : StartWorld
 
 		// Its training button goes to the training with the sword as the base.
 		Tap("OtherList" + Detail + "Header/SpriteToTraining");
-		Assert.Equal("UnitTraining", SceneLoader.instance.mNowSceneName);
-		Assert.Equal(1, PlayerPrefs.GetInt("UnitTraining.EquipStartId"));
+		SubScreenOpened("UnitTraining");
+		Assert.Equal("ブロンズソード", Text("UnitTraining/Contents/PanelTraining/LabelTargetParams/LabelUnitName"));
 	}
 }
