@@ -584,13 +584,16 @@ namespace ServerStandIn
 		Answer Companion(NameValueCollection form)
 		{
 			Answer a = new Answer();
-			List<object> friends = new List<object>(), others = new List<object>();
+			List<object> friends = new List<object>(), others = new List<object>(), eventOnes = new List<object>();
 			foreach (Dictionary<string, object> f in Player.Friends.All()) friends.Add(CompanionStatus(f));
 			foreach (Dictionary<string, object> f in Player.Others) others.Add(CompanionStatus(f));
+			// The Dekirumon event's companions, whom the game lists only where the others are not:
+			// the players who asked to be friends.
+			foreach (Dictionary<string, object> f in Player.Requests) eventOnes.Add(CompanionStatus(f));
 			a["boost_time_second"] = BoostSeconds();
 			a["friend_statuses"] = friends;
 			a["other_statuses"] = others;
-			a["dekirumon_statuses"] = new List<object>();
+			a["dekirumon_statuses"] = eventOnes;
 			a.Row(Player.Members, Member);
 			a.Rows(Player.Units);
 			a.Rows(Player.Equips);
@@ -609,9 +612,12 @@ namespace ServerStandIn
 		{
 			public string StageKey, Stages, GroupColumn, Groups;
 			public Table Records;
+			/// <summary>A day dungeon: its own stamina code, and group_ids naming each round's group.</summary>
+			public bool Day;
 		}
 
 		Course Normal { get { return new Course { StageKey = "m_stage_id", Stages = "m_stages", GroupColumn = "m_monster_group_id", Groups = "m_monster_groups", Records = Player.Stages }; } }
+		Course Day { get { return new Course { StageKey = "m_day_stage_id", Stages = "m_day_stages", GroupColumn = "m_day_monster_group_id", Groups = "m_day_monster_groups", Records = Player.DayStages, Day = true }; } }
 
 		Answer DungeonStart(NameValueCollection form, Course c = null)
 		{
@@ -620,11 +626,11 @@ namespace ServerStandIn
 			Dictionary<string, string> stage = Master.Find(c.Stages, stageId);
 			long act = ActNow();
 			long cost = Master.Int(stage, "act");
-			if (act < cost) return new Answer("0202");
+			if (act < cost) return new Answer(c.Day ? "2702" : "0202");
 			Member["act_now"] = act - cost;
 			Member["act_date"] = Player.Now();
 			Player.PartnerId = F(form, "partner_t_member_id");
-			Dictionary<string, object> partner = Player.Friends.Get(Player.PartnerId) ?? Player.Others.Find(x => L(x["id"]) == Player.PartnerId);
+			Dictionary<string, object> partner = People().Find(x => L(x["id"]) == Player.PartnerId);
 			if (c.Records.Get(stageId) == null) c.Records.Add(stageId);
 			Player.StageUnderWay = stageId;
 			Player.SecretCode = Guid.NewGuid().ToString("N");
@@ -633,8 +639,12 @@ namespace ServerStandIn
 			Player.Drops.Clear();
 			Dictionary<string, object> dropFlgs = new Dictionary<string, object>();
 			long rounds = Math.Max(1, Master.Int(stage, "battle_count"));
-			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs).
-			Dictionary<string, string> group = Master.Find(c.Groups, Master.Int(stage, c.GroupColumn) + rounds - 1);
+			// Round r fights the monster group m_monster_group_id + r - 1 (Battle.cs); a day
+			// dungeon's rounds fight the groups that group_ids names.
+			long firstGroup = Master.Int(stage, c.GroupColumn);
+			Dictionary<string, object> groupIds = new Dictionary<string, object>();
+			for (long r = 1; c.Day && r <= rounds; r++) groupIds[r.ToString()] = firstGroup + r - 1;
+			Dictionary<string, string> group = Master.Find(c.Groups, firstGroup + rounds - 1);
 			Dictionary<string, string> monster = Master.Find("m_monsters", Master.Int(group, "m_monster_id1"));
 			if (Master.Int(monster, "item_type1") != 0) {
 				Dictionary<string, object> d = new Dictionary<string, object>();
@@ -678,7 +688,7 @@ namespace ServerStandIn
 			battle["rare"] = rare;
 			battle["drop_flgs"] = dropFlgs;
 			battle["partner_t_member"] = p;
-			battle["group_ids"] = new Dictionary<string, object>();
+			battle["group_ids"] = groupIds;
 
 			Dictionary<string, object> row = Player.Battles.Get(1) ?? Player.Battles.Add(1);
 			row["tmp"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(battle)));
