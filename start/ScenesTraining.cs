@@ -22,22 +22,18 @@ public static partial class Scenes
 		Set(m, "mInterfaceMenusUnitTraining", faceObject);
 		Obj("InputManager", contents).AddComponent<InputManager>();
 
-		// The page: the base and material slots, the base's numbers and what the materials give
-		// (experience, cost, skill-up chance, the player level's bonus); the training button.
+		// The page: the base and material slots, the base's numbers, what the materials give
+		// (experience, cost, skill-up chance, the player level's bonus) and the training button; the
+		// alert of too little money.
 		GameObject panel = SlotPanel("PanelTraining", contents, faceObject, m, true);
 		Labels(panel.transform.Find("LabelPreResultParams").gameObject, "LabelTrainingExp", "LabelTrainingMoney", "LabelTrainingSkillUp", "LabelTrainingSkillUpPre", "LabelTrainingUp");
 		Set(m, "mSpriteSozaiTitle", Sprite("SpriteSozaiTitle", panel));
-		GameObject power = SpriteButton("SpriteButtonTraining", panel, faceObject, "OnClickPowerUp");
-		power.AddComponent<BoxCollider>();
-		Set(m, "mSpriteButtonTraining", power);
 		GameObject noMoney = Inactive("AlertNoMoney", contents);
 		Button("ButtonNo", noMoney, managerObject, "OnPressButtonToNo");
 		Set(m, "mAlertNoMoney", noMoney);
 
 		// The lists with their bars: the count held, the materials' cost and experience, and OK.
-		GameObject[] bars = TrainingBars(contents, faceObject, m, "LabelUnitCountText", "LabelCost", "LabelExp");
-		Set(face, "mGroupUnitAttributeList", bars[1].transform.Find("GUIUnitList").gameObject);
-		Set(face, "mGroupEquipAttributeList", bars[1].transform.Find("GUIEquipList").gameObject);
+		GameObject[] bars = TrainingBars(contents, face, m, "LabelUnitCountText", "LabelCost", "LabelExp");
 		ListPanels(contents, face, m);
 
 		GameObject anim = Obj("TrainingAnimationManager", contents);
@@ -66,18 +62,13 @@ public static partial class Scenes
 		// materials and too little money.
 		GameObject panel = SlotPanel("PanelLimitBreak", contents, faceObject, m, true);
 		Labels(panel.transform.Find("LabelPreResultParams").gameObject, "LabelTrainingExp", "LabelTrainingMoney", "LabelLimitCount");
-		GameObject power = SpriteButton("SpriteButtonTraining", panel, faceObject, "OnClickPowerUp");
-		power.AddComponent<BoxCollider>();
-		Set(m, "mSpriteButtonTraining", power);
 		foreach (string alert in new string[] { "AlertNoMaterial", "AlertNoMoney" }) {
 			GameObject popup = Inactive(alert, contents);
 			Button("ButtonNo", popup, managerObject, "OnPressButtonToNo");
 			Set(m, "m" + alert, popup);
 		}
 
-		GameObject[] bars = TrainingBars(contents, faceObject, m);
-		Set(face, "mGroupUnitAttributeList", bars[1].transform.Find("GUIUnitList").gameObject);
-		Set(face, "mGroupEquipAttributeList", bars[1].transform.Find("GUIEquipList").gameObject);
+		GameObject[] bars = TrainingBars(contents, face, m);
 		ListPanels(contents, face, m);
 
 		GameObject anim = Obj("LimitBreakAnimationManager", contents);
@@ -101,9 +92,7 @@ public static partial class Scenes
 		Set(m, "mInterfaceMenusUnitSell", faceObject);
 		Obj("InputManager", contents).AddComponent<InputManager>();
 
-		GameObject[] bars = TrainingBars(contents, faceObject, m, "LabelUnitCountText", "LabelCost", "LabelSellAttension");
-		Set(face, "mGroupUnitAttributeList", bars[1].transform.Find("GUIUnitList").gameObject);
-		Set(face, "mGroupEquipAttributeList", bars[1].transform.Find("GUIEquipList").gameObject);
+		GameObject[] bars = TrainingBars(contents, face, m, "LabelUnitCountText", "LabelCost", "LabelSellAttension");
 		GameObject sell = Inactive("GUISell", bars[0]);
 		Set(m, "mSpriteButtonUnit", SpriteButton("SpriteButtonUnit", sell, faceObject, "OnClickUnit"));
 		Set(m, "mSpriteButtonEquip", SpriteButton("SpriteButtonEquip", sell, faceObject, "OnClickEquip"));
@@ -150,8 +139,8 @@ public static partial class Scenes
 
 	// The training's or limit break's page (name): the unit and equipment buttons on its
 	// background, the slots, the explanation, the base's title and numbers (name, level, cost, HP,
-	// ATK, experience and its bar) and what the materials give (LabelPreResultParams, labels added
-	// by the caller).
+	// ATK, experience and its bar), what the materials give (LabelPreResultParams, labels added
+	// by the caller) and the button that posts.
 	static GameObject SlotPanel(string name, GameObject contents, GameObject face, object manager, bool withBase)
 	{
 		GameObject panel = Obj(name, contents);
@@ -168,27 +157,32 @@ public static partial class Scenes
 		Labels(target, "LabelUnitName", "LabelUnitLevel", "LabelUnitCost", "LabelUnitHp", "LabelUnitAtk", "LabelUnitExp");
 		Set(manager, "mLabelTargetParams", target);
 		Set(manager, "mLabelPreResultParams", Obj("LabelPreResultParams", panel));
+		GameObject power = SpriteButton("SpriteButtonTraining", panel, face, "OnClickPowerUp");
+		power.AddComponent<BoxCollider>();
+		Set(manager, "mSpriteButtonTraining", power);
 		Set(manager, "mPanelTraining", panel);
 		return panel;
 	}
 
-	// The bars (ContentsLeft/GUIPanel/Top and Bottom) with the unit screens' sorts and filters, the
-	// title bar (a tap goes back), and under each list's filters the labels given and its OK (the
-	// picks taken to the page), greyed by the code until something is picked.
-	static GameObject[] TrainingBars(GameObject contents, GameObject face, object manager, params string[] labels)
+	// The bars (ContentsLeft/GUIPanel/Top and Bottom) with the unit screens' sorts and filters (the
+	// filters' groups set in face's fields), the title bar (a tap goes back), and under each list's
+	// filters the labels given and its OK (the picks taken to the page), greyed by the code until
+	// something is picked.
+	static GameObject[] TrainingBars(GameObject contents, MonoBehaviour face, object manager, params string[] labels)
 	{
 		GameObject gui = Obj("GUIPanel", Obj("ContentsLeft", contents.transform.parent.gameObject));
-		GameObject[] bars = ListBars(gui, face, manager);
+		GameObject[] bars = ListBars(gui, face.gameObject, manager);
 		bars[0].name = "Top";
 		bars[1].name = "Bottom";
 		UIButtonMessage title = bars[0].transform.Find("Titlebar").gameObject.AddComponent<UIButtonMessage>();
-		title.target = face;
+		title.target = face.gameObject;
 		title.functionName = "OnClickTitleBar";
-		if (labels.Length > 0) {
-			foreach (string kind in new string[] { "GUIUnitList", "GUIEquipList" }) {
-				GameObject list = bars[1].transform.Find(kind).gameObject;
+		foreach (string kind in new string[] { "Unit", "Equip" }) {
+			GameObject list = bars[1].transform.Find("GUI" + kind + "List").gameObject;
+			Set(face, "mGroup" + kind + "AttributeList", list);
+			if (labels.Length > 0) {
 				Labels(list, labels);
-				SpriteButton("SpriteButtonOK", list, face, "OnClickSozaiOK").AddComponent<BoxCollider>();
+				SpriteButton("SpriteButtonOK", list, face.gameObject, "OnClickSozaiOK").AddComponent<BoxCollider>();
 			}
 		}
 		return bars;
