@@ -891,19 +891,12 @@ namespace ServerStandIn
 			if (L(Member["money"]) < price) return new Answer(equip ? "0902" : "0502");
 			Member["money"] = L(Member["money"]) - price;
 			Answer a = new Answer();
-			a["up_status"] = Grow(b, gain, equip);
+			Grow(a, b, gain, equip);
 			foreach (long id in ids) {
 				table.Remove(id);
 				a.Delete(table, id);
 			}
-			a.Row(table, b);
 			a.Row(Player.Members, Member);
-			if (!equip) {
-				foreach (Dictionary<string, object> d in Player.Decks.All()) {
-					Player.Total(d);
-					a.Row(Player.Decks, d);
-				}
-			}
 			return a;
 		}
 
@@ -914,8 +907,8 @@ namespace ServerStandIn
 			return (long)(equip ? exp * 3f : exp);
 		}
 
-		/// <summary>The base takes gain exp: its level as the level master says (up to its max_lv), hp and atk evenly from their default to their max over the master's levels; the growth (up_status) is returned.</summary>
-		Dictionary<string, object> Grow(Dictionary<string, object> b, long gain, bool equip)
+		/// <summary>The base takes gain exp: its level as the level master says (up to its max_lv), hp and atk evenly from their default to their max over the master's levels; the answer has the growth (up_status, also returned), the base and the parties' totals.</summary>
+		Dictionary<string, object> Grow(Answer a, Dictionary<string, object> b, long gain, bool equip)
 		{
 			Dictionary<string, string> m = equip ? Master.Find("m_equips", L(b["m_equip_id"])) : Master.Find("m_units", L(b["m_unit_id"]));
 			long lv0 = L(b["lv"]), hp0 = L(b["hp"]), atk0 = L(b["atk"]);
@@ -936,6 +929,14 @@ namespace ServerStandIn
 			up["atk"] = L(b["atk"]) - atk0;
 			up["skill_lv"] = 0;
 			up["great_flg"] = false;
+			a["up_status"] = up;
+			a.Row(equip ? Player.Equips : Player.Units, b);
+			if (!equip) {
+				foreach (Dictionary<string, object> d in Player.Decks.All()) {
+					Player.Total(d);
+					a.Row(Player.Decks, d);
+				}
+			}
 			return up;
 		}
 

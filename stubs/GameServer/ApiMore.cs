@@ -586,15 +586,12 @@ namespace ServerStandIn
 			long maxLv0 = L(b["max_lv"]);
 			b["limit_count"] = L(b["limit_count"]) + 1;
 			b["max_lv"] = Master.Int(m, "max_lv_min") + (Master.Int(m, "max_lv_max") - Master.Int(m, "max_lv_min")) * L(b["limit_count"]) / 3;
-			Dictionary<string, object> up = Grow(b, gain, equip);
-			up["max_lv"] = L(b["max_lv"]) - maxLv0;
 			Answer a = new Answer();
+			Grow(a, b, gain, equip)["max_lv"] = L(b["max_lv"]) - maxLv0;
 			foreach (long id in ids) {
 				table.Remove(id);
 				a.Delete(table, id);
 			}
-			a["up_status"] = up;
-			a.Row(table, b);
 			a.Row(Player.Members, Member);
 			return a;
 		}
