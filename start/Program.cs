@@ -7,7 +7,8 @@
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
 //   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
 //   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
-//                 as the pointer moves, then OnPress(false) where it ends
+//                 as the pointer moves, then OnPress(false) where it ends; with an interface
+//                 camera (UICamera) in the scene the pointer starts over the object, as it sees it
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -37,10 +38,7 @@ public static class Program
 		Host.StreamingAssetsPath = Path.GetFullPath("StreamingAssets");
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Host.GameServer = string.IsNullOrEmpty(server) ? "127.0.0.1:8780" : server;
-		Host.Log = line => {
-			logLines++;
-			Console.WriteLine(line);
-		};
+		Host.Log = Log;
 
 		Console.WriteLine("[start] data " + data + ", streaming assets " + Host.StreamingAssetsPath + ", game server " + Host.GameServer);
 		StartServer(Host.GameServer, Path.Combine(data, "server-state.json"));
@@ -62,6 +60,13 @@ public static class Program
 			StopServer();
 		}
 		return 0;
+	}
+
+	// The game's log: printed, and counted as something new (Rest).
+	public static void Log(string line)
+	{
+		logLines++;
+		Console.WriteLine(line);
 	}
 
 	public static void Touch(string line)
@@ -88,9 +93,20 @@ public static class Program
 			return;
 		}
 		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
-		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Vector3 end = middle;
-		Input.SetMouse(middle, true);
+		Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		if (drag >= 0) {
+			// NGUI's camera hands the dragged object itself and the touch's position (a card of the
+			// battle follows them).
+			UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
+			UICamera.currentCamera = ui != null ? ui.GetComponent<Camera>() : null;
+			if (UICamera.currentCamera != null) {
+				start = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
+				start.z = 0f;
+			}
+		}
+		Vector3 end = start;
+		Input.SetMouse(start, true);
+		UICamera.lastTouchPosition = start;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
 		if (drag >= 0) {
@@ -99,6 +115,7 @@ public static class Program
 			for (int i = 0; i < DragSteps; i++) {
 				end = new Vector3(end.x + delta.x, end.y + delta.y, 0f);
 				Input.SetMouse(end, true);
+				UICamera.lastTouchPosition = end;
 				go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
 				Step();
 			}
@@ -116,8 +133,8 @@ public static class Program
 		}
 	}
 
-	// Steps frames until RestFrames pass with nothing new.
-	static void Rest()
+	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).
+	public static void Rest()
 	{
 		long last = Signature();
 		int quiet = 0;

@@ -244,12 +244,6 @@ public static partial class Scenes
 		return go;
 	}
 
-	// The battle (Dungeon) is built by its own issue; until then its scene is empty, so that the
-	// switch into it is seen.
-	static void Dungeon()
-	{
-	}
-
 	// ---- the first tutorial (FirstTutorial), on the screen that plays it -------------------------
 
 	// FirstTutorial and its table of clips (eANIM order), each named by its number when the code

@@ -56,12 +56,12 @@ public class BooksTests : StartWorld
 	{
 		OpenTheBook();
 
-		// Every master unit by book number, sixteen a page; only the leader, got, shows its stars
-		// and carries its id.
+		// Every master unit by book number, sixteen a page; only the units got (the leader and the
+		// starter units 1 to 3) show their stars and carry their ids.
 		Assert.Equal(new[] { "No.1", "No.2", "No.3", "No.96", "No.175", "No.176" }, Numbers().GetRange(0, 6));
 		Assert.Equal(16, Numbers().Count);
-		Assert.Equal(0, Stars(Book + "PanelList/ListItem01"));
-		Assert.Equal(0, UnitUtil.GetUnitId(GameObject.Find(Book + "PanelList/ListItem01")));
+		Assert.Equal(0, Stars(Book + "PanelList/ListItem04"));
+		Assert.Equal(0, UnitUtil.GetUnitId(GameObject.Find(Book + "PanelList/ListItem04")));
 		Assert.Equal(3, Stars(Book + "PanelList/ListItem05"));
 		Assert.Equal(175, UnitUtil.GetUnitId(GameObject.Find(Book + "PanelList/ListItem05")));
 
@@ -69,15 +69,15 @@ public class BooksTests : StartWorld
 		Tap(Book + "Tabs/ButtonSort03");
 		Assert.Equal(new[] { "No.10005", "No.10010", "No.178", "No.10004" }, Numbers().GetRange(0, 4));
 		Tap(Book + "Tabs/ButtonSortLast");
-		Assert.Equal(new[] { "No.175", "No.1", "No.2" }, Numbers().GetRange(0, 3));
+		Assert.Equal(new[] { "No.1", "No.2", "No.3", "No.175", "No.96" }, Numbers().GetRange(0, 5));
 		Tap(Book + "Tabs/ButtonAttributeWind");
 		Assert.Equal(new[] { "No.3", "No.10002", "No.10007" }, Numbers());
 		Tap(Book + "Tabs/ButtonAttributeAll");
 
 		// A unit not got opens nothing; the got one opens its detail, and back shows the list.
-		Tap(Book + "PanelList/ListItem02");
+		Tap(Book + "PanelList/ListItem05");
 		Assert.Null(GameObject.Find(Book + "PanelDetail"));
-		Tap(Book + "PanelList/ListItem01");
+		Tap(Book + "PanelList/ListItem04");
 		Assert.Null(GameObject.Find(Book + "PanelList"));
 		Assert.Equal("ホムラ", Text(Book + "PanelDetail/Info/LabelName"));
 		Assert.Equal("420", Text(Book + "PanelDetail/Info/LabelAtk"));

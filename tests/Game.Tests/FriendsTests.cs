@@ -80,9 +80,10 @@ public class FriendsTests : StartWorld
 		Assert.Equal("0/50", Text("/Friend/FriendAccept/LabelCount"));
 		Tap("/Friend/FriendAccept/ButtonBack");
 
-		// Two friends, by registration then id, by level up, then down.
+		// Two friends of the level's room (level 3, after the first battle), by registration then
+		// id, by level up, then down.
 		Tap("/Friend/Bottom/ButtonFriendList");
-		Assert.Equal("2/11", Text("/Friend/FriendList/LabelCount"));
+		Assert.Equal("2/13", Text("/Friend/FriendList/LabelCount"));
 		Assert.Equal(new[] { "ココ", "ミナ" }, Rows());
 		Tap("/Friend/FriendList/ButtonSortType");
 		Assert.Equal("selection_lv_btn", GameObject.Find("/Friend/FriendList/ButtonSortType").GetComponent<UISprite>().spriteName);
@@ -111,7 +112,7 @@ public class FriendsTests : StartWorld
 		Assert.Equal("このユーザーをフレンドから外しました", Text("/Friend/FriendListNormal/Sprite_PopupBG/LabelFixText"));
 		Tap("/Friend/FriendListNormal/Sprite_PopupBG/Sprite_ButtonOk");
 		Assert.Empty(Rows());
-		Assert.Equal("0/11", Text("/Friend/FriendList/LabelCount"));
+		Assert.Equal("0/13", Text("/Friend/FriendList/LabelCount"));
 		Assert.Equal(0, Count("SELECT COUNT(*) FROM t_member_friends"));
 	}
 
