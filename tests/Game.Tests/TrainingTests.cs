@@ -10,10 +10,11 @@ public class TrainingTests : StartWorld
 	const string Sell = "UnitSell/Contents/";
 	const string Money = "UI Root/GUIPanel/Header/LabelMoney";
 
-	// A player at home with 3000 G, past the unit tutorial, who holds besides the leader ホムラ
-	// (fire, rare 3, ATK 110, id 6, alone in party 1) and the starter's sword (equipment 2) what the
-	// server gives before the leader is confirmed (the leader's answers carry it into the local
-	// tables): 1 ゴブリン (fire, rare 1, ATK 30), 2 プチスライム (earth, rare 1), 3 ウンディーネ
+	// A player at home with 3000 G at level 3, past the unit tutorial, who holds besides the party 1
+	// (the leader ホムラ, fire, rare 3, ATK 110, id 6, and the starters 7 to 10: プチスライム, ゴブリン,
+	// プチスライム, ウンディーネ) and the starter's sword what the server gives before the leader is
+	// confirmed (the leader's answers carry it into the local tables): 1 ゴブリン (fire, rare 1,
+	// ATK 30), 2 プチスライム (earth, rare 1), 3 ウンディーネ
 	// (water, rare 2, ATK 60, locked), 4 ココ (earth, rare 3, cost 8, ATK 100), 5 火の精霊石 (the
 	// fire material of a rare 1 or 2 unit's limit break); equipment 1 and 2 鍛冶の鉄塊 (cost 1, the
 	// material of a rare 1 equipment's), 3 the sword (cost 2).
@@ -67,32 +68,36 @@ public class TrainingTests : StartWorld
 		Assert.Equal("ホムラ", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitName"));
 		Assert.Equal("0/100", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitExp"));
 
-		// A material: the locked ウンディーネ is not picked, ココ is, numbered 1; its cost and exp.
+		// A material: the locked ウンディーネ (the water units, ATK low first) is not picked, ココ
+		// (the earth units, ATK high first) is, numbered 1; its cost and exp.
+		string order = "UnitTraining/ContentsLeft/GUIPanel/Top/GUIUnitList/SpriteHightRow";
 		Fade(Training + "PanelTraining/Units/DungeonSelect_UnitInfo01", Training);
+		Tap(order);
 		Tap(filters + "SpriteAttribute_water");
 		Tap(list);
 		Assert.False(Shown(list + "/LabelNumber"));
+		Tap(order);
 		Tap(filters + "SpriteAttribute_earth");
 		Tap(list);
 		Assert.Equal("1", Text(list + "/LabelNumber"));
 		Assert.Equal("100", Text(filters + "LabelCost"));
 		Fade(filters + "SpriteButtonOK", Training);
-		Assert.Equal("563", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingExp"));
+		Assert.Equal("585", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingExp"));
 		Assert.Equal("100 G", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingMoney"));
 
 		// The training: the server takes the material and the money, the base has the exp and the
 		// levels it makes; the effect plays out to the result.
 		Tap(Training + "PanelTraining/SpriteButtonTraining");
 		StepUntil(() => Count("SELECT COUNT(*) FROM t_member_units WHERE id = 4") == 0, 120);
-		Assert.Equal(563L, Count("SELECT exp FROM t_member_units WHERE id = 6"));
+		Assert.Equal(585L, Count("SELECT exp FROM t_member_units WHERE id = 6"));
 		Assert.Equal(4L, Count("SELECT lv FROM t_member_units WHERE id = 6"));
 		Assert.Equal(2900L, Count("SELECT money FROM t_members"));
 		StepUntil(() => Shown(Training + "PanelResult"), 900);
 		Assert.Equal("2,900", Text(Money));
 		Assert.Equal("1", Text(Training + "PanelResult/Footer/LabelLevel"));
 		Assert.Equal("4", Text(Training + "PanelResult/Footer/LabelLevelPost"));
-		Assert.Equal("113/250", Text(Training + "PanelResult/Footer/LabelExp"));
-		Assert.Equal(80, GameObject.Find(Training + "PanelResult/Footer/SpriteUnitExpGage2").GetComponent<UIWidget>().width);
+		Assert.Equal("135/250", Text(Training + "PanelResult/Footer/LabelExp"));
+		Assert.Equal(96, GameObject.Find(Training + "PanelResult/Footer/SpriteUnitExpGage2").GetComponent<UIWidget>().width);
 		Tap(Training + "PanelResult/ButtonOK");
 		Assert.Equal("4/30", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitLevel"));
 	}
@@ -157,7 +162,7 @@ public class TrainingTests : StartWorld
 		Fade(bottom + "SpriteButtonOK", Sell);
 		Assert.Equal("160", Text(Sell + "PanelSell/PageText/Result/LabelSellGold"));
 
-		// The sale: the row goes, the money comes, the list is read again.
+		// The sale: the row goes, the money comes, the list is read again (the party's ゴブリン first).
 		Tap(Sell + "PanelSell/SpriteButtonSell");
 		StepUntil(() => Shown(Sell + "PanelSell/PopUp"), 120);
 		Assert.Equal("160Gで売却しました", Text(Sell + "PanelSell/PopUp/LabelText2"));
@@ -166,8 +171,8 @@ public class TrainingTests : StartWorld
 		Assert.Equal("3,160", Text(Money));
 		Tap(Sell + "PanelSell/PopUp/ButtonOK");
 		Fade(Sell + "PanelSell/Units/DungeonSelect_UnitInfo01", Sell);
-		Assert.Equal(5, UnitUtil.GetUnitId(GameObject.Find(list)));
-		Assert.Equal("5/100", Text(bottom + "LabelUnitCountText"));
+		Assert.Equal(8, UnitUtil.GetUnitId(GameObject.Find(list)));
+		Assert.Equal("9/100", Text(bottom + "LabelUnitCountText"));
 	}
 
 	// ---- equipment -------------------------------------------------------------------------------
@@ -189,10 +194,10 @@ public class TrainingTests : StartWorld
 		Tap("UnitTraining/" + order);
 		Tap(Training + list);
 		Fade("UnitTraining/ContentsLeft/GUIPanel/Bottom/GUIEquipList/SpriteButtonOK", Training);
-		Assert.Equal("159", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingExp"));
+		Assert.Equal("165", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingExp"));
 		Tap(Training + "PanelTraining/SpriteButtonTraining");
 		StepUntil(() => Count("SELECT COUNT(*) FROM t_member_equips WHERE id = 1") == 0, 120);
-		Assert.Equal(159L, Count("SELECT exp FROM t_member_equips WHERE id = 3"));
+		Assert.Equal(165L, Count("SELECT exp FROM t_member_equips WHERE id = 3"));
 		Assert.Equal(2L, Count("SELECT lv FROM t_member_equips WHERE id = 3"));
 		StepUntil(() => Shown(Training + "PanelResult"), 900);
 		Tap(Training + "PanelResult/ButtonOK");
