@@ -83,7 +83,6 @@ namespace ServerStandIn
 			case "formation/exec_select_main": return Formation(form);
 			case "info/get_info": return GetInfo(form);
 			case "info/detail": return InfoDetail(form);
-			case "request/index": return RequestIndex(form);
 			case "item/act_recovery": return ActRecovery(form);
 			}
 			Answer more = CallMore(name, form);
@@ -244,7 +243,7 @@ namespace ServerStandIn
 			a["total_overkill_ranking"] = RankOf("total_overkill");
 			a["stamp_bonus_count"] = 0;
 			a["login_count"] = loginBonus;
-			a["request_count"] = 0;
+			a["request_count"] = RaidRecruits();
 			a["popup"] = new List<object>();
 			a["popup_flg"] = 1;
 			a.Row(Player.Members, Member);
@@ -274,14 +273,6 @@ namespace ServerStandIn
 			Answer a = new Answer();
 			a["name"] = name;
 			a.Row(Player.Members, Member);
-			return a;
-		}
-
-		Answer RequestIndex(NameValueCollection form)
-		{
-			Answer a = new Answer();
-			a["request_count"] = 0;
-			a["boost_time_second"] = 0;
 			return a;
 		}
 

@@ -54,13 +54,13 @@ namespace ServerStandIn
 			case "limit_break/exec": return LimitBreak(form, false);
 			case "equip_limit_break/exec": return LimitBreak(form, true);
 			case "message/send": return IsNg(form["message"]) ? new Answer("4401") : new Answer();
-			case "request/rank_list": return RequestList(form);
 			case "days/day_dungeon/start": return new Answer("0219");		// it is not open
 			case "events/dekirumon_dungeon/start": return DungeonStart(form, Dekirumon);
 			case "events/dekirumon_dungeon/clear": return DekirumonClear(form);
 			case "events/dekirumon_ranking/index": return DekirumonRanking(form);
 			case "kakusei/index": return KakuseiIndex(form);
 			case "kakusei/exec": return KakuseiExec(form);
+			case string raid when RaidEvent(raid, out _) >= 0: return Raid(raid, form);
 			}
 			return null;
 		}
@@ -593,13 +593,6 @@ namespace ServerStandIn
 			a["up_status"] = up;
 			a.Row(table, b);
 			a.Row(Player.Members, Member);
-			return a;
-		}
-
-		Answer RequestList(NameValueCollection form)
-		{
-			Answer a = new Answer();
-			a["requests"] = new List<object>();
 			return a;
 		}
 	}

@@ -54,7 +54,7 @@ namespace ServerStandIn
 		/// <summary>
 		/// The art bundles of this content, by the names the game looks them up with in t_member_downloads
 		/// (SOCAssetBundleManager and SUJAtlasCacheManager.GetAssetBundleName): the UI atlases, and the
-		/// pictures of each unit, equipment, monster, dungeon, campaign and gacha of the master data.
+		/// pictures of each unit, equipment, monster, dungeon, raid boss, campaign and gacha of the master data.
 		/// The server serves them as empty files (art is a blank placeholder).
 		/// </summary>
 		public List<string> ArtBundles()
@@ -73,6 +73,13 @@ namespace ServerStandIn
 			}
 			foreach (Dictionary<string, string> r in Rows("m_monsters")) names.Add(string.Format("Monster/ms{0:D4}", Int(r, "id")));
 			foreach (Dictionary<string, string> r in Rows("m_dungeons")) names.Add(string.Format("DungeonBG/bg{0:D4}", Int(r, "id")));
+			// A raid boss of each request event: its quest icon (ten to an atlas) and its picture.
+			foreach (string table in new string[] { "m_request_bosses", "m_e_gorgeous_request_bosses", "m_e_quest_2_request_bosses" }) {
+				foreach (Dictionary<string, string> r in Rows(table)) {
+					names.Add(string.Format("QuestIcon/qi{0:D4}", Int(r, "id") / 10));
+					names.Add(string.Format("GuildBoss/gb{0:D4}", Int(r, "id")));
+				}
+			}
 			foreach (Dictionary<string, string> r in Rows("m_campaigns")) {
 				names.Add(string.Format("CampaignBanner/cb{0:D4}", Int(r, "id")));
 				// An event gacha's banners (ScrollManager) are looked up by the campaign's id.

@@ -52,6 +52,30 @@ namespace ServerStandIn
 		public long NextKey() { long max = 0; foreach (long k in m_rows.Keys) max = Math.Max(max, k); return max + 1; }
 	}
 
+	/// <summary>
+	/// The raid (request) tables of one request event, named with its infix ("", "e_gorgeous_", "e_quest_2_")
+	/// as the game's tables and form keys are: the request under way (at most one), its helpers, the requests cleared.
+	/// </summary>
+	public sealed class RaidTables
+	{
+		const string Person = "t_member_id,comment,damage,hp,max_hp,die_date,name,lv,rank,total_power,unread_bbs,leader_m_unit_id,leader_m_equip_id,leader_killer_flg";
+		public readonly string Infix;
+		public readonly Table Requests, Coops, Clears;
+
+		public RaidTables(string infix)
+		{
+			Infix = infix;
+			Requests = new Table("t_member_" + infix + "requests", "id," + MasterKey + ",request_end_time,join_status,status," + Person, "comment,name");
+			Coops = new Table("t_member_" + infix + "request_coops", "id,t_member_" + infix + "request_id," + Person, "comment,name");
+			Clears = new Table("t_member_" + infix + "request_clears", "id," + MasterKey, "");
+		}
+
+		/// <summary>The key of a request of the master (m_request_id, m_e_gorgeous_request_id, ...).</summary>
+		public string MasterKey { get { return "m_" + Infix + "request_id"; } }
+		/// <summary>The key of a request under way (t_request_id, t_e_gorgeous_request_id, ...).</summary>
+		public string Key { get { return "t_" + Infix + "request_id"; } }
+	}
+
 	public sealed class Player
 	{
 		public readonly Master Master;
@@ -98,13 +122,23 @@ namespace ServerStandIn
 		/// <summary>Small values kept for one endpoint each: the day of the daily missions and their flags, used pins, invite, age, ...</summary>
 		public readonly Dictionary<string, object> Misc = new Dictionary<string, object>();
 		public readonly List<object> Orders = new List<object>();
+		/// <summary>The raid tables of each request event, by Dungeon.EVENT: 0 the normal requests, 1 gorgeous, 3 quest_2.</summary>
+		public readonly Dictionary<long, RaidTables> Raids = new Dictionary<long, RaidTables> {
+			{ 0, new RaidTables("") }, { 1, new RaidTables("e_gorgeous_") }, { 3, new RaidTables("e_quest_2_") } };
 
 		public Player(Master master)
 		{
 			Master = master;
 		}
 
-		Table[] Tables { get { return new Table[] { Members, Units, Equips, Decks, Battles, Stages, EventStages, Missions, Friends, Crystals, Logins, UnitBooks, EquipBooks, Boosts }; } }
+		Table[] Tables
+		{
+			get {
+				List<Table> tables = new List<Table> { Members, Units, Equips, Decks, Battles, Stages, EventStages, Missions, Friends, Crystals, Logins, UnitBooks, EquipBooks, Boosts };
+				foreach (RaidTables raid in Raids.Values) tables.AddRange(new Table[] { raid.Requests, raid.Coops, raid.Clears });
+				return tables.ToArray();
+			}
+		}
 
 		/// <summary>The whole state as JSON text (GameServer keeps it in a file when given one).</summary>
 		public string Save()
