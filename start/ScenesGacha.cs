@@ -132,7 +132,7 @@ public static partial class Scenes
 		GameObject web = NewsView(contents);
 		Set(face, "WebViewPrefab", web);
 
-		Set(manager, "m_Tutorial", GachaTutorial(panelTutorial));
+		Set(manager, "m_Tutorial", NaviTutorial(panelTutorial, "EndGachaTutorial", "Tutorial/Gacha"));
 		Set(manager, "mObjectPopUpAlert", alert);
 		Set(manager, "mObjectPopUpConfirm", confirm);
 		Set(manager, "mObjectEffectManager", effectObject);
@@ -148,14 +148,14 @@ public static partial class Scenes
 		Set(manager, "SpriteFriendInvite", invite);
 	}
 
-	// The gacha tutorial: the navigator's lines, a tap on the background for the next; after the
-	// last the panel fades out (TweenColorAll) and its end records the tutorial. The lines' text
-	// file is a blank asset.
-	static GameObject GachaTutorial(GameObject panel)
+	// A tutorial of the navigators (the gacha's, the quest's): their lines, a tap on the background
+	// for the next; after the last the panel fades out (TweenColorAll) and its end (EndGachaTutorial,
+	// EndQuestTutorial) records the tutorial. The lines' text file is a blank asset.
+	static GameObject NaviTutorial(GameObject panel, string end, string text)
 	{
 		GameObject go = Inactive("Tutorial", panel);
 		TutorialManager tutorial = go.AddComponent<TutorialManager>();
-		Tween<TweenColorAll>(go).onFinished.Add(new EventDelegate(tutorial, "EndGachaTutorial"));
+		Tween<TweenColorAll>(go).onFinished.Add(new EventDelegate(tutorial, end));
 		Button("BG", go, go, "onPressBG");
 		foreach (string navi in new string[] { "m_NaviBack", "m_NaviFront", "m_TutoNaviBack", "m_TutoNaviFront" }) {
 			GameObject sprite = Sprite(navi.Substring(2), go);
@@ -170,7 +170,7 @@ public static partial class Scenes
 		Set(tutorial, "m_bSpeaker", new bool[] { false, true, true });
 		Set(tutorial, "m_NaviPattern", new int[] { 1, 2, 2 });
 		Set(tutorial, "m_TutoNaviPattern", new int[] { 1, 1, 3 });
-		Set(tutorial, "textAsset", Resources.Load<TextAsset>("Tutorial/Gacha"));
+		Set(tutorial, "textAsset", Resources.Load<TextAsset>(text));
 		return go;
 	}
 
