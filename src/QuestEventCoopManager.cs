@@ -43,6 +43,8 @@ public class QuestEventCoopManager : MonoBehaviour {
 
 	//ランキングの情報をサーバーに要求する処理
 	public void RequestRanklist(int rank){
+		// InterFaceQuest asks for the first list as it shows the page, before Start reads the event.
+		eventId = PlayerPrefs.GetInt("Dungeon.EventId");
 		//自分のid(person_id)を送る
 		Hashtable data = new Hashtable();
 		// The server identifies the player by person_id and the rank to list as a string.

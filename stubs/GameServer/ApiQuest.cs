@@ -24,11 +24,8 @@ namespace ServerStandIn
 		/// <summary>The request event of an endpoint (0 request/..., 1 events/gorgeous_..., 3 events/quest_2_...), -1 for another; path is the name without the event's prefix.</summary>
 		static long RaidEvent(string name, out string path)
 		{
-			path = name;
-			long e = 0;
-			if (name.StartsWith("events/gorgeous_")) e = 1;
-			else if (name.StartsWith("events/quest_2_")) e = 3;
-			if (e != 0) path = name.Substring(name.IndexOf('_') + 1);
+			long e = name.StartsWith("events/gorgeous_") ? 1 : name.StartsWith("events/quest_2_") ? 3 : 0;
+			path = e == 0 ? name : name.Substring((e == 1 ? "events/gorgeous_" : "events/quest_2_").Length);
 			return path.StartsWith("request/") || path.StartsWith("request_battle/") ? e : -1;
 		}
 

@@ -128,13 +128,21 @@ public class QuestTests : StartWorld
 		Assert.Null(GameObject.Find(Quest + "CampaignListPanel"));
 		// The navigator's line (hidden while friends recruit) tells of the event.
 		Assert.StartsWith("[FF0000]『討伐イベント：海賊の襲来』", GameObject.Find(Top + "Top").transform.Find("LabelCharacterComment").GetComponent<UILabel>().text);
+
+		// The event's co-op list, its first call too, comes from the event's URL.
+		List<string> calls = ServerCalls();
+		Tap(Top + "Bottom/ButtonCoop");
+		Assert.Equal(2, calls.FindAll(line => line.StartsWith("POST events/gorgeous_request/rank_list")).Count);
+		Assert.DoesNotContain(calls, line => line.StartsWith("POST request/rank_list"));
+		Assert.Equal("ココ", Text(Quest + "EventCoopPage/Top/Scroll/ScrollPanel/Base/Scroll View/0/Detail/QuestDetail/Label_Recipient"));
+		Tap(Quest + "TitleBar");
+
 		Tap(Top + "Bottom/ButtonReceive");
 		string rows = Quest + "EventReceivePage/Top/Scroll/ScrollPanel/Base/Scroll View/";
 		string popup = Quest + "EventReceivePage/PopupPanel/OptionPopUP/";
 		Assert.Equal("海賊王の挑戦", Text(rows + "2/Detail/QuestDetail/Label_Title"));
 
 		// The event's rank error (3203) is the normal one's (1503) to the screen.
-		List<string> calls = ServerCalls();
 		Tap(rows + "2/Detail/QuestDetail/Sprite_ButtonReceive");
 		Tap(popup + "ButtonOk");
 		Assert.Contains(calls, line => line.StartsWith("POST events/gorgeous_request/receive") && line.Contains("m_e_gorgeous_request_id=3") && line.EndsWith("-> 3203"));
