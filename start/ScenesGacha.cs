@@ -132,7 +132,7 @@ public static partial class Scenes
 		GameObject web = NewsView(contents);
 		Set(face, "WebViewPrefab", web);
 
-		Set(manager, "m_Tutorial", NaviTutorial(panelTutorial, "EndGachaTutorial", "Tutorial/Gacha"));
+		Set(manager, "m_Tutorial", Tutorial(panelTutorial, "EndGachaTutorial", "Tutorial/Gacha"));
 		Set(manager, "mObjectPopUpAlert", alert);
 		Set(manager, "mObjectPopUpConfirm", confirm);
 		Set(manager, "mObjectEffectManager", effectObject);
@@ -148,10 +148,11 @@ public static partial class Scenes
 		Set(manager, "SpriteFriendInvite", invite);
 	}
 
-	// A tutorial of the navigators (the gacha's, the quest's): their lines, a tap on the background
-	// for the next; after the last the panel fades out (TweenColorAll) and its end (EndGachaTutorial,
-	// EndQuestTutorial) records the tutorial. The lines' text file is a blank asset.
-	static GameObject NaviTutorial(GameObject panel, string end, string text)
+	// A tutorial (the gacha's, the unit menu's, the quest's): the navigator's lines, a tap on the
+	// background for the next; after the last the panel fades out (TweenColorAll) and its end
+	// (TutorialManager's method end) records the tutorial. The lines' text file (text) is a blank
+	// asset.
+	static GameObject Tutorial(GameObject panel, string end, string text)
 	{
 		GameObject go = Inactive("Tutorial", panel);
 		TutorialManager tutorial = go.AddComponent<TutorialManager>();
@@ -178,15 +179,8 @@ public static partial class Scenes
 	// close button that slides it out.
 	static GameObject UnitDetailPrefab()
 	{
-		GameObject panel = Obj("PanelUnitEquipDetail");
-		Tween<TweenPosition>(panel);
-		GameObject detail = Obj("PanelUnitEquipDetailManager", panel);
-		detail.AddComponent<PanelUnitEquipDetailManager>();
-		GameObject header = Obj("Header", panel);
-		GameObject nameRare = Obj("NameRare", header);
-		Label("LabelUnitName", nameRare);
-		Stars(nameRare);
-		Sprite("SpriteAttribute", header);
+		GameObject panel = DetailPanel<PanelUnitEquipDetailManager>("PanelUnitEquipDetail");
+		GameObject detail = panel.transform.Find("PanelUnitEquipDetailManager").gameObject;
 		GameObject footer = Obj("Footer", panel);
 		GameObject unit = Obj("Unit", footer);
 		Labels(unit, "LabelLevel", "LabelCost", "LabelHp", "LabelAtk", "LabelGenkaiToppa", "LabelSkillName", "LabelSkillExplain", "LabelSkillTurn", "LabelUnitExplain");

@@ -126,7 +126,7 @@ public static partial class Scenes
 		eventButton.SetActive(false);
 
 		Set(manager, "InterFaceQuest", face);
-		Set(manager, "m_Tutorial", NaviTutorial(page, "EndQuestTutorial", "Tutorial/Quest"));
+		Set(manager, "m_Tutorial", Tutorial(page, "EndQuestTutorial", "Tutorial/Quest"));
 		Set(manager, "m_RequestCount", count);
 		Set(manager, "m_LabelCharacterComment", comment);
 		Set(manager, "m_LabelCharacterCommentRequestCount", recruiting);
