@@ -54,7 +54,7 @@ namespace ServerStandIn
 			case "limit_break/exec": return LimitBreak(form, false);
 			case "equip_limit_break/exec": return LimitBreak(form, true);
 			case "message/send": return IsNg(form["message"]) ? new Answer("4401") : new Answer();
-			case "days/day_dungeon/start": return new Answer("0219");		// it is not open
+			case "days/day_dungeon/start": return DungeonStart(form, Day);
 			case "events/dekirumon_dungeon/start": return DungeonStart(form, Dekirumon);
 			case "events/dekirumon_dungeon/clear": return DekirumonClear(form);
 			case "events/dekirumon_ranking/index": return DekirumonRanking(form);
