@@ -6,8 +6,8 @@
 //                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
 //   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
-//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
-//                 as the pointer moves, then OnPress(false) where it ends
+//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true) over it, OnDrag in a
+//                 few steps as the pointer moves, then OnPress(false) where it ends
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -37,10 +37,7 @@ public static class Program
 		Host.StreamingAssetsPath = Path.GetFullPath("StreamingAssets");
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Host.GameServer = string.IsNullOrEmpty(server) ? "127.0.0.1:8780" : server;
-		Host.Log = line => {
-			logLines++;
-			Console.WriteLine(line);
-		};
+		Host.Log = Log;
 
 		Console.WriteLine("[start] data " + data + ", streaming assets " + Host.StreamingAssetsPath + ", game server " + Host.GameServer);
 		StartServer(Host.GameServer, Path.Combine(data, "server-state.json"));
@@ -62,6 +59,13 @@ public static class Program
 			StopServer();
 		}
 		return 0;
+	}
+
+	// The game's log: printed, and counted as something new (Rest).
+	public static void Log(string line)
+	{
+		logLines++;
+		Console.WriteLine(line);
 	}
 
 	public static void Touch(string line)
@@ -88,9 +92,8 @@ public static class Program
 			return;
 		}
 		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
-		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Vector3 end = middle;
-		Input.SetMouse(middle, true);
+		Vector3 end = drag >= 0 ? DragStart(go) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouse(end, true);
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
 		if (drag >= 0) {
@@ -99,6 +102,7 @@ public static class Program
 			for (int i = 0; i < DragSteps; i++) {
 				end = new Vector3(end.x + delta.x, end.y + delta.y, 0f);
 				Input.SetMouse(end, true);
+				UICamera.lastTouchPosition = end;
 				go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
 				Step();
 			}
@@ -116,8 +120,21 @@ public static class Program
 		}
 	}
 
-	// Steps frames until RestFrames pass with nothing new.
-	static void Rest()
+	// A drag starts over the object, as the scene's interface camera (UICamera) sees it (the
+	// screen's middle in a scene without one).
+	static Vector3 DragStart(GameObject go)
+	{
+		UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
+		Camera cam = ui != null ? ui.GetComponent<Camera>() : null;
+		UICamera.currentCamera = cam;
+		Vector3 at = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		at.z = 0f;
+		UICamera.lastTouchPosition = at;
+		return at;
+	}
+
+	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).
+	public static void Rest()
 	{
 		long last = Signature();
 		int quiet = 0;

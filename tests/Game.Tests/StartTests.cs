@@ -88,8 +88,9 @@ public class StartTests : StartWorld
 	{
 		NewPlayerThroughOp(2);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
-		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_units"));
-		Assert.Equal(177L, Count("SELECT m_unit_id FROM t_member_units"));
+		// The leader of the first party, with the starter units.
+		Assert.Equal(177L, Count("SELECT U.m_unit_id FROM t_member_units U, t_member_deck_seconds D WHERE D.id = 1 AND U.id = D.t_unit_id_1"));
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_units WHERE m_unit_id BETWEEN 175 AND 178"));
 	}
 
 	// ---- Title ---------------------------------------------------------------------------------
