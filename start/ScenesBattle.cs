@@ -44,6 +44,7 @@ public static partial class Scenes
 		Set(panMain, "fadeCard", fadeCard);
 		Set(panMain, "fadeBattle", fadeBattle);
 		Set(panMain, "fadeTop", fadeTop);
+		QuestBattleWindows(main);
 		CardResultScene(cardResult);
 		ResultScene(result, main, cardResult, fadeTop);
 
@@ -162,14 +163,6 @@ public static partial class Scenes
 		Tween<TweenScale>(Obj("RecoveryIcon", heal));
 		Set(heal.GetComponent<Heal>(), "effectList", new GameObject[] { Effect("HealEffect", 0.5f), Effect("RecoverIcon", 0.3f) });
 
-		// The quest battle's windows (a co-op quest's, not served): there, empty.
-		GameObject member = Obj("PopupQBMember", main);
-		Obj("PanelBase", member);
-		member.SetActive(false);
-		GameObject log = Obj("PopupQBLog", main);
-		Obj("PanelBase", log);
-		log.SetActive(false);
-
 		Set(battle, "animBossAlert", Prefab(Obj("BossAlertClip")));
 		Set(battle, "prefabSkillIcon", SkillIconPrefab());
 		Set(battle, "prefabUnit", UnitPrefab());
@@ -183,11 +176,6 @@ public static partial class Scenes
 		Set(battle, "panelBg", new Transform[] { bg0.transform, bg1.transform });
 		Set(battle, "panMaxDamage", maxDamage);
 		Set(battle, "fadeCard", fadeCard);
-		foreach (string name in new string[] { "prefabQBWMember", "prefabQBWLog", "prefabQBPMenber", "prefabQBPLog", "prefabQBPUser" }) {
-			Set(battle, name, Prefab(Obj(name)));
-		}
-		Set(battle, "popupQBMember", member);
-		Set(battle, "popupQBLog", log);
 		Set(battle, "popupMission", Inactive("PopupMission", main));
 		Set(battle, "panelLeaderSkill", leaderSkill);
 	}
@@ -378,8 +366,6 @@ public static partial class Scenes
 		shuffleButton.AddComponent<BoxCollider>();
 		Tween<TweenScale>(shuffleButton);
 		Set(GameObject.Find("CardGuide").GetComponent<CardGuide>(), "btnShuffle", shuffleButton);
-		Obj("ccBattleLog", shuffle);
-		Obj("ccBattleUser", shuffle);
 		return shuffle;
 	}
 
@@ -466,10 +452,11 @@ public static partial class Scenes
 		Set(panMain, "prefabShopWindow", Prefab(shopWindow));
 		// menu, attribute, get item, option, surrender, skill detail, message, continue, crystal,
 		// tips, and the quest battle's game over, complete and time over, and the shop.
+		GameObject[] quest = QuestBattlePopups(popups, main);
 		Set(panMain, "popupPanelList", new GameObject[] {
 			Obj("PopupMenu", popups), Obj("PopupAttribute", popups), Obj("PopupGetItem", popups), Obj("PopupOption", popups),
 			surrender, skill, message, continuePopup, crystal, tips,
-			Obj("PopupQBGameOver", popups), Obj("PopupQBComplete", popups), Obj("PopupQBTimeOver", popups), Obj("PopupShopWindow", popups) });
+			quest[0], quest[1], quest[2], Obj("PopupShopWindow", popups) });
 		Set(GameObject.Find("PanelBattle").GetComponent<Battle>(), "popupDetail", detail);
 	}
 
@@ -558,8 +545,8 @@ public static partial class Scenes
 		Set(component, "panelClear", clear);
 		Set(component, "resultEffect", effect);
 		Set(component, "resultWindow", window);
-		Set(component, "prefabQuestClear", Prefab(Obj("QuestClear")));
-		Set(component, "prefabQuestFaile", Prefab(Obj("QuestFaile")));
+		Set(component, "prefabQuestClear", QuestClear());
+		Set(component, "prefabQuestFaile", Prefab(QuestFailure()));
 		Set(component, "prefabMessage", ResultMessage(result));
 		Set(component, "animList", ResultClips());
 		Set(component, "effectList", Effects("ResultEffect", 5, 0.3f));
@@ -660,9 +647,12 @@ public static partial class Scenes
 				Label("FriendMsg" + m, messages);
 			}
 		}
-		// QUEST_INTRO, QUEST_END: a co-op quest's (not served).
-		clips[17] = Obj("QuestIntro");
-		clips[18] = Obj("QuestEnd");
+		// QUEST_INTRO, QUEST_END: a raid request's first clear, with its item.
+		for (int i = 17; i <= 18; i++) {
+			clips[i] = Obj("QuestClear" + i);
+			DungeonClip(Label("LabelMessage", Obj("AllClearLayer", clips[i])).transform.parent.gameObject, 0.5f);
+			Sprite("Quest_Result_Firstclear_" + (i == 17 ? "Intro" : "End") + "_02", clips[i]);
+		}
 		for (int i = 0; i < clips.Length; i++) {
 			Prefab(clips[i]);
 		}

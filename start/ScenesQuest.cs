@@ -499,4 +499,88 @@ public static partial class Scenes
 		Labels(boss, "Label_Title", "Label_GetFame", "Label_Reward");
 		return boss;
 	}
+
+	// ---- the raid battle's parts, in the Dungeon scene (ScenesBattle.cs) --------------------------
+
+	// The raid battle's windows (Battle): before the first fight the members' (popupQBMember: the
+	// request's name, boss, HP and rewards over a window of member rows), during it the situation or
+	// the log (popupQBLog, from the shuffle panel's buttons); a row's leader opens its detail.
+	static void QuestBattleWindows(GameObject main)
+	{
+		Battle battle = main.transform.Find("PanelBattle").GetComponent<Battle>();
+		GameObject shuffle = main.transform.Find("PanelShuffle").gameObject;
+		GameObject member = Inactive("PopupQBMember", main);
+		GameObject memberBase = Obj("PanelBase", member);
+		Labels(memberBase, "TitleHP", "TitleGold", "TitleFame", "TextTitle", "TextHP", "TextGold", "TextFame");
+		Sprite("SpriteBoss", memberBase);
+		GameObject log = Inactive("PopupQBLog", main);
+		Label("LabelTitle", Obj("PanelBase", log));
+		Button("ccBattleLog", shuffle, battle.gameObject, "OnPressToBattleLog");
+		Button("ccBattleUser", shuffle, battle.gameObject, "OnPressToBattleUser");
+		Set(main.transform.Find("../PanelPopup/PanelDetail").GetComponent<Detail>(), "PanelUserDetail", UserDetail());
+
+		// The window: its tabs (the situation, the log), its close, and its rows' list with a bar.
+		GameObject window = Obj("QBWindow");
+		window.AddComponent<QBWindow>();
+		GameObject tabs = Obj("Top", window);
+		foreach (string name in new string[] { "ButtonUser", "ButtonLog" }) {
+			GameObject tab = Sprite(name, tabs);
+			tab.AddComponent<UIEventTrigger>();
+			tab.AddComponent<BoxCollider>();
+		}
+		Obj("ButtonClose", Obj("Under", window)).AddComponent<UIEventTrigger>();
+		GameObject mid = Obj("Mid", window);
+		Sprite("Mid", mid).GetComponent<UISprite>().atlas = Resources.Load<UIAtlas>("Atlases/Quest");
+		Obj("ScrollView", mid).AddComponent<UIPanel>();
+		GameObject bar = Obj("ScrollBar", mid);
+		bar.AddComponent<UIScrollBar>();
+		GameObject barBack = Obj("Background", bar);
+		Sprite("sc_base", barBack);
+		Obj("sc_under", barBack);
+		Sprite("Foreground", bar);
+		Prefab(window);
+
+		Set(battle, "popupQBMember", member);
+		Set(battle, "popupQBLog", log);
+		Set(battle, "prefabQBWMember", window);
+		Set(battle, "prefabQBWLog", window);
+		Set(battle, "prefabQBPMenber", QuestBattleRow<QBPMember>("TitleHP", "TitleAtk", "TitleRank", "TextName", "TextHP", "TextAtk", "TextRank"));
+		Set(battle, "prefabQBPUser", QuestBattleRow<QBPUser>("TitleHP", "TitleAtk", "TitleDmg", "TextName", "TextHP", "TextAtk", "TextDmg"));
+		Set(battle, "prefabQBPLog", QuestBattleRow<QBPLog>("TextName", "TextTime", "TextTitle", "TextMessage"));
+	}
+
+	// A row of the raid battle's windows: the member's leader face (and equipment, but in the log),
+	// each opening its detail, and its labels.
+	static GameObject QuestBattleRow<T>(params string[] labels) where T : MonoBehaviour
+	{
+		GameObject row = Obj(typeof(T).Name);
+		row.AddComponent<T>();
+		Button("SpriteFace", row, row, "onPressUnitIcon").AddComponent<UISprite>();
+		if (typeof(T) != typeof(QBPLog)) {
+			Button("SpriteEquip", row, row, "onPressEquipIcon").AddComponent<UISprite>();
+		}
+		Labels(row, labels);
+		return Prefab(row);
+	}
+
+	// PanelMain's popups of the raid battle (its popupPanelList's 10 to 12): the party fallen (rise
+	// again with a gem, or give up), the boss down (who struck last; OK goes to the result) and the
+	// time over (its clip, then OK goes to the failure's result).
+	static GameObject[] QuestBattlePopups(GameObject popups, GameObject main)
+	{
+		GameObject gameOver = ScalePopup("PopupQBGameOver", popups, "LabelTitle", "LabelMsg1", "LabelMsg2", "LabelMsg3", "LabelCrystal", "LabelTime");
+		Button("ButtonYes", gameOver, main, "OnPressRebornYes");
+		Button("ButtonNo", gameOver, main, "OnPressRebornNo");
+		GameObject complete = ScalePopup("PopupQBComplete", popups, "LabelTitle", "TitleName", "LabelName");
+		Sprite("SpriteFace", complete);
+		Button("ButtonOK", complete, main, "OnPressQBComplete").AddComponent<BoxCollider>();
+		GameObject timeOver = Popup("PopupQBTimeOver", popups);
+		Button("ButtonOK", timeOver, main, "OnPressQBReturn").AddComponent<BoxCollider>();
+		// Its clip (after the battle's time-over check) ends in the popup.
+		GameObject clip = Obj("TimeOver");
+		DungeonClip(clip, 1f);
+		Set(main.GetComponent<PanelMain>(), "animTimeOver", Prefab(clip));
+		return new GameObject[] { gameOver, complete, timeOver };
+	}
 }
+

@@ -49,6 +49,15 @@ public class QuestTests : StartWorld
 		ToQuest();
 	}
 
+	// Each line given as the start gives it, and the start's rest until the game waits.
+	static void Play(params string[] lines)
+	{
+		foreach (string line in lines) {
+			Program.Touch(line);
+			Program.Rest();
+		}
+	}
+
 	static List<string> ServerCalls()
 	{
 		List<string> calls = new List<string>();
@@ -82,16 +91,54 @@ public class QuestTests : StartWorld
 	}
 
 	[Fact]
-	public void ARequestIsReceivedWithItsHelpersAndShownInTheQuest()
+	public void ARequestIsReceivedFoughtAndClearedAndItsClearRecorded()
 	{
 		AtQuest();
+		List<string> log = new List<string>();
+		Host.Log = line => {
+			log.Add(line);
+			Program.Log(line);
+		};
+		List<string> calls = ServerCalls();
 		Tap(Top + "Bottom/ButtonReceive");
 		Assert.Equal("スライムキング討伐", Text(ReceiveRows + "0/Detail/QuestDetail/Label_Title"));
 		ReceiveRow(0);
-		Assert.Equal(1, Count("SELECT m_request_id FROM t_member_requests"));
-		// Everyone may join: the friend and the other player help.
-		Assert.Equal(2, Count("SELECT COUNT(*) FROM t_member_request_coops"));
+		Program.Rest();
+		// The raid battle: its members first (everyone may join: the friend and the other player help).
+		Assert.Equal("Dungeon", Application.loadedLevelName);
+		Assert.Equal(3, GameObject.Find("UI Root/PanelMain/PopupQBMember/QBWindow/Mid/ScrollView").transform.childCount);
+		Play("UI Root/PanelMain/PopupQBMember/QBWindow/Under/ButtonClose", "UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto");
+		// Each attack's answer gives the boss's HP: the master's less the damage posted so far.
+		List<string> attacks = calls.FindAll(line => line.StartsWith("POST request_battle/attack"));
+		List<string> hps = log.FindAll(line => line.StartsWith("BossHP:"));
+		Assert.True(attacks.Count > 1);
+		int hp = 1500;
+		for (int i = 0; i < attacks.Count; i++) {
+			hp -= int.Parse(attacks[i].Substring(attacks[i].IndexOf("damage_enemy=") + 13).Split('&', '}')[0]);
+			Assert.Equal("BossHP:" + hp, hps[i + 1]);
+		}
+		Assert.Equal(0, hp);
+		Assert.Contains(calls, line => line.StartsWith("POST request_battle/clear") && line.EndsWith("-> 0200"));
+		Assert.Equal(1, Count("SELECT m_request_id FROM t_member_request_clears"));
+		Assert.Equal(0, Count("SELECT COUNT(*) FROM t_member_requests"));
+		// The clear's panel, the first clear's item, the other player's friend request declined,
+		// the message; the result goes back to the quest.
+		string result = "UI Root/PanelResult/";
+		Play("UI Root/PanelPopup/PopupTips/ButtonOK");
+		Assert.Equal("10", GameObject.Find(result + "QuestClear/LabelFame").GetComponent<UILabel>().text);
+		Play(result + "QuestClear/ButtonHome", "UI Root/PanelResult", "UI Root/PanelResult", "UI Root/PanelResult",
+			result + "ResultEffect/PARTNER/PartnerLayer/PanelButton/SpriteNo", result + "ResultEffect/MESSAGE/PanelButton/SpriteClose",
+			result + "ResultWindow/ButtonSelect");
+		SubScreenOpened("Quest");
+		Assert.NotNull(GameObject.Find(Top));
+	}
 
+	[Fact]
+	public void AReceivedRequestIsShownInTheQuestWithItsHelpers()
+	{
+		AtQuest();
+		Tap(Top + "Bottom/ButtonReceive");
+		ReceiveRow(0);
 		BackAtQuest();
 		Assert.NotNull(GameObject.Find(In));
 		Assert.Equal("1500 / 1500", Text(In + "Boss/Label_HP"));
