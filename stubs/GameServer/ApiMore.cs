@@ -151,7 +151,7 @@ namespace ServerStandIn
 		Answer UserInformation(NameValueCollection form)
 		{
 			long id = F(form, "user_id");
-			Dictionary<string, object> f = People().Find(x => L(x["id"]) == id);
+			Dictionary<string, object> f = id == Player.MemberId ? OwnLeader() : People().Find(x => L(x["id"]) == id);
 			Dictionary<string, string> e = Master.Find("m_equips", L(f["m_equip_id"]));
 			Dictionary<string, object> s = new Dictionary<string, object>();
 			s["leader_m_unit_id"] = f["leader_m_unit_id"];

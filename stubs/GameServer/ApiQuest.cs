@@ -111,16 +111,15 @@ namespace ServerStandIn
 			row["leader_killer_flg"] = 0L;
 			if (other == null) {
 				Dictionary<string, object> deck = Player.Decks.Get(L(Member["main_t_member_deck_second_id"]));
-				Dictionary<string, object> leader = Player.Units.Get(L(deck["t_unit_id_1"]));
-				Dictionary<string, object> equip = Player.Equips.Get(L(deck["t_equip_id_1_1"]));
+				Dictionary<string, object> leader = OwnLeader();
 				row["t_member_id"] = Player.MemberId;
 				row["name"] = Member["name"];
 				row["lv"] = Member["lv"];
 				row["rank"] = Member["rank"];
 				row["total_power"] = deck["total_power"];
 				row["hp"] = row["max_hp"] = deck["total_hp"];
-				row["leader_m_unit_id"] = leader["m_unit_id"];
-				row["leader_m_equip_id"] = equip == null ? 0L : equip["m_equip_id"];
+				row["leader_m_unit_id"] = leader["leader_m_unit_id"];
+				row["leader_m_equip_id"] = leader["m_equip_id"];
 			} else {
 				row["t_member_id"] = other["id"];
 				row["name"] = other["name"];
@@ -132,6 +131,26 @@ namespace ServerStandIn
 				row["leader_m_equip_id"] = other["m_equip_id"];
 			}
 			return row;
+		}
+
+		/// <summary>The player's leader (of the main party) and its equipment, shaped as another player's (user_information/get: the raid's rows show the player too).</summary>
+		Dictionary<string, object> OwnLeader()
+		{
+			Dictionary<string, object> deck = Player.Decks.Get(L(Member["main_t_member_deck_second_id"]));
+			Dictionary<string, object> u = Player.Units.Get(L(deck["t_unit_id_1"]));
+			Dictionary<string, object> e = Player.Equips.Get(L(deck["t_equip_id_1_1"]));
+			Dictionary<string, object> f = new Dictionary<string, object>();
+			f["leader_m_unit_id"] = u["m_unit_id"];
+			f["leader_lv"] = u["lv"];
+			f["leader_lv_max"] = u["max_lv"];
+			f["leader_hp"] = u["hp"];
+			f["leader_atk"] = u["atk"];
+			f["leader_limit_count"] = u["limit_count"];
+			f["leader_skill_lv"] = u["skill_lv"];
+			f["m_equip_id"] = e == null ? 0L : e["m_equip_id"];
+			f["equip_lv"] = e == null ? 0L : e["lv"];
+			f["equip_limit_count"] = e == null ? 0L : e["limit_count"];
+			return f;
 		}
 
 		/// <summary>The others' requests that the player may join in this event: each friend and other player recruits for one (request 1, 3, ... in their order), lasting half of RaidSeconds from when it is seen; one cleared or timed out with the player is over.</summary>
