@@ -6,8 +6,9 @@
 //                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
 //   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
-//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true) over it, OnDrag in a
-//                 few steps as the pointer moves, then OnPress(false) where it ends
+//   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
+//                 as the pointer moves, then OnPress(false) where it ends; with an interface
+//                 camera (UICamera) in the scene the pointer starts over the object, as it sees it
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -92,8 +93,20 @@ public static class Program
 			return;
 		}
 		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
-		Vector3 end = drag >= 0 ? DragStart(go) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Input.SetMouse(end, true);
+		Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		if (drag >= 0) {
+			// NGUI's camera hands the dragged object itself and the touch's position (a card of the
+			// battle follows them).
+			UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
+			UICamera.currentCamera = ui != null ? ui.GetComponent<Camera>() : null;
+			if (UICamera.currentCamera != null) {
+				start = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
+				start.z = 0f;
+			}
+		}
+		Vector3 end = start;
+		Input.SetMouse(start, true);
+		UICamera.lastTouchPosition = start;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Step();
 		if (drag >= 0) {
@@ -118,19 +131,6 @@ public static class Program
 		if (drag < 0 && !hold && go.activeInHierarchy) {
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
-	}
-
-	// A drag starts over the object, as the scene's interface camera (UICamera) sees it (the
-	// screen's middle in a scene without one).
-	static Vector3 DragStart(GameObject go)
-	{
-		UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
-		Camera cam = ui != null ? ui.GetComponent<Camera>() : null;
-		UICamera.currentCamera = cam;
-		Vector3 at = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		at.z = 0f;
-		UICamera.lastTouchPosition = at;
-		return at;
 	}
 
 	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).

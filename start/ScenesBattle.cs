@@ -40,6 +40,7 @@ public static partial class Scenes
 		GameObject shuffle = ShuffleScene(main);
 		GageScene(main);
 		MainScene(panMain, popups, fieldCard, shuffle);
+		BattleMenu(panMain, popups);
 		Set(panMain, "cardResult", cardResult);
 		Set(panMain, "fadeCard", fadeCard);
 		Set(panMain, "fadeBattle", fadeBattle);
@@ -141,12 +142,11 @@ public static partial class Scenes
 
 		// The cut-ins of a unit's skill: the intro's end starts the main one, the end's its fade.
 		GameObject intro = SkillCutin("Intro");
-		DungeonClip(Obj("Cutin_Cutin_Skill_Intro_02", Obj("Cutin_Cutin_Skill_Intro", intro)), 0.3f);
+		DungeonClip(intro.transform.Find("Cutin_Cutin_Skill_Intro/Cutin_Cutin_Skill_Intro_02").gameObject, 0.3f);
 		GameObject cutinMain = SkillCutin("Main");
 		GameObject end = SkillCutin("End");
-		GameObject endClip = end.transform.Find("Cutin_Cutin_Skill_End").gameObject;
-		DungeonClip(endClip.transform.Find("Cutin_Cutin_Skill_End_02").gameObject, 0.3f);
-		Sprite("Cutin_Cutin_Skill_End_01", endClip);
+		DungeonClip(end.transform.Find("Cutin_Cutin_Skill_End/Cutin_Cutin_Skill_End_02").gameObject, 0.3f);
+		Sprite("Cutin_Cutin_Skill_End_01", end.transform.Find("Cutin_Cutin_Skill_End").gameObject);
 
 		// The leader and friend skills: a mark that stays, and its close that ends itself.
 		GameObject[] leader = new GameObject[6];

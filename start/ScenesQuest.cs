@@ -563,14 +563,12 @@ public static partial class Scenes
 		return Prefab(row);
 	}
 
-	// PanelMain's popups of the raid battle (its popupPanelList's 10 to 12): the party fallen (rise
-	// again with a gem, or give up), the boss down (who struck last; OK goes to the result) and the
+	// PanelMain's popups of the raid battle (its popupPanelList's 10 to 12): the party fallen (its
+	// revive filled by BattleMenu), the boss down (who struck last; OK goes to the result) and the
 	// time over (its clip, then OK goes to the failure's result).
 	static GameObject[] QuestBattlePopups(GameObject popups, GameObject main)
 	{
-		GameObject gameOver = ScalePopup("PopupQBGameOver", popups, "LabelTitle", "LabelMsg1", "LabelMsg2", "LabelMsg3", "LabelCrystal", "LabelTime");
-		Button("ButtonYes", gameOver, main, "OnPressRebornYes");
-		Button("ButtonNo", gameOver, main, "OnPressRebornNo");
+		GameObject gameOver = Inactive("PopupQBGameOver", popups);
 		GameObject complete = ScalePopup("PopupQBComplete", popups, "LabelTitle", "TitleName", "LabelName");
 		Sprite("SpriteFace", complete);
 		Button("ButtonOK", complete, main, "OnPressQBComplete").AddComponent<BoxCollider>();

@@ -60,6 +60,7 @@ public class GachaShopTests : StartWorld, IDisposable
 	{
 		ToGacha();
 		Assert.Equal(5L, Crystals());
+		long units = Count("SELECT COUNT(*) FROM t_member_units");
 		Tap(Gacha + "PanelGacha/StaticView/ButtonGachaPremium");
 		Assert.Equal("クリスタルを5消費して\nプレミアムガチャを1回\nまわしますか？", Text(Gacha + "PopUpConfirm/LabelText"));
 		Tap(Gacha + "PopUpConfirm/ButtonYes");
@@ -71,7 +72,7 @@ public class GachaShopTests : StartWorld, IDisposable
 		Tap(next);
 		StepUntil(() => GameObject.Find(Gacha + "PanelResult") != null, 60);
 		Assert.Equal(0L, Crystals());
-		Assert.Equal(2L, Count("SELECT COUNT(*) FROM t_member_units"));
+		Assert.Equal(units + 1, Count("SELECT COUNT(*) FROM t_member_units"));
 		long drawn = Count("SELECT m_unit_id FROM t_member_units ORDER BY id DESC LIMIT 1");
 		Assert.Equal(1L, Count("SELECT COUNT(*) FROM m_units WHERE id = " + drawn + " AND name = '" + Text(Gacha + "PanelResult/Header/LabelUnitName") + "'"));
 		Assert.NotNull(GameObject.Find("UI Root/GUIPanel/Footer"));
@@ -83,13 +84,14 @@ public class GachaShopTests : StartWorld, IDisposable
 	public void DrawWithTooFewPointsShowsTheAlertAndDrawsNothing()
 	{
 		ToGacha();
+		long units = Count("SELECT COUNT(*) FROM t_member_units");
 		Execute("UPDATE t_members SET gacha_point = 50");
 		Tap(Gacha + "PanelGacha/StaticView/ButtonGachaNormal");
 		Assert.NotNull(GameObject.Find(Gacha + "PopUpAlert"));
 		Assert.Null(GameObject.Find(Gacha + "PopUpConfirm"));
 		Tap(Gacha + "PopUpAlert/ButtonClose");
 		Assert.Null(GameObject.Find(Gacha + "PopUpAlert"));
-		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_units"));
+		Assert.Equal(units, Count("SELECT COUNT(*) FROM t_member_units"));
 	}
 
 	[Fact]

@@ -12,12 +12,14 @@ public class UnitsTests : StartWorld
 	const string EditList = Edit + "PanelUnitList/UnitListScrollView/";
 	const string Detail = "/Contents/PanelDetail/PanelLocalUserDetail(Clone)/";
 
-	// A player at home, past the unit tutorial, who holds besides the leader and the starter's sword
-	// the units that the server stand-in gives before the leader is confirmed (the leader's answers
-	// carry them into the local tables, as they carry the leader):
+	// A player at home, past the unit tutorial, who holds besides the leader, the starter units and
+	// the starter's sword the units that the server stand-in gives before the leader is confirmed
+	// (the leader's answers carry them into the local tables, as they carry the leader):
 	//   1 ウンディーネ (water, rare 2, cost 4, ATK 60, locked)   2 ゴブリン (fire, rare 1, cost 2, ATK 30)
 	//   3 ハヤテ (wind, rare 3, cost 6, ATK 120)   4 ココ (earth, rare 3, cost 8, ATK 100)
-	//   5 ホムラ, the leader (fire, rare 3, cost 6, HP 220, ATK 110), alone in party 1; cost_max 20.
+	//   5 ホムラ, the leader (fire, rare 3, cost 6, HP 220, ATK 110), in party 1 with the starter units
+	//   6 and 8 プチスライム (earth, rare 1, cost 2, ATK 25), 7 ゴブリン, 9 ウンディーネ; cost_max 30
+	//   (level 3, after the first battle).
 	void PlayerWithUnits()
 	{
 		PlayerAtHome(() => {
@@ -132,31 +134,32 @@ public class UnitsTests : StartWorld
 
 		// The party's slots carry its units' ids, summed in the party status (cost "total/max").
 		Assert.Equal(5, UnitUtil.GetUnitId(GameObject.Find(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo1")));
-		Assert.Equal(0, UnitUtil.GetUnitId(GameObject.Find(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo2")));
-		Assert.Equal("6/20", Text(Edit + "PartyStatus/LabelCost"));
-		Assert.Equal("220", Text(Edit + "PartyStatus/LabelHp"));
-		Assert.Equal("3", Text(Edit + "PartyStatus/LabelRare"));
-		Assert.Equal("110", Text(Edit + "PartyStatus/LabelAtkFire"));
-		Assert.Equal("0", Text(Edit + "PartyStatus/LabelAtkWater"));
+		Assert.Equal(6, UnitUtil.GetUnitId(GameObject.Find(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo2")));
+		Assert.Equal(0, UnitUtil.GetUnitId(GameObject.Find(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo6")));
+		Assert.Equal("16/30", Text(Edit + "PartyStatus/LabelCost"));
+		Assert.Equal("570", Text(Edit + "PartyStatus/LabelHp"));
+		Assert.Equal("8", Text(Edit + "PartyStatus/LabelRare"));
+		Assert.Equal("140", Text(Edit + "PartyStatus/LabelAtkFire"));
+		Assert.Equal("60", Text(Edit + "PartyStatus/LabelAtkWater"));
 
-		// The unit list: every owned unit, ATK high first, each frame with its id, level, stars,
-		// lock and attack; the party's own unit dimmed.
+		// The unit list: every owned unit, ATK high first (equal ones the later first), each frame
+		// with its id, level, stars, lock and attack; the party's own units dimmed.
 		OpenList(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo2");
-		Assert.Equal(new[] { "3", "5", "4", "1", "2" }, Ids(EditList));
+		Assert.Equal(new[] { "3", "5", "4", "9", "1", "7", "2", "8", "6" }, Ids(EditList));
 		Transform list = GameObject.Find(EditList).transform;
-		GameObject water = list.GetChild(3).gameObject;
+		GameObject water = list.GetChild(4).gameObject;
 		Assert.Equal("Lv1", water.transform.Find("LabelLv").GetComponent<UILabel>().text);
 		Assert.Equal(2, Stars(water));
 		Assert.True(water.transform.Find("SpriteLock").gameObject.activeSelf);
 		Assert.Equal("ATK:60", water.transform.Find("LabelParam").GetComponent<UILabel>().text);
-		Assert.Equal(1, Stars(list.GetChild(4).gameObject));
-		Assert.False(list.GetChild(4).Find("SpriteLock").gameObject.activeSelf);
+		Assert.Equal(1, Stars(list.GetChild(6).gameObject));
+		Assert.False(list.GetChild(6).Find("SpriteLock").gameObject.activeSelf);
 		Assert.Equal(0.25f, list.GetChild(1).GetComponent<UIWidget>().color.r, 3);
 		Assert.Equal(1f, list.GetChild(0).GetComponent<UIWidget>().color.r, 3);
 
 		// Filtering fire rebuilds the list and saves the sort for every unit screen.
 		Tap(Edit + "GUIPanelBottom/GUIUnitList/SpriteAttribute_fire");
-		Assert.Equal(new[] { "5", "2" }, Ids(EditList));
+		Assert.Equal(new[] { "5", "7", "2" }, Ids(EditList));
 		Assert.Equal(1, PlayerPrefs.GetInt("UnitEdit.UnitSortAttribute"));
 		Assert.Equal(0, PlayerPrefs.GetInt("UnitEdit.UnitSortType"));
 
@@ -183,7 +186,7 @@ public class UnitsTests : StartWorld
 		Assert.Equal("Party 2", Text(party));
 		Assert.Equal("unitmake_pageposion_2", GameObject.Find(Edit + "PageScroll/SpriteDot2").GetComponent<UISprite>().spriteName);
 		Assert.Equal("unitmake_pageposion_1", GameObject.Find(Edit + "PageScroll/SpriteDot1").GetComponent<UISprite>().spriteName);
-		Assert.Equal("0/20", Text(Edit + "PartyStatus/LabelCost"));
+		Assert.Equal("0/30", Text(Edit + "PartyStatus/LabelCost"));
 		Assert.Equal(InputManager.eState.None, InputManager.Instance.state);
 
 		// Once the page has slid in, a stroke to the right goes back; a mostly vertical one is none.
@@ -212,12 +215,12 @@ public class UnitsTests : StartWorld
 		Pick(Edit + "PanelEquipList/EquipListScrollView/UnitEdit_ListedEquipInfo");
 		Assert.Equal(1L, Count("SELECT t_equip_id_1_1 FROM t_member_deck_seconds WHERE id = 2"));
 
-		// A second unit picked through the water filter, then removed.
+		// A second unit picked through the water filter (the first ウンディーネ), then removed.
 		OpenList(Edit + "PanelEditMain/Party2/UnitEdit_UnitInfo2");
 		Tap(Edit + "GUIPanelBottom/GUIUnitList/SpriteAttribute_water");
 		Pick(EditList + "UnitEdit_ListedUnitInfo(Clone)");
-		Assert.Equal(1L, Count("SELECT t_unit_id_2 FROM t_member_deck_seconds WHERE id = 2"));
-		Assert.Equal("12/20", Text(Edit + "PartyStatus/LabelCost"));
+		Assert.Equal(9L, Count("SELECT t_unit_id_2 FROM t_member_deck_seconds WHERE id = 2"));
+		Assert.Equal("12/30", Text(Edit + "PartyStatus/LabelCost"));
 		OpenList(Edit + "PanelEditMain/Party2/UnitEdit_UnitInfo2");
 		Pick(Edit + "GUIPanelBottom/GUIUnitList/ButtonRemove");
 		Assert.Equal(0L, Count("SELECT t_unit_id_2 FROM t_member_deck_seconds WHERE id = 2"));
@@ -235,19 +238,20 @@ public class UnitsTests : StartWorld
 		ToUnitEdit();
 		string[] picks = { "earth", "wind" };
 		for (int i = 0; i < picks.Length; i++) {
-			OpenList(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo" + (i + 2));
+			OpenList(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo" + (i + 6));
 			Tap(Edit + "GUIPanelBottom/GUIUnitList/SpriteAttribute_" + picks[i]);
 			Pick(EditList + "UnitEdit_ListedUnitInfo(Clone)");
 		}
-		Assert.Equal("20/20", Text(Edit + "PartyStatus/LabelCost"));
+		Assert.Equal("30/30", Text(Edit + "PartyStatus/LabelCost"));
 
-		// ウンディーネ (cost 4) would make 24: refused, the list stays and nothing is posted.
+		// ウンディーネ (cost 4) for the slime (cost 2) would make 32: refused, the list stays and
+		// nothing is posted.
 		OpenList(Edit + "PanelEditMain/Party1/UnitEdit_UnitInfo4");
 		Tap(Edit + "GUIPanelBottom/GUIUnitList/SpriteAttribute_water");
 		Tap(EditList + "UnitEdit_ListedUnitInfo(Clone)");
 		Assert.True(Shown(Edit + "PanelUnitList"));
-		Assert.Equal(0L, Count("SELECT t_unit_id_4 FROM t_member_deck_seconds WHERE id = 1"));
-		Assert.Equal(4L, Count("SELECT t_unit_id_2 FROM t_member_deck_seconds WHERE id = 1"));
+		Assert.Equal(8L, Count("SELECT t_unit_id_4 FROM t_member_deck_seconds WHERE id = 1"));
+		Assert.Equal(4L, Count("SELECT t_unit_id_6 FROM t_member_deck_seconds WHERE id = 1"));
 
 		// The change not posted: leaving asks first; no stays, yes lets go of it.
 		Tap(HomeTab);
@@ -273,15 +277,15 @@ public class UnitsTests : StartWorld
 		Tap("UnitMenu/Contents/ButtonList/ButtonList");
 		SubScreenOpened("UnitList");
 		string scroll = "UnitList/Contents/PanelUnitList/ScrollView";
-		Assert.Equal(new[] { "3", "5", "4", "1", "2" }, Ids(scroll));
+		Assert.Equal(new[] { "3", "5", "4", "9", "1", "7", "2", "8", "6" }, Ids(scroll));
 		Assert.True(GameObject.Find(scroll).transform.GetChild(1).Find("SpriteParty").gameObject.activeSelf);
 
-		// The sort button: by cost, high first (equal costs by master id).
+		// The sort button: by cost, high first (equal costs by master id, high first).
 		Tap("UnitList/Contents/GUIPanelTop/GUIUnitList/SpriteSortOprion");
-		Assert.Equal(new[] { "4", "3", "5", "1", "2" }, Ids(scroll));
+		Assert.Equal(new[] { "4", "3", "5", "9", "1", "7", "2", "8", "6" }, Ids(scroll));
 		Assert.Equal("Cost:8", GameObject.Find(scroll).transform.GetChild(0).Find("LabelParam").GetComponent<UILabel>().text);
 		Tap("UnitList/Contents/GUIPanelBottom/GUIUnitList/SpriteAttribute_fire");
-		Assert.Equal(new[] { "5", "2" }, Ids(scroll));
+		Assert.Equal(new[] { "5", "7", "2" }, Ids(scroll));
 	}
 
 	[Fact]
@@ -293,20 +297,21 @@ public class UnitsTests : StartWorld
 		SubScreenOpened("OtherList");
 		Assert.False(Shown("OtherList/Contents/GroupEquipList"));
 
-		// The group's water button filters the list; the unit's detail posts its lock.
+		// The group's water button filters the list (the starter's ウンディーネ first); the unit's
+		// detail posts its lock.
 		Tap("OtherList/Contents/GroupUnitList/property_water");
 		string frame = "OtherList/Contents/PanelUnitList/ScrollView/Training_ListedUnitInfo(Clone)";
-		Assert.Equal(new[] { "1" }, Ids("OtherList/Contents/PanelUnitList/ScrollView"));
+		Assert.Equal(new[] { "9", "1" }, Ids("OtherList/Contents/PanelUnitList/ScrollView"));
 		Tap(frame);
 		Assert.Equal("ウンディーネ", Text("OtherList" + Detail + "Header/NameRare/LabelUnitName"));
+		Tap("OtherList" + Detail + "Header/SpriteUnLock");
+		Assert.Equal(1L, Count("SELECT lock_flg FROM t_member_units WHERE id = 9"));
+		Assert.True(Shown(frame + "/SpriteLock"));
 		Tap("OtherList" + Detail + "Header/SpriteLock");
 		Assert.True(Shown("OtherList" + Detail + "Header/SpriteUnLock"));
 		Assert.True(Shown("OtherList" + Detail + "Header/LabelUnLock"));
-		Assert.Equal(0L, Count("SELECT lock_flg FROM t_member_units WHERE id = 1"));
+		Assert.Equal(0L, Count("SELECT lock_flg FROM t_member_units WHERE id = 9"));
 		Assert.False(Shown(frame + "/SpriteLock"));
-		Tap("OtherList" + Detail + "Header/SpriteUnLock");
-		Assert.Equal(1L, Count("SELECT lock_flg FROM t_member_units WHERE id = 1"));
-		Assert.True(Shown(frame + "/SpriteLock"));
 
 		// The equipment list, from home: the sword's lock.
 		Tap(HomeTab);
