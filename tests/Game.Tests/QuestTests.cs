@@ -149,6 +149,35 @@ public class QuestTests : StartWorld
 	}
 
 	[Fact]
+	public void AFallenPlayerRisesAgainForAGemFromTheQuest()
+	{
+		PlayerAtHome();
+		Execute("INSERT INTO t_tutorials (id, type, step) VALUES (4, 4, 1)");
+		// A boss too strong for the party, as the game reads the master data when it starts again.
+		Execute("UPDATE m_request_bosses SET atk = 100000");
+		BackAtQuest();
+		Host.Log = Program.Log;
+		List<string> calls = ServerCalls();
+		Tap(Top + "Bottom/ButtonReceive");
+		ReceiveRow(0);
+		Program.Rest();
+		Play("UI Root/PanelMain/PopupQBMember/QBWindow/Under/ButtonClose", "UI Root/PanelMain/PanelCard/ccMyCard/0");
+		Assert.Contains(calls, line => line.StartsWith("POST request_battle/die_update") && line.EndsWith("-> 0200"));
+		Assert.Equal(0, Count("SELECT hp FROM t_member_requests"));
+		// Given up, home; the quest's go button asks for a gem, which raises the player.
+		Play("UI Root/PanelPopup/PopupQBGameOver/ButtonNo");
+		SubScreenOpened("HomeMenu");
+		ToQuest();
+		Tap(In + "ButtonGo");
+		Assert.Equal("5", Text(In + "PanelRecovery/LabelCrystal"));
+		Tap(In + "PanelRecovery/ButtonYes");
+		Assert.Equal(4, Count("SELECT num FROM t_member_crystals"));
+		Assert.Equal(Count("SELECT max_hp FROM t_member_requests"), Count("SELECT hp FROM t_member_requests"));
+		Tap(In + "ButtonGo");
+		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
+	}
+
+	[Fact]
 	public void TheCoopListShowsTheOthersRequestsAndOneIsJoined()
 	{
 		AtQuest();
