@@ -105,7 +105,6 @@ namespace ServerStandIn
 		/// <summary>A person's part of a request (a row of t_member_requests or of the helpers): the player's party, or a made-up other's leader.</summary>
 		Dictionary<string, object> RaidPerson(Dictionary<string, object> row, Dictionary<string, object> other)
 		{
-			row["comment"] = "test";
 			row["die_date"] = 0L;
 			row["unread_bbs"] = 0L;
 			row["leader_killer_flg"] = 0L;
@@ -268,6 +267,7 @@ namespace ServerStandIn
 			long id = (Player.Misc.ContainsKey("raid_next_id") ? L(Player.Misc["raid_next_id"]) : 0) + 1;
 			Player.Misc["raid_next_id"] = id;
 			Dictionary<string, object> request = RaidPerson(t.Requests.Add(id), null);
+			request["comment"] = form["comment"] ?? string.Empty;
 			request[t.MasterKey] = Master.Int(m, "id");
 			request["request_end_time"] = Player.Now() + RaidSeconds;
 			request["join_status"] = F(form, "restriction");
@@ -300,6 +300,7 @@ namespace ServerStandIn
 			request["join_status"] = 1L;
 			request["status"] = 1L;
 			Dictionary<string, object> coop = RaidPerson(t.Coops.Add(t.Coops.NextKey()), null);
+			coop["comment"] = form["comment"] ?? string.Empty;
 			coop["t_member_" + t.Infix + "request_id"] = r["id"];
 			RaidLogs(t).Clear();
 			a.Row(t.Requests, request);
