@@ -148,9 +148,10 @@ public static partial class Scenes
 		Set(manager, "SpriteFriendInvite", invite);
 	}
 
-	// A tutorial (the gacha's, the unit menu's): the navigator's lines, a tap on the background for
-	// the next; after the last the panel fades out (TweenColorAll) and its end (TutorialManager's
-	// method end) records the tutorial. The lines' text file (text) is a blank asset.
+	// A tutorial (the gacha's, the unit menu's, the quest's): the navigator's lines, a tap on the
+	// background for the next; after the last the panel fades out (TweenColorAll) and its end
+	// (TutorialManager's method end) records the tutorial. The lines' text file (text) is a blank
+	// asset.
 	static GameObject Tutorial(GameObject panel, string end, string text)
 	{
 		GameObject go = Inactive("Tutorial", panel);

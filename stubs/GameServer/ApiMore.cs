@@ -54,13 +54,13 @@ namespace ServerStandIn
 			case "limit_break/exec": return LimitBreak(form, false);
 			case "equip_limit_break/exec": return LimitBreak(form, true);
 			case "message/send": return IsNg(form["message"]) ? new Answer("4401") : new Answer();
-			case "request/rank_list": return RequestList(form);
 			case "days/day_dungeon/start": return DungeonStart(form, Day);
 			case "events/dekirumon_dungeon/start": return DungeonStart(form, Dekirumon);
 			case "events/dekirumon_dungeon/clear": return DekirumonClear(form);
 			case "events/dekirumon_ranking/index": return DekirumonRanking(form);
 			case "kakusei/index": return KakuseiIndex(form);
 			case "kakusei/exec": return KakuseiExec(form);
+			case string raid when RaidEvent(raid, out _) >= 0: return Raid(raid, form);
 			}
 			return null;
 		}
@@ -162,7 +162,7 @@ namespace ServerStandIn
 		Answer UserInformation(NameValueCollection form)
 		{
 			long id = F(form, "user_id");
-			Dictionary<string, object> f = People().Find(x => L(x["id"]) == id);
+			Dictionary<string, object> f = id == Player.MemberId ? OwnLeader() : People().Find(x => L(x["id"]) == id);
 			Dictionary<string, string> e = Master.Find("m_equips", L(f["m_equip_id"]));
 			Dictionary<string, object> s = new Dictionary<string, object>();
 			s["leader_m_unit_id"] = f["leader_m_unit_id"];
@@ -604,13 +604,6 @@ namespace ServerStandIn
 				a.Delete(table, id);
 			}
 			a.Row(Player.Members, Member);
-			return a;
-		}
-
-		Answer RequestList(NameValueCollection form)
-		{
-			Answer a = new Answer();
-			a["requests"] = new List<object>();
 			return a;
 		}
 	}
