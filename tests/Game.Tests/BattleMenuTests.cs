@@ -204,12 +204,4 @@ public class BattleMenuTests : StartWorld
 	{
 		return GameObject.Find(path).GetComponent<UILabel>().text;
 	}
-
-	static void Play(params string[] lines)
-	{
-		foreach (string line in lines) {
-			Program.Touch(line);
-			Program.Rest();
-		}
-	}
 }

@@ -133,12 +133,4 @@ public class BattleTests : StartWorld
 		}
 		return taps;
 	}
-
-	static void Play(params string[] lines)
-	{
-		foreach (string line in lines) {
-			Program.Touch(line);
-			Program.Rest();
-		}
-	}
 }

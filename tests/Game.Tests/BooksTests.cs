@@ -1,8 +1,6 @@
 // Tests of the books, awakening and the Dekirumon event as the start joins them (StartWorld): the
-// book from the other menu, awakening and the event screen from home, with the server stand-in's
-// master data and answers.
-using System;
-using System.Collections;
+// book from the other menu, awakening with the points of the event's battles, and the event screen
+// from home, with the server stand-in's master data and answers.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +10,7 @@ public class BooksTests : StartWorld
 	const string Home = "/HomeMenu/Contents/Bottom/";
 	const string Status = "/KakuseiMenu/StatusPanel/";
 	const string Mana = Status + "ManaKakuseiStatus/Mana/";
+	const string Select = "/DungeonSelect/";
 
 	void OpenTheBook()
 	{
@@ -107,37 +106,38 @@ public class BooksTests : StartWorld
 		Assert.Equal("No.1", Numbers()[0]);
 	}
 
-	// An event stage fought as the Dungeon scene posts it (start, then clear, read by BattleClear
-	// as PanelResult does): its boss's drop and its points come with the clear.
-	void ClearEventStage(int stage)
+	// An altar of the event from DungeonSelect: its stage with the event's companion ミナ and the
+	// first party, the auto battle, the clear (events/dekirumon_dungeon/clear adds the altar's
+	// points) and its result, tapped on until the result's buttons show.
+	static void FightAtTheAltar(int altar, int stage, int resultTaps)
 	{
-		Post("events/dekirumon_dungeon/start", new Hashtable { { "partner_t_member_id", 200001 }, { "m_e_dekirumon_stage_id", stage }, { "current_deck_id", 1 } }, null);
-		Post("events/dekirumon_dungeon/clear", new Hashtable { { "m_e_dekirumon_stage_id", stage } }, json => new BattleClear(json, Dungeon.MAP_TYPE.DEKIRUMON));
-	}
-
-	static void Post(string api, Hashtable form, Action<string> then)
-	{
-		string code = null;
-		SceneLoader.instance.StartCoroutine(new WwwUtility().PostRequest("http://api.game.example/public_html/ArcanaFiling/index.php/" + api, form, (json, result) => {
-			if (then != null) then(json);
-			code = result;
-		}));
-		StepUntil(() => code != null, 300);
-		Assert.Equal("0200", code);
+		Play(Select + "Background/PanelMap/ScrollView/2001", Select + "PanelDekirumon/Window/Mid/" + altar,
+			Select + "Contents/PanelStage/PanelWindow/Mid/ScrollView/" + stage, Select + "Contents/PanelUnit/PanelWindow/Mid/ScrollView/200003",
+			Select + "PanelPartySelect/Background/BackGroundEditMain/SpriteButtonForward", "UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto",
+			"UI Root/PanelPopup/PopupTips/ButtonOK");
+		for (int i = 0; i < resultTaps; i++) {
+			Play("UI Root/PanelResult");
+		}
 	}
 
 	[Fact]
-	public void AnAwakeningSpendsThePointsAndStoresTheUnitsNewValues()
+	public void AnAwakeningSpendsThePointsOfTheEventsBattlesAndStoresTheUnitsNewValues()
 	{
+		Host.Log = Program.Log;
 		PlayerAtHome();
-		// The fire stage (its boss drops the fire awakening unit) and the earth stage: 300 points each.
-		ClearEventStage(1);
-		ClearEventStage(3);
-		long unit = Count("SELECT id FROM t_member_units WHERE m_unit_id = 10001");
-		Tap(Home + "ButtonAwake");
+		// The event's dungeon from its screen: the earth altar (300 earth points), back to the altars
+		// by the result's stage button, then the fire altar (300 fire points; its boss drops the fire
+		// awakening unit), whose result's units button goes to awakening.
+		Play(Home + "ButtonDekirumon", "/EventDekirumon/Bottom/ButtonToEventDungeon");
+		FightAtTheAltar(2003, 3, 1);
+		Play("UI Root/PanelResult/ResultWindow/ButtonSelect");
+		FightAtTheAltar(2001, 1, 3);
+		Play("UI Root/PanelResult/ResultWindow/ButtonUnits");
 		SubScreenOpened("KakuseiMenu");
+		long unit = Count("SELECT id FROM t_member_units WHERE m_unit_id = 10001");
 		Tap("/KakuseiMenu/ListPanel/ScrollView/" + unit);
 		StepUntil(() => GameObject.Find(Mana) != null && Text(Mana + "ManaFire/LabelNum") == "300", 60);
+		Assert.Equal("300", Text(Mana + "ManaLand/LabelNum"));
 		Assert.Equal("0/200", Text(Mana + "ManaFire/LabelStatus"));
 
 		// A long press on fire's plus spends points on the attack (more the longer it is held).

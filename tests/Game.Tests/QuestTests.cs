@@ -49,15 +49,6 @@ public class QuestTests : StartWorld
 		ToQuest();
 	}
 
-	// Each line given as the start gives it, and the start's rest until the game waits.
-	static void Play(params string[] lines)
-	{
-		foreach (string line in lines) {
-			Program.Touch(line);
-			Program.Rest();
-		}
-	}
-
 	static List<string> ServerCalls()
 	{
 		List<string> calls = new List<string>();

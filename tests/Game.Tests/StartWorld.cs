@@ -126,6 +126,15 @@ public abstract class StartWorld : IDisposable
 		Host.Step(30);
 	}
 
+	// Each line given as the start gives it, and the start's rest until the game waits.
+	protected static void Play(params string[] lines)
+	{
+		foreach (string line in lines) {
+			Program.Touch(line);
+			Program.Rest();
+		}
+	}
+
 	protected static void StepUntil(Func<bool> done, int frames)
 	{
 		for (int i = 0; i < frames && !done(); i++) {
