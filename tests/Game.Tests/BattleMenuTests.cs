@@ -146,7 +146,7 @@ public class BattleMenuTests : StartWorld
 	void WonWith(string companion)
 	{
 		IntoTheFirstStage(companion);
-		Play("UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto", Popup + "PopupTips/ButtonOK", "UI Root/PanelResult", "UI Root/PanelResult");
+		Play("UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto", Popup + "PopupTips/ButtonOK", "UI Root/PanelResult", "UI Root/PanelResult", "UI Root/PanelResult");
 	}
 
 	// A turn played with a card, the start left there and begun again: Title, tapped, offers the

@@ -33,8 +33,9 @@ public class BattleTests : StartWorld
 		Play("UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto");
 		// The three rounds played by themselves, the stage is clear: its tips, then the result.
 		Assert.Single(posts, line => line.StartsWith("POST dungeon/clear") && line.Contains("m_stage_id=1") && line.EndsWith("-> 0200"));
-		Play("UI Root/PanelPopup/PopupTips/ButtonOK", Result, Result);
+		Play("UI Root/PanelPopup/PopupTips/ButtonOK", Result, Result, Result);
 		Assert.Equal(1L, Count("SELECT clear_flg FROM t_member_stages WHERE m_stage_id = 1"));
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_units WHERE m_unit_id = 9001"));
 		Assert.True(Count("SELECT exp FROM t_members") > exp);
 		Assert.True(Count("SELECT money FROM t_members") > money);
 		Assert.Equal("0/129", GameObject.Find("UI Root/PanelResult/ResultWindow/ccExp").GetComponent<UILabel>().text);
