@@ -16,6 +16,11 @@ public class MendsTests : System.IDisposable
 	{
 		Host.Reset();
 		Host.Log = savedLog;
+		if (Host.PersistentDataPath != savedDataPath)
+		{
+			SqliteConnection.ClearAllPools();
+			try { Directory.Delete(Host.PersistentDataPath, true); } catch (IOException) { }
+		}
 		Host.PersistentDataPath = savedDataPath;
 	}
 
