@@ -206,9 +206,15 @@ public static partial class Scenes
 			}
 			Label("name", row);
 			Sprite("Sprite", Label("rank", row));
-			Obj("Id", Sprite("Face", row));
-			Obj("Id", Sprite("Equip", row));
+			// A tap on the face or the equipment shows that player's leader or its equipment.
+			GameObject faceButton = Button("Face", row, faceObject, "getUnitInformation");
+			faceButton.AddComponent<UISprite>();
+			Obj("Id", faceButton);
+			GameObject equipButton = Button("Equip", row, faceObject, "getEquipInformation");
+			equipButton.AddComponent<UISprite>();
+			Obj("Id", equipButton);
 		}
+		Set(Obj("PanelDetail", contents).AddComponent<Detail>(), "PanelUserDetail", UserDetail());
 
 		// The record buttons, all or friends, the jump to the player's place.
 		string[,] buttons = {

@@ -131,6 +131,9 @@ public class PresentsTests : StartWorld
 		Assert.Equal("4位", Text(rows + "4/rank"));
 		Assert.Equal("4位", Text("/RankingMenu/Contents/Top/MyInformation/Rank/Label"));
 		Assert.Equal("0", Text("/RankingMenu/Contents/Top/MyInformation/max_attack/LabelNum"));
+		// The first player's face shows that player's leader.
+		Tap(rows + "1/Face");
+		StepUntil(() => Text("/RankingMenu/Contents/PanelDetail/PanelUserDetail(Clone)/Header/NameRare/LabelUnitName") != "", 60);
 	}
 
 	// ---- OtherHelp -------------------------------------------------------------------------------
