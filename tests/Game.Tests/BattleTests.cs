@@ -10,7 +10,7 @@ public class BattleTests : StartWorld
 {
 	const string Card = "UI Root/PanelMain/PanelCard/ccMyCard/";
 	const string Shuffle = "UI Root/PanelMain/PanelShuffle/Button/ccShuffleButton";
-	const string Tap = "UI Root";
+	const string TapAnywhere = "UI Root";
 	const string Result = "UI Root/PanelResult";
 	const string Select = "/DungeonSelect/";
 
@@ -106,7 +106,7 @@ public class BattleTests : StartWorld
 		lines.AddRange(Taps(2));
 		lines.Add(Card + "1>-100,300");
 		lines.AddRange(Taps(4));
-		lines.AddRange(new string[] { Card + "2>0,300", Card + "3>0,300", Card + "4>0,300", Tap, Card + "3>0,-200" });
+		lines.AddRange(new string[] { Card + "2>0,300", Card + "3>0,300", Card + "4>0,300", TapAnywhere, Card + "3>0,-200" });
 		lines.AddRange(Taps(7));
 		lines.Add(Shuffle);
 		lines.AddRange(Taps(3));
@@ -114,7 +114,7 @@ public class BattleTests : StartWorld
 		lines.AddRange(Taps(2));
 		lines.Add(Card + "0>0,300");
 		lines.AddRange(Taps(13));
-		lines.AddRange(new string[] { Shuffle, Tap, Card + "1>-120,0", Card + "2>-240,0", Card + "3>-360,0", Card + "4>-480,0", Tap, Card + "0>0,300" });
+		lines.AddRange(new string[] { Shuffle, TapAnywhere, Card + "1>-120,0", Card + "2>-240,0", Card + "3>-360,0", Card + "4>-480,0", TapAnywhere, Card + "0>0,300" });
 		lines.AddRange(Taps(7));
 		lines.Add(Card + "0>0,300");
 		lines.AddRange(Taps(3));
@@ -130,7 +130,7 @@ public class BattleTests : StartWorld
 	{
 		string[] taps = new string[count];
 		for (int i = 0; i < count; i++) {
-			taps[i] = Tap;
+			taps[i] = TapAnywhere;
 		}
 		return taps;
 	}
