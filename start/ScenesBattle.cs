@@ -683,9 +683,7 @@ public static partial class Scenes
 		Button("SpriteClose", buttons, null, "closeMessage");
 		Inactive("SpriteOk", buttons).AddComponent<UIButtonMessage>().functionName = "closeMessage";
 		GameObject text = Obj("PanelMessage", message);
-		GameObject input = Obj("Input", text);
-		UIInput field = input.AddComponent<UIInput>();
-		field.label = Label("InputLabel", input).GetComponent<UILabel>();
+		TextInput(text);
 		Label("Label0", text);
 		Label("LabelTitle1", text);
 		Inactive("Label1", text).AddComponent<UILabel>();

@@ -61,8 +61,7 @@ public static partial class Scenes
 		GameObject search = Inactive("FriendSearch", root);
 		GameObject searchBg = Obj("Sprite_PopupBG", search);
 		Label("LabelId", searchBg);
-		UIInput input = Obj("Input", searchBg).AddComponent<UIInput>();
-		input.label = Label("InputLabel", input.gameObject).GetComponent<UILabel>();
+		TextInput(searchBg);
 		Button("ButtonSearch", searchBg, managerObject, "onPressSearch");
 		Button("ButtonBack", searchBg, managerObject, "onPressFriendSearchBack");
 		Set(manager, "FriendSearch", search);
@@ -217,8 +216,7 @@ public static partial class Scenes
 
 		GameObject panelId = Inactive("PanelInviteId", root);
 		GameObject bg = Obj("Sprite_PopupBG", panelId);
-		UIInput input = Obj("Input", bg).AddComponent<UIInput>();
-		input.label = Label("InputLabel", input.gameObject).GetComponent<UILabel>();
+		TextInput(bg);
 		Button("ButtonOk", bg, managerObject, "onPressInviteIdOk");
 		Button("ButtonBack", bg, managerObject, "onPressPanelInviteBack");
 

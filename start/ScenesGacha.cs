@@ -343,33 +343,7 @@ public static partial class Scenes
 		Set(shop, "panelFade", fade);
 		Set(shop, "prefabWindow", Prefab(agree));
 		Set(shop, "prefabShopItem", Prefab(item));
-		Set(shop, "prefabAgeVerify", AgeVerificationPrefab());
-		return Prefab(go);
-	}
-
-	// The age window: three age bands, and for the two under 20 the parents' consent.
-	static GameObject AgeVerificationPrefab()
-	{
-		GameObject go = Inactive("AgeVerification");
-		AgeVerification age = go.AddComponent<AgeVerification>();
-		GameObject fade = Obj("PanelFade", go);
-		fade.AddComponent<UIPanel>();
-		GameObject verify = Obj("PanelAgeVerify", go);
-		Tween<TweenScale>(verify);
-		Tween<TweenScale>(verify);
-		Labels(verify, "LabelTitle", "LabelMessage", "LabelAge1", "LabelAge2", "LabelAge3");
-		for (int n = 1; n <= 3; n++) {
-			Button("ButtonAge" + n, verify, go, "OnPressAge" + n);
-		}
-		GameObject under20 = Obj("PanelUnder20", go);
-		Tween<TweenScale>(under20);
-		Labels(under20, "LabelTitle", "LabelMessage");
-		Button("ButtonYes", under20, go, "OnPressParentYes").AddComponent<UISprite>();
-		Button("ButtonNo", under20, go, "OnPressParentNo").AddComponent<UISprite>();
-		Button("ButtonRet", under20, go, "OnPressParentRet").AddComponent<UISprite>();
-		Set(age, "panelFade", fade);
-		Set(age, "panelAgeVerify", verify);
-		Set(age, "panelUnder20", under20);
+		Set(shop, "prefabAgeVerify", AgeWindow());
 		return Prefab(go);
 	}
 

@@ -41,29 +41,19 @@ public static partial class Scenes
 		Button("Wall", root, root, "onPressClick");
 		Button("ButtonSkip", root, root, "onPressSkip");
 
-		GameObject skip = ScalePopup("MenuPopUP", root);
+		GameObject skip = ScaledPopup("MenuPopUP", root);
 		Button("ButtonYes", skip, root, "onPressSkipOk");
 		Button("ButtonNo", skip, root, "onPressSkipCancel");
-		GameObject term = ScalePopup("BossMissionClearTermPopUP", root);
+		GameObject term = ScaledPopup("BossMissionClearTermPopUP", root);
 		Label("Label_Text3", term);
 		Label("Label_Text4", term);
 		Button("ButtonOK", term, root, "onPressBossMissionClearTermPopupOk");
-		GameObject after = ScalePopup("BossMissionClearAfterPopup", root);
+		GameObject after = ScaledPopup("BossMissionClearAfterPopup", root);
 		Label("Label_Text2", after);
 		Label("Label_Text3", after);
 		Button("ButtonOK", after, root, "onPressBossMissionClearTermPopupOk");
 		Set(talk, "BossMissionClearTermPopUP", term);
 		Set(talk, "BossMissionClearAfterPopup", after);
 		return root;
-	}
-
-	// A popup that the code scales in (its TweenScale played forward) and out (played back).
-	static GameObject ScalePopup(string name, GameObject parent)
-	{
-		GameObject popup = Obj(name, parent);
-		TweenScale scale = Tween<TweenScale>(popup);
-		scale.from = Vector3.zero;
-		popup.transform.localScale = Vector3.zero;
-		return popup;
 	}
 }

@@ -324,17 +324,6 @@ public static partial class Scenes
 		return Obj("Contents", root);
 	}
 
-	// A popup that the code scales in (PlayForward) and out (PlayReverse).
-	static GameObject ScaledPopup(string name, GameObject parent)
-	{
-		GameObject popup = Obj(name, parent);
-		popup.transform.localScale = Vector3.zero;
-		TweenScale scale = Tween<TweenScale>(popup);
-		scale.from = Vector3.zero;
-		scale.to = Vector3.one;
-		return popup;
-	}
-
 	// A scrolled list: its panel, and the spring that the code aims to scroll it to the top.
 	static GameObject ScrollList(string name, GameObject parent)
 	{
