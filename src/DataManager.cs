@@ -298,7 +298,7 @@ public class DataManager : SingletonMonoBehaviour<DataManager>
                 if (kakusei_id != 0 && kakusei_id == unit.kakusei_id) {
                     kakuseiUnitList.Add(kakusei_count, unit);
                     return kakuseiUnitList;
-                } else {
+                } else if (kakusei_id == 0) {
                     kakuseiUnitList.Add(kakusei_count, unit);
                     kakusei_count++;
                 }

@@ -120,23 +120,31 @@ public class BooksTests : StartWorld
 		}
 	}
 
+	// A player at home; the event's dungeon from its screen: the earth altar (300 earth points), back
+	// to the altars by the result's stage button, then the altar of a group (300 of its points; its
+	// boss drops the group's first unit), whose result's units button goes to awakening, where the
+	// unit's page opens with its points. Returns the unit's id.
+	long AltarsUnitAtItsAwakening(int altar, int stage, int masterUnit, string gauge)
+	{
+		PlayerAtHome();
+		Play(Home + "ButtonDekirumon", "/EventDekirumon/Bottom/ButtonToEventDungeon");
+		FightAtTheAltar(2003, 3, 1);
+		Play("UI Root/PanelResult/ResultWindow/ButtonSelect");
+		FightAtTheAltar(altar, stage, 3);
+		Play("UI Root/PanelResult/ResultWindow/ButtonUnits");
+		SubScreenOpened("KakuseiMenu");
+		long unit = Count("SELECT id FROM t_member_units WHERE m_unit_id = " + masterUnit);
+		Tap("/KakuseiMenu/ListPanel/ScrollView/" + unit);
+		StepUntil(() => GameObject.Find(Mana) != null && Text(Mana + gauge + "/LabelNum") == "300", 60);
+		return unit;
+	}
+
 	[Fact]
 	public void AnAwakeningSpendsThePointsOfTheEventsBattlesAndStoresTheUnitsNewValues()
 	{
 		Host.Log = Program.Log;
-		PlayerAtHome();
-		// The event's dungeon from its screen: the earth altar (300 earth points), back to the altars
-		// by the result's stage button, then the fire altar (300 fire points; its boss drops the fire
-		// awakening unit), whose result's units button goes to awakening.
-		Play(Home + "ButtonDekirumon", "/EventDekirumon/Bottom/ButtonToEventDungeon");
-		FightAtTheAltar(2003, 3, 1);
-		Play("UI Root/PanelResult/ResultWindow/ButtonSelect");
-		FightAtTheAltar(2001, 1, 3);
-		Play("UI Root/PanelResult/ResultWindow/ButtonUnits");
-		SubScreenOpened("KakuseiMenu");
-		long unit = Count("SELECT id FROM t_member_units WHERE m_unit_id = 10001");
-		Tap("/KakuseiMenu/ListPanel/ScrollView/" + unit);
-		StepUntil(() => GameObject.Find(Mana) != null && Text(Mana + "ManaFire/LabelNum") == "300", 60);
+		// The fire altar's unit, ホノモン.
+		long unit = AltarsUnitAtItsAwakening(2001, 1, 10001, "ManaFire");
 		Assert.Equal("300", Text(Mana + "ManaLand/LabelNum"));
 		Assert.Equal("0/200", Text(Mana + "ManaFire/LabelStatus"));
 
@@ -166,6 +174,25 @@ public class BooksTests : StartWorld
 		Assert.Equal((300 - spent).ToString(), Text(Mana + "ManaFire/LabelNum"));
 		Assert.Equal("200", Text(Mana + "ManaLand/LabelNum"));
 		Assert.Equal(2, Stars(Status + "ManaKakuseiStatus/Unit/Rare"));
+	}
+
+	[Fact]
+	public void AnAwakeningOfTheWaterGroupStartsFromItsOwnBaseUnit()
+	{
+		// The water altar's unit, シズモン, the second group's first unit (ATK 40, HP 120).
+		long unit = AltarsUnitAtItsAwakening(2002, 2, 10006, "ManaWater");
+
+		// Water points raise the HP from シズモン's own values, not the fire group's unit's.
+		Program.Touch(Mana + "ManaWater/SpriteButtonPlus!");
+		Host.Step(5);
+		int spent = int.Parse(Text(Mana + "ManaWater/LabelStatus").Split('/')[0]);
+		Assert.Equal("40", Text(Status + "ManaKakuseiStatus/Unit/LabelAtk"));
+		Assert.Equal((120 + spent / 2).ToString(), Text(Status + "ManaKakuseiStatus/Unit/LabelHp"));
+		Tap(Status + "ManaKakuseiStatus/BottomButton/SpriteKakusei");
+		Tap(Status + "PopupConfirm/ButtonYes");
+		StepUntil(() => Count("SELECT hp FROM t_member_units WHERE id = " + unit) != 120, 120);
+		Assert.Equal(120L + spent / 2, Count("SELECT hp FROM t_member_units WHERE id = " + unit));
+		Assert.Equal(40L, Count("SELECT atk FROM t_member_units WHERE id = " + unit));
 	}
 
 	[Fact]
