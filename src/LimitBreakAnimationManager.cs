@@ -782,7 +782,7 @@ public class LimitBreakAnimationManager : MonoBehaviour
 
 				// ゲージバー増加がスタートしていない場合はスタートさせる
 				if (!trainingGage.IsCalling ()) {
-					trainingGage.StartAddGage (this.upLv, this.unitData, this.unitDataPre, null, null);
+					trainingGage.StartAddGage (this.upLv, this.unitDataPre, this.unitData, null, null);
 				}
 
 				// 移動中か

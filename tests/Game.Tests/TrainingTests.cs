@@ -1,6 +1,7 @@
 // Tests of the training, limit break and sale as the start joins them (UnitTraining,
 // UnitLimitBreak, UnitSell from the unit menu), through StartWorld: the scenes of Scenes.Register,
 // the server stand-in and Program.Touch.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class TrainingTests : StartWorld
@@ -134,7 +135,15 @@ public class TrainingTests : StartWorld
 		Assert.Equal(1L, Count("SELECT limit_count FROM t_member_units WHERE id = 1"));
 		Assert.Equal(13L, Count("SELECT max_lv FROM t_member_units WHERE id = 1"));
 		Assert.Equal(500L, Count("SELECT money FROM t_members"));
-		StepUntil(() => Shown(LimitBreak + "PanelResult"), 900);
+		// The effect's gauge fills, from the base's exp before (none) up to its exp after.
+		string gauge = LimitBreak + "PanelEffect/Gage/GageBar";
+		List<int> widths = new List<int>();
+		StepUntil(() => {
+			if (Shown(gauge)) widths.Add(GameObject.Find(gauge).GetComponent<UIWidget>().width);
+			return Shown(LimitBreak + "PanelResult");
+		}, 900);
+		Assert.Equal(0, widths[0]);
+		Assert.True(widths[widths.Count - 1] > 200);
 		Assert.Equal("10", Text(LimitBreak + "PanelResult/Footer/LabelLevel"));
 		Assert.Equal("13", Text(LimitBreak + "PanelResult/Footer/LabelLevelPost"));
 		Assert.Equal("500", Text(Money));
