@@ -831,8 +831,12 @@ public class QuestInManager : MonoBehaviour
 
 		// 協力者を取得し人数分オブジェクトを生成
 		Dictionary< int, t_member_request_coops>	tmrc	= new TMemberRequestCoop( (Dungeon.EVENT)eventId).getAllData();
-		// A new helper row is created on every call and none are removed, so repeated refreshes
-		// add rows that share names and positions.
+		// The helpers' rows of the last call go; the requester's row "0" is reused.
+		foreach( Transform t in ScrollView.transform)
+		{
+			if( t.name != "0")
+				Destroy( t.gameObject);
+		}
 		GameObject[]	coopObjList	= new GameObject[ tmrc.Count];
 		GameObject		playObject;
 

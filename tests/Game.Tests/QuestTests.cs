@@ -164,6 +164,11 @@ public class QuestTests : StartWorld
 		Tap(In + "PanelRecovery/ButtonYes");
 		Assert.Equal(4, Count("SELECT num FROM t_member_crystals"));
 		Assert.Equal(Count("SELECT max_hp FROM t_member_requests"), Count("SELECT hp FROM t_member_requests"));
+		// The page read again shows each member once, and the status lists them.
+		Assert.Equal(3, GameObject.Find(In + "ScrollView").transform.childCount);
+		Tap(In + "ButtonStatus");
+		Assert.Equal(3, GameObject.Find(In + "PopupPanel/UserStatus/ScrollView").transform.childCount);
+		Tap(In + "PopupPanel/ButtonOk");
 		Tap(In + "ButtonGo");
 		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
 	}
