@@ -313,12 +313,12 @@ public class InterfaceRanking : MonoBehaviour
                 {
                     Equip.atlas = atlasManager.GetEquipListAtlas(data[tmp - 1].equip_id);
                     Equip.spriteName = SUJAtlasCacheManager.GetEquipListSpriteName(data[tmp - 1].equip_id);
-                    // Only set when there is an equip. The overall callback also writes "0"
-                    // otherwise, so that getEquipInformation ignores the tap.
                     m_ScrollView.transform.FindChild(tmp.ToString() + "/Equip").transform.GetChild(0).transform.name = data[tmp - 1].id.ToString();
                 }
                 else
                 {
+                    // "0", as in the overall callback, so that getEquipInformation ignores the tap.
+                    m_ScrollView.transform.FindChild(tmp.ToString() + "/Equip").transform.GetChild(0).transform.name = "0";
                     Equip.atlas = commonAtlas;
                     Equip.spriteName = "blank-hd";
                 }

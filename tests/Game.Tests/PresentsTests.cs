@@ -136,6 +136,22 @@ public class PresentsTests : StartWorld
 		StepUntil(() => Text("/RankingMenu/Contents/PanelDetail/PanelUserDetail(Clone)/Header/NameRare/LabelUnitName") != "", 60);
 	}
 
+	[Fact]
+	public void TheFriendsRankingOpensNoEquipmentForAnEmptySlot()
+	{
+		PlayerAtHome();
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonRanking");
+		SubScreenOpened("RankingMenu");
+		// The all list by attack has ミナ, with her equipment, second; the friends' list the friend
+		// ココ, then the player, who has no record yet and no equipment.
+		Tap("/RankingMenu/Contents/TitleBar/ButtonMaxAttack");
+		Tap("/RankingMenu/Contents/TitleBar/ButtonFriend");
+		const string rows = "/RankingMenu/Contents/ScrollView/";
+		Assert.Equal("Hero", Text(rows + "2/name"));
+		Tap(rows + "2/Equip");
+		Assert.Null(GameObject.Find("/RankingMenu/Contents/PanelDetail/PanelUserDetail(Clone)"));
+	}
+
 	// ---- OtherHelp -------------------------------------------------------------------------------
 
 	[Fact]
