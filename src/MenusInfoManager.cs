@@ -195,7 +195,11 @@ public class MenusInfoManager : MonoBehaviour
     public void onPressZenvono()
     {
         SoundManager.Instance.PlaySE(SE_NUM.SE_CLICK, 0f);
+#if UNITY_ANDROID
+        Application.OpenURL(zenvono_android_url);
+#else
         Application.OpenURL(zenvono_ios_url);
+#endif
     }
 
     //--------------------------------------------------

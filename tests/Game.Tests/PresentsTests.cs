@@ -2,6 +2,7 @@
 // (home's present, mission and info buttons, the footer's ranking tab, the other menu's help),
 // through StartWorld: the scenes of Scenes.Register, the server stand-in, touches as Program.Touch.
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class PresentsTests : StartWorld
@@ -106,6 +107,19 @@ public class PresentsTests : StartWorld
 		Tap("/Info/Contents/DetailPanel/Top/ButtonBack");
 		Assert.Null(GameObject.Find("/Info/Contents/DetailPanel"));
 		Assert.Equal("2", Text("/Info/Contents/Top/LabelStorageCount"));
+	}
+
+	[Fact]
+	public void TheLinkCampaignOpensTheAndroidAddressOnThisBuild()
+	{
+		PlayerAtHome();
+		Tap("/HomeMenu/Contents/Bottom/ButtonInfo");
+		SubScreenOpened("Info");
+		// The campaign's page_url holds the Android address, then the iOS one; the build is Android's.
+		List<string> log = new List<string>();
+		Host.Log = log.Add;
+		Tap("/Info/Contents/Top/SpriteZenvono");
+		Assert.Contains("[open url] http://apps.example/android", log);
 	}
 
 	// ---- RankingMenu -----------------------------------------------------------------------------
