@@ -176,7 +176,10 @@ public static partial class Scenes
 		Set(battle, "panelBg", new Transform[] { bg0.transform, bg1.transform });
 		Set(battle, "panMaxDamage", maxDamage);
 		Set(battle, "fadeCard", fadeCard);
-		Set(battle, "popupMission", Inactive("PopupMission", main));
+		// The gorgeous event's mission (its request 7), shown as the members' window closes.
+		GameObject mission = ScalePopup("PopupMission", main, "LabelTitle", "LabelMsg1", "LabelMsg2", "LabelMsg3");
+		Button("ButtonClose", mission, main, "OnPressMissionClose");
+		Set(battle, "popupMission", mission);
 		Set(battle, "panelLeaderSkill", leaderSkill);
 	}
 
@@ -438,6 +441,11 @@ public static partial class Scenes
 		}
 		GameObject crystal = ScalePopup("PopupCrystal", popups, "LabelTitle", "LabelMsg1", "LabelMsg2");
 		Button("ButtonOK", crystal, main, "OnPressCrystalOK");
+		// The attribute chart, opened from the top menu over the paused battle; its back stays hidden.
+		Button("ButtonAttribute", top, main, "openAttributeWindow");
+		GameObject attribute = ScalePopup("PopupAttribute", popups);
+		Obj("ButtonBack", attribute);
+		Button("ButtonClose", attribute, main, "closeAttributeWindow");
 
 		// The crystal shop, made in the shop's popup when the battle starts (not in the tutorial).
 		GameObject shopWindow = Obj("ShopWindow");
@@ -454,7 +462,7 @@ public static partial class Scenes
 		// tips, and the quest battle's game over, complete and time over, and the shop.
 		GameObject[] quest = QuestBattlePopups(popups, main);
 		Set(panMain, "popupPanelList", new GameObject[] {
-			Obj("PopupMenu", popups), Obj("PopupAttribute", popups), Obj("PopupGetItem", popups), Obj("PopupOption", popups),
+			Obj("PopupMenu", popups), attribute, Obj("PopupGetItem", popups), Obj("PopupOption", popups),
 			surrender, skill, message, continuePopup, crystal, tips,
 			quest[0], quest[1], quest[2], Obj("PopupShopWindow", popups) });
 		Set(GameObject.Find("PanelBattle").GetComponent<Battle>(), "popupDetail", detail);

@@ -46,6 +46,30 @@ public class BattleTests : StartWorld
 	}
 
 	[Fact]
+	public void TheAttributeChartPausesTheBattleUntilItsClose()
+	{
+		PlayerAtHome();
+		IntoTheFirstStage();
+		List<string> log = new List<string>();
+		Host.Log = line => {
+			log.Add(line);
+			Program.Log(line);
+		};
+		// A card played starts the turn's time (10.3 s); a second on, the top menu's chart pauses
+		// the battle: the time stands, the cards are out of reach and the chart's back is hidden.
+		Tap(Card + "0");
+		Play("UI Root/PanelMain/AnchorTop/Panel/ButtonAttribute");
+		Assert.DoesNotContain(log, line => line.StartsWith("[BATTLE] EnemyAttack"));
+		Assert.True(GameObject.Find("UI Root/PanelMain/PanelGage").GetComponent<PanelGage>().atTimer > 9f);
+		Assert.False(GameObject.Find(Card + "1").GetComponent<BoxCollider>().enabled);
+		Assert.Null(GameObject.Find("UI Root/PanelPopup/PopupAttribute/ButtonBack"));
+		// Closed, the battle goes on: the turn's time runs out and the enemies attack.
+		Play("UI Root/PanelPopup/PopupAttribute/ButtonClose");
+		Assert.Null(GameObject.Find("UI Root/PanelPopup/PopupAttribute"));
+		Assert.Contains(log, line => line.StartsWith("[BATTLE] EnemyAttack"));
+	}
+
+	[Fact]
 	public void AStageLostEndsInTheGameOverWhoseSurrenderGoesBackToMainMenu()
 	{
 		PlayerAtHome();

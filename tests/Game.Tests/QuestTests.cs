@@ -225,6 +225,29 @@ public class QuestTests : StartWorld
 	}
 
 	[Fact]
+	public void TheGorgeousEventsRequest7ShowsItsMissionWhoseCloseGoesOnWithTheBattle()
+	{
+		AtQuest();
+		Tap(Quest + "CampaignListPanel/WindowBase/ScrollPanel/Base/Scroll View/0/SpriteBanner");
+		Tap(Top + "Bottom/ButtonReceive");
+		Tap(Quest + "EventReceivePage/Top/Scroll/ScrollPanel/Base/Scroll View/6/Detail/QuestDetail/Sprite_ButtonReceive");
+		List<string> calls = ServerCalls();
+		Tap(Quest + "EventReceivePage/PopupPanel/OptionPopUP/ButtonOk");
+		Program.Rest();
+		Assert.Contains(calls, line => line.StartsWith("POST events/gorgeous_request/receive") && line.Contains("m_e_gorgeous_request_id=7") && line.EndsWith("-> 0200"));
+		// The members' window closed, the event's mission scales in over the paused battle.
+		string mission = "UI Root/PanelMain/PopupMission/";
+		Play("UI Root/PanelMain/PopupQBMember/QBWindow/Under/ButtonClose");
+		Assert.Equal("【条件】", Text(mission + "LabelMsg1"));
+		Assert.Equal(Vector3.one, GameObject.Find("UI Root/PanelMain/PopupMission").transform.localScale);
+		Play(mission + "ButtonClose");
+		Assert.Null(GameObject.Find("UI Root/PanelMain/PopupMission"));
+		// The battle goes on: the turn's attack is posted.
+		Play("UI Root/PanelMain/PanelCard/ccMyCard/0", "UI Root/PanelMain/PanelCard/ccMyCard/1");
+		Assert.Contains(calls, line => line.StartsWith("POST events/gorgeous_request_battle/attack") && line.EndsWith("-> 0200"));
+	}
+
+	[Fact]
 	public void ARequestWhoseTimeRunsOutInTheQuestEndsInQuestResultAndGoesHome()
 	{
 		AtQuest();
