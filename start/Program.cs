@@ -36,6 +36,7 @@ public static class Program
 		Directory.CreateDirectory(data);
 		Host.PersistentDataPath = data;
 		Host.StreamingAssetsPath = Path.GetFullPath("StreamingAssets");
+		Host.ResourcesPath = Path.GetFullPath("Resources");
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Host.GameServer = string.IsNullOrEmpty(server) ? "127.0.0.1:8780" : server;
 		Host.Log = Log;

@@ -150,8 +150,8 @@ public static partial class Scenes
 
 	// A tutorial (the gacha's, the unit menu's, the quest's): the navigator's lines, a tap on the
 	// background for the next; after the last the panel fades out (TweenColorAll) and its end
-	// (TutorialManager's method end) records the tutorial. The lines' text file (text) is a blank
-	// asset.
+	// (TutorialManager's method end) records the tutorial. The lines' text file (text) is the game's
+	// own, from Resources/ (five lines a step).
 	static GameObject Tutorial(GameObject panel, string end, string text)
 	{
 		GameObject go = Inactive("Tutorial", panel);
@@ -166,7 +166,7 @@ public static partial class Scenes
 		GameObject balloon = Obj("Hukidashi", go);
 		Tween<TweenScale>(balloon);
 		Sprite("Sprite_Hukidashi", balloon);
-		Label("Label_Serif", balloon);
+		Label("Label_Serif", balloon).AddComponent<BalloonText>();
 		Set(tutorial, "m_Hukidashi", balloon);
 		Set(tutorial, "m_bSpeaker", new bool[] { false, true, true });
 		Set(tutorial, "m_NaviPattern", new int[] { 1, 2, 2 });

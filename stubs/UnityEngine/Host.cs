@@ -12,6 +12,8 @@ namespace UnityEngine
 		public static float FrameStep = 1f / 30f;
 		public static string PersistentDataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "game-persistent");
 		public static string StreamingAssetsPath = Environment.GetEnvironmentVariable("STREAMING_ASSETS_PATH") ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		// The game's Resources folder: Resources.Load reads a text asset from it.
+		public static string ResourcesPath = Environment.GetEnvironmentVariable("RESOURCES_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string GameServer = Environment.GetEnvironmentVariable("GAME_SERVER");
 		public static Action<string> Log = Console.WriteLine;
 

@@ -1,8 +1,10 @@
 // Stands in for the engine's Resources: there is no art, so Load gives a blank placeholder of the
 // asked type (a GameObject prefab carrying the component for a component type), the same one for
-// the same path; an asset that Host.RegisterResource registered is given instead.
+// the same path; an asset that Host.RegisterResource registered is given instead, and a text asset
+// whose file is under Host.ResourcesPath is read from there.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -34,9 +36,19 @@ namespace UnityEngine
 			string key = path + "|" + systemTypeInstance.FullName;
 			if (s_loaded.TryGetValue(key, out asset) && !Object.IsNull(asset)) return asset;
 			int slash = path.LastIndexOf('/');
-			asset = Placeholder(slash >= 0 ? path.Substring(slash + 1) : path, systemTypeInstance);
+			asset = Text(path, systemTypeInstance) ?? Placeholder(slash >= 0 ? path.Substring(slash + 1) : path, systemTypeInstance);
 			if (asset != null) s_loaded[key] = asset;
 			return asset;
+		}
+
+		// A text asset: the file at path under Host.ResourcesPath, with any extension (.txt, .bytes, ...).
+		static Object Text(string path, Type type)
+		{
+			string file = Path.Combine(Host.ResourcesPath, path);
+			string dir = Path.GetDirectoryName(file);
+			if (!type.IsAssignableFrom(typeof(TextAsset)) || !Directory.Exists(dir)) return null;
+			string[] files = Directory.GetFiles(dir, Path.GetFileName(file) + ".*");
+			return files.Length > 0 ? new TextAsset(Path.GetFileName(file), File.ReadAllBytes(files[0])) : null;
 		}
 
 		static Object Fit(Object asset, Type type)

@@ -19,6 +19,7 @@ public abstract class StartWorld : IDisposable
 		Directory.CreateDirectory(dataPath);
 		Host.PersistentDataPath = dataPath;
 		Host.StreamingAssetsPath = TestPlaces.StreamingAssets();
+		Host.ResourcesPath = TestPlaces.Resources();
 		SceneCache.instance.ClearCache();
 		ServerStandIn.GameServer.Log = line => { };
 		server = "127.0.0.1:" + TestPlaces.FreePort();

@@ -3,7 +3,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 
-// Places the tests share: the repository's shipped database folder and a free loopback port.
+// Places the tests share: the repository's shipped database and resources folders and a free
+// loopback port.
 static class TestPlaces
 {
 	// The repository's StreamingAssets/, found upwards from this source file.
@@ -14,6 +15,12 @@ static class TestPlaces
 			if (File.Exists(Path.Combine(candidate, DatabaseManager.DB_FILE))) return candidate;
 		}
 		throw new DirectoryNotFoundException("StreamingAssets");
+	}
+
+	// The repository's Resources/, beside StreamingAssets/.
+	public static string Resources()
+	{
+		return Path.Combine(Path.GetDirectoryName(StreamingAssets()), "Resources");
 	}
 
 	public static int FreePort()

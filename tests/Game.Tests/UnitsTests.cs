@@ -98,16 +98,23 @@ public class UnitsTests : StartWorld
 	public void UnitTutorialShowsOnceAndItsEndIsStored()
 	{
 		PlayerAtHome();
+		List<string> balloon = new List<string>();
+		Host.Log = line => {
+			if (line.StartsWith("[balloon] ")) balloon.Add(line);
+		};
 		Tap(UnitTab);
 		SubScreenOpened("UnitMenu");
 		Assert.True(Shown("UnitMenu/Contents/Tutorial"));
 		Assert.False(Shown("UnitMenu/Contents/ButtonList"));
 		Assert.False(Shown("/UI Root/GUIPanel/Footer"));
 
-		// Each tap shows the next line; the tap on the last one fades the panel out, and its end
-		// stores the row and reports the mission.
+		// Each tap shows the next line of Resources/Tutorial/UnitMenu (five lines a step); the tap
+		// on the last one fades the panel out, and its end stores the row and reports the mission.
+		Assert.StartsWith("ここはユニットメニューです。\n", Text("UnitMenu/Contents/Tutorial/Hukidashi/Label_Serif"));
 		Tap("UnitMenu/Contents/Tutorial/BG");
 		Tap("UnitMenu/Contents/Tutorial/BG");
+		Assert.Equal(new string[] { "[balloon] ここはユニットメニューです。 / パーティの編成や強化が / できますよ。",
+			"[balloon] 強化って、どうするの？", "[balloon] 「強化」でユニットを選んで / 素材のユニットを合成すると / 経験値が入ります！" }, balloon);
 		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_tutorials WHERE type = 3"));
 		Tap("UnitMenu/Contents/Tutorial/BG");
 		StepUntil(() => !Shown("UnitMenu/Contents/Tutorial"), 90);
