@@ -82,10 +82,12 @@ namespace UnityEngine
 			return new Vector3(r.x + (nx + 1f) / 2f * r.width, r.y + (ny + 1f) / 2f * r.height, local.z);
 		}
 
-		// The ray under the screen point (it hits nothing; see Physics).
+		// The ray under the screen point, from the camera's plane into the view: along the camera's
+		// axis (orthographic) or out from the camera through the point (perspective).
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			return new Ray();
+			Vector3 from = ScreenToWorldPoint(new Vector3(position.x, position.y, 0f));
+			return new Ray(from, ScreenToWorldPoint(new Vector3(position.x, position.y, 1f)) - from);
 		}
 	}
 }
