@@ -5,7 +5,9 @@
 //   PATH          clicks the object at PATH (as NGUI's camera would: OnPress(true), the release,
 //                 OnPress(false), then OnClick)
 //   PATH=TEXT     types TEXT into the UIInput at PATH (sets its value and submits it)
-//   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false)
+//   PATH!         a long press on PATH: OnPress(true), held about a second, then OnPress(false);
+//                 with an interface camera the pointer is over PATH, and the press goes to the
+//                 collider there (PATH's own, or the row's or frame's that PATH lies on)
 //   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
 //                 as the pointer moves, then OnPress(false) where it ends; with an interface
 //                 camera (UICamera) in the scene the pointer starts over the object, as it sees it
@@ -94,14 +96,19 @@ public static class Program
 		}
 		Console.WriteLine("[start] " + (drag >= 0 ? "drag " + path + " by " + line.Substring(drag + 1).Trim() : (hold ? "long press " : "click ") + path));
 		Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		if (drag >= 0) {
+		if (drag >= 0 || hold) {
 			// NGUI's camera hands the dragged object itself and the touch's position (a card of the
-			// battle follows them).
+			// battle follows them); a long press goes to the collider that the touch falls on (a
+			// row's, held on its face).
 			UICamera ui = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
 			UICamera.currentCamera = ui != null ? ui.GetComponent<Camera>() : null;
 			if (UICamera.currentCamera != null) {
 				start = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
 				start.z = 0f;
+				RaycastHit hit;
+				if (hold && Physics.Raycast(UICamera.currentCamera.ScreenPointToRay(start), out hit)) {
+					go = hit.collider.gameObject;
+				}
 			}
 		}
 		Vector3 end = start;
