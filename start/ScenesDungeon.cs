@@ -41,6 +41,13 @@ public static partial class Scenes
 		GameObject party = PartySelect(root, faceObject, panelUnit);
 		Set(face, "mPanelDungeonPartySelect", party);
 		Set(face, "mRootDungeonSelect", root);
+		// The details that the party's frames open (the player's own units and equipment, and the
+		// companion's, asked of the server), and the sub-screen's camera, through which a
+		// companion's row reads where it is held.
+		Detail detail = Obj("PanelDetail", root).AddComponent<Detail>();
+		Set(detail, "PanelLocalUserDetail", LocalDetailPanel());
+		Set(detail, "PanelUserDetail", UserDetail());
+		InterfaceCamera("SubMenuCamera", root);
 
 		// The popups; their buttons are direct children, which the handlers close by the parent.
 		GameObject noAct = Popup("PanelNoAct", root, "LabelTitle", "LabelMsg1", "LabelMsg2", "LabelCrystal");
@@ -91,8 +98,14 @@ public static partial class Scenes
 		Set(select, "prefabWindow", ListWindow());
 		Set(select, "prefabDungeon", MapIconPrefab());
 		Set(select, "prefabStage", ListRow<StagePanel>(new string[] { "TextName", "TextBattle" }, new string[] { "SpriteClear", "SpriteNew" }));
-		Set(select, "prefabUnit", ListRow<UnitPanel>(new string[] { "TextName", "TextHP", "TextATK" },
-			new string[] { "SpriteFriend", "FriendSkill", "SpriteFace", "SpriteEquip" }));
+		// A companion's row takes the touch over its cell; held, it opens the detail of what it
+		// is held on: the leader's face, at its left, or the equipment beside it.
+		GameObject unitRow = ListRow<UnitPanel>(new string[] { "TextName", "TextHP", "TextATK" },
+			new string[] { "SpriteFriend", "FriendSkill", "SpriteFace", "SpriteEquip" });
+		unitRow.AddComponent<BoxCollider>().size = new Vector3(536f, 140f, 0f);
+		unitRow.transform.Find("SpriteFace").localPosition = new Vector3(-181f, 0f, 0f);
+		unitRow.transform.Find("SpriteEquip").localPosition = new Vector3(-67f, 0f, 0f);
+		Set(select, "prefabUnit", unitRow);
 		Set(select, "campaign", campaign);
 		Set(select, "boost", boost);
 	}
@@ -122,7 +135,8 @@ public static partial class Scenes
 
 	// The party select: five party pages side by side (700 apart) in a scroll view that centres
 	// on one, each with the seven units of its deck, the companion in the eighth frame and the
-	// leaders' equipment; page dots, arrows and the party's number; go and back buttons.
+	// leaders' equipment, each a button to its detail (the tutorial turns their colliders off);
+	// page dots, arrows and the party's number; go and back buttons.
 	static GameObject PartySelect(GameObject root, GameObject face, GameObject panelUnit)
 	{
 		GameObject panel = Inactive("PanelPartySelect", root);
@@ -142,7 +156,8 @@ public static partial class Scenes
 			// A swipe on the page drags the scroll view.
 			partyPage.AddComponent<UIDragScrollView>().scrollView = view;
 			for (int slot = 1; slot <= 8; slot++) {
-				GameObject frame = Sprite("DungeonSelect_UnitInfo" + slot, partyPage);
+				GameObject frame = SpriteButton("DungeonSelect_UnitInfo" + slot, partyPage, face, slot < 8 ? "OnClickUnitButton" : "OnClickFriendUnitButton");
+				frame.AddComponent<BoxCollider>();
 				Label("LabelUnitId", frame);
 				Label("LabelLv", frame);
 				for (int star = 1; star <= 6; star++) {
@@ -152,7 +167,8 @@ public static partial class Scenes
 			}
 			GameObject equip = Obj("UnitEditEquip", partyPage);
 			for (int n = 1; n <= 2; n++) {
-				GameObject bg = Sprite("SpriteEquipBg" + n, equip);
+				GameObject bg = SpriteButton("SpriteEquipBg" + n, equip, face, n == 1 ? "OnClickEquipButton" : "OnClickFriendEquipButton");
+				bg.AddComponent<BoxCollider>();
 				Label("LabelUnitId", bg);
 				Label("LabelSkillId", bg);
 				if (n == 2) {

@@ -1,6 +1,7 @@
 // Tests of the dungeon select sub-screen as the start joins it (StartWorld): the first tutorial's
 // way into the battle, the map and stages, companions and parties, and the door checks.
 using System.Collections.Concurrent;
+using System.Linq;
 using UnityEngine;
 
 public class DungeonSelectTests : StartWorld
@@ -123,6 +124,55 @@ public class DungeonSelectTests : StartWorld
 		Assert.Equal(1L, Count("SELECT COUNT(*) FROM t_member_battles"));
 		Assert.Equal(2, PlayerPrefs.GetInt("Dungeon.StageId"));
 		Assert.Equal(2, PlayerPrefs.GetInt("Dungeon.PartyId"));
+	}
+
+	[Fact]
+	public void ThePartysFramesOpenTheDetailsOfItsUnitsTheCompanionAndTheirEquipment()
+	{
+		// The leader holds the starter's sword, as the next start reads it.
+		PlayerAtHome();
+		Execute("UPDATE t_member_deck_seconds SET t_equip_id_1_1 = 1 WHERE id = 1");
+		StartAgainAtTitle();
+		Tap("UI Root/Wall");
+		SubScreenOpened("HomeMenu");
+		Tap("/HomeMenu/Contents/Bottom/ButtonDungeon");
+		SubScreenOpened("DungeonSelect");
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		Tap(Stages + "Mid/ScrollView/1");
+		Tap(Units + "Mid/ScrollView/200001");
+		string page = Party + "ScrollView/Party1/";
+		string local = Root + "PanelDetail/PanelLocalUserDetail(Clone)/";
+		string server = Root + "PanelDetail/PanelUserDetail(Clone)/";
+		// The player's own, from the local tables; the companion's, asked of the server.
+		string[,] details = {
+			{ "DungeonSelect_UnitInfo1", local, "ホムラ", "Header/ButtonBack" }, { "UnitEditEquip/SpriteEquipBg1", local, "ブロンズソード", "Header/ButtonBack" },
+			{ "DungeonSelect_UnitInfo8", server, "ココ", "ButtonBack" }, { "UnitEditEquip/SpriteEquipBg2", server, "レザーシールド", "ButtonBack" } };
+		for (int i = 0; i < details.GetLength(0); i++) {
+			Play(page + details[i, 0]);
+			Assert.Equal(details[i, 2], Text(details[i, 1] + "Header/NameRare/LabelUnitName"));
+			Play(details[i, 1] + details[i, 3]);
+			Assert.Null(GameObject.Find(details[i, 1]));
+		}
+		Assert.Equal(2, posts.Count(line => line.StartsWith("POST user_information/get {user_id=200001} -> 0200")));
+	}
+
+	[Fact]
+	public void ACompanionsRowHeldOnTheFaceOrTheEquipmentOpensThatDetail()
+	{
+		AtTheMap();
+		Tap(Root + "Background/PanelMap/ScrollView/1");
+		Tap(Stages + "Mid/ScrollView/1");
+		string row = Units + "Mid/ScrollView/200001/";
+		string detail = Root + "PanelDetail/PanelUserDetail(Clone)/";
+		Play(row + "SpriteFace!");
+		Assert.Equal("ココ", Text(detail + "Header/NameRare/LabelUnitName"));
+		Play(detail + "ButtonBack");
+		Play(row + "SpriteEquip!");
+		Assert.Equal("レザーシールド", Text(detail + "Header/NameRare/LabelUnitName"));
+		Play(detail + "ButtonBack");
+		Assert.Null(GameObject.Find(detail));
+		// A hold is no tap: the companion is not picked.
+		Assert.Null(GameObject.Find(Party));
 	}
 
 	// ---- the door checks ---------------------------------------------------------------------------

@@ -94,6 +94,12 @@ public abstract class StartWorld : IDisposable
 	protected void ReturningPlayerAtTitle()
 	{
 		NewPlayerThroughOp(0);
+		StartAgainAtTitle();
+	}
+
+	// The game started again on the same data: Logo, Downloader, then Title, its clips played.
+	protected void StartAgainAtTitle()
+	{
 		Restart();
 		Application.LoadLevel("Logo");
 		StepUntil(() => Application.loadedLevelName == "Title", 1200);
