@@ -35,6 +35,8 @@ public static partial class Scenes
 		// The lists with their bars: the count held, the materials' cost and experience, and OK.
 		GameObject[] bars = TrainingBars(contents, face, m, "LabelUnitCountText", "LabelCost", "LabelExp");
 		ListPanels(contents, face, m);
+		// The detail of a frame held long (the frame found under the touch).
+		Set(Obj("PanelDetail", contents).AddComponent<Detail>(), "PanelLocalUserDetail", LocalDetailPanel());
 
 		GameObject anim = Obj("TrainingAnimationManager", contents);
 		GameObject[] panels = MixEffect(contents, anim.AddComponent<TrainingAnimationManager>(), faceObject, bars[0]);
@@ -70,6 +72,7 @@ public static partial class Scenes
 
 		GameObject[] bars = TrainingBars(contents, face, m);
 		ListPanels(contents, face, m);
+		Set(Obj("PanelDetail", contents).AddComponent<Detail>(), "PanelLocalUserDetail", LocalDetailPanel());
 
 		GameObject anim = Obj("LimitBreakAnimationManager", contents);
 		GameObject[] panels = MixEffect(contents, anim.AddComponent<LimitBreakAnimationManager>(), faceObject, bars[0]);
@@ -190,13 +193,15 @@ public static partial class Scenes
 
 	// The unit and equipment lists, hidden until a slot is tapped: each a scroll view of frames
 	// made from a prefab (a party member marked, a pick numbered; the code aims the frame's press
-	// at the screen), and the fade between the page and a list, whose end is OnFinishTweenBlind.
+	// at the screen; its collider, the size of its cell, is what a long press finds under the
+	// touch), and the fade between the page and a list, whose end is OnFinishTweenBlind.
 	static void ListPanels(GameObject contents, MonoBehaviour face, object manager)
 	{
 		foreach (string kind in new string[] { "Unit", "Equip" }) {
 			GameObject panel = Inactive("Panel" + kind + "List", contents);
 			GameObject frame = Frame("Training_ListedUnitInfo", null);
 			Press(frame, null, null);
+			frame.AddComponent<BoxCollider>().size = new Vector3(140f, 140f, 0f);
 			Inactive("SpriteParty", frame);
 			Inactive("LabelNumber", frame).AddComponent<UILabel>();
 			Inactive("SpriteNumber", frame);

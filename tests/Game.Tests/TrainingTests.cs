@@ -102,6 +102,32 @@ public class TrainingTests : StartWorld
 		Assert.Equal("4/30", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitLevel"));
 	}
 
+	[Fact]
+	public void AFrameHeldInTheTrainingsOrTheLimitBreaksListOpensItsDetail()
+	{
+		PlayerWithUnits("Training");
+		HeldFrameOpensItsDetail(Training, "PanelTraining");
+		Fade("UnitTraining/ContentsLeft/GUIPanel/Top/Titlebar", Training);
+		Tap("UnitTraining/ContentsLeft/GUIPanel/Top/Titlebar");
+		SubScreenOpened("UnitMenu");
+		Tap("UnitMenu/Contents/ButtonList/ButtonLimitBreak");
+		SubScreenOpened("UnitLimitBreak");
+		HeldFrameOpensItsDetail(LimitBreak, "PanelLimitBreak");
+	}
+
+	// The base's list, its first frame held (ATK high first: the leader, found under the touch),
+	// its detail closed; the frame is not picked.
+	static void HeldFrameOpensItsDetail(string screen, string page)
+	{
+		string detail = screen + "PanelDetail/PanelLocalUserDetail(Clone)/";
+		Fade(screen + page + "/Units/DungeonSelect_UnitInfo00", screen);
+		Play(screen + "PanelUnitList/ScrollView/Training_ListedUnitInfo(Clone)!");
+		Assert.Equal("ホムラ", Text(detail + "Header/NameRare/LabelUnitName"));
+		Play(detail + "Header/ButtonBack");
+		Assert.Null(GameObject.Find(detail));
+		Assert.True(Shown(screen + "PanelUnitList"));
+	}
+
 	// ---- limit break -----------------------------------------------------------------------------
 
 	[Fact]
