@@ -55,6 +55,7 @@ namespace ServerStandIn
 			case "equip_limit_break/exec": return LimitBreak(form, true);
 			case "message/send": return IsNg(form["message"]) ? new Answer("4401") : new Answer();
 			case "days/day_dungeon/start": return DungeonStart(form, Day);
+			case "days/day_dungeon/clear": return DungeonClear(form, Day);
 			case "events/dekirumon_dungeon/start": return DungeonStart(form, Dekirumon);
 			case "events/dekirumon_dungeon/clear": return DekirumonClear(form);
 			case "events/dekirumon_ranking/index": return DekirumonRanking(form);

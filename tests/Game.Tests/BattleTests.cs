@@ -1,7 +1,8 @@
 // Tests of the battle (the Dungeon scene) as the start joins it (StartWorld): a stage won with the
-// auto battle to its result and back to MainMenu, a stage lost to the game over, and the first
-// tutorial's battle and home tutorial up to HomeMenu. Each line is given as the start gives it
-// (Program.Touch) and followed by the start's rest until the game waits for the player.
+// auto battle to its result and back to MainMenu, a day dungeon's stage won, a stage lost to the
+// game over, and the first tutorial's battle and home tutorial up to HomeMenu. Each line is given
+// as the start gives it (Program.Touch) and followed by the start's rest until the game waits for
+// the player.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,6 +44,25 @@ public class BattleTests : StartWorld
 		Play("UI Root/PanelResult/ResultEffect/MESSAGE/PanelButton/SpriteClose", "UI Root/PanelResult/ResultWindow/ButtonSelect");
 		SubScreenOpened("DungeonSelect");
 		Assert.Equal("", PlayerPrefs.GetString("MainMenu.NextScene"));
+	}
+
+	[Fact]
+	public void ADayDungeonStageWonIsClearedAndItsNextStageOpens()
+	{
+		PlayerAtHome();
+		// The day dungeon's first stage with the friend's company and the first party.
+		Play("/HomeMenu/Contents/Bottom/ButtonDungeon", Select + "Background/PanelMap/ScrollView/1001", Select + "Contents/PanelStage/PanelWindow/Mid/ScrollView/1",
+			Select + "Contents/PanelUnit/PanelWindow/Mid/ScrollView/200001", Select + "PanelPartySelect/Background/BackGroundEditMain/SpriteButtonForward",
+			"UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto");
+		Assert.Single(posts, line => line.StartsWith("POST days/day_dungeon/clear") && line.Contains("m_day_stage_id=1") && line.EndsWith("-> 0200"));
+		Play("UI Root/PanelPopup/PopupTips/ButtonOK", Result, Result, Result);
+		Assert.Equal(1L, Count("SELECT clear_flg FROM t_member_day_stages WHERE m_day_stage_id = 1"));
+		Play("UI Root/PanelResult/ResultEffect/MESSAGE/PanelButton/SpriteClose", "UI Root/PanelResult/ResultWindow/ButtonSelect");
+		SubScreenOpened("DungeonSelect");
+		// The stage cleared, and the second one open.
+		Play(Select + "Background/PanelMap/ScrollView/1001");
+		Assert.True(GameObject.Find(Select + "Contents/PanelStage/PanelWindow/Mid/ScrollView/1/SpriteClear").GetComponent<UISprite>().enabled);
+		Assert.NotNull(GameObject.Find(Select + "Contents/PanelStage/PanelWindow/Mid/ScrollView/2"));
 	}
 
 	[Fact]
