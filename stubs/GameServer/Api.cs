@@ -239,7 +239,8 @@ namespace ServerStandIn
 				login["continue_login_count"] = L(login["continue_login_count"]) + 1;
 				login["last_login_date"] = now;
 				Member["money"] = L(Member["money"]) + 1000;
-				loginBonus = (int)L(login["login_count"]);
+				// The day of the bonus as the game shows it: its screens are days 1 to 10, then day 1 again.
+				loginBonus = (int)((L(login["login_count"]) - 1) % 10 + 1);
 			}
 			Member["last_login_date"] = now.ToString();
 			Member["present_count"] = (long)Player.Presents.Count;

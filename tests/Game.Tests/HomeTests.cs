@@ -1,6 +1,7 @@
 // Tests of the home screen (HomeMenu) as the start joins it: its buttons, the campaign banners and
-// the web view, the version update after mypage/index, the ID copy and the strategy support's
-// talk, through StartWorld (the start's scenes, the server stand-in, Program.Touch).
+// the web view, the login bonus, the version update after mypage/index, the ID copy and the
+// strategy support's talk, through StartWorld (the start's scenes, the server stand-in,
+// Program.Touch).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -103,6 +104,24 @@ public class HomeTests : StartWorld
 		Assert.True(GameObject.Find(Home + "WebView/Under/ButtonToEvent").GetComponent<UISprite>().enabled);
 		Tap(Home + "WebView/Under/ButtonToEvent");
 		SubScreenOpened("DungeonSelect");
+	}
+
+	[Fact]
+	public void OnTheEleventhLoginDayTheFirstDaysBonusShowsAndItsTapEndsIt()
+	{
+		// A member who came on ten days, the last one yesterday.
+		PlayerAtHome(() => {
+			ServerStandIn.Player player = ServerStandIn.GameServer.Player;
+			player.Logins.Get(1)["login_count"] = 10L;
+			player.Logins.Get(1)["last_login_date"] = ServerStandIn.Player.Now() - 86400;
+		});
+		// The bonus shows with the header and footer hidden, until a tap ends it.
+		StepUntil(() => GameObject.Find(Home + "LoginBonus/LoginBonusAnimation_1(Clone)") != null, 300);
+		Assert.Equal(11L, Count("SELECT login_count FROM t_member_logins"));
+		Assert.Null(GameObject.Find("UI Root/GUIPanel/Footer"));
+		Tap(Home + "LoginBonus/LoginBonusAnimation_1(Clone)");
+		Assert.Null(GameObject.Find(Home + "LoginBonus"));
+		Assert.NotNull(GameObject.Find("UI Root/GUIPanel/Footer"));
 	}
 
 	[Fact]
