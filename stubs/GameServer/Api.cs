@@ -12,12 +12,13 @@ namespace ServerStandIn
 	{
 		public const int NameMaxLength = 12;			// InterFaceOp.MAX_NAME_LENGTH
 		public const int PresentsPerPage = 10;
+		public const int SkillLvMax = 5;				// the skill's "LV/5" of the training's result and KakuseiList
 		/// <summary>Words a name may not hold (a small made-up list).</summary>
 		public static readonly string[] NgWords = { "admin", "運営", "ngword" };
 
 		public Player Player;
 		long m_nextMemberId;
-		/// <summary>The server's draws (the gacha's), seeded so that runs repeat.</summary>
+		/// <summary>The server's draws (the gacha's, the training's skill up), seeded so that runs repeat.</summary>
 		readonly Random m_random = new Random(1);
 
 		public Api(Player player)
@@ -881,7 +882,7 @@ namespace ServerStandIn
 			return a;
 		}
 
-		/// <summary>Mixing, as the training screen counts it: each material gives MaterialExp (a material of the base's own kind times its rarity) for the base's level * 100 G (at most 20000).</summary>
+		/// <summary>Mixing, as the training screen counts it: each material gives MaterialExp (a material of the base's own kind times its rarity) for the base's level * 100 G (at most 20000); a unit's skill level rises by the chance SkillUpChance.</summary>
 		Answer Mix(NameValueCollection form, bool equip)
 		{
 			Table table = equip ? Player.Equips : Player.Units;
@@ -898,14 +899,38 @@ namespace ServerStandIn
 			long price = Math.Min(100 * L(b["lv"]), 20000) * ids.Count;
 			if (L(Member["money"]) < price) return new Answer(equip ? "0902" : "0502");
 			Member["money"] = L(Member["money"]) - price;
+			// The skill level rises with the chance that the screen shows, rolled with the server's random.
+			int chance = equip || L(b["skill_lv"]) >= SkillLvMax ? 0 : SkillUpChance(b, ids);
+			bool skillUp = chance > 0 && m_random.Next(100) < chance;
+			if (skillUp) b["skill_lv"] = L(b["skill_lv"]) + 1;
 			Answer a = new Answer();
-			Grow(a, b, gain, equip);
+			Grow(a, b, gain, equip)["skill_lv"] = skillUp ? 1 : 0;
 			foreach (long id in ids) {
 				table.Remove(id);
 				a.Delete(table, id);
 			}
 			a.Row(Player.Members, Member);
 			return a;
+		}
+
+		/// <summary>
+		/// The chance in percent that the base's skill level rises, as the training screen counts it: each
+		/// material of the base's skill (or whose master has sell_flg 1) adds 40 + (its skill level - 1) * 10,
+		/// times its rarity / 1.6 from rarity 4; the sum less a tenth for each skill level of the base, at most 100.
+		/// </summary>
+		int SkillUpChance(Dictionary<string, object> b, List<long> ids)
+		{
+			long skill = Master.Int(Master.Find("m_units", L(b["m_unit_id"])), "m_skill_id");
+			float chance = 0f;
+			foreach (long id in ids) {
+				Dictionary<string, object> mat = Player.Units.Get(id);
+				Dictionary<string, string> m = Master.Find("m_units", L(mat["m_unit_id"]));
+				if (Master.Int(m, "m_skill_id") != skill && Master.Int(m, "sell_flg") != 1) continue;
+				float add = (float)(40 + (L(mat["skill_lv"]) - 1) * 10);
+				chance += L(mat["rare"]) >= 4 ? add * ((float)L(mat["rare"]) / 1.6f) : add;
+			}
+			chance *= 1f - (float)L(b["skill_lv"]) / 10f;
+			return (int)Math.Round(Math.Min(chance, 100f));
 		}
 
 		/// <summary>The experience a material gives, as the training screen counts it: ((1 + cost * 1.6) * (1 + rare) * 10 + its exp / 10) * (1 + the member's level * 2%), three times that for equipment.</summary>

@@ -56,7 +56,7 @@ public class TrainingTests : StartWorld
 	// ---- training --------------------------------------------------------------------------------
 
 	[Fact]
-	public void TrainingGivesTheBaseTheMaterialsExpForTheCostShown()
+	public void TrainingGivesTheBaseTheMaterialsExpAndSkillUpForTheCostAndChanceShown()
 	{
 		PlayerWithUnits("Training");
 		string list = Training + "PanelUnitList/ScrollView/Training_ListedUnitInfo(Clone)";
@@ -84,13 +84,16 @@ public class TrainingTests : StartWorld
 		Fade(filters + "SpriteButtonOK", Training);
 		Assert.Equal("585", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingExp"));
 		Assert.Equal("100 G", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingMoney"));
+		Assert.Equal("36% (1→2)", Text(Training + "PanelTraining/LabelPreResultParams/LabelTrainingSkillUp"));
 
 		// The training: the server takes the material and the money, the base has the exp and the
-		// levels it makes; the effect plays out to the result.
+		// levels it makes, and its skill level one up (the server's first roll, 24, is within the
+		// chance shown); the effect plays out to the result.
 		Tap(Training + "PanelTraining/SpriteButtonTraining");
 		StepUntil(() => Count("SELECT COUNT(*) FROM t_member_units WHERE id = 4") == 0, 120);
 		Assert.Equal(585L, Count("SELECT exp FROM t_member_units WHERE id = 6"));
 		Assert.Equal(4L, Count("SELECT lv FROM t_member_units WHERE id = 6"));
+		Assert.Equal(2L, Count("SELECT skill_lv FROM t_member_units WHERE id = 6"));
 		Assert.Equal(2900L, Count("SELECT money FROM t_members"));
 		StepUntil(() => Shown(Training + "PanelResult"), 900);
 		Assert.Equal("2,900", Text(Money));
@@ -98,6 +101,7 @@ public class TrainingTests : StartWorld
 		Assert.Equal("4", Text(Training + "PanelResult/Footer/LabelLevelPost"));
 		Assert.Equal("135/250", Text(Training + "PanelResult/Footer/LabelExp"));
 		Assert.Equal(96, GameObject.Find(Training + "PanelResult/Footer/SpriteUnitExpGage2").GetComponent<UIWidget>().width);
+		Assert.Equal("フレイムバースト  2/5", Text(Training + "PanelResult/Footer/LabelSkillName"));
 		Tap(Training + "PanelResult/ButtonOK");
 		Assert.Equal("4/30", Text(Training + "PanelTraining/LabelTargetParams/LabelUnitLevel"));
 	}
