@@ -623,6 +623,8 @@ namespace ServerStandIn
 			public Table Records;
 			/// <summary>A day dungeon: its own stamina code, and group_ids naming each round's group.</summary>
 			public bool Day;
+			/// <summary>The highest rarity of the party's units and equipment that the dungeon lets in, 0 for any.</summary>
+			public long MaxRare;
 		}
 
 		Course Normal { get { return new Course { StageKey = "m_stage_id", Stages = "m_stages", GroupColumn = "m_monster_group_id", Groups = "m_monster_groups", Records = Player.Stages }; } }
@@ -633,6 +635,8 @@ namespace ServerStandIn
 			c = c ?? Normal;
 			long stageId = F(form, c.StageKey);
 			Dictionary<string, string> stage = Master.Find(c.Stages, stageId);
+			string overRare = OverRare(F(form, "current_deck_id"), c.MaxRare);
+			if (overRare != null) return new Answer(overRare);
 			long act = ActNow();
 			long cost = Master.Int(stage, "act");
 			if (act < cost) return new Answer(c.Day ? "2702" : "0202");
@@ -706,6 +710,29 @@ namespace ServerStandIn
 			a.Row(Player.Members, Member);
 			a.Rows(c.Records);
 			return a;
+		}
+
+		/// <summary>
+		/// The refusal of a party with a unit (or equipment) above maxRare, in the codes of that rarity
+		/// over: 0220 for a unit above 1 star, 0222 above 2 stars, ..., the equipment's one more; null
+		/// when the party keeps to it or any rarity goes (maxRare 0).
+		/// </summary>
+		string OverRare(long deckId, long maxRare)
+		{
+			Dictionary<string, object> deck = Player.Decks.Get(deckId);
+			if (maxRare == 0 || deck == null) return null;
+			long code = 220 + 2 * (maxRare - 1);
+			for (int n = 1; n <= 7; n++) {
+				Dictionary<string, object> u = Player.Units.Get(L(deck["t_unit_id_" + n]));
+				if (u != null && L(u["rare"]) > maxRare) return code.ToString("0000");
+			}
+			for (int n = 1; n <= 7; n++) {
+				for (int e = 1; e <= 6; e++) {
+					Dictionary<string, object> eq = Player.Equips.Get(L(deck["t_equip_id_" + n + "_" + e]));
+					if (eq != null && L(eq["rare"]) > maxRare) return (code + 1).ToString("0000");
+				}
+			}
+			return null;
 		}
 
 		Answer DungeonClear(NameValueCollection form, Course c = null)

@@ -16,7 +16,8 @@ namespace ServerStandIn
 		/// <summary>The ranked records, as the keys of events/dekirumon_ranking/index name them.</summary>
 		static readonly string[] EventRecords = { "max_combo", "total_combo", "max_attack", "total_overkill" };
 
-		Course Dekirumon { get { return new Course { StageKey = "m_e_dekirumon_stage_id", Stages = "m_e_dekirumon_stages", GroupColumn = "m_e_dekirumon_monster_group_id", Groups = "m_e_dekirumon_monster_groups", Records = Player.EventStages }; } }
+		/// <summary>The event's dungeon: a party of 1 and 2 stars only (the rule that DungeonSelect's texts of 0222 and 0223 state).</summary>
+		Course Dekirumon { get { return new Course { StageKey = "m_e_dekirumon_stage_id", Stages = "m_e_dekirumon_stages", GroupColumn = "m_e_dekirumon_monster_group_id", Groups = "m_e_dekirumon_monster_groups", Records = Player.EventStages, MaxRare = 2 }; } }
 
 		/// <summary>Four point counts kept in Misc under key: the player's ("mana_points") or those a unit has taken ("kakusei_used_" and its id).</summary>
 		List<object> Points(string key)

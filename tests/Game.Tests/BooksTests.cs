@@ -107,12 +107,14 @@ public class BooksTests : StartWorld
 	}
 
 	// An altar of the event from DungeonSelect: its stage with the event's companion ミナ and the
-	// first party, the auto battle, the clear (events/dekirumon_dungeon/clear adds the altar's
-	// points) and its result, tapped on until the result's buttons show.
+	// second party, still empty (the event lets in units of one and two stars only, and the first
+	// party's leader has three), the auto battle, the clear (events/dekirumon_dungeon/clear adds the
+	// altar's points) and its result, tapped on until the result's buttons show.
 	static void FightAtTheAltar(int altar, int stage, int resultTaps)
 	{
 		Play(Select + "Background/PanelMap/ScrollView/2001", Select + "PanelDekirumon/Window/Mid/" + altar,
 			Select + "Contents/PanelStage/PanelWindow/Mid/ScrollView/" + stage, Select + "Contents/PanelUnit/PanelWindow/Mid/ScrollView/200003",
+			Select + "PanelPartySelect/ScrollView/Party1>-700,0",
 			Select + "PanelPartySelect/Background/BackGroundEditMain/SpriteButtonForward", "UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto",
 			"UI Root/PanelPopup/PopupTips/ButtonOK");
 		for (int i = 0; i < resultTaps; i++) {

@@ -78,7 +78,7 @@ public class DungeonSelectTests : StartWorld
 	}
 
 	[Fact]
-	public void TheEventsIconOpensItsAltarsWhoseStagesStartWithTheEventsStart()
+	public void TheEventsAltarRefusesAPartyAboveTwoStarsAndStartsOneEditedToItsRule()
 	{
 		AtTheMap();
 		Tap(Root + "Background/PanelMap/ScrollView/2001");
@@ -90,9 +90,25 @@ public class DungeonSelectTests : StartWorld
 		// The event's own companions.
 		Assert.Equal(new string[] { "200003" }, Children(Units + "Mid/ScrollView"));
 		Tap(Units + "Mid/ScrollView/200003");
+
+		// The first party's leader has three stars: the event's rule refuses it, with its edit button.
 		Tap(Go);
-		StepUntil(() => Application.loadedLevelName == "Dungeon", 300);
-		Assert.Contains(posts, line => line.StartsWith("POST events/dekirumon_dungeon/start") && line.Contains("m_e_dekirumon_stage_id=3"));
+		Assert.Contains(posts, line => line.StartsWith("POST events/dekirumon_dungeon/start") && line.Contains("current_deck_id=1") && line.EndsWith("-> 0222"));
+		Assert.Equal("イベント参加条件発令！", Text(Root + "PanelEvent/LabelTitle"));
+		Assert.Null(GameObject.Find(Root + "PanelEvent/SpriteClose"));
+		Assert.NotNull(GameObject.Find(Root + "PanelEvent/SpriteClose2"));
+		Play(Root + "PanelEvent/SpriteEdit");
+		SubScreenOpened("UnitEdit");
+		// The second party led by the first earth unit, プチスライム (one star), posted and made the main deck.
+		Play("UnitEdit/Contents/PanelEditMain>-300,0", "UnitEdit/Contents/PanelEditMain/Party2/UnitEdit_UnitInfo1",
+			"UnitEdit/Contents/GUIPanelBottom/GUIUnitList/SpriteAttribute_earth", "UnitEdit/Contents/PanelUnitList/UnitListScrollView/UnitEdit_ListedUnitInfo(Clone)");
+		Assert.Equal(2L, Count("SELECT main_t_member_deck_second_id FROM t_members"));
+
+		// Back at the altar, the party select opens on it, which the event lets in.
+		Play("UI Root/GUIPanel/Footer/Panel/ButtonHome", "/HomeMenu/Contents/Bottom/ButtonDungeon", Root + "Background/PanelMap/ScrollView/2001",
+			Root + "PanelDekirumon/Window/Mid/2003", Stages + "Mid/ScrollView/3", Units + "Mid/ScrollView/200003", Go);
+		Assert.Equal("Dungeon", Application.loadedLevelName);
+		Assert.Contains(posts, line => line.StartsWith("POST events/dekirumon_dungeon/start") && line.Contains("m_e_dekirumon_stage_id=3") && line.Contains("current_deck_id=2") && line.EndsWith("-> 0200"));
 	}
 
 	[Fact]
