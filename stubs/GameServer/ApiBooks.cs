@@ -19,7 +19,7 @@ namespace ServerStandIn
 		/// <summary>The event's dungeon: a party of 1 and 2 stars only (the rule that DungeonSelect's texts of 0222 and 0223 state).</summary>
 		Course Dekirumon { get { return new Course { StageKey = "m_e_dekirumon_stage_id", Stages = "m_e_dekirumon_stages", GroupColumn = "m_e_dekirumon_monster_group_id", Groups = "m_e_dekirumon_monster_groups", Records = Player.EventStages, MaxRare = 2 }; } }
 
-		/// <summary>Four point counts kept in Misc under key: the player's ("mana_points") or those a unit has taken ("kakusei_used_" and its id).</summary>
+		/// <summary>Four counts kept in Misc under key: the player's points ("mana_points"), those a unit has taken ("kakusei_used_" and its id), or the player's records in the event's battles ("dekirumon_records", in EventRecords' order).</summary>
 		List<object> Points(string key)
 		{
 			if (!Player.Misc.ContainsKey(key)) Player.Misc[key] = new List<object> { 0L, 0L, 0L, 0L };
@@ -42,6 +42,12 @@ namespace ServerStandIn
 				points[n] = L(points[n]) + get;
 			}
 			a["mana_point_get"] = get;
+			// The event's own records, which its ranking counts.
+			List<object> records = Points("dekirumon_records");
+			records[0] = Math.Max(L(records[0]), F(form, "max_combo"));
+			records[1] = L(records[1]) + F(form, "total_combo");
+			records[2] = Math.Max(L(records[2]), F(form, "max_attack"));
+			records[3] = L(records[3]) + F(form, "total_overkill");
 			return a;
 		}
 
@@ -99,12 +105,14 @@ namespace ServerStandIn
 			return a;
 		}
 
-		/// <summary>The player's records, their places, and the next place up with its record (0 and 0 for the first).</summary>
+		/// <summary>The player's records in the event's battles, their places, and the next place up with its record (0 and 0 for the first).</summary>
 		Answer DekirumonRanking(NameValueCollection form)
 		{
 			Answer a = new Answer();
-			foreach (string type in EventRecords) {
-				List<Dictionary<string, object>> rows = RankRows(type, false);
+			List<object> records = Points("dekirumon_records");
+			for (int i = 0; i < EventRecords.Length; i++) {
+				string type = EventRecords[i];
+				List<Dictionary<string, object>> rows = RankRows(type, false, L(records[i]));
 				int me = rows.FindIndex(x => L(x["id"]) == Player.MemberId);
 				a[type] = rows[me][type];
 				a["ranking_" + type] = rows[me]["ranking"];

@@ -453,12 +453,12 @@ namespace ServerStandIn
 		/// <summary>The player's place in the ranking of type (max_combo, total_combo, max_attack, total_overkill).</summary>
 		long RankOf(string type)
 		{
-			foreach (Dictionary<string, object> r in RankRows(type, false)) if (L(r["id"]) == Player.MemberId) return L(r["ranking"]);
+			foreach (Dictionary<string, object> r in RankRows(type, false, OwnRecord(type))) if (L(r["id"]) == Player.MemberId) return L(r["ranking"]);
 			return 0;
 		}
 
-		/// <summary>The player and the others (or the friends only), best first, each with its ranking.</summary>
-		List<Dictionary<string, object>> RankRows(string type, bool friendsOnly)
+		/// <summary>The player (with its record own) and the others (or the friends only), best first, each with its ranking.</summary>
+		List<Dictionary<string, object>> RankRows(string type, bool friendsOnly, long own)
 		{
 			List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
 			Dictionary<string, object> me = new Dictionary<string, object>();
@@ -468,7 +468,7 @@ namespace ServerStandIn
 			me["leader_id"] = leader == null ? 0 : leader["m_unit_id"];
 			me["equip_id"] = 0L;
 			me["name"] = Member["name"];
-			me[type] = OwnRecord(type);
+			me[type] = own;
 			rows.Add(me);
 			foreach (Dictionary<string, object> f in friendsOnly ? new List<Dictionary<string, object>>(Player.Friends.All()) : People()) {
 				Dictionary<string, object> r = new Dictionary<string, object>();
@@ -489,7 +489,7 @@ namespace ServerStandIn
 			const int perPage = 20;		// InterfaceRanking.PAGELIMIT
 			string type = form["rank_type"];
 			long page = Math.Max(1, F(form, "page"));
-			List<Dictionary<string, object>> rows = RankRows(type, friendsOnly);
+			List<Dictionary<string, object>> rows = RankRows(type, friendsOnly, OwnRecord(type));
 			Dictionary<string, object> me = rows.Find(x => L(x["id"]) == Player.MemberId);
 			List<object> list = new List<object>();
 			for (long i = (page - 1) * perPage; i < rows.Count && i < page * perPage; i++) list.Add(rows[(int)i]);

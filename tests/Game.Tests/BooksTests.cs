@@ -1,6 +1,7 @@
 // Tests of the books, awakening and the Dekirumon event as the start joins them (StartWorld): the
 // book from the other menu, awakening with the points of the event's battles, and the event screen
 // from home, with the server stand-in's master data and answers.
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +12,13 @@ public class BooksTests : StartWorld
 	const string Status = "/KakuseiMenu/StatusPanel/";
 	const string Mana = Status + "ManaKakuseiStatus/Mana/";
 	const string Select = "/DungeonSelect/";
+
+	readonly ConcurrentQueue<string> posts = new ConcurrentQueue<string>();
+
+	public BooksTests()
+	{
+		ServerStandIn.GameServer.Log = line => posts.Enqueue(line);
+	}
 
 	void OpenTheBook()
 	{
@@ -171,19 +179,33 @@ public class BooksTests : StartWorld
 	}
 
 	[Fact]
-	public void TheEventScreenShowsTheServedRecordsAndReachesTheEventDungeon()
+	public void TheEventScreenShowsTheRecordsOfItsOwnBattlesOnlyAndReachesTheEventDungeon()
 	{
+		Host.Log = Program.Log;
 		PlayerAtHome();
+		// A stage of the forest won: its records are not the event's.
+		Play(Home + "ButtonDungeon", Select + "Background/PanelMap/ScrollView/1", Select + "Contents/PanelStage/PanelWindow/Mid/ScrollView/1",
+			Select + "Contents/PanelUnit/PanelWindow/Mid/ScrollView/200001", Select + "PanelPartySelect/Background/BackGroundEditMain/SpriteButtonForward",
+			"UI Root/PanelMain/PanelCard/ccFieldCard/ccAuto/btnAuto", "UI Root/PanelPopup/PopupTips/ButtonOK", "UI Root/PanelResult", "UI Root/PanelResult",
+			"UI Root/PanelResult", "UI Root/PanelResult/ResultEffect/MESSAGE/PanelButton/SpriteClose", "UI Root/PanelResult/ResultWindow/ButtonClose");
+		Assert.Contains(posts, line => line.StartsWith("POST dungeon/clear") && line.EndsWith("-> 0200"));
 		Tap(Home + "ButtonDekirumon");
 		SubScreenOpened("EventDekirumon");
 
-		// No record yet: the last of four places, the third place's record above it.
+		// No record of the event yet: the last of four places, the third place's record above it.
 		Assert.Equal("0", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Now/LabelNum"));
 		Assert.Equal("4位", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Now/LabelRank"));
 		Assert.Equal("3", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Next/LabelNext"));
 		Assert.Equal("15", Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Next/LabelNextNum"));
 
+		// An altar's battle, and the event's screen again: its record is the altar's.
 		Tap("/EventDekirumon/Bottom/ButtonToEventDungeon");
 		SubScreenOpened("DungeonSelect");
+		FightAtTheAltar(2003, 3, 1);
+		Play("UI Root/PanelResult/ResultWindow/ButtonClose", Home + "ButtonDekirumon");
+		SubScreenOpened("EventDekirumon");
+		string clear = Assert.Single(posts, line => line.StartsWith("POST events/dekirumon_dungeon/clear"));
+		string combo = System.Text.RegularExpressions.Regex.Match(clear, "max_combo=([0-9]+)").Groups[1].Value;
+		Assert.Equal(combo, Text("/EventDekirumon/ScrollView/Ranking/MaxCombo/Now/LabelNum"));
 	}
 }
