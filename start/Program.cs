@@ -9,6 +9,8 @@
 //   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
 //                 as the pointer moves, then OnPress(false) where it ends; with an interface
 //                 camera (UICamera) in the scene the pointer starts over the object, as it sees it
+// In each form the last name of PATH may end in #N: the Nth (from 1) of the active objects of that
+// name under one parent, in their order (a list's frames, which share one name).
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -74,8 +76,8 @@ public static class Program
 		int eq = line.IndexOf('=');
 		int drag = eq < 0 ? line.IndexOf('>') : -1;
 		bool hold = eq < 0 && drag < 0 && line.EndsWith("!");
-		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : hold ? line.Substring(0, line.Length - 1).Trim() : line;
-		GameObject go = GameObject.Find(path);
+		string path = PathOf(line);
+		GameObject go = Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
 			return;
@@ -131,6 +133,40 @@ public static class Program
 		if (drag < 0 && !hold && go.activeInHierarchy) {
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	// The line's PATH: up to its =, else its >, else its closing !.
+	static string PathOf(string line)
+	{
+		int end = line.IndexOf('=');
+		if (end < 0) {
+			end = line.IndexOf('>');
+		}
+		if (end < 0 && line.EndsWith("!")) {
+			end = line.Length - 1;
+		}
+		return end < 0 ? line : line.Substring(0, end).Trim();
+	}
+
+	// The active object at PATH; with #N at its end, the Nth of that name under the parent.
+	public static GameObject Find(string path)
+	{
+		int slash = path.LastIndexOf('/');
+		int mark = path.LastIndexOf('#');
+		int n;
+		if (slash <= 0 || mark < slash || !int.TryParse(path.Substring(mark + 1), NumberStyles.None, CultureInfo.InvariantCulture, out n) || n < 1) {
+			return GameObject.Find(path);
+		}
+		GameObject parent = GameObject.Find(path.Substring(0, slash));
+		string name = path.Substring(slash + 1, mark - slash - 1);
+		if (parent != null) {
+			foreach (Transform child in parent.transform) {
+				if (child.name == name && child.gameObject.activeInHierarchy && --n == 0) {
+					return child.gameObject;
+				}
+			}
+		}
+		return null;
 	}
 
 	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).

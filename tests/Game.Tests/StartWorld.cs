@@ -121,7 +121,7 @@ public abstract class StartWorld : IDisposable
 
 	protected static void Tap(string path)
 	{
-		Assert.NotNull(GameObject.Find(path));
+		Assert.NotNull(Program.Find(path));
 		Program.Touch(path);
 		Host.Step(30);
 	}

@@ -175,6 +175,26 @@ public class TrainingTests : StartWorld
 		Assert.Equal("9/100", Text(bottom + "LabelUnitCountText"));
 	}
 
+	[Fact]
+	public void TwoUnitsPickedByTheirPlacesInTheListAreSoldTogether()
+	{
+		PlayerWithUnits("Sell");
+		string list = Sell + "PanelUnitList/ScrollView/Training_ListedUnitInfo(Clone)";
+		string bottom = "UnitSell/ContentsLeft/GUIPanel/Bottom/GUIUnitList/";
+
+		// The frames, ATK high first, share one name: #N names the Nth, ココ the second and ゴブリン
+		// the seventh, both picked with no sort between (a sort drops the picks): 600 + 160 G.
+		Fade(Sell + "PanelSell/Units/DungeonSelect_UnitInfo01", Sell);
+		Tap(list + "#2");
+		Tap(list + "#7");
+		Assert.Equal("760", Text(bottom + "LabelCost"));
+		Fade(bottom + "SpriteButtonOK", Sell);
+		Tap(Sell + "PanelSell/SpriteButtonSell");
+		StepUntil(() => Shown(Sell + "PanelSell/PopUp"), 120);
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM t_member_units WHERE id IN (1, 4)"));
+		Assert.Equal(3760L, Count("SELECT money FROM t_members"));
+	}
+
 	// ---- equipment -------------------------------------------------------------------------------
 
 	// The same three through the pages' equipment buttons: the sword trained with an iron, then
