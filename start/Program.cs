@@ -10,7 +10,8 @@
 //                 as the pointer moves, then OnPress(false) where it ends; with an interface
 //                 camera (UICamera) in the scene the pointer starts over the object, as it sees it
 // In each form the last name of PATH may end in #N: the Nth (from 1) of the active objects of that
-// name under one parent, in their order (a list's frames, which share one name).
+// name under one parent, in their order (a list's frames, which share one name). An object whose
+// collider is off takes no touch, as NGUI's camera sends it nothing: the line says so.
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -80,6 +81,11 @@ public static class Program
 		GameObject go = Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
+			return;
+		}
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled) {
+			Console.WriteLine("[start] no touch: the collider of " + path + " is off");
 			return;
 		}
 		if (eq >= 0) {

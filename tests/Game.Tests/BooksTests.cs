@@ -169,6 +169,22 @@ public class BooksTests : StartWorld
 	}
 
 	[Fact]
+	public void TheGreyAwakenButtonOfAPageWithNoPointsMovedTakesNoTouch()
+	{
+		PlayerAtHome();
+		Tap(Home + "ButtonAwake");
+		SubScreenOpened("KakuseiMenu");
+		// The water group's unit, not got: no points moved, the button grey and its collider off,
+		// so a touch opens no confirmation.
+		Tap("/KakuseiMenu/ListPanel/ScrollView/10006");
+		StepUntil(() => GameObject.Find(Mana) != null, 60);
+		string button = Status + "ManaKakuseiStatus/BottomButton/SpriteKakusei";
+		Assert.Equal("kakusei_start_gray", GameObject.Find(button).GetComponent<UISprite>().spriteName);
+		Tap(button);
+		Assert.Null(GameObject.Find(Status + "PopupConfirm"));
+	}
+
+	[Fact]
 	public void TheEventScreenShowsTheServedRecordsAndReachesTheEventDungeon()
 	{
 		PlayerAtHome();
