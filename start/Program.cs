@@ -12,6 +12,8 @@
 // In each form the last name of PATH may end in #N: the Nth (from 1) of the active objects of that
 // name under one parent, in their order (a list's frames, which share one name). An object whose
 // collider is off takes no touch, as NGUI's camera sends it nothing: the line says so.
+// While the player's turn runs on the battle's clock, the next line is given once the game has
+// answered the last, if what it touches is shown (several cards a turn); else the rest goes on.
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -22,8 +24,10 @@ using UnityEngine;
 public static class Program
 {
 	// Frames without anything new (no log line, no object made, shown or hidden, no switch) after
-	// which the game is taken to wait for the player.
+	// which the game is taken to wait for the player; while the player's turn runs on the clock,
+	// after which the player plays on (half a second).
 	const int RestFrames = 300;
+	const int TurnRestFrames = 15;
 	const int MaxFramesPerTouch = 20000;
 	// A drag moves the pointer in this many frames; a long press holds it this long.
 	const int DragSteps = 5;
@@ -32,6 +36,9 @@ public static class Program
 	static int logLines;
 	static string scene = "";
 	static string subScene;
+	// The next line of the input, once read ahead.
+	static string nextLine;
+	static bool nextRead;
 
 	public static int Main(string[] args)
 	{
@@ -50,13 +57,10 @@ public static class Program
 			Application.LoadLevel("Logo");
 			Rest();
 			string line;
-			while ((line = Console.In.ReadLine()) != null) {
-				line = line.Trim();
-				if (line.Length == 0 || line.StartsWith("#")) {
-					continue;
-				}
+			while ((line = NextLine()) != null) {
+				nextRead = false;
 				Touch(line);
-				Rest();
+				Rest(NextLine);
 			}
 			Console.WriteLine("[start] end of input; scene " + Application.loadedLevelName + (subScene != null ? ", sub-screen " + subScene : ""));
 		} finally {
@@ -70,6 +74,17 @@ public static class Program
 	{
 		logLines++;
 		Console.WriteLine(line);
+	}
+
+	// The next touch line of the input (blank lines and comments skipped), read once; null at its end.
+	static string NextLine()
+	{
+		while (!nextRead) {
+			nextLine = Console.In.ReadLine();
+			nextLine = nextLine != null ? nextLine.Trim() : null;
+			nextRead = nextLine == null || (nextLine.Length > 0 && !nextLine.StartsWith("#"));
+		}
+		return nextLine;
 	}
 
 	public static void Touch(string line)
@@ -178,15 +193,55 @@ public static class Program
 	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).
 	public static void Rest()
 	{
+		Rest((Func<string>)null);
+	}
+
+	// The rest before the line next: while the player's turn runs on the clock, it ends once the
+	// game has answered (TurnRestFrames) if the object that the next line touches is shown.
+	public static void Rest(string next)
+	{
+		Rest(() => next);
+	}
+
+	static void Rest(Func<string> next)
+	{
 		long last = Signature();
 		int quiet = 0;
+		bool asked = false;
 		for (int i = 0; i < MaxFramesPerTouch && quiet < RestFrames; i++) {
 			Step();
 			long now = Signature();
 			quiet = now == last ? quiet + 1 : 0;
 			last = now;
+			if (next != null && quiet >= TurnRestFrames && TurnRuns()) {
+				// The player is asked for the next line once; one whose object isn't shown yet waits.
+				if (!asked) {
+					asked = true;
+					Waiting();
+				}
+				string line = next();
+				if (line != null && Find(PathOf(line)) != null) {
+					return;
+				}
+			}
 		}
+		Waiting();
+	}
+
+	static void Waiting()
+	{
 		Console.WriteLine("[start] waiting for the player: scene " + Application.loadedLevelName + (subScene != null ? ", sub-screen " + subScene : ""));
+	}
+
+	// The player's turn in the battle: its time bar counts down (PanelGage, while Dungeon says the
+	// timer runs) and the cards are the player's, not the auto battle's nor the tutorial's, where
+	// the player waits on the navigator.
+	static bool TurnRuns()
+	{
+		Dungeon dungeon = (Dungeon)UnityEngine.Object.FindObjectOfType(typeof(Dungeon));
+		PanelGage gage = (PanelGage)UnityEngine.Object.FindObjectOfType(typeof(PanelGage));
+		PanelCard cards = (PanelCard)UnityEngine.Object.FindObjectOfType(typeof(PanelCard));
+		return dungeon != null && gage != null && cards != null && dungeon.isTimerRunning && gage.startTimer && !cards.autoBattleFlg && !dungeon.tutorialFlg;
 	}
 
 	static long Signature()

@@ -46,6 +46,20 @@ public class BattleTests : StartWorld
 	}
 
 	[Fact]
+	public void ThreeCardsPlayedByHandWhileTheTurnsTimeRunsMakeOneTurn()
+	{
+		ConcurrentQueue<string> log = new ConcurrentQueue<string>();
+		Host.Log = line => { log.Enqueue(line); Program.Log(line); };
+		PlayerAtHome();
+		IntoTheFirstStage();
+		// The first card starts the turn's time; the next two are played before it runs out, and
+		// the turn sums the three.
+		Play(Card + "0", Card + "1", Card + "1");
+		Assert.Single(log, line => line.Contains("MAXCOMBO:"));
+		Assert.Contains(log, line => line.Contains("MAXCOMBO:3=>"));
+	}
+
+	[Fact]
 	public void AStageLostEndsInTheGameOverWhoseSurrenderGoesBackToMainMenu()
 	{
 		PlayerAtHome();

@@ -126,12 +126,13 @@ public abstract class StartWorld : IDisposable
 		Host.Step(30);
 	}
 
-	// Each line given as the start gives it, and the start's rest until the game waits.
+	// Each line given as the start gives it, and the start's rest until the game waits (while the
+	// battle's turn runs, until the game has answered and the next line's object is shown).
 	protected static void Play(params string[] lines)
 	{
-		foreach (string line in lines) {
-			Program.Touch(line);
-			Program.Rest();
+		for (int i = 0; i < lines.Length; i++) {
+			Program.Touch(lines[i]);
+			Program.Rest(i + 1 < lines.Length ? lines[i + 1] : null);
 		}
 	}
 
