@@ -14,7 +14,10 @@ public class MainMenuTests : StartWorld
 		SubScreenOpened("DungeonSelect");
 		Tap("UI Root/GUIPanel/Footer/Panel/ButtonHome");
 		SubScreenOpened("HomeMenu");
+		// The switch destroys the previous sub-screen by its cached root, which leaves the cache.
 		Assert.Null(GameObject.Find("/DungeonSelect"));
+		Assert.False(SceneCache.instance.IsCached("DungeonSelect"));
+		Assert.Equal(1, SceneCache.instance.count);
 
 		Transform other = GameObject.Find("UI Root/MenuPopUP").transform;
 		Tap("UI Root/GUIPanel/Footer/Panel/ButtonOther");

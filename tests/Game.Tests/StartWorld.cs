@@ -94,6 +94,13 @@ public abstract class StartWorld : IDisposable
 	protected void ReturningPlayerAtTitle()
 	{
 		NewPlayerThroughOp(0);
+		StartedAgainAtTitle();
+	}
+
+	// The game started again on the same data and server: Logo, Downloader, then Title, its clips
+	// played.
+	protected void StartedAgainAtTitle()
+	{
 		Restart();
 		Application.LoadLevel("Logo");
 		StepUntil(() => Application.loadedLevelName == "Title", 1200);
