@@ -26,8 +26,10 @@ public class GachaShopTests : StartWorld
 		Tap("UI Root/GUIPanel/Footer/Panel/ButtonShop");
 		SubScreenOpened("ShopMenu");
 		Tap("ShopMenu/GUIPanel/PanelShop/ButtonCrystal");
-		StepUntil(() => GameObject.Find(Window + "AGE/PanelAgeVerify") != null, 300);
-		Tap(Window + "AGE/PanelAgeVerify/" + age);
+		// The panel scales in, its buttons' colliders off until it has.
+		string band = Window + "AGE/PanelAgeVerify/" + age;
+		StepUntil(() => GameObject.Find(band) != null && GameObject.Find(band).GetComponent<BoxCollider>().enabled, 300);
+		Tap(band);
 		if (age != "ButtonAge3") {
 			Tap(Window + "AGE/PanelUnder20/ButtonYes");
 		}
