@@ -11,6 +11,11 @@
 //   PATH>DX,DY    a drag (a swipe) from PATH by DX,DY pixels: OnPress(true), OnDrag in a few steps
 //                 as the pointer moves, then OnPress(false) where it ends; with an interface
 //                 camera (UICamera) in the scene the pointer starts over the object, as it sees it
+// In each form the last name of PATH may end in #N: the Nth (from 1) of the active objects of that
+// name under one parent, in their order (a list's frames, which share one name). An object whose
+// collider is off takes no touch, as NGUI's camera sends it nothing: the line says so.
+// While the player's turn runs on the battle's clock, the next line is given once the game has
+// answered the last, if what it touches is shown (several cards a turn); else the rest goes on.
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -21,8 +26,10 @@ using UnityEngine;
 public static class Program
 {
 	// Frames without anything new (no log line, no object made, shown or hidden, no switch) after
-	// which the game is taken to wait for the player.
+	// which the game is taken to wait for the player; while the player's turn runs on the clock,
+	// after which the player plays on (half a second).
 	const int RestFrames = 300;
+	const int TurnRestFrames = 15;
 	const int MaxFramesPerTouch = 20000;
 	// A drag moves the pointer in this many frames; a long press holds it this long.
 	const int DragSteps = 5;
@@ -31,6 +38,9 @@ public static class Program
 	static int logLines;
 	static string scene = "";
 	static string subScene;
+	// The next line of the input, once read ahead.
+	static string nextLine;
+	static bool nextRead;
 
 	public static int Main(string[] args)
 	{
@@ -50,13 +60,10 @@ public static class Program
 			Application.LoadLevel("Logo");
 			Rest();
 			string line;
-			while ((line = Console.In.ReadLine()) != null) {
-				line = line.Trim();
-				if (line.Length == 0 || line.StartsWith("#")) {
-					continue;
-				}
+			while ((line = NextLine()) != null) {
+				nextRead = false;
 				Touch(line);
-				Rest();
+				Rest(NextLine);
 			}
 			Console.WriteLine("[start] end of input; scene " + Application.loadedLevelName + (subScene != null ? ", sub-screen " + subScene : ""));
 		} finally {
@@ -72,15 +79,31 @@ public static class Program
 		Console.WriteLine(line);
 	}
 
+	// The next touch line of the input (blank lines and comments skipped), read once; null at its end.
+	static string NextLine()
+	{
+		while (!nextRead) {
+			nextLine = Console.In.ReadLine();
+			nextLine = nextLine != null ? nextLine.Trim() : null;
+			nextRead = nextLine == null || (nextLine.Length > 0 && !nextLine.StartsWith("#"));
+		}
+		return nextLine;
+	}
+
 	public static void Touch(string line)
 	{
 		int eq = line.IndexOf('=');
 		int drag = eq < 0 ? line.IndexOf('>') : -1;
 		bool hold = eq < 0 && drag < 0 && line.EndsWith("!");
-		string path = eq >= 0 ? line.Substring(0, eq).Trim() : drag >= 0 ? line.Substring(0, drag).Trim() : hold ? line.Substring(0, line.Length - 1).Trim() : line;
-		GameObject go = GameObject.Find(path);
+		string path = PathOf(line);
+		GameObject go = Find(path);
 		if (go == null) {
 			Console.WriteLine("[start] no active object at " + path);
+			return;
+		}
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled) {
+			Console.WriteLine("[start] no touch: the collider of " + path + " is off");
 			return;
 		}
 		if (eq >= 0) {
@@ -141,18 +164,92 @@ public static class Program
 		}
 	}
 
+	// The line's PATH: up to its =, else its >, else its closing !.
+	static string PathOf(string line)
+	{
+		int end = line.IndexOf('=');
+		if (end < 0) {
+			end = line.IndexOf('>');
+		}
+		if (end < 0 && line.EndsWith("!")) {
+			end = line.Length - 1;
+		}
+		return end < 0 ? line : line.Substring(0, end).Trim();
+	}
+
+	// The active object at PATH; with #N at its end, the Nth of that name under the parent.
+	public static GameObject Find(string path)
+	{
+		int slash = path.LastIndexOf('/');
+		int mark = path.LastIndexOf('#');
+		int n;
+		if (slash <= 0 || mark < slash || !int.TryParse(path.Substring(mark + 1), NumberStyles.None, CultureInfo.InvariantCulture, out n) || n < 1) {
+			return GameObject.Find(path);
+		}
+		GameObject parent = GameObject.Find(path.Substring(0, slash));
+		string name = path.Substring(slash + 1, mark - slash - 1);
+		if (parent != null) {
+			foreach (Transform child in parent.transform) {
+				if (child.name == name && child.gameObject.activeInHierarchy && --n == 0) {
+					return child.gameObject;
+				}
+			}
+		}
+		return null;
+	}
+
 	// Steps frames until RestFrames pass with nothing new (the tests rest as the start does).
 	public static void Rest()
 	{
+		Rest((Func<string>)null);
+	}
+
+	// The rest before the line next: while the player's turn runs on the clock, it ends once the
+	// game has answered (TurnRestFrames) if the object that the next line touches is shown.
+	public static void Rest(string next)
+	{
+		Rest(() => next);
+	}
+
+	static void Rest(Func<string> next)
+	{
 		long last = Signature();
 		int quiet = 0;
+		bool asked = false;
 		for (int i = 0; i < MaxFramesPerTouch && quiet < RestFrames; i++) {
 			Step();
 			long now = Signature();
 			quiet = now == last ? quiet + 1 : 0;
 			last = now;
+			if (next != null && quiet >= TurnRestFrames && TurnRuns()) {
+				// The player is asked for the next line once; one whose object isn't shown yet waits.
+				if (!asked) {
+					asked = true;
+					Waiting();
+				}
+				string line = next();
+				if (line != null && Find(PathOf(line)) != null) {
+					return;
+				}
+			}
 		}
+		Waiting();
+	}
+
+	static void Waiting()
+	{
 		Console.WriteLine("[start] waiting for the player: scene " + Application.loadedLevelName + (subScene != null ? ", sub-screen " + subScene : ""));
+	}
+
+	// The player's turn in the battle: its time bar counts down (PanelGage, while Dungeon says the
+	// timer runs) and the cards are the player's, not the auto battle's nor the tutorial's, where
+	// the player waits on the navigator.
+	static bool TurnRuns()
+	{
+		Dungeon dungeon = (Dungeon)UnityEngine.Object.FindObjectOfType(typeof(Dungeon));
+		PanelGage gage = (PanelGage)UnityEngine.Object.FindObjectOfType(typeof(PanelGage));
+		PanelCard cards = (PanelCard)UnityEngine.Object.FindObjectOfType(typeof(PanelCard));
+		return dungeon != null && gage != null && cards != null && dungeon.isTimerRunning && gage.startTimer && !cards.autoBattleFlg && !dungeon.tutorialFlg;
 	}
 
 	static long Signature()

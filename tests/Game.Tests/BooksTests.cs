@@ -187,7 +187,23 @@ public class BooksTests : StartWorld
 	}
 
 	[Fact]
-	public void AnAwakeningOfTheWaterGroupStartsFromItsOwnBaseUnit()
+	public void TheGreyAwakenButtonOfAPageWithNoPointsMovedTakesNoTouch()
+	{
+		PlayerAtHome();
+		Tap(Home + "ButtonAwake");
+		SubScreenOpened("KakuseiMenu");
+		// The water group's unit, not got: no points moved, the button grey and its collider off,
+		// so a touch opens no confirmation.
+		Tap("/KakuseiMenu/ListPanel/ScrollView/10006");
+		StepUntil(() => GameObject.Find(Mana) != null, 60);
+		string button = Status + "ManaKakuseiStatus/BottomButton/SpriteKakusei";
+		Assert.Equal("kakusei_start_gray", GameObject.Find(button).GetComponent<UISprite>().spriteName);
+		Tap(button);
+		Assert.Null(GameObject.Find(Status + "PopupConfirm"));
+	}
+
+	[Fact]
+	public void 	public void AnAwakeningOfTheWaterGroupStartsFromItsOwnBaseUnit()
 	{
 		// The water altar's unit, シズモン, the second group's first unit (ATK 40, HP 120).
 		long unit = AltarsUnitAtItsAwakening(2002, 2, 10006, "ManaWater");
