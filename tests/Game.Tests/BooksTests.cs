@@ -203,7 +203,7 @@ public class BooksTests : StartWorld
 	}
 
 	[Fact]
-	public void 	public void AnAwakeningOfTheWaterGroupStartsFromItsOwnBaseUnit()
+	public void AnAwakeningOfTheWaterGroupStartsFromItsOwnBaseUnit()
 	{
 		// The water altar's unit, シズモン, the second group's first unit (ATK 40, HP 120).
 		long unit = AltarsUnitAtItsAwakening(2002, 2, 10006, "ManaWater");
