@@ -180,10 +180,7 @@ public class BattleMenuTests : StartWorld
 
 	void AtTitleAgain()
 	{
-		Restart();
-		Application.LoadLevel("Logo");
-		StepUntil(() => Application.loadedLevelName == "Title", 1200);
-		Host.Step(900);
+		StartAgainAtTitle();
 		Play("UI Root/Wall");
 	}
 

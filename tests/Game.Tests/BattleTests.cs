@@ -109,10 +109,7 @@ public class BattleTests : StartWorld
 		PlayerAtHome();
 		// Monsters too strong for the party, as the game reads the master data when it starts again.
 		Execute("UPDATE m_monsters SET atk = 100000");
-		Restart();
-		Application.LoadLevel("Logo");
-		StepUntil(() => Application.loadedLevelName == "Title", 1200);
-		Host.Step(900);
+		StartAgainAtTitle();
 		Play("UI Root/Wall");
 		SubScreenOpened("HomeMenu");
 		IntoTheFirstStage();

@@ -110,7 +110,7 @@ public class GachaShopTests : StartWorld
 		Assert.NotNull(GameObject.Find(Gacha + "PanelGacha"));
 	}
 
-	// Moved from ScreensTests: ScrollManager moves the gacha panel by the drags that
+	// ScrollManager moves the gacha panel by the drags that
 	// InputManagerUpDown reads from the pointer.
 	[Fact]
 	public void GachaPanelFollowsAnUpAndDownDragReadByInputManagerUpDown()

@@ -86,6 +86,24 @@ public class MainMenuTests : StartWorld
 		Assert.Equal(presents + 1, Count("SELECT present_count FROM t_members"));
 	}
 
+	// The server gives the member a version older than the build (3.3.1): the build is still under
+	// store review, and the other menu has no PIN button; the server's version caught up, the next
+	// start shows it.
+	[Fact]
+	public void PinButtonShowsOnlyWhenTheServersVersionHasCaughtUpWithTheBuild()
+	{
+		PlayerAtHome(() => ServerStandIn.GameServer.Player.Member["version"] = "3.3.0");
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonOther");
+		Assert.Null(GameObject.Find("UI Root/MenuPopUP/ButtonCode"));
+
+		ServerStandIn.GameServer.Player.Member["version"] = "3.10.0";
+		StartAgainAtTitle();
+		Tap("UI Root/Wall");
+		SubScreenOpened("HomeMenu");
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonOther");
+		Assert.NotNull(GameObject.Find("UI Root/MenuPopUP/ButtonCode"));
+	}
+
 	[Fact]
 	public void AnOptionIsSavedAndShownWhenThePopupOpensAgain()
 	{

@@ -40,10 +40,7 @@ public class QuestTests : StartWorld
 	// The game started again (a returning player at home) and back at the quest.
 	void BackAtQuest()
 	{
-		Restart();
-		Application.LoadLevel("Logo");
-		StepUntil(() => Application.loadedLevelName == "Title", 1200);
-		Host.Step(900);
+		StartAgainAtTitle();
 		Tap("UI Root/Wall");
 		SubScreenOpened("HomeMenu");
 		ToQuest();
