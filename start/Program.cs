@@ -15,7 +15,8 @@
 // name under one parent, in their order (a list's frames, which share one name). An object whose
 // collider is off takes no touch, as NGUI's camera sends it nothing: the line says so.
 // While the player's turn runs on the battle's clock, the next line is given once the game has
-// answered the last, if what it touches is shown (several cards a turn); else the rest goes on.
+// answered the last, if what it touches is shown (several cards a turn); else the rest goes on,
+// not ending before the turn's time has run out.
 // Blank lines and lines starting with # are skipped. It ends at the end of the input.
 using System;
 using System.Globalization;
@@ -205,7 +206,8 @@ public static class Program
 	}
 
 	// The rest before the line next: while the player's turn runs on the clock, it ends once the
-	// game has answered (TurnRestFrames) if the object that the next line touches is shown.
+	// game has answered (TurnRestFrames) if the object that the next line touches is shown, and
+	// else not before the turn's time has run out.
 	public static void Rest(string next)
 	{
 		Rest(() => next);
@@ -216,7 +218,7 @@ public static class Program
 		long last = Signature();
 		int quiet = 0;
 		bool asked = false;
-		for (int i = 0; i < MaxFramesPerTouch && quiet < RestFrames; i++) {
+		for (int i = 0; i < MaxFramesPerTouch && (quiet < RestFrames || TurnRuns()); i++) {
 			Step();
 			long now = Signature();
 			quiet = now == last ? quiet + 1 : 0;
