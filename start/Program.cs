@@ -249,9 +249,12 @@ public static class Program
 	static bool TurnRuns()
 	{
 		Dungeon dungeon = (Dungeon)UnityEngine.Object.FindObjectOfType(typeof(Dungeon));
+		if (dungeon == null || !dungeon.isTimerRunning || dungeon.tutorialFlg) {
+			return false;
+		}
 		PanelGage gage = (PanelGage)UnityEngine.Object.FindObjectOfType(typeof(PanelGage));
 		PanelCard cards = (PanelCard)UnityEngine.Object.FindObjectOfType(typeof(PanelCard));
-		return dungeon != null && gage != null && cards != null && dungeon.isTimerRunning && gage.startTimer && !cards.autoBattleFlg && !dungeon.tutorialFlg;
+		return gage != null && cards != null && gage.startTimer && !cards.autoBattleFlg;
 	}
 
 	static long Signature()
