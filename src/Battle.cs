@@ -552,7 +552,9 @@ public class Battle : MonoBehaviour {
 			mstage = DataManager.Instance.GetMStageList(dungeonType, stageId);
 			if(mstage != null) {
 				tmBattle = new BattleMember(dungeonType, dungeon.tutorialFlg);
-				Debug.Log(tmBattle.partner.id);
+				if(tmBattle.partner != null) {
+					Debug.Log(tmBattle.partner.id);
+				}
 				isSuccess = tmBattle.isSuccess;
 				if(isSuccess) {
 					if(!dungeon.tutorialFlg) {
