@@ -77,6 +77,8 @@ public class DeviceTool
         {
             return "iPhone4s";
         }
+#else
+        return string.Empty;
 #endif
     }
 }
