@@ -242,7 +242,9 @@ public class DownloadManager : MonoBehaviour {
 				}
 				
 				// バンドルをアンロード
-				wwwAsset.assetBundle.Unload(false);
+				if (wwwAsset.assetBundle != null) {
+					wwwAsset.assetBundle.Unload(false);
+				}
 				
 				wwwAsset.Dispose();
 				
