@@ -52,15 +52,18 @@ public class MEvent : BaseModel
 	//指定したイベントIDのデータを取ってくる
 	public m_events getData( Dungeon.EVENT_ID id)
 	{
-		// getData reads only the first row and returns without calling Release, unlike every other
+		// getData reads only the first row and calls Release on every return path, like every other
 		// loader here.
 		string sqlstr = "SELECT * FROM m_events WHERE (id=?) AND (del_flg=0) ORDER BY id;";
 		qr.Execute( sqlstr, true);
 		qr.Bind((int)id);
 		//先頭行だけ読み込む
 		if( qr.Step()) {
-			return new m_events( qr);
+			m_events ev	= new m_events( qr);
+			qr.Release(true);
+			return ev;
 		}
+		qr.Release(true);
 		// null when the event id is missing or deleted.
 		return null;
 	}
