@@ -230,12 +230,12 @@ public class InterFaceHome : MonoBehaviour {
 
 	/// <summary>
 	/// Only acts while bNoRank is false. onPressNoRankBG clears the flag, so only the first call
-	/// after each dismissal hides the panel.
+	/// after each dismissal shows the panel.
 	/// </summary>
 	public void SetActiveTrueNoRank(){
 		if (!bNoRank) {
 			bNoRank = true;
-			NoRankPanel.SetActive (false);
+			NoRankPanel.SetActive (true);
 		}
 	}
 }
