@@ -53,6 +53,11 @@ public class InterFaceQuest : MonoBehaviour {
 		int battleEventId = 0;
 		int type4EventCount = 0;
 
+		arrayCampaineName.Clear();
+		arrayCampaineStart.Clear();
+		arrayCampaineEnd.Clear();
+		arrayCampaineId.Clear();
+		arrayCampaineEventId.Clear();
 		// 取得できた情報をif文分で付きわけて変数に保存
 		foreach(var id in campaigns.Keys){
 			//type==4はイベント用
@@ -138,7 +143,7 @@ public class InterFaceQuest : MonoBehaviour {
 				CampaignListPanel.transform.FindChild("WindowBase/ScrollPanel/Base/Scroll Bar").gameObject.GetComponent<UIPanel>().depth = 3 ;
 				
 				// Indexes 0 to type4EventCount-1 assume these entries are at the front of the
-				// arrays, which only holds on the first press, since the arrays are never cleared.
+				// arrays, which holds because the arrays are cleared at the start of each press.
 				for(int i = 0; i < type4EventCount; i++){
 
 					//画像探しなど大量処理のため、Objects生成に変更
