@@ -431,6 +431,7 @@ public class InterfaceRanking : MonoBehaviour
         if (resultCode != "0200")
         {
             bTypeChange = false;
+            isFinished = true;
             return;
         }
         IDictionary jsonObject = MiniJSON.Json.Deserialize(json) as IDictionary;
@@ -601,8 +602,8 @@ public class InterfaceRanking : MonoBehaviour
         }
         ChangePager();
         bTypeChange = false;
-        // Marks the first load as finished. Failures return before reaching this, so on a failed
-        // request the outro never plays.
+        // Marks the first load as finished. Failures set it before returning, so the outro also
+        // plays after a failed request.
         isFinished = true;
     }
 
