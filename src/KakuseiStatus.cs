@@ -150,18 +150,20 @@ public class KakuseiStatus : MonoBehaviour
 		data.Add("base_unit_atk", sp.atk);
 		data.Add("base_unit_hp", sp.hp);
 		Debug.Log("レア度：" + sp.rare);
+		int newRare = sp.rare;
 		if(sp.rare < 6 && sp.max_point[2] == sp.use_point[2] && sp.max_point[2] != 0){
 			if(CheckOverCost(unit_id, sp.kakusei_id)){
 				PopupOverCost.SetActive(true);
 				return;
 			}
-			sp.rare += 1;
+			newRare += 1;
 		}
-		data.Add("base_unit_rare", sp.rare);
+		data.Add("base_unit_rare", newRare);
+		int newSkillLv = sp.skill_lv;
 		if(sp.skill_lv < 5 && sp.max_point[3] == sp.use_point[3]){
-			sp.skill_lv += 1;
+			newSkillLv += 1;
 		}
-		data.Add("base_unit_skill_lv", sp.skill_lv);
+		data.Add("base_unit_skill_lv", newSkillLv);
 		
         StartCoroutine(new WwwUtility().PostRequest(
             "http://api.game.example/public_html/ArcanaFiling/index.php/kakusei/exec", data, CallBackKakuseiExec, false, false, false));
