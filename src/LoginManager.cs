@@ -19,7 +19,7 @@ public class LoginManager : MonoBehaviour {
 		// Children named "1" to "10" must exist under Stamp.
 		for(int i = 1; i < 11; i++)
 		{
-			Stamp.transform.FindChild(i.ToString()).gameObject.SetActive(true);
+			Stamp.transform.FindChild(i.ToString()).gameObject.SetActive(i <= loginCount);
 		}		
 	}
 	
