@@ -118,21 +118,20 @@ public class MenusFriendManager : MonoBehaviour {
 			switch (currentListSortType)
 			{
 				case FriendSortType.MODIFIED:
-					// The sort key is the field's digits followed by the id padded to four digits,
-					// e.g. created 1500000000 and id 7 gives 15000000000007. Keys stay unique
-					// while ids stay below 10000, and the field still dominates the order. A
-					// duplicate key makes SortedList.Add throw. A field value that is too large
-					// overflows long.Parse.
-					sortList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].created, friends[key].id)), friends[key].id);
+					// The sort key is the field's digits followed by the id padded to ten digits,
+					// e.g. created 1500000000 and id 7 gives 15000000000000000007. Keys stay unique
+					// for any int id, and the field still dominates the order. A duplicate key
+					// makes SortedList.Add throw.
+					sortList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].created, friends[key].id)), friends[key].id);
 					break;
 				case FriendSortType.LEVEL:
-					sortList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].lv, friends[key].id)), friends[key].id);
+					sortList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].lv, friends[key].id)), friends[key].id);
 					break;
 				case FriendSortType.RANK:
-					sortList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].rank, friends[key].id)), friends[key].id);
+					sortList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].rank, friends[key].id)), friends[key].id);
 					break;
 				case FriendSortType.CREATED:
-					sortList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].last_login_date, friends[key].id)), friends[key].id);
+					sortList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].last_login_date, friends[key].id)), friends[key].id);
 					break;
 				default:
 					break;
@@ -144,8 +143,8 @@ public class MenusFriendManager : MonoBehaviour {
 		// the reverse below is what turns it into descending order.
 		sortFriendList.Reverse();
 
-		// Keys are unique longs here, so the value lookup by key finds exactly one id.
-		foreach (long key in sortList.Keys)
+		// Keys are unique here, so the value lookup by key finds exactly one id.
+		foreach (decimal key in sortList.Keys)
 		{
 			Debug.Log("key:" + key);
 			sortFriendList.Add(sortList[key]);
@@ -589,7 +588,7 @@ public class MenusFriendManager : MonoBehaviour {
         if (resultCode != "0200")
 		{
 			// 1404 means no such user and 1410 means the player's own code. Any other error code
-			// falls through and tries to parse the body as a result.
+			// ends here without opening the result popup.
 			if (resultCode == "1404")
 			{
 				FriendSearchNoUser.SetActive(true);
@@ -600,6 +599,7 @@ public class MenusFriendManager : MonoBehaviour {
 				FriendSearchOneself.SetActive(true);
 				return;
 			}
+			return;
 		}
 		FriendSearchNormal.SetActive(true);
 		IDictionary dictionaryTotal = (IDictionary)MiniJSON.Json.Deserialize(json);
@@ -1046,7 +1046,7 @@ public class MenusFriendManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// On failure the accept prompt is restored whichever action was tried. On success the request
+	/// On failure the prompt for the action that was tried is restored. On success the request
 	/// badge is refreshed from locally stored member data.
 	/// </summary>
 	void CallBackFriendAcceptExec(string json, string resultCode)
@@ -1058,7 +1058,7 @@ public class MenusFriendManager : MonoBehaviour {
 			GameObject go_error = FriendSearchError.transform.FindChild("Sprite_PopupBG/LabelError").gameObject;
 			UILabel labelError = go_error.GetComponent<UILabel>();
 
-			SetFriendAcceptNoramlInformation("このユーザーのフレンドを承認しますか？",
+			SetFriendAcceptNoramlInformation(AcceptType ? "このユーザーのフレンドを承認しますか？" : "このユーザーのフレンド申請を拒否しますか？",
 			true
 	);
 
