@@ -181,9 +181,9 @@ public class MenusMessageManager : MonoBehaviour
         setScrollTop(FriendListScrollView);
 
         // SortedList always sorts its keys ascending and throws if a key is added twice. Each key
-        // is therefore made unique by appending the friend id as four digits after the sort value.
-        // For example, lv 25 with id 7 gives "250007", which becomes 250007. Friends with equal
-        // values end up ordered by id.
+        // is therefore made unique by appending the friend id as ten digits after the sort value.
+        // For example, lv 25 with id 7 gives "250000000007", which becomes 250000000007. Friends
+        // with equal values end up ordered by id.
         SortedList sortedList = new SortedList();
         foreach (var key in friends.Keys)
         {
@@ -191,19 +191,19 @@ public class MenusMessageManager : MonoBehaviour
             switch (currentListSortType)
             {
                 case FriendSortType.MODIFIED:
-                    sortedList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].created, friends[key].id)), friends[key].id);
+                    sortedList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].created, friends[key].id)), friends[key].id);
                     break;
                 case FriendSortType.LEVEL:
-                    sortedList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].lv, friends[key].id)), friends[key].id);
+                    sortedList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].lv, friends[key].id)), friends[key].id);
                     break;
                 case FriendSortType.RANK:
-                    sortedList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].rank, friends[key].id)), friends[key].id);
+                    sortedList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].rank, friends[key].id)), friends[key].id);
                     break;
                 case FriendSortType.CREATED:
                     // CREATED sorts by last login time and MODIFIED sorts by created, which
                     // matches the login and register icons set in SetSpriteListSortType. A
-                    // ten-digit Unix time plus four digits is 14 digits, which fits in a long.
-                    sortedList.Add(long.Parse(string.Format("{0}{1:D4}", friends[key].last_login_date, friends[key].id)), friends[key].id);
+                    // ten-digit Unix time plus ten digits is 20 digits, which fits in a decimal.
+                    sortedList.Add(decimal.Parse(string.Format("{0}{1:D10}", friends[key].last_login_date, friends[key].id)), friends[key].id);
                     break;
                 default:
                     break;
@@ -211,7 +211,7 @@ public class MenusMessageManager : MonoBehaviour
         }
         ArrayList sortedListFriendStatusesDictionaryArray = new ArrayList();
         sortedListFriendStatusesDictionaryArray.Reverse();
-        foreach (long key in sortedList.Keys)
+        foreach (decimal key in sortedList.Keys)
         {
             Debug.Log("key:" + key);
             sortedListFriendStatusesDictionaryArray.Add(sortedList[key]);
@@ -624,8 +624,8 @@ public class MenusMessageManager : MonoBehaviour
         StartCoroutine(new WwwUtility().PostRequest(API_URL + "friend/search", args, CallBackFriendSearch, false, false, true));
     }
     /// <summary>
-    /// Codes 1404 (no such user) and 1410 (the player's own ID) each open their own popup. For
-    /// every other code the result popup is filled from the "friend_status" object in the response.
+    /// Codes 1404 (no such user) and 1410 (the player's own ID) each open their own popup. On
+    /// success the result popup is filled from the "friend_status" object in the response.
     /// </summary>
     void CallBackFriendSearch(string json, string resultCode)
     {
@@ -641,6 +641,7 @@ public class MenusMessageManager : MonoBehaviour
                 FriendSearchOneself.SetActive(true);
                 return;
             }
+            return;
         }
         FriendSearchNormal.SetActive(true);
 
@@ -1046,15 +1047,15 @@ public class MenusMessageManager : MonoBehaviour
         StartCoroutine(new WwwUtility().PostRequest(API_URL + "friend/accept_exec", args, CallBackFriendAcceptExec, false, false, true));
     }
     /// <summary>
-    /// On failure the error popup opens and the confirm popup goes back to the accept question,
-    /// even after a reject. On success the request badge is refreshed.
+    /// On failure the error popup opens and the confirm popup goes back to the question of the
+    /// action that was tried. On success the request badge is refreshed.
     /// </summary>
     void CallBackFriendAcceptExec(string json, string resultCode)
     {
         if (resultCode != "0200")
         {
             FriendSearchError.SetActive(true);
-            SetFriendAcceptNoramlInformation("このユーザーのフレンドを承認しますか？", true);
+            SetFriendAcceptNoramlInformation(AcceptType ? "このユーザーのフレンドを承認しますか？" : "このユーザーのフレンド申請を拒否しますか？", true);
             UILabel FriendSearchErrorLabel = FriendSearchError.transform.FindChild("Sprite_PopupBG/LabelError").GetComponent<UILabel>();
             if (resultCode == "1402")
             {
