@@ -896,7 +896,7 @@ public class MenusMissionManager : MonoBehaviour
 			break;
 		}
 
-		bool res = (new TMemberMissions()).setReceiveFlagByMissionId(m_mission_with_w_member[m_CategoryType][objectid].id);
+		bool res = m_CategoryType != (int)MISSION_CATEGORY.MISSION_CATEGORY_DAILY && (new TMemberMissions()).setReceiveFlagByMissionId(m_mission_with_w_member[m_CategoryType][objectid].id);
 		this.t_member_missions = (new TMemberMissions()).getAllData();
 		//再度ミッションデータセットいたします。
 
@@ -968,7 +968,7 @@ public class MenusMissionManager : MonoBehaviour
 		}
 		Detail detail1 = GameObject.Find("PanelDetail").GetComponent<Detail>();
 		Debug.Log("m_unit_id:" + m_mission_with_w_member[m_CategoryType][_nObjectNo].m_item_id);
-		detail1.UnitMasterDetail( m_mission_with_w_member[m_CategoryType][_nObjectNo].m_item_id );
+		detail1.UnitMasterDetail( dataItemId );
 		    break;
 		case 2://お宝
 		if (!bPopupOpen)
@@ -977,7 +977,7 @@ public class MenusMissionManager : MonoBehaviour
 		}
 		
 		Detail detail2 = GameObject.Find("PanelDetail").GetComponent<Detail>();
-		detail2.EquipMasterDetail( m_mission_with_w_member[m_CategoryType][_nObjectNo].m_item_id );
+		detail2.EquipMasterDetail( dataItemId );
 		break;
 		default:
 			break;
