@@ -95,7 +95,7 @@ public class MenusNaviSerif : MonoBehaviour {
 		m_missions_with_t_member[] normalMissions = SingletonMonoBehaviour<DataManager>.Instance.GetMMissionList(MISSION_TYPE.NORMAL);
 		if (normalMissions != null) {
 			for( int i = 0; i < normalMissions.Length; i++ ){
-				if (normalMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.CLEAR || normalMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.FAILED) {
+				if (normalMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.CLEAR && normalMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.FAILED) {
 					string text = normalMissions[i].description.Replace("\n", string.Empty);
 					arrList.Add(text);
 					break;
@@ -107,7 +107,7 @@ public class MenusNaviSerif : MonoBehaviour {
 		if (genkiMissions != null) {
 			
 			for( int k = 0; k < genkiMissions.Length; k++ ){
-				if (genkiMissions[k].receive_flg != (double)MISSION_RECEIVE_TYPE.CLEAR || genkiMissions[k].receive_flg != (double)MISSION_RECEIVE_TYPE.FAILED) {
+				if (genkiMissions[k].receive_flg != (double)MISSION_RECEIVE_TYPE.CLEAR && genkiMissions[k].receive_flg != (double)MISSION_RECEIVE_TYPE.FAILED) {
 					string text = genkiMissions[k].description.Replace("\n", string.Empty);
 					arrList.Add(text);
 					break;
@@ -119,7 +119,7 @@ public class MenusNaviSerif : MonoBehaviour {
 		if (dairyMissions != null) {
 			
 			for( int i = 0; i < dairyMissions.Length; i++ ){
-				if (dairyMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.CLEAR || dairyMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.FAILED) {
+				if (dairyMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.CLEAR && dairyMissions[i].receive_flg != (double)MISSION_RECEIVE_TYPE.FAILED) {
 					string text = dairyMissions[i].description.Replace("\n", string.Empty);
 					arrList.Add(text);
 					break;
