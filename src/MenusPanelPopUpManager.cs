@@ -50,10 +50,10 @@ public class MenusPanelPopUpManager : MonoBehaviour {
 	//----------------------------------
 	private void OnClickCancel()
 	{
-		// Init resets mNextSceneName, so the name is passed on below from the reset value,
-		// "Normal".
+		// Init resets mNextSceneName, so the name is kept first and passed on below.
+		string nextSceneName = mNextSceneName;
 		Init();
 		mBlindManager.GetComponent<MenusPanelBlindManager>().OffBlind();
-		SceneLoader.instance.SendMessage("SwitchSubScene", mNextSceneName );
+		SceneLoader.instance.SendMessage("SwitchSubScene", nextSceneName );
 	}
 }
