@@ -566,6 +566,10 @@ public class MenusPresentManager : MonoBehaviour {
 			PopupAllReceiveNone.SetActive( true );
 			return;
 		}
+		if ( resultCode != "0200" ){
+			PopupReceiveError.SetActive( true );
+			return;
+		}
 		//JSONデータをハッシュ配列に変換
 		var map = (IDictionary)Json.Deserialize(json);
 		//プレゼントの数
