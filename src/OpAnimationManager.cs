@@ -126,7 +126,7 @@ public class OpAnimationManager : MonoBehaviour {
 		
 		// Taps on indices 10 and 11 must not skip, because the title clip is already showing and a
 		// skip would re-create it and show the banner again.
-		if(Input.GetMouseButtonDown(0) && animationCount != 11 && animationCount != 10)
+		if(Input.GetMouseButtonDown(0) && animationCount != 11 && animationCount != 10 && animationCount < OpAnimation.Length)
 		{
 			animationSkip();
 		}
