@@ -337,7 +337,7 @@ public class PanelLocalDetailManager : MonoBehaviour {
 		if (equipInfo.max_lv == 1 && equipInfo.lv == 1) {
 			return 0;
 		} else if (equipInfo.max_lv == equipInfo.lv) {
-			return DataManager.Instance.GetMLevelEquipList()[equipInfo.lv].exp;
+			return DataManager.Instance.GetMLevelEquipList()[equipInfo.lv].exp - DataManager.Instance.GetMLevelEquipList()[equipInfo.lv - 1].exp;
 		} else {
 			return DataManager.Instance.GetMLevelEquipList()[equipInfo.lv + 1].exp - DataManager.Instance.GetMLevelEquipList()[equipInfo.lv].exp;
 		}
