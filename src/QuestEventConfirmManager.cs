@@ -84,9 +84,9 @@ public class QuestEventConfirmManager : MonoBehaviour {
         SoundManager.Instance.PlaySE(SE_NUM.SE_CLICK, 0.0f, false);
 		setScrollTop(ScrollView2);
 
-        // nowRank is used as the slot index; stepping past the first or last filled slot reads an
-        // empty slot.
-        nowRank--;
+        // nowRank is used as the slot index; back stops at the first slot, and stepping past the
+        // last filled slot reads an empty slot.
+        if (nowRank > RANK.RANK_G) nowRank--;
 		SetRequest((int)nowRank);
 	}
 
