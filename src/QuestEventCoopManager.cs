@@ -240,12 +240,15 @@ public class QuestEventCoopManager : MonoBehaviour {
 	//nextボタンが押された時の処理
 	void onPressButtonNext(){
 		SoundManager.Instance.PlaySE (SE_NUM.SE_CLICK);
+		nowSelectRank += RANK_UP;
 		RequestRanklist (nowSelectRank);
 	}
 
 	//backボタンが押された時の処理
 	void onPressButtonBack(){
 		SoundManager.Instance.PlaySE (SE_NUM.SE_CLICK);
+		if (nowSelectRank > RANK_UP)
+			nowSelectRank -= RANK_UP;
 		RequestRanklist (nowSelectRank);
 	}
 
