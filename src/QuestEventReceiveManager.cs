@@ -241,13 +241,13 @@ public class QuestEventReceiveManager : MonoBehaviour
 	}
 		
 	/// <summary>
-	/// i is the row name parsed as an index. Requests are looked up as i+1, which only works when
-	/// request ids run from 1 with no gaps.
+	/// i is the row name parsed as an index into requests. k is the id of the request at that
+	/// position minus one, and requests are looked up as k+1.
 	/// </summary>
 	private void SetRequestPopup( int i )
 	{
-		int k = i;
-		// mission_id keeps the index, and onPressPopupOk sends mission_id+1 as the request id.
+		int k = System.Linq.Enumerable.ElementAt( requests, i ).Value.id - 1;
+		// mission_id keeps the request id minus one, and onPressPopupOk sends mission_id+1 as the request id.
 		mission_id = k;
 
 		PopupPanel.transform.FindChild( "OptionPopUP/QuestStatus/Detail/QuestDetail/Label_Title" ).GetComponent<UILabel>().text = requests[k+1].name;
