@@ -161,6 +161,11 @@ public class QuestReceiveManager : MonoBehaviour {
       // mission_id はまともに使える値（RANK_G で開始するなら 0 開始なので 0 〜 19 で回ってくる）
       // rank を足す事で今見てるのが G 〜 SSS のどこなのかを見つける
 			mission_id = scI + (rank * MAX_BOSS_BY_RANK);
+			GameObject row = ScrollView.transform.FindChild(scI.ToString()).gameObject;
+			row.SetActive(requests.ContainsKey(mission_id + 1));
+			if (!row.activeSelf) {
+				continue;
+			}
 
 		  // Each list row is a child named by its slot number "0" to "9". The same number is
 		  // parsed back in onPressReceipt.
