@@ -101,7 +101,13 @@ public class QuestTopManager : MonoBehaviour {
 
 	private void CallBackFriendUpdate(string json, string resultCode)
 	{
-		if(resultCode != "0200") return;
+		if(resultCode != "0200")
+		{
+			ErrorPopup.SetActive(true);
+			ErrorPopup.transform.FindChild("Sprite_PopupBG/LabelFix").GetComponent<UILabel>().text = "ErrorCode："+resultCode.ToString();
+			isFinished = true;
+			return;
+		}
 		
 		Hashtable sendData = new Hashtable();
 		string url = "http://game.example/public_html/ArcanaFiling/index.php/request/index"; 
