@@ -38,6 +38,13 @@ public class SOCAssetBundleManager : Singleton<SOCAssetBundleManager> {
 			yield return null;
 
 		string url = string.Format("{0}/{1}", "http://cdn.content.example/sp/suj/suj_prod2", GetAssetBundleName(loadAssetName));
+		if (!SingletonMonoBehaviour<DataManager>.Instance.GetTMemberDownloadList().ContainsKey(GetAssetBundleName(loadAssetName))) {
+			Debug.Log(loadAssetName + ":" + GetAssetBundleName(loadAssetName) + ":" + url + ":[Not DB!!]");
+			if (Application.loadedLevelName != "Downloader") {
+				SceneLoader.instance.SendMessage("SwitchScene", "Downloader");
+			}
+			yield break;
+		}
 		t_member_downloads downloadInfo = SingletonMonoBehaviour<DataManager>.Instance.GetTMemberDownloadList()[GetAssetBundleName(loadAssetName)];
 		int version = int.Parse(downloadInfo.version);
 		using (WWW www = WWW.LoadFromCacheOrDownload(url, version)) {
