@@ -93,9 +93,10 @@ public class SUJAtlasCacheManager : SingletonMonoBehaviour<SUJAtlasCacheManager>
 			atlas = mAtlasListFace[atlasName];
 		}
 
-		while (atlas == null)
+		if (atlas == null)
 		{
-			yield return null;
+			nowDownloading = false;
+			yield break;
 		}
 
 		if (!mAtlasListFace.ContainsKey(atlasName))
@@ -132,9 +133,10 @@ public class SUJAtlasCacheManager : SingletonMonoBehaviour<SUJAtlasCacheManager>
 			atlas = mAtlasListQuestIcon[atlasName];
 		}
 
-		while (atlas == null)
+		if (atlas == null)
 		{
-			yield return null;
+			nowDownloading = false;
+			yield break;
 		}
 
 		if (!mAtlasListQuestIcon.ContainsKey(atlasName))
@@ -207,6 +209,12 @@ public class SUJAtlasCacheManager : SingletonMonoBehaviour<SUJAtlasCacheManager>
 			yield return null;
 
 		string url = string.Format("{0}/{1}", "http://cdn.content.example/sp/suj/suj_prod2", GetAssetBundleName(atlasName));
+		if (!SingletonMonoBehaviour<DataManager>.Instance.GetTMemberDownloadList().ContainsKey(GetAssetBundleName(atlasName)))
+		{
+			indicator.SetActive(false);
+			nowDownloading = false;
+			yield break;
+		}
 		t_member_downloads downloadInfo = SingletonMonoBehaviour<DataManager>.Instance.GetTMemberDownloadList()[GetAssetBundleName(atlasName)];
 		int version = int.Parse(downloadInfo.version);
 		sp.atlas = AssetBundleManager.Load<UIAtlas>(atlasName, url, version);
@@ -238,9 +246,10 @@ public class SUJAtlasCacheManager : SingletonMonoBehaviour<SUJAtlasCacheManager>
 			atlas = mAtlasListEquipList[atlasName];
 		}
 
-		while (atlas == null)
+		if (atlas == null)
 		{
-			yield return null;
+			nowDownloading = false;
+			yield break;
 		}
 
 		if (!mAtlasListEquipList.ContainsKey(atlasName))
@@ -388,6 +397,12 @@ public class SUJAtlasCacheManager : SingletonMonoBehaviour<SUJAtlasCacheManager>
 
 		string url = string.Format("{0}/{1}", "http://cdn.content.example/sp/suj/suj_prod2", GetAssetBundleName(atlasName));
 		Debug.Log(url);
+		if (!SingletonMonoBehaviour<DataManager>.Instance.GetTMemberDownloadList().ContainsKey(GetAssetBundleName(atlasName)))
+		{
+			indicator.SetActive(false);
+			nowDownloading = false;
+			yield break;
+		}
 		t_member_downloads downloadInfo = SingletonMonoBehaviour<DataManager>.Instance.GetTMemberDownloadList()[GetAssetBundleName(atlasName)];
 		int version = int.Parse(downloadInfo.version);
 		Debug.Log(version);
