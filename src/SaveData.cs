@@ -173,8 +173,14 @@ public class BaseSaveDataContents : MonoBehaviour
 		CryptoStream crypto = new CryptoStream(saveFile, decryptor, CryptoStreamMode.Read);
 		BinaryReader reader = new BinaryReader(crypto, Encoding.UTF8);
 
-		// Only the first 1024 decrypted bytes are returned, so longer saves come back truncated.
-		byte[] readBuffer = reader.ReadBytes(1024);
+		// The decrypted bytes are read in 1024-byte chunks until the end, so the whole save is returned.
+		MemoryStream output = new MemoryStream();
+		byte[] chunk;
+		while((chunk = reader.ReadBytes(1024)).Length > 0)
+		{
+			output.Write(chunk, 0, chunk.Length);
+		}
+		byte[] readBuffer = output.ToArray();
 		saveFile.Close();
 		crypto.Close();
 		decryptor.Dispose();
