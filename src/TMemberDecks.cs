@@ -171,10 +171,10 @@ public class TMemberDecks : BaseModel
 		// Seven placeholders take seven bindings, in the order they are bound below.
 		qr.Execute("UPDATE t_member_deck_seconds SET total_power = ?, total_hp = ?, t_equip_id_1_1 = ?, equip_cost_1 = ?, total_hp_1 = ?, total_atk_1 = ? WHERE id = ?");
 		qr.Bind(total_power);
-		qr.Bind(total_cost);
-		qr.Bind(equipId);
 		qr.Bind(total_hp);
+		qr.Bind(equipId);
 		qr.Bind(equip_cost);
+		qr.Bind(total_hp);
 		qr.Bind(total_atk);
 		qr.Bind(partyId);
 		qr.Step();
@@ -196,12 +196,12 @@ public class TMemberDecks : BaseModel
 		
 		int unit_cost = 0;
 		if (unitData != null){
-			unit_cost = unitData.hp;
+			unit_cost = unitData.atk;
 		}
 		
 		int total_hp = 0;
 		if (unitData != null){
-			total_hp = unitData.atk;
+			total_hp = unitData.hp;
 		}
 		
 		int total_cost = 0;
@@ -258,8 +258,8 @@ public class TMemberDecks : BaseModel
 		qr.Bind(total_cost);
 		qr.Bind(total_power);
 		qr.Bind(unitId);
-		qr.Bind(unit_cost);
 		qr.Bind(total_hp);
+		qr.Bind(unit_cost);
 		qr.Bind(partyId);
 		qr.Step();
 		qr.Release();
