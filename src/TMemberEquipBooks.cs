@@ -12,11 +12,11 @@ public class TMemberEquipBook : BaseModel {
 		ArrayList result = null;
 		this.qr.Execute("SELECT * FROM t_member_equip_books;");
 		while (this.qr.Step()) {
-			string[] strArray = this.qr.GetString("m_equip_ids").Split(',');
+			string[] strArray = this.qr.GetString("m_equip_ids").Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
 			result = new ArrayList();
 			for (int i = 0; i < strArray.Length; i++) {
-				// m_equip_ids is a comma-separated list of integers; an empty or non-numeric entry
-				// makes int.Parse throw.
+				// m_equip_ids is a comma-separated list of integers; empty entries are skipped and a
+				// non-numeric entry makes int.Parse throw.
 				result.Add(int.Parse(strArray[i]));
 			}
 		}
