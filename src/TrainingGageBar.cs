@@ -302,10 +302,12 @@ public class TrainingGageBar : MonoBehaviour {
 			// ゲージ増加処理.
 			CurrentWidth += (int)(Time.deltaTime * 300);
 
-			// Once every level-up has played, the bar grows only to the final width; lastWidth is
-			// never written to the sprite, so the bar stops at the last width drawn below it.
+			// Once every level-up has played, the bar grows only to the final width and is then
+			// set to exactly that width.
 			if (lvUpCounter == upLv) {
 				if (CurrentWidth >= lastWidth) {
+					CurrentWidth = lastWidth;
+					GageBar.width = CurrentWidth;
 					CurrentStatus = GageBarAnimationStatus.SkillUp;
 				}
 				else {
