@@ -1100,7 +1100,7 @@ public class UnitEditManager : MonoBehaviour
 
             
             int currentEquipId = UnitUtil.GetUnitId(equipObj);
-            if (currentEquipId != 0)
+            if (currentEquipId == 0)
             {
                 // The running total and the maximum come from the "total/max" cost label. If a
                 // part does not parse, TryParse leaves it at 0.
