@@ -182,21 +182,20 @@ public class Utility : MonoBehaviour
     /// プレハブをインスタンスして指定のオブジェクトの子階層に設定する.
     public static GameObject CreatePrefab(int id, GameObject prefab, GameObject root, int layer = -1)
     {
-        // The layer argument is not forwarded; -1 is always passed, so these overloads use root's
-        // layer.
-        return CreatePrefab(id.ToString(), prefab, root, -1);
+        // The layer argument is forwarded as given; the default -1 uses root's layer.
+        return CreatePrefab(id.ToString(), prefab, root, layer);
     }
 
     /// プレハブをインスタンスして指定のオブジェクトの子階層に設定する.
     public static GameObject CreatePrefab(int id, GameObject prefab, GameObject root, string path, int layer = -1)
     {
-        return CreatePrefab(id.ToString(), prefab, root, path, -1);
+        return CreatePrefab(id.ToString(), prefab, root, path, layer);
     }
 
     /// プレハブをインスタンスして指定のオブジェクトの子階層に設定する.
     public static GameObject CreatePrefab(string name, GameObject prefab, GameObject root, string path, int layer = -1)
     {
-        return CreatePrefab(name, prefab, root.transform.Find(path).gameObject, -1);
+        return CreatePrefab(name, prefab, root.transform.Find(path).gameObject, layer);
     }
 
     /// プレハブをインスタンスして指定のオブジェクトの子階層に設定する.
