@@ -304,7 +304,7 @@ public class PanelDetailManager : MonoBehaviour
         }
         if (max_lv == lv)
         {
-            return SingletonMonoBehaviour<DataManager>.Instance.GetMLevelEquipList()[lv].exp;
+            return SingletonMonoBehaviour<DataManager>.Instance.GetMLevelEquipList()[lv].exp - SingletonMonoBehaviour<DataManager>.Instance.GetMLevelEquipList()[lv - 1].exp;
         }
         else
         {
