@@ -19,12 +19,11 @@ public class TMemberUnitBook : BaseModel
 		
 		while(qr.Step())
 		{
-			string[] temp = qr.GetString("m_unit_ids").Split(',');
+			string[] temp = qr.GetString("m_unit_ids").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			result = new ArrayList();
 			for (int i = 0; i < temp.Length; i++)
 			{
-				// int.Parse throws on an empty or non-numeric entry, so an empty string or a
-				// trailing comma fails.
+				// Empty entries are skipped; int.Parse throws on a non-numeric entry.
 				result.Add(int.Parse(temp[i]));
 			}
 		}
