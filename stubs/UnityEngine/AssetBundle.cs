@@ -1,6 +1,7 @@
 // Stands in for the engine's AssetBundle, TextAsset and Caching. A bundle is a plain file: its
 // main asset, and any asset loaded from it as a TextAsset, is a TextAsset of the file's bytes.
-// Caching records which (url, version) pairs were downloaded.
+// Caching keeps the bytes of each (url, version) pair downloaded, which LoadFromCacheOrDownload
+// then gives without a request, as the engine's cache does.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -70,21 +71,28 @@ namespace UnityEngine
 
 	public static class Caching
 	{
-		static readonly HashSet<string> s_cached = new HashSet<string>();
+		static readonly Dictionary<string, byte[]> s_cached = new Dictionary<string, byte[]>();
 
 		public static bool ready { get { return true; } }
 		public static bool enabled = true;
 
 		static string Key(string url, int version) { return version + " " + url; }
 
-		internal static void Record(string url, int version)
+		internal static void Record(string url, int version, byte[] bytes)
 		{
-			lock (s_cached) s_cached.Add(Key(url, version));
+			lock (s_cached) s_cached[Key(url, version)] = bytes;
+		}
+
+		// The bytes kept for the pair, or null.
+		internal static byte[] Cached(string url, int version)
+		{
+			byte[] bytes;
+			lock (s_cached) return s_cached.TryGetValue(Key(url, version), out bytes) ? bytes : null;
 		}
 
 		static bool IsVersionCached(string url, int version)
 		{
-			lock (s_cached) return s_cached.Contains(Key(url, version));
+			return Cached(url, version) != null;
 		}
 
 		public static bool MarkAsUsed(string url, int version) { return IsVersionCached(url, version); }

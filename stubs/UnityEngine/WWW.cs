@@ -1,7 +1,8 @@
 // Stands in for the engine's WWW and WWWForm: an HTTP GET or POST done on a background task
 // (System.Net.Http), or a file read for file:// URLs and plain paths. URLs on the game's hosts
 // (a host "example" or ending in ".example") go to Host.GameServer with the same path and query,
-// as plain http; other hosts are reached only on this machine (loopback).
+// as plain http; other hosts are reached only on this machine (loopback). LoadFromCacheOrDownload
+// gives a URL and version already downloaded from the cache (Caching), with no request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +64,11 @@ namespace UnityEngine
 		{
 			m_url = url;
 			m_cacheVersion = cacheVersion;
+			m_bytes = cacheVersion >= 0 ? Caching.Cached(url, cacheVersion) : null;
+			if (m_bytes != null) {
+				m_done = true;
+				return;
+			}
 			Task task = Task.Run(() => Fetch(url, postData, headers));
 			lock (s_pending) s_pending.Add(task);
 		}
@@ -173,7 +179,7 @@ namespace UnityEngine
 			} catch (Exception e) {
 				m_error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			}
-			if (m_error == null && m_cacheVersion >= 0) Caching.Record(url, m_cacheVersion);
+			if (m_error == null && m_cacheVersion >= 0) Caching.Record(url, m_cacheVersion, m_bytes);
 			m_done = true;
 		}
 
