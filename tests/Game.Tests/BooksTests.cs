@@ -172,6 +172,13 @@ public class BooksTests : StartWorld
 		}
 		Assert.Equal("100/100", Text(Mana + "ManaLand/LabelStatus"));
 
+		// No answer: nothing changes, and the page keeps the rarity it would raise once.
+		string address = ServerOutOfReach();
+		Tap(Status + "ManaKakuseiStatus/BottomButton/SpriteKakusei");
+		Tap(Status + "PopupConfirm/ButtonYes");
+		Assert.Equal(1L, Count("SELECT rare FROM t_member_units WHERE id = " + unit));
+		Host.GameServer = address;
+
 		// kakusei/exec: the unit takes the new attack and becomes its group's 2-star unit.
 		Tap(Status + "ManaKakuseiStatus/BottomButton/SpriteKakusei");
 		Tap(Status + "PopupConfirm/ButtonYes");

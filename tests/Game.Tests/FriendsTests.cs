@@ -62,6 +62,11 @@ public class FriendsTests : StartWorld
 		Assert.Null(GameObject.Find("/Friend/FriendSearchNoUser"));
 		Assert.NotNull(GameObject.Find("/Friend/FriendSearchOneself"));
 		Assert.Null(GameObject.Find("/Friend/FriendSearchNormal"));
+
+		// No answer: no result opens.
+		ServerOutOfReach();
+		SearchFor("200002007");
+		Assert.Null(GameObject.Find("/Friend/FriendSearchNormal"));
 	}
 
 	[Fact]

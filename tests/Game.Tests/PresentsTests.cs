@@ -45,6 +45,12 @@ public class PresentsTests : StartWorld
 		// Nothing is left to receive.
 		Tap(Presents + "Top/ButtonReceiveAll");
 		Assert.NotNull(GameObject.Find(Presents + "PopupAllReceiveNone"));
+
+		// No answer: the receive error shows.
+		Tap(Presents + "PopupAllReceiveNone/ButtonOK");
+		ServerOutOfReach();
+		Tap(Presents + "Top/ButtonReceiveAll");
+		Assert.NotNull(GameObject.Find(Presents + "PopupReceiveError"));
 	}
 
 	// ---- Mission ---------------------------------------------------------------------------------
@@ -148,6 +154,23 @@ public class PresentsTests : StartWorld
 		// The first player's face shows that player's leader.
 		Tap(rows + "1/Face");
 		StepUntil(() => Text("/RankingMenu/Contents/PanelDetail/PanelUserDetail(Clone)/Header/NameRare/LabelUnitName") != "", 60);
+	}
+
+	[Fact]
+	public void WithNoAnswerTheRankingsLoadingStillEnds()
+	{
+		// The ranking seen once (its art kept), home, and the ranking again with no answer.
+		PlayerAtHome();
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonRanking");
+		SubScreenOpened("RankingMenu");
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonHome");
+		SubScreenOpened("HomeMenu");
+		List<string> log = new List<string>();
+		Host.Log = log.Add;
+		ServerOutOfReach();
+		Tap("UI Root/GUIPanel/Footer/Panel/ButtonRanking");
+		SubScreenOpened("RankingMenu");
+		Assert.Contains("play outro:MainMenu", log);
 	}
 
 	[Fact]

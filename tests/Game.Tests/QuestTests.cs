@@ -79,6 +79,25 @@ public class QuestTests : StartWorld
 	}
 
 	[Fact]
+	public void WithNoAnswerTheQuestTopShowsTheErrorCodeAndItsLoadingEnds()
+	{
+		// The quest seen once (its art kept), home, and the quest again with no answer.
+		AtQuest();
+		Tap(Quest + "TitleBar");
+		Tap(Quest + "TitleBar");
+		SubScreenOpened("HomeMenu");
+		List<string> log = new List<string>();
+		Host.Log = log.Add;
+		string address = ServerOutOfReach();
+		ToQuest();
+		Assert.Equal("ErrorCode：0800", Text(Top + "ErrorPopup/Sprite_PopupBG/LabelFix"));
+		Assert.Contains("play outro:MainMenu", log);
+		Host.GameServer = address;
+		Tap(Top + "ErrorPopup/Sprite_PopupBG/SpriteButtonOk");
+		SubScreenOpened("HomeMenu");
+	}
+
+	[Fact]
 	public void ARequestIsReceivedFoughtAndClearedAndItsClearRecorded()
 	{
 		AtQuest();

@@ -112,6 +112,13 @@ public class StartTests : StartWorld
 		Host.Step(60);
 		Assert.Equal("Title", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("UI Root/PopupResume"));
+
+		// Past the first tutorial, the saved battle has no record of its start: the battle says it
+		// can't begin.
+		Execute("INSERT INTO t_tutorials (id, type, step) VALUES (1, 1, 4)");
+		Tap("UI Root/PopupResume/ButtonYes");
+		StepUntil(() => GameObject.Find("UI Root/PanelPopup/PopupMessage") != null, 600);
+		Assert.Equal("CODE:S801", GameObject.Find("UI Root/PanelPopup/PopupMessage/LabelMessage").GetComponent<UILabel>().text);
 	}
 
 	// ---- MainMenu ------------------------------------------------------------------------------

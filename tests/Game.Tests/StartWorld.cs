@@ -126,6 +126,15 @@ public abstract class StartWorld : IDisposable
 		Assert.NotNull(GameObject.Find("/" + name));
 	}
 
+	// The game's server out of reach (nothing listens at the game's address): each call gets 0800
+	// until the returned address is set back in Host.GameServer.
+	protected static string ServerOutOfReach()
+	{
+		string address = Host.GameServer;
+		Host.GameServer = "127.0.0.1:" + TestPlaces.FreePort();
+		return address;
+	}
+
 	protected static void Tap(string path)
 	{
 		Assert.NotNull(Program.Find(path));
