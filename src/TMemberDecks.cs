@@ -166,7 +166,6 @@ public class TMemberDecks : BaseModel
 		int total_atk = 6;
 		int total_hp = 7;
 		int total_power = 10;
-		int total_cost = 20;
 		
 		// Seven placeholders take seven bindings, in the order they are bound below.
 		qr.Execute("UPDATE t_member_deck_seconds SET total_power = ?, total_hp = ?, t_equip_id_1_1 = ?, equip_cost_1 = ?, total_hp_1 = ?, total_atk_1 = ? WHERE id = ?");
@@ -194,18 +193,18 @@ public class TMemberDecks : BaseModel
 		// If the unit is not found, its numbers count as 0.
 		t_member_units unitData = tMemberUnit.getForId(unitId.ToString());
 		
-		int unit_cost = 0;
+		int unit_atk = 0;
 		if (unitData != null){
-			unit_cost = unitData.atk;
+			unit_atk = unitData.atk;
 		}
 		
-		int total_hp = 0;
+		int unit_hp = 0;
 		if (unitData != null){
-			total_hp = unitData.hp;
+			unit_hp = unitData.hp;
 		}
 		
-		int total_cost = 0;
 		int total_power = 0;
+		int total_hp = 0;
 		
 		// The party must exist, or partyData is null and the sums below throw.
 		t_member_deck_seconds partyData = this.GetForId(partyId.ToString());
@@ -213,38 +212,38 @@ public class TMemberDecks : BaseModel
 		// Both totals are summed over all 7 slots. The slot being replaced is then taken out and
 		// the new unit's values are added.
 		int party_power = partyData.total_atk_1 + partyData.total_atk_2 + partyData.total_atk_3 + partyData.total_atk_4 + partyData.total_atk_5 + partyData.total_atk_6 + partyData.total_atk_7;
-		int party_cost = partyData.total_hp_1 + partyData.total_hp_2 + partyData.total_hp_3 + partyData.total_hp_4 + partyData.total_hp_5 + partyData.total_hp_6 + partyData.total_hp_7;
+		int party_hp = partyData.total_hp_1 + partyData.total_hp_2 + partyData.total_hp_3 + partyData.total_hp_4 + partyData.total_hp_5 + partyData.total_hp_6 + partyData.total_hp_7;
 		// A unitPos outside 1 to 7 leaves both totals at 0, and makes the column names below
 		// invalid.
 		switch (unitPos)
 		{
 		case 1:
-			total_cost = party_power - partyData.total_atk_1 + unit_cost;
-			total_power = party_cost - partyData.total_hp_1 + total_hp;
+			total_power = party_power - partyData.total_atk_1 + unit_atk;
+			total_hp = party_hp - partyData.total_hp_1 + unit_hp;
 			break;
 		case 2:
-			total_cost = party_power - partyData.total_atk_2 + unit_cost;
-			total_power = party_cost - partyData.total_hp_2 + total_hp;
+			total_power = party_power - partyData.total_atk_2 + unit_atk;
+			total_hp = party_hp - partyData.total_hp_2 + unit_hp;
 			break;
 		case 3:
-			total_cost = party_power - partyData.total_atk_3 + unit_cost;
-			total_power = party_cost - partyData.total_hp_3 + total_hp;
+			total_power = party_power - partyData.total_atk_3 + unit_atk;
+			total_hp = party_hp - partyData.total_hp_3 + unit_hp;
 			break;
 		case 4:
-			total_cost = party_power - partyData.total_atk_4 + unit_cost;
-			total_power = party_cost - partyData.total_hp_4 + total_hp;
+			total_power = party_power - partyData.total_atk_4 + unit_atk;
+			total_hp = party_hp - partyData.total_hp_4 + unit_hp;
 			break;
 		case 5:
-			total_cost = party_power - partyData.total_atk_5 + unit_cost;
-			total_power = party_cost - partyData.total_hp_5 + total_hp;
+			total_power = party_power - partyData.total_atk_5 + unit_atk;
+			total_hp = party_hp - partyData.total_hp_5 + unit_hp;
 			break;
 		case 6:
-			total_cost = party_power - partyData.total_atk_6 + unit_cost;
-			total_power = party_cost - partyData.total_hp_6 + total_hp;
+			total_power = party_power - partyData.total_atk_6 + unit_atk;
+			total_hp = party_hp - partyData.total_hp_6 + unit_hp;
 			break;
 		case 7:
-			total_cost = party_power - partyData.total_atk_7 + unit_cost;
-			total_power = party_cost - partyData.total_hp_7 + total_hp;
+			total_power = party_power - partyData.total_atk_7 + unit_atk;
+			total_hp = party_hp - partyData.total_hp_7 + unit_hp;
 			break;
 		default :
 			break;
@@ -255,11 +254,11 @@ public class TMemberDecks : BaseModel
 		                            "t_unit_id_{0} = ?, total_hp_{1} = ?, total_atk_{2} = ? WHERE id = ?", unitPos, unitPos, unitPos);
 		
 		qr.Execute(sql);
-		qr.Bind(total_cost);
 		qr.Bind(total_power);
-		qr.Bind(unitId);
 		qr.Bind(total_hp);
-		qr.Bind(unit_cost);
+		qr.Bind(unitId);
+		qr.Bind(unit_hp);
+		qr.Bind(unit_atk);
 		qr.Bind(partyId);
 		qr.Step();
 		qr.Release();
