@@ -1,4 +1,4 @@
-// Tests of the game's code mended to the form its callers use (issue 8): the skill effect that
+// Tests of the game's code mended to the form its callers use: the skill effect that
 // BattleEffect picks for each attribute, and the rounded-down gauge of the training preview.
 using System.Collections.Generic;
 using System.IO;
