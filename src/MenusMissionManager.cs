@@ -1079,17 +1079,17 @@ public class MenusMissionManager : MonoBehaviour
 
 		//広さ調整
 		UIRoot uIRoot = (GameObject.Find("UI Root") ?? gameObject).transform.GetComponent<UIRoot>();
-		int hoge = uIRoot.manualHeight;
+		int height = uIRoot.manualHeight;
 		Vector3 pos = Top.transform.localPosition;
-		pos.y += (hoge - 960) / 2;
+		pos.y += (height - 960) / 2;
 		Top.transform.localPosition = pos;
 
 		pos = Bottom.transform.localPosition;
-		pos.y -= (hoge - 960) / 2;
+		pos.y -= (height - 960) / 2;
 		Bottom.transform.localPosition = pos;
 
 		pos = TitleBar.transform.localPosition;
-		pos.y += (hoge - 960) / 2;
+		pos.y += (height - 960) / 2;
 		TitleBar.transform.localPosition = pos;
 		// --
 		
@@ -1177,17 +1177,17 @@ public class MenusMissionManager : MonoBehaviour
 
 				//広さ調整
 				UIRoot uIRoot = (GameObject.Find("UI Root") ?? gameObject).transform.GetComponent<UIRoot>();
-				int hoge = uIRoot.manualHeight;
+				int height = uIRoot.manualHeight;
 				Vector3 pos = Top.transform.localPosition;
-				pos.y += (hoge - 960) / 2;
+				pos.y += (height - 960) / 2;
 				Top.transform.localPosition = pos;
 
 				pos = Bottom.transform.localPosition;
-				pos.y -= (hoge - 960) / 2;
+				pos.y -= (height - 960) / 2;
 				Bottom.transform.localPosition = pos;
 
 				pos = TitleBar.transform.localPosition;
-				pos.y += (hoge - 960) / 2;
+				pos.y += (height - 960) / 2;
 				TitleBar.transform.localPosition = pos;
 				// --
 				SetMissionData(m_page);
