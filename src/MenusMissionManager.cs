@@ -896,7 +896,7 @@ public class MenusMissionManager : MonoBehaviour
 			break;
 		}
 
-		bool res = (new TMemberMissions()).setReceiveFlagByMissionId(m_mission_with_w_member[m_CategoryType][objectid].id);
+		bool res = m_CategoryType != (int)MISSION_CATEGORY.MISSION_CATEGORY_DAILY && (new TMemberMissions()).setReceiveFlagByMissionId(m_mission_with_w_member[m_CategoryType][objectid].id);
 		this.t_member_missions = (new TMemberMissions()).getAllData();
 		//再度ミッションデータセットいたします。
 
@@ -968,7 +968,7 @@ public class MenusMissionManager : MonoBehaviour
 		}
 		Detail detail1 = GameObject.Find("PanelDetail").GetComponent<Detail>();
 		Debug.Log("m_unit_id:" + m_mission_with_w_member[m_CategoryType][_nObjectNo].m_item_id);
-		detail1.UnitMasterDetail( m_mission_with_w_member[m_CategoryType][_nObjectNo].m_item_id );
+		detail1.UnitMasterDetail( dataItemId );
 		    break;
 		case 2://お宝
 		if (!bPopupOpen)
@@ -977,7 +977,7 @@ public class MenusMissionManager : MonoBehaviour
 		}
 		
 		Detail detail2 = GameObject.Find("PanelDetail").GetComponent<Detail>();
-		detail2.EquipMasterDetail( m_mission_with_w_member[m_CategoryType][_nObjectNo].m_item_id );
+		detail2.EquipMasterDetail( dataItemId );
 		break;
 		default:
 			break;
@@ -1079,17 +1079,17 @@ public class MenusMissionManager : MonoBehaviour
 
 		//広さ調整
 		UIRoot uIRoot = (GameObject.Find("UI Root") ?? gameObject).transform.GetComponent<UIRoot>();
-		int hoge = uIRoot.manualHeight;
+		int height = uIRoot.manualHeight;
 		Vector3 pos = Top.transform.localPosition;
-		pos.y += (hoge - 960) / 2;
+		pos.y += (height - 960) / 2;
 		Top.transform.localPosition = pos;
 
 		pos = Bottom.transform.localPosition;
-		pos.y -= (hoge - 960) / 2;
+		pos.y -= (height - 960) / 2;
 		Bottom.transform.localPosition = pos;
 
 		pos = TitleBar.transform.localPosition;
-		pos.y += (hoge - 960) / 2;
+		pos.y += (height - 960) / 2;
 		TitleBar.transform.localPosition = pos;
 		// --
 		
@@ -1177,17 +1177,17 @@ public class MenusMissionManager : MonoBehaviour
 
 				//広さ調整
 				UIRoot uIRoot = (GameObject.Find("UI Root") ?? gameObject).transform.GetComponent<UIRoot>();
-				int hoge = uIRoot.manualHeight;
+				int height = uIRoot.manualHeight;
 				Vector3 pos = Top.transform.localPosition;
-				pos.y += (hoge - 960) / 2;
+				pos.y += (height - 960) / 2;
 				Top.transform.localPosition = pos;
 
 				pos = Bottom.transform.localPosition;
-				pos.y -= (hoge - 960) / 2;
+				pos.y -= (height - 960) / 2;
 				Bottom.transform.localPosition = pos;
 
 				pos = TitleBar.transform.localPosition;
-				pos.y += (hoge - 960) / 2;
+				pos.y += (height - 960) / 2;
 				TitleBar.transform.localPosition = pos;
 				// --
 				SetMissionData(m_page);
