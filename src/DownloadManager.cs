@@ -159,7 +159,7 @@ public class DownloadManager : MonoBehaviour {
 			string url = string.Format("{0}{1}", "http://cdn.example/sp/app/app_prod2", row.bundleName);
 			Debug.Log (url);
 			
-			using(WWW wwwAsset = WWW.LoadFromCacheOrDownload(url, dataVersion)) {
+			using(WWW wwwAsset = WWW.LoadFromCacheOrDownload(url, dataVersion, UInt32.Parse(row.crc32))) {
 				yield return StartCoroutine(ResponceCheckForTimeOutWWW(wwwAsset, TIMEOUT_SECOND));
 				
 				while(!wwwAsset.isDone) {
@@ -181,6 +181,7 @@ public class DownloadManager : MonoBehaviour {
 				string assetName = GetAssetName(row.bundleName);
 				if (!string.IsNullOrEmpty(wwwError)) {
 					Debug.Log(wwwError);
+					mPopup.SetActive(true);
 					mIsError = true;
 
 					// バンドルLoad処理

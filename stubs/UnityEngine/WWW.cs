@@ -2,7 +2,8 @@
 // (System.Net.Http), or a file read for file:// URLs and plain paths. URLs on the game's hosts
 // (a host "example" or ending in ".example") go to Host.GameServer with the same path and query,
 // as plain http; other hosts are reached only on this machine (loopback). LoadFromCacheOrDownload
-// gives a URL and version already downloaded from the cache (Caching), with no request.
+// gives a URL and version already downloaded from the cache (Caching), with no request; a crc
+// other than 0 must be the CRC-32 of the file's bytes, else the file is an error and no bundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,17 +56,20 @@ namespace UnityEngine
 		string m_error;
 		AssetBundle m_bundle;
 		readonly int m_cacheVersion;
+		readonly uint m_crc;
 
-		public WWW(string url) : this(url, null, null, -1) { }
+		public WWW(string url) : this(url, null, null, -1, 0) { }
 
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers, -1) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers, -1, 0) { }
 
-		WWW(string url, byte[] postData, Dictionary<string, string> headers, int cacheVersion)
+		WWW(string url, byte[] postData, Dictionary<string, string> headers, int cacheVersion, uint crc)
 		{
 			m_url = url;
 			m_cacheVersion = cacheVersion;
+			m_crc = crc;
 			m_bytes = cacheVersion >= 0 ? Caching.Cached(url, cacheVersion) : null;
 			if (m_bytes != null) {
+				CheckCrc();
 				m_done = true;
 				return;
 			}
@@ -101,9 +105,14 @@ namespace UnityEngine
 
 		public void Dispose() { }
 
-		public static WWW LoadFromCacheOrDownload(string url, int version)
+		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc = 0)
 		{
-			return new WWW(url, null, null, version);
+			return new WWW(url, null, null, version, crc);
+		}
+
+		void CheckCrc()
+		{
+			if (m_crc != 0 && System.IO.Hashing.Crc32.HashToUInt32(m_bytes) != m_crc) m_error = "CRC Mismatch: " + m_url;
 		}
 
 		public static string EscapeURL(string s, Encoding e) { return s == null ? null : HttpUtility.UrlEncode(s, e); }
@@ -179,6 +188,7 @@ namespace UnityEngine
 			} catch (Exception e) {
 				m_error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			}
+			if (m_error == null) CheckCrc();
 			if (m_error == null && m_cacheVersion >= 0) Caching.Record(url, m_cacheVersion, m_bytes);
 			m_done = true;
 		}

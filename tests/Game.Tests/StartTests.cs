@@ -2,6 +2,9 @@
 // first sub-screen, through StartWorld (the scenes of Scenes.Register, the server stand-in in this
 // process, frames stepped with Host.Step, touches given as Program.Touch gives them).
 using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 
 public class StartTests : StartWorld
@@ -55,6 +58,34 @@ public class StartTests : StartWorld
 		Host.Step(30);
 		Assert.NotNull(GameObject.Find("UI Root/Popup"));
 		Assert.Equal("Downloader", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void DownloaderRunsNoBundleWhoseBytesAreNotTheListsCrc()
+	{
+		// A CDN still serving the last copy of the sql bundle that the list names anew: its bytes
+		// are not the CRC-32 that the list gives, so its SQL is not run and the error popup shows.
+		string port = TestPlaces.FreePort().ToString();
+		using (HttpListener cdn = new HttpListener()) {
+			cdn.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			cdn.Start();
+			Task.Run(() => {
+				while (cdn.IsListening) {
+					HttpListenerContext context = cdn.GetContext();
+					string reply = context.Request.Url.AbsolutePath.EndsWith(".unity3d")
+						? "CREATE TABLE last_copy (id INTEGER);"
+						: "{\"download_files\":[{\"file_name\":\"/Sql/exec.unity3d\", \"type\":\"sql\", \"version\":\"2\", \"crc32\":\"333392944\"}]}";
+					byte[] bytes = Encoding.UTF8.GetBytes(reply);
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+			});
+			Host.GameServer = "127.0.0.1:" + port;
+			Application.LoadLevel("Logo");
+			StepUntil(() => GameObject.Find("UI Root/Popup") != null, 1200);
+			Assert.Equal(0L, Count("SELECT COUNT(*) FROM sqlite_master WHERE name = 'last_copy'"));
+			Assert.Equal("Downloader", Application.loadedLevelName);
+		}
 	}
 
 	// ---- Op ------------------------------------------------------------------------------------
