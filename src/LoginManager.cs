@@ -13,6 +13,7 @@ public class LoginManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		TMemberLogins tMemberLogins = new TMemberLogins();
+		member_logins = tMemberLogins.getData();
 		// The stamp count wraps every ten logins, e.g. 23 logins gives 3.
 		loginCount = member_logins.login_count % 10;
 
